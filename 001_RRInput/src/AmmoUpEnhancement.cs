@@ -1,0 +1,15 @@
+public class AmmoUpEnhancement : EnhancementBase
+{
+	public override string Description
+	{
+		get
+		{
+			return string.Format(base.Description, this.AmountToAddToStat.ToString("P0"));
+		}
+	}
+
+	protected override void ApplyEnhancementToPlayer(RRPlayer player)
+	{
+		player.stats.AmmoMultiplier += this.AmountToAddToStat;
+	}
+}

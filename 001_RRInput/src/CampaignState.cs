@@ -1,0 +1,6 @@
+[System.Serializable]
+public class CampaignState
+{
+	public int levelIndex;
+	public PlayerState[] playerStates;
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using UnityEngine;
+
+[Serializable]
+public class CarTauntSet
+{
+    public enum TriggerType
+    {
+        ActorNearby = 1,
+        CarActorCollision = 2,
+    }
+
+    [SerializeField, Tooltip("When overridden, you can make this trigger occur more or less often than the global 'default'. This can be used to add 'personality' to individual voices.")]  
+    private bool overridGlobalTriggerFrequency;
+    [SerializeField, Range(0, 100)]  
+    private int localTriggerFrequency = 100;
+    [SerializeField] 
+    private TriggerType trigger;
+    [SerializeField] 
+    private List<Taunt> taunts;
+
+    public CarTauntSet(TriggerType trigger)
+    {
+        this.trigger = trigger;
+        if (taunts == null)
+            taunts = new List<Taunt>();
+    }
+    
+    public bool OverrideGlobalTriggerFrequency { get { return overridGlobalTriggerFrequency; } }
+    public int LocalTriggerFrequency { get { return localTriggerFrequency; } }
+    public TriggerType Trigger { get { return trigger; } }
+    public ReadOnlyCollection<Taunt> Taunts { get; private set; }
+    public int SumOfFrequencies { get; private set; }
+
+    public void OnEnable()
+    {
+        taunts.RemoveAll(t => t.Clip == null);
+        
+        Taunts = new ReadOnlyCollection<Taunt>(taunts);
+        RefreshFrequencySum();
+        SortTaunts();
+    }
+
+    private void RefreshFrequencySum()
+    {
+        SumOfFrequencies = 0;
+        for (var i = 0; i < taunts.Count; i++)
+        {
+            SumOfFrequencies += taunts[i].RelativeFrequency;
+        }
+    }
+
+    private void SortTaunts()
+    {
+        var isSorted = true;
+        for (var i = 1; i < taunts.Count; i++)
+        {
+            isSorted &= taunts[i].RelativeFrequency <= taunts[i - 1].RelativeFrequency;
+        }
+
+        if (isSorted) return;
+        taunts = taunts.OrderBy(t => t.RelativeFrequency).ToList();
+    }
+}

@@ -1,0 +1,15 @@
+public class GoldenArmorEnhancement : EnhancementBase
+{
+	public override string Description
+	{
+		get
+		{
+			return string.Format(base.Description, this.AmountToAddToStat.ToString("P0"));
+		}
+	}
+
+	protected override void ApplyEnhancementToPlayer(RRPlayer player)
+	{
+		player.stats.TakeIncreasedDamageForIncreasedCashAndExperienceGain = true;
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class KickZone : TriggerZone
+{
+	protected override Color GizmoColor
+	{
+		get
+		{
+			return new Color(1f, 0f, 0f, 0.3f);
+		}
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+		RRBike component = other.transform.GetComponent<RRBike>();
+		if (component != null)
+		{
+			component.AIBikeController.IsAIInKickingZone = false;
+		}
+	}
+
+	private void OnTriggerEnter(Collider other)
+	{
+		RRBike component = other.transform.GetComponent<RRBike>();
+		if (component != null)
+		{
+			component.AIBikeController.IsAIInKickingZone = true;
+		}
+	}
+}

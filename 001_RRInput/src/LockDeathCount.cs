@@ -1,0 +1,37 @@
+using BradaNo.Tools;
+using UnityEngine;
+
+public class LockDeathCount : LockCondition {
+    [SerializeField] private LocalizedString unlockHint;
+    [SerializeField] private LocalizedString unlockedText;
+
+    public override bool IsLocked {
+        get {
+            if (RRDebug.UnlockAllRiders) {
+                return false;
+            }
+            if (SavedDataManager.CurrentProfileSave.unlockAllRidersAndBikes) {
+                return false;
+            }
+            if (SavedDataManager.CurrentProfileSave.hasDied) {
+                return false;
+            }
+            if (RRStats.Instance.TotalGamesPlayedValue > 1) {
+                return false;
+            }
+            return true;
+        }
+    }
+
+    public override string UnlockHint {
+        get {
+            return string.Format(unlockHint.Value);
+        }
+    }
+
+    public override string UnlockedText {
+        get {
+            return unlockedText.Value;
+        }
+    }
+}

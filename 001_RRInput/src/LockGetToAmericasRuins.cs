@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class LockGetToAmericasRuins : LockCondition {
+    [SerializeField] private LocalizedString unlockHint;
+    [SerializeField] private LocalizedString unlockedText;
+
+    public override bool IsLocked {
+        get {
+            if (RRDebug.UnlockAllRiders) {
+                return false;
+            }
+            if (SavedDataManager.CurrentProfileSave.unlockAllRidersAndBikes) {
+                return false;
+            }
+            if (SavedDataManager.CurrentProfileSave.hasGottenToRuinedCity || RRStats.Instance.AmericasRuinsCountValue > 0) {
+                return false;
+            }
+            return true;
+        }
+    }
+
+    public override string UnlockHint {
+        get {
+            return string.Format(unlockHint.Value);
+        }
+    }
+
+    public override string UnlockedText {
+        get {
+            return unlockedText.Value;
+        }
+    }
+}

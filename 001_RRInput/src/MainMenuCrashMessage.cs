@@ -1,0 +1,48 @@
+using System;
+using System.Collections;
+using System.Linq;
+using I2.Loc;
+using BradaNo.Tools;
+using UnityEngine;
+
+public class MainMenuCrashMessage : MonoBehaviour
+{
+  [SerializeField]
+  private LocalizedString sendCrashReportText;
+  [SerializeField]
+  private UILabel label;
+  private const string windowsLogPath = "output_log.txt";
+  private const string osxLogPath = "~/Library/Logs/Unity/Player.log";
+  private const string linuxLogPathFormat = "~/.config/unity3d/{0}/{1}/Player.log";
+  private bool usingChineseFont;
+
+  private void OnEnable()
+  {
+    MonoBehaviourProxy.Execute(this.Initialize());
+  }
+
+  private IEnumerator Initialize()
+  {
+    while (!Manager<RROverseer>.Instance.IsRRInitializedForApplication)
+      yield return (object) null;
+    if (LocalizationManager.CurrentLanguageCode.Contains("ru") || LocalizationManager.CurrentLanguageCode.Contains("zh"))
+      this.usingChineseFont = true;
+    RuntimePlatform platform = Application.platform;
+    string path;
+    if (platform.IsOSX())
+      path = "~/Library/Logs/Unity/Player.log";
+    else if (platform.IsLinux())
+      path = string.Format("~/.config/unity3d/{0}/{1}/Player.log", (object) Application.companyName, (object) Application.productName);
+    else
+      path = "output_log.txt";
+    this.label.text = string.Format(this.sendCrashReportText.Value, (object) path, (object) "crashreports@studio.example");
+  }
+
+  private string SpacesInserted(string nospaces)
+  {
+    string str = nospaces;
+    if (this.usingChineseFont)
+      str = nospaces.Aggregate<char, string>(string.Empty, (Func<string, char, string>) ((c, i) => c + (object) i + (object) ' '));
+    return str;
+  }
+}

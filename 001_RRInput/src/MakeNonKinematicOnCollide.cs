@@ -1,0 +1,150 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using BradaNo.Tools;
+using UnityEngine;
+
+/// <summary> Causes the rigidbody on the GameObject this is attached to become non-kinematic as soon
+/// as they start getting hit by bikes/cars, which causes them to start behaving like physics objects.</summary>
+public class MakeNonKinematicOnCollide : MonoBehaviour
+{
+    [SerializeField]
+    private Collider[] nonTriggerColliders;
+
+	[SerializeField]
+	private Rigidbody rigidbodyOverride;
+
+	private Rigidbody targetRigidbody;
+
+    [SerializeField]
+    private bool triggerOnPlayerActorsOnly;
+	
+    public static List<MakeNonKinematicOnCollide> triggers = new List<MakeNonKinematicOnCollide>(500);
+	private const float TimeAfterCollisionToWaitUntilMakeKinematicAgain = 5f;
+
+	public static int numActiveProps;
+	public static int numEnabledProps;
+
+	private void Awake()
+	{
+        triggers.Add(this);
+		if (rigidbodyOverride == null)
+		{
+			targetRigidbody = GetComponent<Rigidbody>();
+		}
+		else
+		{
+			targetRigidbody = rigidbodyOverride;
+		}
+		nonTriggerColliders = nonTriggerColliders.RemoveNullEntries();
+		if (targetRigidbody == null || nonTriggerColliders.Length == 0)
+		{
+			enabled = false;
+			PDLogger.LogWarning(this, "Asset-This prop object is not properly configured with a Rigidbody and one more colliders");
+			return;
+		}
+		enabled = true;
+		targetRigidbody.isKinematic = true;
+		for (int i = 0; i < nonTriggerColliders.Length; i++)
+		{
+			nonTriggerColliders[i].enabled = false;
+		}
+	}
+
+	private void OnTriggerEnter(Collider other)
+	{
+		if (!enabled)
+		{
+			return;
+		}
+		RRActor component = other.GetComponentInParent<RRActor>();
+
+		if (triggerOnPlayerActorsOnly)
+		{
+			if (component == null || !component.IsPlayer)
+			{
+				return;
+			}
+		}
+		Rigidbody component2 = other.GetComponent<Rigidbody>();
+		if (component2 == null && other.transform.parent != null)
+		{
+			component2 = other.transform.parent.GetComponent<Rigidbody>();
+		}
+
+		bool isCar = false;
+		if ((bool)other.GetComponent<TAGVehicle>())
+		{
+			RRCarReferences component3 = other.GetComponent<RRCarReferences>();
+			if ((bool)component3)
+			{
+				component2 = component3.Rigidbody;
+				isCar = true;
+			}
+		}
+		
+		if (component2 != null && (isCar || (bool)component2.GetComponent<RRBike>()) && targetRigidbody.isKinematic)
+		{
+			GetComponent<Collider>().enabled = false;
+			for (int i = 0; i < nonTriggerColliders.Length; i++)
+			{
+				nonTriggerColliders[i].enabled = true;
+			}
+			targetRigidbody.isKinematic = false;
+			StartCoroutine(WaitAndThenMakeKinematicAgain());
+		}
+	}
+
+	private IEnumerator WaitAndThenMakeKinematicAgain()
+	{
+		numActiveProps++;
+		while (true)
+		{
+			yield return new WaitForSeconds(5f);
+			if (targetRigidbody.velocity.sqrMagnitude <= 1f)
+			{
+				//No shootin things outta view!
+				if (RRUtility.IsPointNotOnCamera_Simple(transform.position))
+				{
+					for (int i = 0; i < nonTriggerColliders.Length; i++)
+					{
+						nonTriggerColliders[i].enabled = false;
+					}
+
+					targetRigidbody.isKinematic = true;
+
+					transform.position = targetRigidbody.position;
+					
+					GetComponent<Collider>().enabled = true;
+
+					numActiveProps--;
+					break;
+				}
+			}
+		}
+	}
+
+	private void OnEnable()
+	{
+		numEnabledProps++;
+	}
+
+	private void OnDisable()
+	{
+		numEnabledProps--;
+	}
+
+	[ContextMenu("Toggle")]
+	private void Toggle()
+	{
+		bool bl = (!triggers[0].transform.parent.gameObject.activeSelf);
+		List<MakeNonKinematicOnCollide> list = triggers.ToList();
+		for (int i = 0; i < list.Count; i++)
+		{
+			if (list[i].GetComponent<Rigidbody>() == null)
+			{
+				list[i].transform.parent.gameObject.SetActive(bl);
+			}
+		}
+	}
+}

@@ -1,0 +1,775 @@
+using System;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public partial class MultiplayerActorController : RRNetworkBehaviour
+{
+	[Command]
+	public void CmdTellServerIHitADeathZone()
+	{
+		CallRpcTellClientsIIHitADeathZone();
+		if (OnlineMultiplayerController.Instance.thisComputerIsServer && !OnlineMultiplayerController.Instance.serverComputerIsHost)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.Bike == null)
+			{
+				Debug.Log("bike is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.Bike.FallOffBikeFromDeathZone_OnlineClient();
+			}
+		}
+	}
+
+	[ClientRpc]
+	private void RpcTellClientsIIHitADeathZone()
+	{
+		if (associatedActor != null && associatedActor.Bike != null)
+		{
+			associatedActor.Bike.FallOffBikeFromDeathZone_OnlineClient();
+		}
+	}
+
+	[Command]
+	public void CmdTellServerIFellOffBike()
+	{
+		CallRpcTellClientsThisPlayerFellOffBike();
+		if (OnlineMultiplayerController.Instance.thisComputerIsServer && !OnlineMultiplayerController.Instance.serverComputerIsHost)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.Bike == null)
+			{
+				Debug.Log("bike is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.Bike.FallOffBikeFromReceivingTooMuchDamage();
+			}
+		}
+	}
+
+	[ClientRpc]
+	private void RpcTellClientsThisPlayerFellOffBike()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.Bike == null)
+			{
+				Debug.Log("bike is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.Bike.FallOffBikeFromReceivingTooMuchDamage();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdTellServerITurnedOnNitro(float currentNitro)
+	{
+		CallRpcTellClientsITurnedOnNitro();
+	}
+
+	[ClientRpc]
+	public void RpcTellClientsITurnedOnNitro()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("asociated actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.Bike == null)
+			{
+				Debug.Log("actor's bike is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.Bike.MultiplayerTurnOnNitroOnClientComputers();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdTellServerITurnedOffNitro(float fuelRemaining)
+	{
+		CallRpcTellClientsITurnedOffNitro();
+	}
+
+	[ClientRpc]
+	public void RpcTellClientsITurnedOffNitro()
+	{
+		if (!base.isLocalPlayer && associatedActor != null && associatedActor.Bike != null)
+		{
+			associatedActor.Bike.MultiplayerTurnOffNitroOnClientComputers();
+		}
+	}
+
+	[Command]
+	public void CmdTellServerITurnedOnJumpJets(float fuelPercentageRemaining)
+	{
+		CallRpcTellClientsITurnedOnJumpJets();
+	}
+
+	[ClientRpc]
+	public void RpcTellClientsITurnedOnJumpJets()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.jumpJets == null)
+			{
+				Debug.Log("jump jets is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.jumpJets.MultiplayerTurnOnJumpJetsOnClientComputers();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdTellServerITurnedOffJumpJets(float fuelPercentageRemaining)
+	{
+		CallRpcTellClientsITurnedOffJumpJets();
+	}
+
+	[ClientRpc]
+	public void RpcTellClientsITurnedOffJumpJets()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.jumpJets == null)
+			{
+				Debug.Log("jump jets is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.jumpJets.MultiplayerTurnOffJumpJetsOnClientComputers();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdDeflect(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		CallRpcDeflectOnClientComputers(newAttackSide);
+		if (OnlineMultiplayerController.Instance.thisComputerIsServer && !OnlineMultiplayerController.Instance.serverComputerIsHost)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+			{
+				Debug.Log("melee combat script is null");
+				RRUtility.ErrorPause();
+			}
+		}
+	}
+
+	[ClientRpc]
+	private void RpcDeflectOnClientComputers(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+			{
+				Debug.Log("melee combat script is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myMeleeCombatScript.CallDeflectOnOtherComputersForMultiplayer(newAttackSide);
+			}
+		}
+	}
+
+	[Command]
+	public void CmdCrouch()
+	{
+		CallRpcCrouchOnClientComputers();
+		if (OnlineMultiplayerController.Instance.thisComputerIsServer && !OnlineMultiplayerController.Instance.serverComputerIsHost)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+			{
+				Debug.Log("melee combat script is null");
+				RRUtility.ErrorPause();
+			}
+		}
+	}
+
+	[ClientRpc]
+	private void RpcCrouchOnClientComputers()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+			{
+				Debug.Log("melee combat script is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myMeleeCombatScript.CallCrouchOnOtherComputersForMultiplayer();
+			}
+		}
+	}
+
+	public void CallKickOnOtherClients_client(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		if (base.isLocalPlayer)
+		{
+			CallCmdKick(newAttackSide);
+		}
+	}
+
+	[Command]
+	public void CmdKick(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		CallRpcKickOnClientComputers(newAttackSide);
+	}
+
+	[ClientRpc]
+	private void RpcKickOnClientComputers(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (myPlayer_SyncPositionScript == null)
+			{
+				Debug.Log("syncpositionscript is null");
+				RRUtility.ErrorPause();
+				return;
+			}
+			savedAttackSideForKick = newAttackSide;
+			float num = 0f;
+			if (OnlineMultiplayerController.Instance.localPlayerHasBeenSetUp)
+			{
+				num = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+			}
+			else
+			{
+				num = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+			}
+			if (num < 0.001f)
+			{
+				KickAfterTimeHasPassed_client();
+			}
+			else
+			{
+				SmartInvoke((Action)KickAfterTimeHasPassed_client, num);
+			}
+		}
+	}
+
+	private void KickAfterTimeHasPassed_client()
+	{
+		if (associatedActor == null)
+		{
+			Debug.Log("actor is null");
+		}
+		else if (associatedActor.UnchangingElements == null)
+		{
+			Debug.Log("unchaing elements is null");
+		}
+		else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+		{
+			Debug.Log("melee combat script is null");
+		}
+		else
+		{
+			associatedActor.UnchangingElements.myMeleeCombatScript.CallKickOnOtherComputersForOnline(savedAttackSideForKick);
+		}
+	}
+
+	public void CallMeleeWeaponAttackOnOtherClients_client(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		if (base.isLocalPlayer)
+		{
+			CallCmdMeleeWeaponAttack(newAttackSide);
+		}
+	}
+
+	[Command]
+	public void CmdMeleeWeaponAttack(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		CallRpcMeleeWeaponAttackOnClientComputers(newAttackSide);
+	}
+
+	[ClientRpc]
+	private void RpcMeleeWeaponAttackOnClientComputers(MeleeCombatScript.AttackSide newAttackSide)
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (myPlayer_SyncPositionScript == null)
+			{
+				Debug.Log("syncpositionscript is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor == null)
+			{
+				savedAttackSides.Clear();
+				Debug.Log("actor is null");
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				savedAttackSides.Clear();
+				Debug.Log("unchaing elements is null");
+			}
+			else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+			{
+				savedAttackSides.Clear();
+				Debug.Log("melee combat script is null");
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				savedAttackSides.Clear();
+				Debug.Log("weapons select script is null");
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				savedAttackSides.Clear();
+				Debug.Log("current weapon selected is null");
+			}
+			else
+			{
+				savedAttackSides.Add(newAttackSide);
+				float num = 0f;
+				float num2 = 0.5f;
+				if (OnlineMultiplayerController.Instance.localPlayerHasBeenSetUp)
+				{
+					num = num2 - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+				}
+				else
+				{
+					num = num2 - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+				}
+				if (num < 0.001f)
+				{
+					AttackAfterTimeHasPassed_client();
+				}
+				else
+				{
+					SmartInvoke((Action)AttackAfterTimeHasPassed_client, num);
+				}
+			}
+		}
+	}
+
+	private void AttackAfterTimeHasPassed_client()
+	{
+		if (associatedActor == null)
+		{
+			savedAttackSides.Clear();
+			Debug.Log("actor is null");
+		}
+		else if (associatedActor.UnchangingElements == null)
+		{
+			savedAttackSides.Clear();
+			Debug.Log("unchaing elements is null");
+		}
+		else if (associatedActor.UnchangingElements.myMeleeCombatScript == null)
+		{
+			savedAttackSides.Clear();
+			Debug.Log("melee combat script is null");
+		}
+		else if (associatedActor.Bike.IsKnockedOffBike)
+		{
+			savedAttackSides.Clear();
+		}
+		else
+		{
+			if (savedAttackSides.Count == 0)
+			{
+				savedAttackSides.Add(MeleeCombatScript.AttackSide.LEFT);
+			}
+			associatedActor.UnchangingElements.myMeleeCombatScript.CallMeleeWeaponAttackOnOtherComputersForOnline(savedAttackSides[0]);
+			savedAttackSides.RemoveAt(0);
+		}
+	}
+
+	[Command]
+	public void CmdCallRapidFireShotOnOtherClients()
+	{
+		CallRpcRapidFireShotOnOtherClients();
+	}
+
+	[ClientRpc]
+	public void RpcRapidFireShotOnOtherClients()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				Debug.Log("weapon select is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				Debug.Log("current weapon selected is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>() == null)
+			{
+				Debug.Log("player gun combat controller is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>().MakeMultiplayerRapidFireGunShotHappenOnOtherClients();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdCallSingleShotOnOtherClients()
+	{
+		CallRpcSingleShotOnOtherClients();
+	}
+
+	[ClientRpc]
+	public void RpcSingleShotOnOtherClients()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				Debug.Log("weapon select is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				Debug.Log("current weapon selected is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>() == null)
+			{
+				Debug.Log("player gun combat controller is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>().MakeMultiplayerSingleShotHappenOnOtherClients();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdStopShootingOnOtherClients()
+	{
+		CallRpcStopShootingOnOtherClients();
+	}
+
+	[ClientRpc]
+	private void RpcStopShootingOnOtherClients()
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				Debug.Log("weapon select is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				Debug.Log("current weapon selected is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>() == null)
+			{
+				Debug.Log("player gun combat controller is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerRaytraceGunWeaponCombatController>().MakeMultiplayerGunShotStopHappeningOnOtherClients();
+			}
+		}
+	}
+
+	[Command]
+	public void CmdFireGrenadeLauncher(Vector3 position, Vector3 velocity)
+	{
+		CallRpcFireGrenadeLauncherOnClientComputers(position, velocity);
+	}
+
+	[ClientRpc]
+	private void RpcFireGrenadeLauncherOnClientComputers(Vector3 position, Vector3 velocity)
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				Debug.Log("weapon select is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				Debug.Log("current weapon selected is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrenadeLauncherCombatController>() == null)
+			{
+				Debug.Log("player grenade launcher weapon controller is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				PlayerGrenadeLauncherCombatController component = associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrenadeLauncherCombatController>();
+				component.Online_MultiplayerFireGrenade(position, velocity, myPlayer_SyncPositionScript.syncLatencyOnThisComputer);
+			}
+		}
+	}
+
+	[Command]
+	public void CmdTellPlayerHeWasHitWithGrenade(NetworkInstanceId netIDOfPlayerWhoDroppedBomb, NetworkInstanceId netIDOfPlayerWhoWasHitByExplosion, Vector3 positionOfExplosionRelativeToHitPlayer)
+	{
+		if (OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey(netIDOfPlayerWhoWasHitByExplosion))
+		{
+			RRActor rRActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoWasHitByExplosion];
+			rRActor.myMultiplayerActorControllerScript.CallRpcTellPlayerHeWasHitWithGrenade(netIDOfPlayerWhoDroppedBomb, netIDOfPlayerWhoWasHitByExplosion, positionOfExplosionRelativeToHitPlayer);
+		}
+	}
+
+	[ClientRpc]
+	public void RpcTellPlayerHeWasHitWithGrenade(NetworkInstanceId netIDOfPlayerWhoShotGrenade, NetworkInstanceId netIDOfPlayerWhoWasHitByExplosion, Vector3 positionOfExplosionRelativeToHitPlayer)
+	{
+		Vector3 vector = (positionOfGrenadeExplosionIWasJustHitBy = associatedActor.Bike.bikeTransform.position - positionOfExplosionRelativeToHitPlayer);
+		if (!base.isLocalPlayer || !OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey(netIDOfPlayerWhoShotGrenade))
+		{
+			return;
+		}
+		RRActor rRActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoShotGrenade];
+		if (!(rRActor == null))
+		{
+			PlayerGrenadeLauncherCombatController playerGrenadeLauncherCombatController = null;
+			WeaponBase[] allWeaponsInInventory = rRActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory;
+			foreach (WeaponBase weaponBase in allWeaponsInInventory)
+			{
+				if (!(weaponBase == null))
+				{
+					PlayerGrenadeLauncherCombatController component = weaponBase.GetComponent<PlayerGrenadeLauncherCombatController>();
+					if (component != null)
+					{
+						playerGrenadeLauncherCombatController = component;
+						break;
+					}
+				}
+			}
+			if (!(playerGrenadeLauncherCombatController == null))
+			{
+				playerGrenadeLauncherCombatController.OnlineMakeExplosion(vector);
+			}
+		}
+	}
+
+	[Command]
+	public void CmdFallOffBikeFromExplosionOnOtherComputers()
+	{
+		CallRpcFallOffBikeFromExplosionOnOtherComputers();
+	}
+
+	[ClientRpc]
+	public void RpcFallOffBikeFromExplosionOnOtherComputers()
+	{
+		StartCoroutine(associatedActor.Bike.FallOffBikeFromExplosion(positionOfGrenadeExplosionIWasJustHitBy));
+	}
+
+	[Command]
+	public void CmdCallGrapplingHookShotOnOtherClientsThatHitAPlayer(NetworkInstanceId playerHitNedID)
+	{
+		CallRpcFireGrapplingHookShotOnOtherClientsThatHitAPlayer(playerHitNedID);
+	}
+
+	[Command]
+	public void CmdCallGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer(Vector3 hitPoint)
+	{
+		CallRpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer(hitPoint);
+	}
+
+	[ClientRpc]
+	public void RpcFireGrapplingHookShotOnOtherClientsThatHitAPlayer(NetworkInstanceId playerHitNedID)
+	{
+		if (base.isLocalPlayer)
+		{
+			return;
+		}
+		if (associatedActor == null)
+		{
+			Debug.Log("actor is null");
+			RRUtility.ErrorPause();
+		}
+		else if (associatedActor.UnchangingElements == null)
+		{
+			Debug.Log("unchaing elements is null");
+			RRUtility.ErrorPause();
+		}
+		else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+		{
+			Debug.Log("weapon select is null");
+			RRUtility.ErrorPause();
+		}
+		else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+		{
+			Debug.Log("current weapon selected is null");
+			RRUtility.ErrorPause();
+		}
+		else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>() == null)
+		{
+			Debug.Log("player grappling hook controller is null");
+			RRUtility.ErrorPause();
+		}
+		else
+		{
+			GameObject gameObject = ClientScene.FindLocalObject(playerHitNedID);
+			if (!(gameObject == null))
+			{
+				RRActor component = gameObject.GetComponent<RRActor>();
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>().MakeOnlineShotHappenOnOtherClients(component.Bike.Rigidbody.transform, component.Bike);
+			}
+		}
+	}
+
+	[ClientRpc]
+	public void RpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer(Vector3 hitPoint)
+	{
+		if (!base.isLocalPlayer)
+		{
+			if (associatedActor == null)
+			{
+				Debug.Log("actor is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements == null)
+			{
+				Debug.Log("unchaing elements is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript == null)
+			{
+				Debug.Log("weapon select is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected == null)
+			{
+				Debug.Log("current weapon selected is null");
+				RRUtility.ErrorPause();
+			}
+			else if (associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>() == null)
+			{
+				Debug.Log("player grappling hook controller is null");
+				RRUtility.ErrorPause();
+			}
+			else
+			{
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>().MakeMultiplayerShotHappenThatDidNotHitAPlayerOnOtherClients(hitPoint);
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerEnvironmentFX : MonoBehaviour
+{
+  public RRBike Bike {get; set;}
+}

@@ -1,0 +1,87 @@
+using System.Collections;
+using UnityEngine;
+
+public class RainZone : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider collider)
+	{
+		if (OnlineMultiplayerController.onlineModeOn)
+		{
+			return;
+		}
+		RRBike component = collider.GetComponent<RRBike>();
+		if (component != null && component.IsRRBikeRRActuated && component.AssociatedActor.IsPlayer)
+		{
+			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRCamera rrcamera = associatedPlayer.rrCamera;
+			if (rrcamera.Settings.usingRain)
+			{
+				if (component.AssociatedActor.CurrentForwardSpeed > 0f)
+				{
+					RainZone.zoneCount[associatedPlayer.playerIndex]++;
+				}
+				if (rrcamera.RainParticleSys != null)
+				{
+					rrcamera.RainParticleSys.SetActive(false);
+				}
+				this.myRain.gameObject.SetActive(true);
+			}
+		}
+	}
+
+	private void OnTriggerStay(Collider collider)
+	{
+		if (OnlineMultiplayerController.onlineModeOn)
+		{
+			return;
+		}
+		RRBike component = collider.GetComponent<RRBike>();
+		if (component != null && component.IsRRBikeRRActuated && component.AssociatedActor.IsPlayer)
+		{
+			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRCamera rrcamera = associatedPlayer.rrCamera;
+			if (!rrcamera.Settings.usingRain)
+			{
+				this.myRain.gameObject.SetActive(false);
+			}
+		}
+	}
+
+	private void OnTriggerExit(Collider collider)
+	{
+		if (OnlineMultiplayerController.onlineModeOn)
+		{
+			return;
+		}
+		RRBike component = collider.GetComponent<RRBike>();
+		if (component != null && component.AssociatedActor.IsPlayer && component.IsRRBikeRRActuated)
+		{
+			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRCamera rrcamera = associatedPlayer.rrCamera;
+			if (rrcamera.Settings.usingRain)
+			{
+				RainZone.zoneCount[associatedPlayer.playerIndex]--;
+				if (RainZone.zoneCount[associatedPlayer.playerIndex] == 0)
+				{
+					if (rrcamera.RainParticleSys != null)
+					{
+						rrcamera.RainParticleSys.SetActive(true);
+					}
+					base.StartCoroutine(this.DeactivateRain());
+				}
+			}
+		}
+	}
+
+	private IEnumerator DeactivateRain()
+	{
+		yield return new WaitForSeconds(1.5f);
+		this.myRain.gameObject.SetActive(false);
+		yield break;
+	}
+
+	[SerializeField]
+	private GameObject myRain;
+
+	private static int[] zoneCount = new int[4];
+}

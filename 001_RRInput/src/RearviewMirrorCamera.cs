@@ -1,0 +1,7 @@
+using UnityEngine;
+using BradaNoTools.Logging;
+using XboxCtrlrInput;
+
+
+public class RearviewMirrorCamera : MonoBehaviour{
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class SteakInstantUse : InstantUseBase
+{
+    public float healthToRestore = 250f;
+
+    public override string Description
+    {
+        get
+        {
+            return string.Format(base.Description, healthToRestore.ToString("0."));
+        }
+    }
+
+    protected override void ApplyInstantUseToPlayer(RRPlayer player)
+    {
+        if (player.riderPrefab.playerProfile != RRRiderAttributes.PlayerProfile.NO_HEALTH_GAIN
+            && player.riderPrefab.playerProfile != RRRiderAttributes.PlayerProfile.HANS
+            && player.riderPrefab.playerProfile != RRRiderAttributes.PlayerProfile.ZOMBIE)
+        {
+            player.health.AddToCurrentHealth(healthToRestore * player.stats.StoreHealthMultiplier);
+        }
+    }
+}

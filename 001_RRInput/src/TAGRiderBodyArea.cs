@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TAGRiderBodyArea : TAGRiderPart
+{
+    public RRActor associatedActor { get; set; }
+}

@@ -1,0 +1,1 @@
+public class TAGSubstancePowershield : TAGSubstance { }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ThrowableWeaponCollider_EnvironmentInteractions : MonoBehaviour {
+
+	public ThrowableMeleeWeapon throwableMeleeWeaponScript;
+
+	void OnTriggerEnter(Collider otherCollider)
+	{
+        throwableMeleeWeaponScript.ShieldHitEnvironmentalObject(transform, otherCollider);	
+	}
+}

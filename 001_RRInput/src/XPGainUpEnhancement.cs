@@ -1,0 +1,15 @@
+public class XPGainUpEnhancement : EnhancementBase
+{
+	public override string Description
+	{
+		get
+		{
+			return string.Format(base.Description, this.AmountToAddToStat.ToString("P0"));
+		}
+	}
+
+	protected override void ApplyEnhancementToPlayer(RRPlayer player)
+	{
+		RRGameMode.Current.Players[0].stats.ExperienceMultiplier += this.AmountToAddToStat;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace BradaNo.Tools.Building {
+    public class SnapToCollider : SnapObject {
+        public LayerMask layerMask = LayerMask.GetMask("Everything");
+    }
+}

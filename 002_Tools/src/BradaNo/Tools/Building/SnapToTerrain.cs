@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace BradaNo.Tools.Building {
+    public class SnapToTerrain : SnapObject {
+        public enum NormalType
+        {
+            InterpolateFromTerrain,
+            Raycast
+        }
+
+        public NormalType normalMethod = NormalType.Raycast;
+    }
+}
