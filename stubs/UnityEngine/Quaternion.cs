@@ -87,7 +87,7 @@ namespace UnityEngine
 		}
 
 		// Shortest turn from one unit direction to another.
-		static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		internal static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
 			float d = Vector3.Dot(from, to);
 			if (d < -0.999999f)

@@ -28,15 +28,15 @@ namespace BradaNo.Tools.Input.Unity
 
 		static UnityInputProvider()
 		{
-			mouseHorizontalAxisName = Input.InputUtility.GetAxisName(Input.Axis.Type.MouseHorizontal);
-			mouseVerticalAxisName = Input.InputUtility.GetAxisName(Input.Axis.Type.MouseVertical);
+			mouseHorizontalAxisName = Input.InputUtility.GetAxisName(Axis.Type.MouseHorizontal);
+			mouseVerticalAxisName = Input.InputUtility.GetAxisName(Axis.Type.MouseVertical);
 		}
 
 
 
 		////////// Constructor \\\\\\\\\\
 
-		public UnityInputProvider(InputBinding[] bindings, InputActions actions, int? joystickNumber, params Input.Axis.Type[] triggers)
+		public UnityInputProvider(InputBinding[] bindings, InputActions actions, int? joystickNumber, params Axis.Type[] triggers)
 		{
 			this.joystickNumber = joystickNumber;
 			InputActions = actions;
@@ -83,7 +83,7 @@ namespace BradaNo.Tools.Input.Unity
 		{
 			if (joystickNumber == null)
 			{
-				string scrollwheelAxisName = Input.InputUtility.GetAxisName(Input.Axis.Type.MouseScrollwheel);
+				string scrollwheelAxisName = Input.InputUtility.GetAxisName(Axis.Type.MouseScrollwheel);
 				if (UnityEngine.Input.GetAxis(scrollwheelAxisName) != 0)
 				{
 					return true;
@@ -126,18 +126,18 @@ namespace BradaNo.Tools.Input.Unity
 
 			//Get the text enum of the binding
 			KeyCode key = KeyCode.None;
-			if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref key))
+			if (EnumParseUtils<Enum>.TryParse(binding.input, ref key))
 			{
 				//This is a button
 				button = new Button(key, joystickNumber);
 			}
 			else
 			{
-				Input.Axis.Type axisType = Input.Axis.Type.AxisX;
-				if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref axisType))
+				Axis.Type axisType = Axis.Type.AxisX;
+				if (EnumParseUtils<Enum>.TryParse(binding.input, ref axisType))
 				{
 					//This is an axis
-					if (axisType == Input.Axis.Type.MouseScrollwheel)
+					if (axisType == Axis.Type.MouseScrollwheel)
 					{
 						button = new ScrollwheelButton(binding.invert);
 					}
@@ -173,7 +173,7 @@ namespace BradaNo.Tools.Input.Unity
 
 			// Handle the case where the axis is associated with a keycode
 			KeyCode key = KeyCode.None;
-			if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref key))
+			if (EnumParseUtils<Enum>.TryParse(binding.input, ref key))
 			{
 				IButton button1 = CreateButtonWithBinding(binding, description);
 				if (button1 != null)
@@ -211,8 +211,8 @@ namespace BradaNo.Tools.Input.Unity
 				smoothing = 0.5f;
 			}
 
-			Input.Axis.Type type = Input.Axis.Type.AxisX;
-			if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref type))
+			Axis.Type type = Axis.Type.AxisX;
+			if (EnumParseUtils<Enum>.TryParse(binding.input, ref type))
 			{
 				//Handle the case of the xbox one left/right triggers, which are a single axis or double axis depending on platform respectively
 				bool isWindowsTrigger = false;
@@ -266,8 +266,8 @@ namespace BradaNo.Tools.Input.Unity
 		{
             BindingDisplayInfo info;
 			KeyCode key = KeyCode.None;
-			Input.Axis.Type axis = Input.Axis.Type.AxisX;
-			if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref key))
+			Axis.Type axis = Axis.Type.AxisX;
+			if (EnumParseUtils<Enum>.TryParse(binding.input, ref key))
 			{
 				switch (key)
 				{
@@ -728,99 +728,99 @@ namespace BradaNo.Tools.Input.Unity
                         break;
 				}
 			}
-			else if (Input.EnumParseUtils<Enum>.TryParse(binding.input, ref axis))
+			else if (EnumParseUtils<Enum>.TryParse(binding.input, ref axis))
 			{
 				switch (axis)
 				{
-					case Input.Axis.Type.MouseHorizontal:
+					case Axis.Type.MouseHorizontal:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.MouseHorizontal, false);
 						break;
 
-					case Input.Axis.Type.MouseVertical:
+					case Axis.Type.MouseVertical:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.MouseVertical, false);
 						break;
 
-					case Input.Axis.Type.MouseScrollwheel:
+					case Axis.Type.MouseScrollwheel:
 						info = binding.invert ? (new BindingDisplayInfo("icon_input_mouse_scroll_down", null, null, false)) : (new BindingDisplayInfo("icon_input_mouse_scroll_up", null, null, false));
 						break;
 
-					case Input.Axis.Type.AxisX:
+					case Axis.Type.AxisX:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " X", false);
 						break;
 
-					case Input.Axis.Type.AxisY:
+					case Axis.Type.AxisY:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " Y", false);
 						break;
 
-					case Input.Axis.Type.Axis3:
+					case Axis.Type.Axis3:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 3", false);
 						break;
 
-					case Input.Axis.Type.Axis4:
+					case Axis.Type.Axis4:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 4", false);
 						break;
 
-					case Input.Axis.Type.Axis5:
+					case Axis.Type.Axis5:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 5", false);
 						break;
 
-					case Input.Axis.Type.Axis6:
+					case Axis.Type.Axis6:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 6", false);
 						break;
 
-					case Input.Axis.Type.Axis7:
+					case Axis.Type.Axis7:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 7", false);
 						break;
 
-					case Input.Axis.Type.Axis8:
+					case Axis.Type.Axis8:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 8", false);
 						break;
 
-					case Input.Axis.Type.Axis9:
+					case Axis.Type.Axis9:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 9", false);
 						break;
 
-					case Input.Axis.Type.Axis10:
+					case Axis.Type.Axis10:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 10", false);
 						break;
 
-					case Input.Axis.Type.Axis11:
+					case Axis.Type.Axis11:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 11", false);
 						break;
 
-					case Input.Axis.Type.Axis12:
+					case Axis.Type.Axis12:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 12", false);
 						break;
 
-					case Input.Axis.Type.Axis13:
+					case Axis.Type.Axis13:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 13", false);
 						break;
 
-					case Input.Axis.Type.Axis14:
+					case Axis.Type.Axis14:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 14", false);
 						break;
 
-					case Input.Axis.Type.Axis15:
+					case Axis.Type.Axis15:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 15", false);
 						break;
 
-					case Input.Axis.Type.Axis16:
+					case Axis.Type.Axis16:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 16", false);
 						break;
 
-					case Input.Axis.Type.Axis17:
+					case Axis.Type.Axis17:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 17", false);
 						break;
 
-					case Input.Axis.Type.Axis18:
+					case Axis.Type.Axis18:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 18", false);
 						break;
 
-					case Input.Axis.Type.Axis19:
+					case Axis.Type.Axis19:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 19", false);
 						break;
 
-					case Input.Axis.Type.Axis20:
+					case Axis.Type.Axis20:
 						info = new BindingDisplayInfo(null, null, I2.Loc.ScriptLocalization.Input.Axis + " 20", false);
 						break;
 

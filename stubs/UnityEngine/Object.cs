@@ -1,0 +1,200 @@
+// Stand-in for the engine's Object (UnityEngine): names, instance ids, the engine's null semantics for destroyed
+// objects, Instantiate, Destroy at the end of the frame, FindObjectOfType(s) and DontDestroyOnLoad.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		static int nextInstanceId;
+		int instanceId = ++nextInstanceId;
+		string objectName = "";
+		internal bool isDestroyed;
+		internal bool destroyQueued;
+
+		public virtual string name { get { return objectName; } set { objectName = value; } }
+		public HideFlags hideFlags { get; set; }
+		public int GetInstanceID() { return instanceId; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+		public override int GetHashCode() { return instanceId; }
+		public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && IsNull(this)); }
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.isDestroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			bool aNull = IsNull(a), bNull = IsNull(b);
+			if (aNull || bNull) return aNull && bNull;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		/// <summary>Destroys the object at the end of the frame (or after t seconds).</summary>
+		public static void Destroy(Object obj, float t = 0f)
+		{
+			if (IsNull(obj)) return;
+			if (t > 0f) Player.Schedule(Time.time + t, () => Destroy(obj));
+			else Player.QueueDestroy(obj);
+		}
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
+		internal virtual void DestroyNow() { isDestroyed = true; }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
+			if (go != null) go.transform.root.gameObject.keptOnLoad = true;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>();
+			foreach (GameObject go in GameObject.all.ToArray())
+			{
+				if (!go || !go.activeInHierarchy) continue;
+				if (type.IsInstanceOfType(go)) found.Add(go);
+				foreach (Component c in go.components)
+					if (c && type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) found.Add(c);
+			}
+			foreach (Object asset in ScriptableObject.all) if (asset && type.IsInstanceOfType(asset)) found.Add(asset);
+			return found.ToArray();
+		}
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+		{
+			T copy = (T)Clone(original, parent);
+			Transform t = TransformOf(copy);
+			if (t != null && !worldPositionStays) { Transform o = TransformOf(original); t.localPosition = o.localPosition; t.localRotation = o.localRotation; t.localScale = o.localScale; }
+			return copy;
+		}
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Instantiate(original, position, rotation, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+		{
+			T copy = (T)Clone(original, parent);
+			Transform t = TransformOf(copy);
+			if (t != null) { t.position = position; t.rotation = rotation; }
+			return copy;
+		}
+		public static Object Instantiate(Object original) { return Clone(original, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
+
+		static Transform TransformOf(Object o) { return o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null; }
+
+		static Object Clone(Object original, Transform parent)
+		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original is Component)
+				return ((GameObject)Clone(((Component)original).gameObject, parent)).GetComponent(original.GetType());
+			if (!(original is GameObject))
+			{
+				Object copy = (Object)original.MemberwiseClone();
+				copy.instanceId = ++nextInstanceId;
+				copy.name = original.name + "(Clone)";
+				if (copy is ScriptableObject) ScriptableObject.all.Add((ScriptableObject)copy);
+				return copy;
+			}
+			var map = new Dictionary<Object, Object>();
+			var source = (GameObject)original;
+			GameObject root = CloneTree(source, map);
+			root.name = source.name + "(Clone)";
+			foreach (KeyValuePair<Object, Object> pair in map.ToArray())
+				if (pair.Value is Component && !(pair.Value is Transform)) RemapFields(pair.Value, map);
+			root.transform.SetParent(parent, true);
+			root.transform.localPosition = source.transform.localPosition;
+			root.transform.localRotation = source.transform.localRotation;
+			root.transform.localScale = source.transform.localScale;
+			root.activeSelf = source.activeSelf;
+			root.AwakenTree();
+			return root;
+		}
+
+		static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
+		{
+			var copy = new GameObject(source.name, true) { tag = source.tag, layer = source.layer };
+			copy.activeSelf = source.activeSelf;
+			map[source] = copy;
+			map[source.transform] = copy.transform;
+			copy.transform.localPosition = source.transform.localPosition;
+			copy.transform.localRotation = source.transform.localRotation;
+			copy.transform.localScale = source.transform.localScale;
+			foreach (Component c in source.components)
+			{
+				if (c is Transform || !c) continue;
+				var cc = (Component)c.MemberwiseClone();
+				cc.instanceId = ++nextInstanceId;
+				cc.AttachTo(copy);
+				map[c] = cc;
+			}
+			foreach (Transform child in source.transform.children.ToArray())
+				((GameObject)CloneTree(child.gameObject, map)).transform.SetParent(copy.transform, false);
+			return copy;
+		}
+
+		static void RemapFields(object target, Dictionary<Object, Object> map)
+		{
+			for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				if (type.Assembly == typeof(Object).Assembly && type.Namespace == "UnityEngine") continue;
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					object value = field.GetValue(target);
+					object mapped = RemapValue(value, map);
+					if (!ReferenceEquals(mapped, value)) field.SetValue(target, mapped);
+				}
+			}
+		}
+
+		static object RemapValue(object value, Dictionary<Object, Object> map)
+		{
+			Object asObject = value as Object;
+			if (!ReferenceEquals(asObject, null))
+			{
+				Object mapped;
+				return map.TryGetValue(asObject, out mapped) ? mapped : value;
+			}
+			var array = value as Array;
+			if (array != null)
+			{
+				var copy = (Array)array.Clone();
+				if (!array.GetType().GetElementType().IsValueType)
+					for (int i = 0; i < copy.Length; i++) copy.SetValue(RemapValue(copy.GetValue(i), map), i);
+				return copy;
+			}
+			var list = value as IList;
+			if (list != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (object item in list) copy.Add(RemapValue(item, map));
+				return copy;
+			}
+			return value;
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+		internal static readonly List<ScriptableObject> all = new List<ScriptableObject>();
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			var instance = (ScriptableObject)Activator.CreateInstance(type, true);
+			instance.name = "";
+			all.Add(instance);
+			Player.SendMessageTo(instance, "Awake");
+			Player.SendMessageTo(instance, "OnEnable");
+			return instance;
+		}
+		internal override void DestroyNow() { Player.SendMessageTo(this, "OnDisable"); Player.SendMessageTo(this, "OnDestroy"); all.Remove(this); base.DestroyNow(); }
+	}
+}
