@@ -43,7 +43,7 @@ public class GUINavBar : MonoBehaviour
             this.inputAction = inputAction;
             this.onClick = onClick;
 
-            inputSource = InputSource.Keyboard;
+            inputSource = InputSource.MouseAndKeyboard;
             bindingDisplayInfo = new BindingDisplayInfo();
             isPressable = false;
             isClickable = false;
@@ -255,9 +255,9 @@ public class GUINavBar : MonoBehaviour
             {
                 for ( int j = 0; j < allowInputForPlayerIndices.Length - 1; ++j )
                 {
-                    if ( allowInputForPlayerIndices[j] && RRGameMode.Current.Players[j].inputSource == InputSource.Keyboard )
+                    if ( allowInputForPlayerIndices[j] && RRGameMode.Current.Players[j].inputSource == InputSource.MouseAndKeyboard )
                     {
-                        navData.inputSource = InputSource.Keyboard;
+                        navData.inputSource = InputSource.MouseAndKeyboard;
                         chosenInputsource = true;
                     }
                 }
@@ -289,7 +289,7 @@ public class GUINavBar : MonoBehaviour
                 PDLogger.LogError( this, "Unable to choose which bindings to show in the nav bar" );
             }
 
-            navData.isPressable &= (navData.inputSource == InputSource.Keyboard);
+            navData.isPressable &= (navData.inputSource == InputSource.MouseAndKeyboard);
 
             GUINavButton newNavButton;
 

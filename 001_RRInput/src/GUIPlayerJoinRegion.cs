@@ -505,7 +505,7 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 		int currentIndex = shared.selectionWheel.SelectedBikeIndex;
 		var bikeList = shared.selectionWheel.AvailableBikes;
 		shared.slider.gameObject.SetActive(true);
-		shared.slider.InitializeGarage(bikeList.Count, currentIndex, shared.playerIndex, shared.input.source == BradaNo.Tools.Input.InputSource.KBM, (int index) =>
+		shared.slider.InitializeGarage(bikeList.Count, currentIndex, shared.playerIndex, shared.input.source == BradaNo.Tools.Input.InputSource.MouseAndKeyboard, (int index) =>
 		{
 			shared.selectionWheel.SelectBikeOrRider(index);
 			RefreshBikeDisplay(s, shared);
@@ -625,7 +625,7 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 		int currentIndex = shared.selectionWheel.SelectedRiderIndex;
 		var riderList = shared.selectionWheel.AvailableRiders;
 		shared.slider.gameObject.SetActive(true);
-		shared.slider.InitializeGarage(riderList.Count, currentIndex, shared.playerIndex, shared.input.source == BradaNo.Tools.Input.InputSource.KBM, (int index) =>
+		shared.slider.InitializeGarage(riderList.Count, currentIndex, shared.playerIndex, shared.input.source == BradaNo.Tools.Input.InputSource.MouseAndKeyboard, (int index) =>
 		{
 			shared.selectionWheel.SelectBikeOrRider(index);
 			RefreshRiderDisplay(s, shared);

@@ -45,7 +45,7 @@ public class KickPlayerVotePopup : MonoBehaviour
 
 	void UpdateButtonDisplay()
 	{
-		bool keyboardIconsNeedToBeShown = (Manager<RROverseer>.Instance.persistentOnlineData.playerInputSource == InputSource.Keyboard);
+		bool keyboardIconsNeedToBeShown = (Manager<RROverseer>.Instance.persistentOnlineData.playerInputSource == InputSource.MouseAndKeyboard);
 		if (keyboardIconsNeedToBeShown)
 		{
 			keyboardIconsParent.SetActive(true);

@@ -51,7 +51,7 @@ public class MainMenuFindServerPopup : GUIPopup
 
   private void Update()
   {
-    if (this.allowInput && GUIInputManager.CurrentInput.source == BradaNo.Tools.Input.InputSource.Gamepad)
+    if (this.allowInput && GUIInputManager.CurrentInput.source != BradaNo.Tools.Input.InputSource.MouseAndKeyboard)
     {
       if (GUIInputManager.CurrentInput.actions.Up.Pressed && this.incrementButton.gameObject.activeInHierarchy)
         this.IncrementButtonClick(0);
@@ -90,7 +90,7 @@ public class MainMenuFindServerPopup : GUIPopup
     this.panelAlpha.Target = 1f;
     this.errorLabel.gameObject.SetActive(false);
     this.findingServersLabel.gameObject.SetActive(false);
-    if (GUIInputManager.CurrentInput.source == BradaNo.Tools.Input.InputSource.Gamepad)
+    if (GUIInputManager.CurrentInput.source != BradaNo.Tools.Input.InputSource.MouseAndKeyboard)
     {
       this.decrementButton.IsInteractive = false;
       this.incrementButton.IsInteractive = false;

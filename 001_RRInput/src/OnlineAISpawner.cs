@@ -186,7 +186,7 @@ public class OnlineAISpawner : MonoBehaviour {
                     //Initialize the AI Bot
                     RRActor AIActor = AIObject.GetComponent<RRActor>();
                     // Input is switched to scripted before the participant init calls run.
-                    AIActor.ActorController.SetInputSource(BradaNo.Tools.Input.InputSource.SCRIPTED);
+                    AIActor.ActorController.SetInputSource(BradaNo.Tools.Input.InputSource.Writeable);
 
                     //Call the required init methods to get the bot to a state where it's ready to complete a mission
                     AIActor.RRInitializeParticipant(null);

@@ -323,7 +323,7 @@ public class PauseMenu : GUIMenu {
 			missionRewardLabel.text = string.Format(I2.Loc.ScriptLocalization.Misc.CashAmountFormat, activeMission.MoneyReward);
 
 
-			bool isUsingKeyboard = activePlayer.inputSource == InputSource.KeyboardAndMouse;
+			bool isUsingKeyboard = activePlayer.inputSource == InputSource.MouseAndKeyboard;
 			keyboardControlDisplay.SetActive(isUsingKeyboard);
 			if (isUsingKeyboard == false)
 			{
@@ -414,7 +414,7 @@ public class PauseMenu : GUIMenu {
 
 			controllerSelectSlider.gameObject.SetActive(true);
 
-			if (RROverseer.Instance.persistentOnlineData.playerInputSource == InputSource.KeyboardAndMouse)
+			if (RROverseer.Instance.persistentOnlineData.playerInputSource == InputSource.MouseAndKeyboard)
 			{
 				// display default M&K 
 				controllerSelectSlider.Value = 0;
@@ -614,7 +614,7 @@ public class PauseMenu : GUIMenu {
 		// Set up all visuals to properly reflect Player input
 		if (controllerSelectSlider.Value == 0) 
 		{
-			RROverseer.Instance.persistentOnlineData.playerInputSource = InputSource.KeyboardAndMouse;
+			RROverseer.Instance.persistentOnlineData.playerInputSource = InputSource.MouseAndKeyboard;
 			controllerSelectLabel.text = I2.Loc.ScriptLocalization.GUI.InputToggleM_K;
 
 			OnlineMultiplayerController.Instance.localActorOnThisComputer.AssociatedPlayer.SetControlMethod(ControlMethod.MouseAndKeyboard);

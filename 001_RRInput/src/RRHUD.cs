@@ -1801,7 +1801,7 @@ public class RRHUD : MonoBehaviour
     void InstantiateOurWeaponInventoryUIImages()
     {
         transformWithHeirarchyPositionAboveWeaponsIcons = UI_weaponLevelImageToCopy.transform;
-        if (player.inputSource == InputSource.Keyboard)
+        if (player.inputSource == InputSource.MouseAndKeyboard)
         {
             transformWithHeirarchyPositionBelowWeaponsInventory = UI_weaponInventoryKeyboard.transform;
         }
@@ -1839,7 +1839,7 @@ public class RRHUD : MonoBehaviour
 
     void RefreshPositionsAndScaleOfOurWeaponInventoryUIImages()
     {
-        if ( player.inputSource == InputSource.Keyboard )
+        if ( player.inputSource == InputSource.MouseAndKeyboard )
         {
             for ( int i = 0; i < UI_weaponSlotZeroWeaponImages.Length; i++ )
             {
@@ -1964,7 +1964,7 @@ public class RRHUD : MonoBehaviour
 
         WeaponSelector wpnSelector = player.actor.UnchangingElements.myWeaponSelectScript;
 
-        if ( player.inputSource == InputSource.Keyboard )
+        if ( player.inputSource == InputSource.MouseAndKeyboard )
         {
             UI_weaponInventoryKeyboard.enabled = true;
             UI_weaponInventoryNumbersOverlayKeyboard.enabled = true;
@@ -2078,7 +2078,7 @@ public class RRHUD : MonoBehaviour
         UI_overflowWeapon.enabled = true;
         UI_overflowWeapontext.enabled = true;
         UI_weaponLvlOverflow.enabled = true;
-        if ( player.inputSource == InputSource.Keyboard )
+        if ( player.inputSource == InputSource.MouseAndKeyboard )
         {
             UI_overflowWeapontext.text = I2.Loc.ScriptLocalization.HUD.ReplaceWeaponPromptM_K;
         }

@@ -42,7 +42,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         public WeaponBase chosenRifle = null;
         public bool isBlueTeam = false;
         public bool playerChoseInputSource = false;
-        public InputSource playerInputSource = InputSource.XInputDotNetPure;
+        public InputSource playerInputSource = InputSource.Joystick1;
         public void Clear()
         {
             chosenShotgun = null;

@@ -220,7 +220,7 @@ public class RRPlayer
     /// <summary>
     /// default to keyboard and mouse
     /// </summary>
-    public InputSource inputSource = InputSource.KeyboardWASDMouse;
+    public InputSource inputSource = InputSource.MouseAndKeyboard;
 
     /// <summary>
     /// All of the characters without any skills associated with them
@@ -299,7 +299,7 @@ public class RRPlayer
         // Make autopilot autopilot.
         if (actor.isAutopilotPlayer)
         {
-            inputSource = InputSource.AI;
+            inputSource = InputSource.Writeable;
         }
 
         actor.ActorController.SetInputSource(inputSource);
@@ -921,7 +921,7 @@ public class RRPlayer
         var players = RRGameMode.Current.Players;
 
         // A for loop through sources from first joystick to last joystick.
-        for (int a = (int)InputSource.GamepadGenericSlot1, c = (int)InputSource.GamepadGenericSlot4; a < c; a++)
+        for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a < c; a++)
         {
             bool foundMatch = true;
 
@@ -994,7 +994,7 @@ public class RRPlayer
         switch (controlMethod)
         {
             case ControlMethod.MouseAndKeyboard:
-                SetInputSource(InputSource.KeyboardWASDMouse);
+                SetInputSource(InputSource.MouseAndKeyboard);
                 return;
             case ControlMethod.Joystick:
                 if (OnlineMultiplayerController.onlineModeOn)
@@ -1003,7 +1003,7 @@ public class RRPlayer
                     {
                         if (input.provider.IsConnected)
                         {
-                            if (OnlineMultiplayerController.Instance.localActorOnThisComputer.AssociatedPlayer.inputSource == input.source || OnlineMultiplayerController.Instance.localActorOnThisComputer.AssociatedPlayer.inputSource == InputSource.KeyboardWASDMouse)
+                            if (OnlineMultiplayerController.Instance.localActorOnThisComputer.AssociatedPlayer.inputSource == input.source || OnlineMultiplayerController.Instance.localActorOnThisComputer.AssociatedPlayer.inputSource == InputSource.MouseAndKeyboard)
                             {
                                 SetInputSource(input.source);
                             }
@@ -1013,13 +1013,13 @@ public class RRPlayer
                 }
                 else if (RRGameMode.Current == null)
                 {
-                    SetInputSource(InputSource.GamepadGenericSlot1);
+                    SetInputSource(InputSource.Joystick1);
                 }
                 else
                 {
                     var players = RRGameMode.Current.Players;
                     // A for loop through sources from first joystick to last joystick.
-                    for (int a = (int)InputSource.GamepadGenericSlot1, c = (int)InputSource.GamepadGenericSlot4; a < c; a++)
+                    for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a < c; a++)
                     {
                         bool foundMatch = true;
 

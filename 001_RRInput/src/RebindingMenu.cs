@@ -70,7 +70,7 @@ public class RebindingMenu : GUIMenu
 				case GUINavBar.NavType.Select_Instruction:
 					var playerStates = GUIInputManager.CurrentSelectionLayer.playerStates;
 					var source = playerStates[defaultPlayerIndex].input.source;
-					bool shouldBeVisible = source == (InputSource)Joystick.KeyboardAndMouse;
+					bool shouldBeVisible = source == (InputSource)InputSource.MouseAndKeyboard;
 					navButtonData[i].shouldBeVisible = shouldBeVisible;
 					break;
 				default:
@@ -111,12 +111,12 @@ public class RebindingMenu : GUIMenu
 			Dictionary<string, BindingData> gamepadBindingSet;
 			if (displayedBindingSet == guiBindingSet)
 			{
-				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
+				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.MouseAndKeyboard) ? (InputSource)InputSource.Joystick1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
 				gamepadBindingSet = joystickGUIBindingSet;
 			}
 			else
 			{
-				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
+				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.MouseAndKeyboard) ? (InputSource)InputSource.Joystick1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
 				gamepadBindingSet = joystickGameplayBindingSet;
 			}
 
@@ -191,12 +191,12 @@ public class RebindingMenu : GUIMenu
 		Dictionary<string, BindingData> gamepadBindingSet;
 		if (displayedBindingSet == guiBindingSet)
 		{
-			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
+			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.MouseAndKeyboard) ? (InputSource)InputSource.Joystick1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
 			gamepadBindingSet = joystickGUIBindingSet;
 		}
 		else
 		{
-			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
+			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.MouseAndKeyboard) ? (InputSource)InputSource.Joystick1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
 			gamepadBindingSet = joystickGameplayBindingSet;
 		}
 

@@ -407,7 +407,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 				!aTutorialIsCurrentlyShowing)
 			{
 				RRPlayer playerOne = RRGameMode.Current.Players[0];
-				if (((playerOne.inputSource != InputSource.MOUSE_KEYBOARD) &&
+				if (((playerOne.inputSource != InputSource.MouseAndKeyboard) &&
 					playerOne.actor.ActorController.Deflect.Pressed))
 				{
 					numberOfTimesDeflectTutorialViewed++;
@@ -480,7 +480,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 			if (SufficientTimeHasPassedSinceMissionStarted())
 			{
 				if (RROverseer.IsGameplayModeActive &&
-					RRGameMode.Current.Players[0].inputSource != InputSource.MOUSE_KEYBOARD)
+					RRGameMode.Current.Players[0].inputSource != InputSource.MouseAndKeyboard)
 				{
 					if (!aTutorialIsCurrentlyShowing)
 					{
@@ -561,7 +561,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 					if (RRGameMode.Current.Players[0].actor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.CAPTAIN_AMERICA)
 					{
 						string tutorialMessage = string.Empty;
-						if (RRGameMode.Current.Players[0].inputSource == InputSource.MOUSE_KEYBOARD)
+						if (RRGameMode.Current.Players[0].inputSource == InputSource.MouseAndKeyboard)
 						{
 							tutorialMessage = "Press Q to throw your shield!";
 						}
@@ -599,7 +599,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 			{
 				if (RROverseer.IsGameplayModeActive && !aTutorialIsCurrentlyShowing)
 				{
-					if (RRGameMode.Current.Players[0].inputSource == InputSource.MOUSE_KEYBOARD)
+					if (RRGameMode.Current.Players[0].inputSource == InputSource.MouseAndKeyboard)
 					{
 						RRActorController rrActorController = RRGameMode.Current.Players[0].actor.ActorController;
 
@@ -799,7 +799,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 			if (RROverseer.IsGameplayModeActive)
 			{
 				//display the deflect tutorial based on the player's input and language
-				if (playerWhoWasAttacked.inputSource == InputSource.MOUSE_KEYBOARD)
+				if (playerWhoWasAttacked.inputSource == InputSource.MouseAndKeyboard)
 				{
 					InputBinding deflectBinding = SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard.First(inputBinding => inputBinding.action == "Deflect");
 					KeyCode keyCode = default(KeyCode);
@@ -877,7 +877,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 		for (int i = 0; i < players.Count; i++)
 		{
 			RRPlayer player = players[i];
-			if (player.inputSource == InputSource.MOUSE_KEYBOARD)
+			if (player.inputSource == InputSource.MouseAndKeyboard)
 			{
 				if (tutorialSpriteForMouseAndKeyboard != null)
 				{
@@ -921,7 +921,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 			{
 				if (action == "SelectWeapons")
 				{
-					if (player.inputSource == InputSource.MOUSE_KEYBOARD)
+					if (player.inputSource == InputSource.MouseAndKeyboard)
 					{
 						player.rrHUD.DisplayNewTutorialBlinkingPopup(string.Format(tutorialMessage, GetAssignedKey(i, "SelectWeaponLeft"), GetAssignedKey(i, "SelectWeaponUp"), GetAssignedKey(i, "SelectWeaponRight"), GetAssignedKey(i, "SelectWeaponDown")));
 					}
@@ -932,7 +932,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 				}
 				else if (action == "Fire")
 				{
-					if (player.inputSource != InputSource.MOUSE_KEYBOARD)
+					if (player.inputSource != InputSource.MouseAndKeyboard)
 					{
 						player.rrHUD.DisplayNewTutorialBlinkingPopup(string.Format(tutorialMessage, GetAssignedKey(i, action)));
 					}
@@ -1037,7 +1037,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 		RRPlayer player = RRGameMode.Current.Players[playerNum];
 
 		InputBinding playerInputActionBinding = new InputBinding();
-		InputBinding[] playerInputActionBindings = player.inputSource == InputSource.MOUSE_KEYBOARD ? SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard : RRInput.GameplayInputActions.DefaultJoystickBindings(BradaNo.Tools.Input.InputUtility.IsThisASonyGamepad(player.inputSource));
+		InputBinding[] playerInputActionBindings = player.inputSource == InputSource.MouseAndKeyboard ? SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard : RRInput.GameplayInputActions.DefaultJoystickBindings(BradaNo.Tools.Input.InputUtility.IsThisASonyGamepad(player.inputSource));
 		for (int i = 0; i < playerInputActionBindings.Length; i++)
 		{
 			if (action == playerInputActionBindings[i].action)

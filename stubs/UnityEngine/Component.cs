@@ -22,8 +22,12 @@ namespace UnityEngine
 		{
 			owner = go;
 			awoken = false;
+			isDestroyed = destroyQueued = false;
+			ResetEngineState();
 			go.components.Add(this);
 		}
+		/// <summary>Clears what the engine keeps per instance, for a copy made by Instantiate.</summary>
+		internal virtual void ResetEngineState() { }
 
 		/// <summary>Called when the component's object is (or becomes) active in the hierarchy.</summary>
 		internal virtual void Activate()
@@ -84,6 +88,7 @@ namespace UnityEngine
 			}
 		}
 		internal override void Deactivate() { SendDisable(); }
+		internal override void ResetEngineState() { enabledMessageSent = false; }
 		void SendDisable()
 		{
 			if (!enabledMessageSent) return;
@@ -94,7 +99,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal List<Coroutine> coroutines = new List<Coroutine>();
 		internal bool started;
 
 		public bool useGUILayout { get; set; }
@@ -141,8 +146,16 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(a => invokeNames[a] == methodName); }
 		public bool IsInvoking(string methodName) { return invokes.Any(a => invokeNames[a] == methodName); }
 		public bool IsInvoking() { return invokes.Count > 0; }
-		readonly List<Action> invokes = new List<Action>();
-		readonly Dictionary<Action, string> invokeNames = new Dictionary<Action, string>();
+		List<Action> invokes = new List<Action>();
+		Dictionary<Action, string> invokeNames = new Dictionary<Action, string>();
+		internal override void ResetEngineState()
+		{
+			base.ResetEngineState();
+			started = false;
+			coroutines = new List<Coroutine>();
+			invokes = new List<Action>();
+			invokeNames = new Dictionary<Action, string>();
+		}
 
 		public static void print(object message) { Debug.Log(message); }
 

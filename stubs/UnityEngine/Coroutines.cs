@@ -56,6 +56,7 @@ namespace UnityEngine
 		internal float resumeAt;
 		internal Func<bool> resumeWhen;
 		internal bool done;
+		int waitFrame;
 		internal readonly string MethodName;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -80,6 +81,7 @@ namespace UnityEngine
 			if (done) return;
 			if (moment != null)
 			{
+				if (moment.Value != Wait.EndOfFrame && waitFrame == Time.frameCount && waitKind != Wait.FixedUpdate) return;
 				if (moment.Value == Wait.NextFrame)
 				{
 					if (waitKind == Wait.Seconds && Time.time < resumeAt) return;
@@ -106,6 +108,7 @@ namespace UnityEngine
 		bool SetWait(object yielded)
 		{
 			resumeWhen = null;
+			waitFrame = Time.frameCount;
 			if (yielded is WaitForSeconds) { waitKind = Wait.Seconds; resumeAt = Time.time + ((WaitForSeconds)yielded).seconds; }
 			else if (yielded is WaitForFixedUpdate) waitKind = Wait.FixedUpdate;
 			else if (yielded is WaitForEndOfFrame) waitKind = Wait.EndOfFrame;

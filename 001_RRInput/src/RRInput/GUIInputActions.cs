@@ -125,20 +125,20 @@ namespace RRInput
         {
             InputBinding[] bindings =
             {
-                new InputBinding(AffirmativeKey, StandardJoystick.Button0),
-                new InputBinding(NegativeKey, StandardJoystick.Button1),
-                new InputBinding(SecondaryAffirmativeKey, StandardJoystick.Button2),
-                new InputBinding(SecondaryNegativeKey, StandardJoystick.Button3),
-                new InputBinding(UpKey, StandardJoystick.Axis9Negative),
-                new InputBinding(UpKey, StandardJoystick.HatAxis1Negative),
-                new InputBinding(DownKey, StandardJoystick.Axis9Negative, true),
-                new InputBinding(DownKey, StandardJoystick.HatAxis1Positive),
-                new InputBinding(LeftKey, StandardJoystick.Axis8Negative, true),
-                new InputBinding(LeftKey, StandardJoystick.HatAxis0Negative),
-                new InputBinding(RightKey, StandardJoystick.Axis8Negative),
-                new InputBinding(RightKey, StandardJoystick.HatAxis0Positive),
-                new InputBinding(LeftTabKey, StandardJoystick.Button5),
-                new InputBinding(RightTabKey, StandardJoystick.Button7),
+                new InputBinding(AffirmativeKey, StandardJoystick.A),
+                new InputBinding(NegativeKey, StandardJoystick.B),
+                new InputBinding(SecondaryAffirmativeKey, StandardJoystick.X),
+                new InputBinding(SecondaryNegativeKey, StandardJoystick.Y),
+                new InputBinding(UpKey, StandardJoystick.LeftAnalogY),
+                new InputBinding(UpKey, StandardJoystick.DPadUp),
+                new InputBinding(DownKey, StandardJoystick.LeftAnalogY, true),
+                new InputBinding(DownKey, StandardJoystick.DPadDown),
+                new InputBinding(LeftKey, StandardJoystick.LeftAnalogX, true),
+                new InputBinding(LeftKey, StandardJoystick.DPadLeft),
+                new InputBinding(RightKey, StandardJoystick.LeftAnalogX),
+                new InputBinding(RightKey, StandardJoystick.DPadRight),
+                new InputBinding(LeftTabKey, StandardJoystick.RightShoulder),
+                new InputBinding(RightTabKey, StandardJoystick.Start),
             };
 
             InputUtility.ConvertStandardKeysToPlatformKeys(bindings, isPS4);

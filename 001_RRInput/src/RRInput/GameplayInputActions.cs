@@ -157,8 +157,8 @@ namespace RRInput
         {
             InputBinding[] bindings = new InputBinding[]
             {
-                new InputBinding(CameraKey,               StandardJoystick.RightStickVertical, StandardJoystick.RightStickHorizontal),
-                new InputBinding(SteeringKey,             StandardJoystick.LeftStickHorizontal),
+                new InputBinding(CameraKey,               StandardJoystick.RightAnalogY, StandardJoystick.RightAnalogX),
+                new InputBinding(SteeringKey,             StandardJoystick.LeftAnalogX),
                 new InputBinding(GasKey,                  StandardJoystick.RightTrigger),
                 new InputBinding(ReverseKey,              StandardJoystick.LeftTrigger),
                 new InputBinding(BrakeKey,                StandardJoystick.LeftTrigger),
@@ -169,8 +169,8 @@ namespace RRInput
                 new InputBinding(KickKey,                 StandardJoystick.Y),
                 new InputBinding(DeflectKey,              StandardJoystick.Back),
                 new InputBinding(GrabKey,                 StandardJoystick.X),
-                new InputBinding(RecenterCameraKey,       StandardJoystick.RightStickClick),
-                new InputBinding(JumpJetsKey,             StandardJoystick.RightBumper),
+                new InputBinding(RecenterCameraKey,       StandardJoystick.RightAnalogClick),
+                new InputBinding(JumpJetsKey,             StandardJoystick.RightShoulder),
                 new InputBinding(PauseKey,                StandardJoystick.Start),
                 new InputBinding(SelectWeaponLeftKey,     StandardJoystick.DPadLeft),
                 new InputBinding(SelectWeaponUpKey,       StandardJoystick.DPadUp),
@@ -179,7 +179,7 @@ namespace RRInput
 
                 new InputBinding(KickPlayerVoteYesKey, StandardJoystick.DPadUp),
                 new InputBinding(KickPlayerVoteNoKey,  StandardJoystick.DPadDown),
-                new InputBinding(OpenScoreMenuKey,     StandardJoystick.Select),
+                new InputBinding(OpenScoreMenuKey,     StandardJoystick.Back),
             };
 
             InputUtility.ConvertStandardKeysToPlatformKeys(bindings, isPS4);
