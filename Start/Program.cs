@@ -1,0 +1,56 @@
+using System;
+using UnityEngine;
+
+namespace Start
+{
+	/// <summary>
+	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, then runs the player
+	/// loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow or
+	/// Escape) or "wait N" frames; at the end of input it runs a few more frames and quits.
+	/// </summary>
+	public static class Program
+	{
+		const int FramesAtEnd = 120;
+
+		public static int Main(string[] args)
+		{
+			Player.RunInitializeOnLoadMethods(typeof(BradaNo.Tools.PDLogger).Assembly);
+			string line;
+			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
+			{
+				RunInputLine(line.Trim());
+				Console.WriteLine(Status());
+			}
+			Player.RunFrames(FramesAtEnd);
+			return 0;
+		}
+
+		/// <summary>Runs the frames that one line of input asks for.</summary>
+		public static void RunInputLine(string line)
+		{
+			if (line.Length == 0) return;
+			int frames;
+			if (line.StartsWith("wait ", StringComparison.OrdinalIgnoreCase) && int.TryParse(line.Substring(5).Trim(), out frames))
+			{
+				Player.RunFrames(frames);
+				return;
+			}
+			KeyCode key;
+			if (!Enum.TryParse(line, true, out key))
+			{
+				Console.Error.WriteLine("Unknown key: " + line);
+				return;
+			}
+			Input.SetKey(key, true);
+			Player.RunFrames(1);
+			Input.SetKey(key, false);
+			Player.RunFrames(1);
+		}
+
+		/// <summary>What the game shows now, in one line.</summary>
+		public static string Status()
+		{
+			return "frame " + Time.frameCount;
+		}
+	}
+}
