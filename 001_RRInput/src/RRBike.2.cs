@@ -209,7 +209,6 @@ public partial class RRBike : MonoBehaviour
     [HideInInspector]
     public Collider bikeOnWorldCollider;
 
-    private List<Transform> bikeTransformsWeAreCurrentlyCollidingWith = new List<Transform>();
 
     private Rigidbody cachedRigidbody;
 

@@ -145,7 +145,7 @@ public partial class RRBike : MonoBehaviour
 
 
     
-    public IEnumerator ApplyBikeFallDownWhenActorShotForce()
+    private IEnumerator MaintainVelocityAfterGrab()
     {
         float timer = 0;
 
@@ -292,7 +292,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-    private IEnumerator KeepPlayerBikeVelocityWithYDropNullifiedWhilePushingMotorcycle()
+    private IEnumerator MaintainRelativePositionWhileGrabbed()
     {
         while (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER)
         {
