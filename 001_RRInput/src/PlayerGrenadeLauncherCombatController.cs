@@ -87,7 +87,7 @@ public class PlayerGrenadeLauncherCombatController : PlayerProjectileWeaponComba
 														+ grenadeTransform.up	* grenadePhysProjectileInitForce.y
 														+ grenadeTransform.forward 	* grenadePhysProjectileInitForce.z;
 		//ONLY add bike's velocity to the front-back direction (forward dir.) as well as left-right (right dir.) if we are not in the air. First, we find the vertical component of the bike's velocity.
-		if(associatedPlayer.actor.Bike.FrontWheelState == WheelState.Grounded && associatedPlayer.actor.Bike.RearWheelState == WheelState.Grounded)
+		if(associatedPlayer.actor.Bike.FrontWheelState != RRBike.WheelStates.IN_AIR && associatedPlayer.actor.Bike.RearWheelState != RRBike.WheelStates.IN_AIR)
 		{
 			Vector3 verticalComponentOfBikeVelocity = grenadeTransform.up * Vector3.Dot(bikeRigidbody.velocity, grenadeTransform.up);
 			mostRecentProjectileFired.GetComponent<Rigidbody>().velocity = bikeRigidbody.velocity - verticalComponentOfBikeVelocity;

@@ -590,7 +590,7 @@ public partial class RRBike : MonoBehaviour
 			// && binds tighter than ||, so this reads: front wheel not off-road, or rear wheel
 			// neither off-road nor disabled. Front wheel contact alone is enough, even with the
 			// rear wheel disabled.
-			if(frontWheelState != RRBike.WheelStates.OFF_ROAD || rearWheelState != WheelStates.OFF_ROAD && rearWheelState != RRBike.WheelStates.DISABLED)
+			if(frontWheelState != RRBike.WheelStates.IN_AIR || rearWheelState != WheelStates.IN_AIR && rearWheelState != RRBike.WheelStates.DISABLED)
 			{
 				// If the particle system isn't emitting, put it into emitting state
 				if(isInViewOfCamera)
@@ -649,7 +649,7 @@ public partial class RRBike : MonoBehaviour
 	{
 		// Skid marks and skid smoke need the rider on the bike, the rear wheel on the road and not
 		// disabled, and a forward gear.
-		if (!IsKnockedOffBike && rearWheelState != RRBike.WheelStates.OFF_ROAD && rearWheelState != RRBike.WheelStates.DISABLED && !isInReverseGear)
+		if (!IsKnockedOffBike && rearWheelState != RRBike.WheelStates.IN_AIR && rearWheelState != RRBike.WheelStates.DISABLED && !isInReverseGear)
 		{
 			// Dark skid marks start once sideways local speed reaches
 			// HorizontalSpeedForSkidmarksAndSmoke in either direction. A random skid sound plays

@@ -23,7 +23,7 @@ public partial class RRBike : MonoBehaviour
 	/// </summary>
 	private bool ApplyReverseGearForce_playerOnly()
 	{
-		if (this.rearWheelState == RRBike.BikePartState.WHEEL_NOT_TOUCHING_GROUND && this.frontWheelState == RRBike.BikePartState.WHEEL_NOT_TOUCHING_GROUND)
+		if (this.rearWheelState == RRBike.WheelStates.IN_AIR && this.frontWheelState == RRBike.WheelStates.IN_AIR)
 		{
 			return false;
 		}
