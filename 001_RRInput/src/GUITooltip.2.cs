@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The part of GUITooltip that its other piece uses: what a tooltip shows and where.
-public partial class GUITooltip : MonoBehaviour, IResetable
+public partial class GUITooltip : MonoBehaviour
 {
 	private struct TooltipState
 	{
