@@ -67,7 +67,7 @@ public class AIPipeBombCombatController : AICombatControllerBase
     public void AttemptToDropPipe(RRBike target)
     {
         // we can't fuse the pipe if the Actor is knocked off their bike or dead
-        if (associatedActor.currentCapabilityState != RRActor.ActorCapabilityState.ALIVE)
+        if (associatedActor.currentCapabilityState != RRActor.CapabilityState.NORMAL)
         {
             return;
         }

@@ -185,7 +185,7 @@ public class AIProjectileWeaponCombatController : AICombatControllerBase
         {
             return;
         }
-        if (associatedActor.currentCapabilityState != RRActorCapabilityState.CanFunction)
+        if (associatedActor.currentCapabilityState != RRActor.CapabilityState.NORMAL)
         {
             //disable aiming and ready to fire status when we can't function, so when we start functioning up again, we need to get back into a ready to fire status, which gives the player more of a chance to hit us, when we're disabled.
             ResetFocusOnTargetTime();

@@ -152,7 +152,7 @@ public class AttractPoliceMission : TimedMission{
 	}
 
 	IEnumerator UpdatePoliceLevel(){
-        while (currentMissionStatus == GameMissionStatus.Running) {
+        while (currentMissionStatus == RRMission.Status.InProgress) {
             if (RecalculateMayhemEarnedSoFar()) {
                 int previousPoliceLevel = CurrentPoliceLevel;
                 RecomputeCurrentPoliceLevel();
@@ -253,7 +253,7 @@ public class AttractPoliceMission : TimedMission{
             if (summoners[i] != null) {
                 summoners[i].RRActuateSummoner();  
                 yield return new WaitForSeconds( 1.5f );
-                if( currentMissionStatus != GameMissionStatus.Running ){
+                if( currentMissionStatus != RRMission.Status.InProgress ){
                     yield break;
                 }
             }
@@ -267,7 +267,7 @@ public class AttractPoliceMission : TimedMission{
     {
         if( CurrentPoliceLevel >= PoliceLevelToWin){
             yield return new WaitForSeconds(2f);  // so you get to finish the music clip and have a moment of appreciation ;)
-            if (currentMissionStatus == GameMissionStatus.Running) { // ensures one outcome
+            if (currentMissionStatus == RRMission.Status.InProgress) { // ensures one outcome
                 MissionCompletedText = "Mission Win";
                 MissionOver_Win();
             }
@@ -281,7 +281,7 @@ public class AttractPoliceMission : TimedMission{
     {
         base.OutOfTime();
 
-        if (currentMissionStatus == GameMissionStatus.Running) // ensures one outcome
+        if (currentMissionStatus == RRMission.Status.InProgress) // ensures one outcome
         {
             MissionCompletedText = FailedText.Value;
             MissionOver_Fail();

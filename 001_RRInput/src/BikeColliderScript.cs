@@ -92,7 +92,7 @@ public class BikeColliderScript : CosmeticRigidbodyColliderScript
         { return false;}
         
         if ( (collision.contacts.Length < 1 ) //No contacts to work with
-           || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl != MultiplayerActorControl.MyPlayer) //In multiplayer, but not assigned to us
+           || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl != RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER) //In multiplayer, but not assigned to us
             )
         {  return false; }
         

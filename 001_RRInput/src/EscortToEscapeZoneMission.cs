@@ -172,7 +172,7 @@ public class EscortToEscapeZoneMission : RRMission
 
 	IEnumerator CheckForFriendlyDeaths()
 	{
-		while (currentMissionStatus == RRMission.Status.Playing)
+		while (currentMissionStatus == RRMission.Status.InProgress)
 		{
 			TakeFriendliesDeathCount();;
 			//if # of alive friendlies is less than our min number, fail the mission

@@ -110,7 +110,7 @@ public class EscortWithTimerMission : TimedMission
 
     IEnumerator CheckForFriendlyDeaths()
     {
-        while (currentMissionStatus == MissionStatus.IN_PROGRESS)
+        while (currentMissionStatus == RRMission.Status.InProgress)
         {
             TakeFriendliesDeathCount();
             // Example: with three friendlies and a minimum of 2, one death leaves 2 survivors,
@@ -136,7 +136,7 @@ public class EscortWithTimerMission : TimedMission
         // base.OutOfTime also stops the death-check coroutine, so no fail can follow; the status
         // check keeps a mission that has already ended from being won.
         base.OutOfTime();
-        if (currentMissionStatus == MissionStatus.IN_PROGRESS)
+        if (currentMissionStatus == RRMission.Status.InProgress)
         {
             RestoreDefaultOverheadIndicators(friendliesToProtect);
             MissionOver_Win();

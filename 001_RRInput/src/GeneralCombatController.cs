@@ -382,7 +382,7 @@ public class GeneralCombatController : MonoBehaviour {
                     if (actorhealthTrack != null)
                     {
                         // Now make sure it is grabbing not working if its a vehicle or already grabbed 
-                        if (actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.CAN_BE_HIT ||
+                        if (actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL ||
                             actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER
                             )
                         {
@@ -541,7 +541,7 @@ public class GeneralCombatController : MonoBehaviour {
                             if (actorhealthTrack != null)
                             {
                                 // Now make sure it is grabbing not working if its a vehicle or already grabbed 
-                                if (actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.CAN_BE_HIT ||
+                                if (actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL ||
                                     actorhealthTrack.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER
                                     )
                                 {
@@ -869,7 +869,7 @@ public class GeneralCombatController : MonoBehaviour {
                 if (actorHpWeHit.AssociatedActor.IsPlayer)
                     return false;
 
-                if (actorHpWeHit.AssociatedActor.currentCapabilityState != RRActor.CapabilityState.CAN_BE_HIT)
+                if (actorHpWeHit.AssociatedActor.currentCapabilityState != RRActor.CapabilityState.NORMAL)
                     return false;
 
                 bool isMeleeWeaponSelected = actorHpWeHit.AssociatedActor.AIBikeController.IsMeleeWeaponSelected &&

@@ -137,7 +137,7 @@ public class JumpJetsScript : MonoBehaviour
             FuelPercentageRemaining = 1;
             if (OnlineMultiplayerController.onlineModeOn)
             {
-                if (associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.PLAYER)
+                if (associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
                 {
                     associatedActor.AssociatedPlayer.rrHUD.ToggleJumpJetDisplay(true);
                 }
@@ -360,7 +360,7 @@ public class JumpJetsScript : MonoBehaviour
     public void ResetJumpJetFuel (float newFuelAmount)
     {
         FuelPercentageRemaining = 0;
-        if (associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.PLAYER)
+        if (associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
         {
             FuelPercentageRemaining = newFuelAmount;
             associatedActor.AssociatedPlayer.rrHUD.UpdateJumpJetFuelDisplay(FuelPercentageRemaining);

@@ -77,7 +77,7 @@ public class KickPlayersMenu : GUIMenu
 			complete: delegate(ConfirmationDialog.Response response)
 			{
 			
-				if(response == ConfirmationDialog.Response.Yes)
+				if(response == ConfirmationDialog.Response.Affirmative)
                 {
                     GUIManager.ConfirmationDialog.Show(playerIndex: 4,
                         message: "Your team will now vote to kick this player.",

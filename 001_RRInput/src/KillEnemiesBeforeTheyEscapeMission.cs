@@ -265,7 +265,7 @@ public class KillEnemiesBeforeTheyEscapeMission : RRMission
 	//Bottleneck for any object entering end zones
 	public override void EndZoneReached( RRParticipant participantThatReachedEndzone )
 	{
-		if ( currentMissionStatus != RRMission.Status.Playing ) { return; }
+		if ( currentMissionStatus != RRMission.Status.InProgress ) { return; }
 
 		if ( participantThatReachedEndzone.IsPlayer )
 		{
@@ -318,7 +318,7 @@ public class KillEnemiesBeforeTheyEscapeMission : RRMission
 	void TakeDownTargetDiedEvent()
 	{
 		targetsKilledSoFar++;
-		if ( currentMissionStatus == RRMission.Status.Playing )
+		if ( currentMissionStatus == RRMission.Status.InProgress )
 		{
 			UpdatePlayerHUDsForTargetsKilled(Mathf.Max(0, initialKillsToWin-targetsKilledSoFar), true );
 			if ( targetsKilledSoFar >= initialKillsToWin )
@@ -385,7 +385,7 @@ public class KillEnemiesBeforeTheyEscapeMission : RRMission
 	{
 		yield return new WaitForSeconds( 15.0f );
 
-		if ( currentMissionStatus == RRMission.Status.Playing )
+		if ( currentMissionStatus == RRMission.Status.InProgress )
 		{
 			RestoreDefaultOverheadIndicators( RRParticipantsToKill );
 			MissionCompletedText = WinText.Value;

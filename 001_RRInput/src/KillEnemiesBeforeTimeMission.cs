@@ -166,7 +166,7 @@ public class KillEnemiesBeforeTimeMission : TimedMission
 	#region Main Loop
 	IEnumerator CheckForEnemyDeaths()
 	{
-		while ( currentMissionStatus == RRMission.Status.Playing )
+		while ( currentMissionStatus == RRMission.Status.InProgress )
 		{
 			int numTargetsKilled = TakeTargetEnemiesKilledCount();
 			//If we've killed enough of the requried people, win the mission
@@ -215,7 +215,7 @@ public class KillEnemiesBeforeTimeMission : TimedMission
 		base.OutOfTime();
 
 		//fail the mission if it hasn't already ended
-		if ( currentMissionStatus == RRMission.Status.Playing )
+		if ( currentMissionStatus == RRMission.Status.InProgress )
 		{
 			RestoreDefaultOverheadIndicators(RRParticipantsToKill);
 			MissionOver_Fail();

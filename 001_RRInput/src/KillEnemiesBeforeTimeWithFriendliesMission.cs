@@ -80,7 +80,7 @@ public class KillEnemiesBeforeTimeWithFriendliesMission : KillEnemiesBeforeTimeM
 
     IEnumerator CheckForFriendliesKilledByPlayers()
     {
-        while (currentMissionStatus == MissionStatus.IN_PROGRESS)
+        while (currentMissionStatus == RRMission.Status.InProgress)
         {
             TakeFriendlyKilledByPlayerCount();
             // With the default limit of 1, the first friendly a player kills fails the mission.

@@ -232,7 +232,7 @@ public class MeleeCombatScript : MonoBehaviour
             }
         }
 
-        if (!AssociatedActor.Bike.IsKnockedOffBike && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.FULLY_CAPABLE)
+        if (!AssociatedActor.Bike.IsKnockedOffBike && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL)
         {
             //switching sides in middle of attack is allowed, as long as there is a noticeable gap between the attacks
             if (!currentlyPerformingMeleeWeaponAttack || (newAttackSide != currentAttackSide && newAttackSide != AttackSide.NONE && Time.time - lastMeleeWeaponAttackTime > maximumTimeBetweenAttacks))
@@ -483,7 +483,7 @@ public class MeleeCombatScript : MonoBehaviour
 
     void AttemptToExecuteKick(AttackSide newAttackSide)
     {
-        if (!AssociatedActor.Bike.IsKnockedOffBike && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.FULLY_CAPABLE)
+        if (!AssociatedActor.Bike.IsKnockedOffBike && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL)
         {
             if (!currentlyKicking || (newAttackSide != currentAttackSide && newAttackSide != AttackSide.NONE))
             {
@@ -652,7 +652,7 @@ public class MeleeCombatScript : MonoBehaviour
     {
         if (AssociatedActor.ActorController.Deflect.Pressed)
         {
-            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.FULLY_CAPABLE || (AssociatedActor.IsPlayer && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT))
+            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL || (AssociatedActor.IsPlayer && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT))
             {
                 bool okayToDeflect = false;
                 if (hasMeleeWeapon)
@@ -893,7 +893,7 @@ public class MeleeCombatScript : MonoBehaviour
     {
         if (AssociatedActor.IsPlayerControlled && AssociatedActor.ActorController.Grab.Pressed && CurrentWeaponAllowsGrabMoves())
         {
-            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.FULLY_CAPABLE && Time.time > momentOfMostRecentGrabAttempt + GrabMoveDuration)
+            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL && Time.time > momentOfMostRecentGrabAttempt + GrabMoveDuration)
             {
                 momentOfMostRecentGrabAttempt = Time.time;
 

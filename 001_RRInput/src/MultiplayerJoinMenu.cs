@@ -556,7 +556,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, this.quitConfirmationText.Value, null, null, null, delegate(ConfirmationDialog.Response response)
 			{
-				if (response == ConfirmationDialog.Response.Confirm)
+				if (response == ConfirmationDialog.Response.Affirmative)
 				{
 					this.HideGUIPopup(false);
 					OnlineMultiplayerController.playerWasDisconnectedIntentionally = true;

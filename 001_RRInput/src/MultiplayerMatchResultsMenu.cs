@@ -582,7 +582,7 @@ public class MultiplayerMatchResultsMenu : GUIMenu
 		GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, I2.Loc.ScriptLocalization.GUI.QuitPlaythroughConfirmation, null, null, null, (ConfirmationDialog.Response response) =>
 		{
 
-			if (response == ConfirmationDialog.Response.Kat_Option_1)
+			if (response == ConfirmationDialog.Response.Affirmative)
 			{
 				HideGUIPopup(false);
 

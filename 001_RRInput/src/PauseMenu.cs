@@ -534,7 +534,7 @@ public class PauseMenu : GUIMenu {
 			null, 
 			response => 
 			{
-				if (response == ConfirmationDialog.Response.Yes)
+				if (response == ConfirmationDialog.Response.Affirmative)
 				{
 					GUIManager.ConfirmationDialog.Show(playerIndex, switchTeamsNotificationText.Value, null, null, ()=>
 					{
@@ -570,7 +570,7 @@ public class PauseMenu : GUIMenu {
 				null, 
 				response => 
 				{
-					if (response == ConfirmationDialog.Response.Yes)
+					if (response == ConfirmationDialog.Response.Affirmative)
 					{
 						RROverseer.Instance.SetPauseState(false, null, 0.25f);
 						HideGUIPopup(false);
@@ -590,7 +590,7 @@ public class PauseMenu : GUIMenu {
 				null,
 				null,
 				response => {
-					if(response == ConfirmationDialog.Response.Yes)
+					if(response == ConfirmationDialog.Response.Affirmative)
 					{
 						StoryMissionDialogueManager.ActiveStoryDialogueManager.StopAllDialogue();
 						this.HideGUIPopup(false);

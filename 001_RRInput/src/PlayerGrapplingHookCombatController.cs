@@ -746,7 +746,7 @@ public class PlayerGrapplingHookCombatController : PlayerRayTraceProjectileWeapo
         if (riderAnimScript != null)
         {
             if (!OnlineMultiplayerController.onlineModeOn || associatedPlayer.actor.multiplayerActorControl ==
-                RRActor.MultiplayerActorControl.CONTROLLED_THROUGH_KEYBOARD_AND_MOUSE)
+                RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
             {
                 //In a multiplayer game, we don't want to release the player's gui crosshair until the release has been confirmed on the server.
                 SetCurrentGUICrosshair(GUICrosshairStandard);

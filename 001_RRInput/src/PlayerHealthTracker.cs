@@ -130,7 +130,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
                         if (rriderDoingDamage != null)
                         {
-                            if (rriderDoingDamage.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY && !rriderDoingDamage.IsOnlineAI)
+                            if (rriderDoingDamage.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !rriderDoingDamage.IsOnlineAI)
                             {
                                 NetworkIdentity actorThatGotHitIdentity = AssociatedActor.gameObject.GetComponent<NetworkIdentity>();
                                 NetworkInstanceId actorThatGotHitIDNetID = actorThatGotHitIdentity.netId;
@@ -346,7 +346,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
         if (OnlineMultiplayerController.onlineModeOn && !AssociatedActor.IsOnlineAI)
         {
-            if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+            if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
             {
                 float hpToSet = Mathf.Clamp(CurrentHealth + hpToSubtract, 0, Player.stats.currentMaxHealth);
 
@@ -445,7 +445,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
         UpdateHPOnHUD();
 
-        if (!OnlineMultiplayerController.onlineModeOn || (OnlineMultiplayerController.onlineModeOn && Player != null && Player.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY))
+        if (!OnlineMultiplayerController.onlineModeOn || (OnlineMultiplayerController.onlineModeOn && Player != null && Player.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER))
         {
             if (Player.rrCamera.BleedBehavior != null)
             {
@@ -644,7 +644,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
         CheckForDeath();
         StartCoroutine(AssociatedActor.Bike.FallOffBikeFromBeatDown());
-        if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+        if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
         {
             UpdateHPOnHUD();
 
@@ -685,7 +685,7 @@ public class PlayerHealthTracker : ActorHealthTracker
         {
             if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.START_OF_RACE)
             {
-                if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY && textOnScreen.gameObject != null)
+                if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && textOnScreen.gameObject != null)
                 {
                     Destroy(textOnScreen.gameObject);
                 }
@@ -754,7 +754,7 @@ public class PlayerHealthTracker : ActorHealthTracker
         StopCoroutine(ReviveClientAfterFakeOnlineDeathAfterEnoughTime());
         ObscuredFloat onlineStartingHealth = Player.stats.onlineStartingHealth * AssociatedActor.RiderAttributes.onlineClassBonuses.health;
         AddToCurrentHealth(onlineStartingHealth);
-        if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+        if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
         {
             AssociatedActor.Bike.AttemptRespawnAfterKnockedOffBike(raceRestarted);
         }

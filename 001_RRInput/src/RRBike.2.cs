@@ -326,7 +326,7 @@ public partial class RRBike : MonoBehaviour
 					if (OnlineMultiplayerController.Instance.multiplayerBikeTransforms.Count > 1)
 					{
 						// if multiplayerActorControl == CONTROLLED_ON_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer)
-						if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer))
+						if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer))
 						{
 							MagnetingPlayerAttraction();
 						}
@@ -343,7 +343,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			if (OnlineMultiplayerController.onlineModeOn)
 			{
-				if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_THIS_COMPUTER)
+				if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 				{
 					CheckInFrontForImpendingCrash();
 				}

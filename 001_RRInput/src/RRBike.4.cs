@@ -791,7 +791,7 @@ public partial class RRBike : MonoBehaviour
         if (AssociatedActor.IsPlayer)
         {
             yield return new WaitForSeconds(ThanosTransitionTime + ThanosTransitionWaitTime * 0.25f); //wait some more seconds, lying on the floor
-            AssociatedActor.changeCapabilityState(RRActor.CapabilityState.UNABLE_TO_STEER, ThanosTransitionWaitTime * 0.75f); //Prevent Thanos from pushing the player around
+            AssociatedActor.changeCapabilityState(RRActor.CapabilityState.STUNNED_CANT_ATTACK_NOR_DEFLECT_NOR_DRIVE, ThanosTransitionWaitTime * 0.75f); //Prevent Thanos from pushing the player around
             AssociatedActor.AssociatedPlayer.rrCamera.FadeOutFadeInSoTransform(ThanosTransitionWaitTime * 0.75f, () => AssociatedActor.HealthTracker.gos_I_WasKilledByArmored(null));
 
             if (AssociatedActor.IsPlayer)

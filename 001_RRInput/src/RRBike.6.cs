@@ -274,7 +274,7 @@ public partial class RRBike : MonoBehaviour
 					ApplyVerticalLinearDragForceToBikeInAir();
 				}
 			}
-			else if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY && !SuspendVerticalDragForceBecauseOfJumpJets && !Manager<RRSceneManager>.Instance.NoExtraVerticalDragOnBikes)
+			else if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !SuspendVerticalDragForceBecauseOfJumpJets && !Manager<RRSceneManager>.Instance.NoExtraVerticalDragOnBikes)
 			{
 				ApplyVerticalLinearDragForceToBikeInAir();
 			}
@@ -329,7 +329,7 @@ public partial class RRBike : MonoBehaviour
 
 		if (!highBrakeTorqueBecauseMovingSlowly)
 		{
-			if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.READY_FOR_ANYTHING) || AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT)
+			if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL) || AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT)
 			{
 				// If we are on ground, then adjust reverse gear if necessary
 				if (frontWheelState != WheelStates.IN_AIR || rearWheelState != WheelStates.IN_AIR)
@@ -365,7 +365,7 @@ public partial class RRBike : MonoBehaviour
 
 			if (!IsBeingKicked)
 			{// if someone is kicking the bike, don't steer... makes a lot more sense!
-				if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.READY_FOR_ANYTHING) || AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT)
+				if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL) || AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT)
 				{
 					if (!isInReverseGear)
 					{
@@ -519,7 +519,7 @@ public partial class RRBike : MonoBehaviour
 				// The rider stands after TimeOffGroundUntilRiderStandup seconds in the air, but
 				// only when READY_FOR_ANYTHING. Otherwise the rider is forced back into the seat
 				// on every airborne step.
-				if (Time.time > momentWhenBikeLastLeftGround + TimeOffGroundUntilRiderStandup && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.READY_FOR_ANYTHING)
+				if (Time.time > momentWhenBikeLastLeftGround + TimeOffGroundUntilRiderStandup && AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL)
 				{
 					AssociatedActor.RiderAnim.ToggleStandOnBike(true);
 				}
@@ -578,7 +578,7 @@ public partial class RRBike : MonoBehaviour
 			{
 				// Shake applies only to a local human rider: an offline player, or online a
 				// locally controlled actor that is not an online AI.
-				if ((AssociatedActor.IsPlayer && !OnlineMultiplayerController.onlineModeOn) || (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY && !AssociatedActor.IsOnlineAI))
+				if ((AssociatedActor.IsPlayer && !OnlineMultiplayerController.onlineModeOn) || (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !AssociatedActor.IsOnlineAI))
 				{
 					CameraShakeScriptNoCoroutines camerasCameraShake = AssociatedActor.AssociatedPlayer.rrCamera.CameraShake;
 
@@ -1092,7 +1092,7 @@ public partial class RRBike : MonoBehaviour
 			{
 				float rubberBandingFactor = 1f;
 
-				if (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+				if (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 				{
 					rubberBandingFactor = CalculateRubberbanding_online(true);
 				}
@@ -1155,7 +1155,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			float rubberBandingFactor = 1f;
 
-			if (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+			if (OnlineMultiplayerController.onlineModeOn && AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 			{
 				rubberBandingFactor = CalculateRubberbanding_online(false);
 			}

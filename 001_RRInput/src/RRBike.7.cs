@@ -480,7 +480,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			// Only the local player's camera shakes; remote-controlled players get neither the
 			// shake nor the stun given to AI.
-			if (this.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_LOCAL_PLAYER)
+			if (this.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 			{
 				this.AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(5, 1.5f * Vector3.one, 0.1f, 76.3f, this.TimeOffGroundUntilRiderStandup);
 				return;

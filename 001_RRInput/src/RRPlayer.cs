@@ -748,7 +748,7 @@ public class RRPlayer
             numberOfPlayers = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.Count;
 
             //If the actor is being controlled over the network, don't actuate the camera
-            if (this.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY)
+            if (this.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
             {
                 rrCamera = (RRCamera)GameObject.Instantiate(rrCameraPrefab);
                 rrCamera.RRInitializeCamera(this, playerIndex, numberOfPlayers);
@@ -760,7 +760,7 @@ public class RRPlayer
         actor.UnchangingElements.myWeaponSelectScript.SelectWeaponToStartMissionWith();
 
         // Link HUD to camera.
-        if (!OnlineMultiplayerController.onlineModeOn || (this.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_LOCALLY))
+        if (!OnlineMultiplayerController.onlineModeOn || (this.actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER))
         {
             hudCamera.targetDisplay = rrCamera.Camera.targetDisplay;
             hudCamera.rect = rrCamera.Camera.rect;

@@ -523,7 +523,7 @@ public class RaceMission : RRMission {
     {
         int lastStartingNodeIndex = endPoint.targetRoad.nodes.Length - 50;
 
-        while (currentMissionStatus == TypeOfMission.NOT_SET)// Continue until the race is over.
+        while (currentMissionStatus == RRMission.Status.InProgress)// Continue until the race is over.
         {
             participantStates.Sort();
             for (int i = 0; i < participantStates.Count; i++)

@@ -70,7 +70,7 @@ public class RebindingMenu : GUIMenu
 				case GUINavBar.NavType.Select_Instruction:
 					var playerStates = GUIInputManager.CurrentSelectionLayer.playerStates;
 					var source = playerStates[defaultPlayerIndex].input.source;
-					bool shouldBeVisible = source == (InputSource)Joystick.KeyboardAndMouse;
+					bool shouldBeVisible = source == (InputSource)InputSource.KeyboardAndMouse;
 					navButtonData[i].shouldBeVisible = shouldBeVisible;
 					break;
 				default:
@@ -111,12 +111,12 @@ public class RebindingMenu : GUIMenu
 			Dictionary<string, BindingData> gamepadBindingSet;
 			if (displayedBindingSet == guiBindingSet)
 			{
-				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
+				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.KeyboardAndMouse) ? (InputSource)InputSource.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
 				gamepadBindingSet = joystickGUIBindingSet;
 			}
 			else
 			{
-				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
+				providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.KeyboardAndMouse) ? (InputSource)InputSource.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
 				gamepadBindingSet = joystickGameplayBindingSet;
 			}
 
@@ -191,12 +191,12 @@ public class RebindingMenu : GUIMenu
 		Dictionary<string, BindingData> gamepadBindingSet;
 		if (displayedBindingSet == guiBindingSet)
 		{
-			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
+			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.KeyboardAndMouse) ? (InputSource)InputSource.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GUIInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GUIInputActions());
 			gamepadBindingSet = joystickGUIBindingSet;
 		}
 		else
 		{
-			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)Joystick.KeyboardAndMouse) ? (InputSource)Joystick.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
+			providerGamepad = InputUtility.GetProvider((GUIInputManager.CurrentInput.source == (InputSource)InputSource.KeyboardAndMouse) ? (InputSource)InputSource.XInput_Player1 : GUIInputManager.CurrentInput.source, RRInput.GameplayInputActions.DefaultJoystickBindings(InputUtility.IsThisASonyGamepad(GUIInputManager.CurrentInput.source)), new RRInput.GameplayInputActions());
 			gamepadBindingSet = joystickGameplayBindingSet;
 		}
 
@@ -458,7 +458,7 @@ public class RebindingMenu : GUIMenu
 		GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, I2.Loc.ScriptLocalization.GUI.RebindingResetDefaultsPrompt, I2.Loc.ScriptLocalization.Input_GUI.RestoreDefaults, null, null,
 			(response) =>
 			{
-				if (response == ConfirmationDialog.Response.FirstButton)
+				if (response == ConfirmationDialog.Response.Affirmative)
 				{
 					ResetDefaults(playerIndex);
 				}

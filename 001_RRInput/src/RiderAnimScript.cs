@@ -52,7 +52,7 @@ public partial class RiderAnimScript : MonoBehaviour {
 			if (useGunAimingAnimationSys && AssociatedActor.IsPlayer && AssociatedActor.HealthTracker.isAlive) {
 				if ( OnlineMultiplayerController.onlineModeOn ) {
 					//we should only set this bool if it's a local player
-					if (AssociatedActor.multiplayerActorControl == MultiplayerActorControl.MINE) {
+					if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER) {
 						SetGunAimDirectionForPlayerControlledActor();
 					}
 				} else {

@@ -65,7 +65,7 @@ public class SurvivalMission : RRMission
     public override void EndZoneReached(RRParticipant participantThatReachedEndzone)
     {
         // Only call this method once
-        if (currentMissionStatus != TypeOfMission.NOT_SET)
+        if (currentMissionStatus != RRMission.Status.InProgress)
             return;
 
         if (participantThatReachedEndzone.IsPlayer)

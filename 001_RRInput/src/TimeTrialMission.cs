@@ -90,7 +90,7 @@ public class TimeTrialMission : TimedMission
     /// <param name="participantThatReachedEndzone">Participant that reached endzone.</param>
     public override void EndZoneReached(RRParticipant participantThatReachedEndzone)
     {
-        if (!(currentMissionStatus == MissionStatus.InProgress) || !participantThatReachedEndzone.IsPlayer)
+        if (!(currentMissionStatus == RRMission.Status.InProgress) || !participantThatReachedEndzone.IsPlayer)
         {
             return;
         }
@@ -137,7 +137,7 @@ public class TimeTrialMission : TimedMission
     {
         base.OutOfTime();
 
-        if (currentMissionStatus == MissionStatus.InProgress)
+        if (currentMissionStatus == RRMission.Status.InProgress)
         {
             MissionOver_Fail();
         }

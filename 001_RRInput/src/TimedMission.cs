@@ -85,7 +85,7 @@ public abstract class TimedMission : RRMission
         // which keeps the number of HUD calls low.
         int fixedUpdatesPassedSinceLastHUDUpdate = 0;  
 
-        while (currentMissionStatus == MissionStatus.IN_PROGRESS)
+        while (currentMissionStatus == RRMission.Status.InProgress)
         {
             TimeRemaining -= Time.fixedDeltaTime;
             // Clamping to zero keeps the HUD from showing negative time; OutOfTime stops all
@@ -101,7 +101,7 @@ public abstract class TimedMission : RRMission
             // The counter passes 2 on every third tick, so with a 0.02 s fixed step the HUD
             // refreshes every 0.06 s. The status check skips the refresh once the mission has
             // ended during this tick.
-            if ((fixedUpdatesPassedSinceLastHUDUpdate > 2) && (currentMissionStatus == MissionStatus.IN_PROGRESS))
+            if ((fixedUpdatesPassedSinceLastHUDUpdate > 2) && (currentMissionStatus == RRMission.Status.InProgress))
             {
                 // The time remaining is shown on every player's HUD.
                 fixedUpdatesPassedSinceLastHUDUpdate = 0;

@@ -717,7 +717,7 @@ public class VideoOptionsMenu : GUIMenu
         {
             GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, applyChangesText.Value, null, null, null, (response) =>
             {
-                if (response == ConfirmationDialog.Response.Confirm)
+                if (response == ConfirmationDialog.Response.Affirmative)
                     StartCoroutine(ApplyAllOptions());
                 else
                     RevertAllOptions();

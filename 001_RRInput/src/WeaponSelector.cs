@@ -244,7 +244,7 @@ public class WeaponSelector : MonoBehaviour {
                     return;
                 }
             }else if(OnlineMultiplayerController.onlineModeOn) {
-                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER) {
+                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER) {
                     if(weaponListWereSwitchingTo.Count >= MaxWeaponsInAnyOneHUDPosition) { //Cannot add any more weapons to the HUD inventory, because one of the lists has become maxed out.
                         Debug.Log("Weapon could not be added to inventory because appropriate slot on our HUD is full!");
                         return;
@@ -254,7 +254,7 @@ public class WeaponSelector : MonoBehaviour {
             weaponGotten = Manager<RRSpawnPool>.Instance.Spawn(newWeaponPrefabAcquired, true) as WeaponBase;
             weaponListWereSwitchingTo.Add(weaponGotten); //Adding weapon to our HUD inventory
             if(OnlineMultiplayerController.onlineModeOn) {
-                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER && !associatedActor.IsOnlineAI) {
+                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !associatedActor.IsOnlineAI) {
                     if(guiMessage) {
                         associatedActor.AssociatedPlayer.rrHUD.DisplayNewGotWeaponAcquiredMessage(newWeaponPrefabAcquired.HUDIconSelected);
                     }
@@ -307,7 +307,7 @@ public class WeaponSelector : MonoBehaviour {
             weaponGotten.transform.parent = transform;
 
             if(OnlineMultiplayerController.onlineModeOn) {
-                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER && !associatedActor.IsOnlineAI) {
+                if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !associatedActor.IsOnlineAI) {
                     associatedActor.AssociatedPlayer.rrHUD.UpdateWeaponsInventoryDisplay(IDofWeaponListCurrentlySelected);
                     associatedActor.AssociatedPlayer.NotifyPlayerWeaponWasAcquired(weaponGotten);
                 }
@@ -633,7 +633,7 @@ public class WeaponSelector : MonoBehaviour {
 
     public void ChangeCurrentWeaponSelected(int listOfWeaponWereSwitchingTo, WeaponBase weaponWereSwitchingTo) {
         if(OnlineMultiplayerController.onlineModeOn) {
-            if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER && !associatedActor.IsOnlineAI) {
+            if(associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !associatedActor.IsOnlineAI) {
                 ObscuredInt indexInAllWeapons = GetIndexOfWeaponForOnline(weaponWereSwitchingTo);
                 associatedActor.myMultiplayerActorControllerScript.myMACAllCostDeliveryScript.CallCmdTellServerToChangeMyWeaponOnClientComputers(indexInAllWeapons);
             }
@@ -705,7 +705,7 @@ public class WeaponSelector : MonoBehaviour {
         //----------------------------------------------------------------------------------------------------------
 
 
-        if(associatedActor.IsPlayer && !OnlineMultiplayerController.onlineModeOn || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER && !associatedActor.IsOnlineAI)) {
+        if(associatedActor.IsPlayer && !OnlineMultiplayerController.onlineModeOn || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && !associatedActor.IsOnlineAI)) {
             var aiScript = currentWeaponSelected.GetComponent<AICombatControllerBase>();
             if(aiScript != null) {
                 aiScript.enabled = false;
@@ -1204,7 +1204,7 @@ public class WeaponSelector : MonoBehaviour {
         if(associatedActor == null) {
             return;
         }
-        if(OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_ACTORS_COMPUTER) {
+        if(OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER) {
             GiveOnlinePlayerStartingWeapons();
         }
         else { //offline player
