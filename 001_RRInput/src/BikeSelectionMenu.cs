@@ -97,7 +97,7 @@ public class BikeSelectionMenu : GUIMenu
 		{
 			playerRegions[i].UpdateEndlessLabel(labelIndex);
 			playerRegions[i].currentPlayerIndex = labelIndex;
-			if (playerRegions[i].state != GUIPlayerJoinRegion.State.Idle && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
+			if (playerRegions[i].state != GUIPlayerJoinRegion.State.None && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
 			{
 				labelIndex++;
 			}
@@ -109,7 +109,7 @@ public class BikeSelectionMenu : GUIMenu
 		int active = 0;
 		for (int i = 0; i < playerRegions.Length; i++)
 		{
-			if (playerRegions[i].state != GUIPlayerJoinRegion.State.Idle && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
+			if (playerRegions[i].state != GUIPlayerJoinRegion.State.None && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
 			{
 				active += 1;
 			}

@@ -354,7 +354,7 @@ public class GUIInteractable : MonoBehaviour
         GUIAnimator selectionHighlight = playerStates[playerIndex].selectionHighlight;
         if (selectionHighlight != null)
         {
-            selectionHighlight.GoToState(isSelected ? GUIAnimator.State.Selected : GUIAnimator.State.Disabled, true, !isActiveAndEnabled, 0f);
+            selectionHighlight.GoToState(isSelected ? GUIAnimator.State.Show : GUIAnimator.State.Hide, true, !isActiveAndEnabled, 0f);
         }
         // The if is here to avoid making the call to activedisabled.
         if (onSelect != null && isActiveAndEnabled)

@@ -50,7 +50,7 @@ public partial class ItemDropScript : MonoBehaviour {
 		float healthGainMultiplier = 1f;
 		float nitroGainMultiplier = 1f;
 		float cashGainMultiplier = 1f;
-		if (methodOfDeath == ActorHealthTracker.MethodOfActorDeath.KILLED_BY_BULLET)
+		if (methodOfDeath == ActorHealthTracker.MethodOfActorDeath.KILLED_BY_ACTOR_GUN)
 		{
 			// No bonus for bullets
 		}

@@ -20,6 +20,7 @@ public class MeleeCombatScript : MonoBehaviour
         OnlineGrenadeLauncher,
         OnlineDeathZone,
         Thanos,
+        BLUNT,
     }
 
     public MeleeAndHeadturnRangeDetectionScript meleeRangeDetectionScript;

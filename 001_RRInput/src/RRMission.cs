@@ -1549,10 +1549,10 @@ public partial class RRMission : MonoBehaviour
 			return;
 		}
 
-		var dialogueSetType = didWin ? StorySegment.DialogueSetType.MissionEndPlayerWon : StorySegment.DialogueSetType.Custom3;
+		var dialogueSetType = didWin ? StorySegment.DialogueSetType.MissionEndingWin : StorySegment.DialogueSetType.MissionEndingFail;
 		if (!didWin && RRGameMode.Current.PlaythroughStatus == RRGameMode.Status.FailedDied)
 		{
-			dialogueSetType = StorySegment.DialogueSetType.Custom5;
+			dialogueSetType = StorySegment.DialogueSetType.PlayerDied;
 		}
 
 		PlayDialogue(dialogueSetType);

@@ -280,7 +280,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
         IsGUIModeActive = false;
 
-        if (GUIManager.GUICamera.CurrentState != GUICamera.State.ClearImage)
+        if (GUIManager.GUICamera.CurrentState != GUICamera.State.Unblurred)
         {
             GUIManager.GUICamera.StopBlurringGameView();
         }
@@ -349,7 +349,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         }
         else
         {
-            if (GUIManager.GUICamera.CurrentState != GUICamera.State.ClearImage)
+            if (GUIManager.GUICamera.CurrentState != GUICamera.State.Unblurred)
             {
                 GUIManager.GUICamera.StopBlurringGameView(pauseTransitionTime);
             }

@@ -144,8 +144,8 @@ namespace RRInput
                 new InputBinding(SelectWeaponRightKey,     KeyCode.Alpha3),
                 new InputBinding(SelectWeaponDownKey,      KeyCode.Alpha4),
 
-                new InputBinding(SelectWeaponNextKey,      Axis.Type.MouseScrollWheelVertical),
-                new InputBinding(SelectWeaponPreviousKey,  Axis.Type.MouseScrollWheelVertical, null, true, false, false),
+                new InputBinding(SelectWeaponNextKey,      Axis.Type.MouseScrollwheel),
+                new InputBinding(SelectWeaponPreviousKey,  Axis.Type.MouseScrollwheel, null, true, false, false),
                 new InputBinding(SelectWeaponInGroupKey,   KeyCode.Mouse2),
                 new InputBinding(KickPlayerVoteYesKey,     KeyCode.F1),
                 new InputBinding(KickPlayerVoteNoKey,      KeyCode.F2),
