@@ -1,6 +1,5 @@
 using UnityEngine;
 using XInputDotNetPure;
-using BradaNo.Tools.Controller;
 
 public class BikeColliderScript : CosmeticRigidbodyColliderScript 
 {

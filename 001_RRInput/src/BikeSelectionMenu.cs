@@ -2,7 +2,6 @@ using System;
 using XInputDotNetPure;
 using UnityEngine;
 using PDUnityLib;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools;
 using UnityEngine.Audio;
 

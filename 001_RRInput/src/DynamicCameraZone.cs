@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BradaNoTools.Logging;
+using BradaNo.Tools;
 
 
 public class DynamicCameraZone : MonoBehaviour{

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using BradaNo.Tools;
 using BradaNo.Tools.Input;
-using BradaNo.Tools.Input.InfinityInput;
 using BradaNo.Tools.Presentation;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using BradaNo.Tools;
 using BradaNo.Tools.Input;
-using BradaNo.Tools.Input.InfinityInput;
 using UnityEngine;
 
 public class GUIMenu : GUIPopup

@@ -1,6 +1,4 @@
 using UnityEngine;
-using RR_Race;
-using RR_Mission;
 using BradaNo.Tools;
 using I2.Loc;
 

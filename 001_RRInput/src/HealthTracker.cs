@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using BradaNo.Roads.RR;
 using BradaNo.Tools;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,6 +1,5 @@
 using System.Collections;
 using BradaNo.Tools;
-using BradaNo.Tools.Behaviours;
 using UnityEngine;
 
 public partial class ItemDropScript : MonoBehaviour {

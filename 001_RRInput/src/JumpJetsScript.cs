@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools;
 
 public class JumpJetsScript : MonoBehaviour

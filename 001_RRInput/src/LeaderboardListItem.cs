@@ -1,11 +1,6 @@
 using UnityEngine;
-using RR_Mission;
-using RR_Race;
 using System;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
-using BradaNo.Tools.GUIElement;
-using BradaNo.Tools.Gameflight;
 using Steamworks;
 using I2.Loc;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Behaviours;
 using Rayark.DataBinding;
 using Rayark.TextServices;
 

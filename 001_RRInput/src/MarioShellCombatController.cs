@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
-using RoadRoutines;
 using UnityEngine;
 
 public class MarioShellCombatController : PlayerExpendablesCombatController

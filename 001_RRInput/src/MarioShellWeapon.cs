@@ -1,6 +1,4 @@
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
-using RoadRoutines;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
-using BradaNo.Tools.Localization;
 using BradaNo.Tools.Presentation;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -7,7 +7,7 @@ using System;
 using Windows;
 using Newtonsoft.Json;
 using System.IO;
-using BradaNo.Tools.Logging;
+using BradaNo.Tools;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using BradaNo.Tools;
 using BradaNo.Tools.Input;
-using BradaNo.Tools.Logging;
 
 public partial class PlayerCameraPivot : MonoBehaviour {
 

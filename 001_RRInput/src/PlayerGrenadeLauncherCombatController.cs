@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
-using RRControllerAssets;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Networking;

@@ -10,7 +10,6 @@
 using UnityEngine;
 using BradaNo.Tools;
 using System;
-using BradaNo.Tools.Logging;
 
 public class PlayerStats : ActorStats {
 	public bool hasIdentifyAllDesignerDrugsAbility = false;

@@ -1,9 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using BradaNo.Tools;
-using BradaNo.Types;
 using System.Collections;
 using System.Collections.Generic;
-using TheXDay.Menu;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;

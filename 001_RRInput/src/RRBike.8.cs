@@ -1,11 +1,9 @@
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System;
 using XInputDotNetPure;
-using Bradano.Tools.ExtensionMethods;
 
 
 public partial class RRBike : MonoBehaviour

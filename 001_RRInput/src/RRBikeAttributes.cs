@@ -1,6 +1,5 @@
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Core;
 using BradaNo.Tools.Presentation;
 
 public class RRBikeAttributes : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools.Presentation;
 using I2.Loc;
 using UnityEngine;

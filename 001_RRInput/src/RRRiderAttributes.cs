@@ -12,7 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools.Presentation;
 using BradaNo.Tools.Input;
 

@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
-using BradaNo.RetroRider.Localization;
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using Steamworks;
 
 public class RRStats : Manager<RRStats>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using UnityEngine;
 
 /// <summary>

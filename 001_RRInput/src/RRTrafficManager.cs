@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using BradaNo.Tools;
 using BradaNo.Tools.Presentation;
-using BradaNo.Tools.Logging;
 using UnityEngine.UI;
 using System.Linq;
 using Object = UnityEngine.Object;

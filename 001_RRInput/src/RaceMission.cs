@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools.Presentation;
 using UnityEngine;
 

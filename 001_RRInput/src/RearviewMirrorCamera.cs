@@ -1,5 +1,5 @@
 using UnityEngine;
-using BradaNoTools.Logging;
+using BradaNo.Tools;
 using XboxCtrlrInput;
 
 

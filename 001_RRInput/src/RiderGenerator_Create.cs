@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using UnityEngine;
 #if UNITY_EDITOR
 using BradaNo.Tools.Editor;

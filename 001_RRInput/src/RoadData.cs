@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pathfinding;
 using BradaNo.Tools;
-using RR;
 using UnityEngine;
 
 /// <summary>

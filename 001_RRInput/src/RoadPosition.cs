@@ -1,6 +1,5 @@
 using System;
 using BradaNo.Tools;
-using RR;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using UnityEngine;
 
 public partial class ThrowableMeleeWeapon : SwingableMeleeWeapon

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using BradaNo.Tools.Logging;
+using BradaNo.Tools;
 
 public class WeaponTrailController : MonoBehaviour
 {

@@ -4,7 +4,7 @@
  * before the master wound script has registered.
  */
 using UnityEngine;
-using BradaNo.Tools.Logging;
+using BradaNo.Tools;
 
 public class WoundMaterialTriggerAdd : WoundMaterialTrigger
 {

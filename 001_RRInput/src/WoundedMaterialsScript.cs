@@ -6,7 +6,7 @@
  */
 using UnityEngine;
 
-using BradaNo.Tools.Logging;
+using BradaNo.Tools;
 
 public class WoundedMaterialsScript : MonoBehaviour
 {

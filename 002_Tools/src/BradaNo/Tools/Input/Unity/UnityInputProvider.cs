@@ -1,7 +1,6 @@
 using System;
 
 using BradaNo.Tools.Input.OSX;
-using BradaNo.Tools.Input.Windows;
 
 using UnityEngine;
 
