@@ -1,6 +1,5 @@
 using UnityEngine;
 using XInputDotNetPure;
-using BradaNo.Tools.Controller;
 
 public class BikeColliderScript : CosmeticRigidbodyColliderScript 
 {
@@ -92,7 +91,7 @@ public class BikeColliderScript : CosmeticRigidbodyColliderScript
         { return false;}
         
         if ( (collision.contacts.Length < 1 ) //No contacts to work with
-           || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl != MultiplayerActorControl.MyPlayer) //In multiplayer, but not assigned to us
+           || (OnlineMultiplayerController.onlineModeOn && associatedActor.multiplayerActorControl != RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER) //In multiplayer, but not assigned to us
             )
         {  return false; }
         

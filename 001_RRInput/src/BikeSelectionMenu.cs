@@ -2,7 +2,6 @@ using System;
 using XInputDotNetPure;
 using UnityEngine;
 using PDUnityLib;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools;
 using UnityEngine.Audio;
 
@@ -97,7 +96,7 @@ public class BikeSelectionMenu : GUIMenu
 		{
 			playerRegions[i].UpdateEndlessLabel(labelIndex);
 			playerRegions[i].currentPlayerIndex = labelIndex;
-			if (playerRegions[i].state != GUIPlayerJoinRegion.State.Idle && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
+			if (playerRegions[i].state != GUIPlayerJoinRegion.State.None && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
 			{
 				labelIndex++;
 			}
@@ -109,7 +108,7 @@ public class BikeSelectionMenu : GUIMenu
 		int active = 0;
 		for (int i = 0; i < playerRegions.Length; i++)
 		{
-			if (playerRegions[i].state != GUIPlayerJoinRegion.State.Idle && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
+			if (playerRegions[i].state != GUIPlayerJoinRegion.State.None && playerRegions[i].state != GUIPlayerJoinRegion.State.PlayerJoin)
 			{
 				active += 1;
 			}

@@ -1,6 +1,5 @@
 using System.Collections;
 using BradaNo.Tools;
-using BradaNo.Tools.Behaviours;
 using UnityEngine;
 
 public partial class ItemDropScript : MonoBehaviour {
@@ -50,7 +49,7 @@ public partial class ItemDropScript : MonoBehaviour {
 		float healthGainMultiplier = 1f;
 		float nitroGainMultiplier = 1f;
 		float cashGainMultiplier = 1f;
-		if (methodOfDeath == ActorHealthTracker.MethodOfActorDeath.KILLED_BY_BULLET)
+		if (methodOfDeath == ActorHealthTracker.MethodOfActorDeath.KILLED_BY_ACTOR_GUN)
 		{
 			// No bonus for bullets
 		}

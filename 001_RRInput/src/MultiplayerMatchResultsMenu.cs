@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
-using BradaNo.Tools.Localization;
 using BradaNo.Tools.Presentation;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -582,7 +581,7 @@ public class MultiplayerMatchResultsMenu : GUIMenu
 		GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, I2.Loc.ScriptLocalization.GUI.QuitPlaythroughConfirmation, null, null, null, (ConfirmationDialog.Response response) =>
 		{
 
-			if (response == ConfirmationDialog.Response.Kat_Option_1)
+			if (response == ConfirmationDialog.Response.Affirmative)
 			{
 				HideGUIPopup(false);
 

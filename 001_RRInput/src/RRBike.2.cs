@@ -1,9 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using BradaNo.Tools;
-using BradaNo.Types;
 using System.Collections;
 using System.Collections.Generic;
-using TheXDay.Menu;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -209,7 +207,6 @@ public partial class RRBike : MonoBehaviour
     [HideInInspector]
     public Collider bikeOnWorldCollider;
 
-    private List<Transform> bikeTransformsWeAreCurrentlyCollidingWith = new List<Transform>();
 
     private Rigidbody cachedRigidbody;
 
@@ -327,7 +324,7 @@ public partial class RRBike : MonoBehaviour
 					if (OnlineMultiplayerController.Instance.multiplayerBikeTransforms.Count > 1)
 					{
 						// if multiplayerActorControl == CONTROLLED_ON_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer)
-						if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer))
+						if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER && (!shouldNotMagnetForOnlineMultiplayer))
 						{
 							MagnetingPlayerAttraction();
 						}
@@ -344,7 +341,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			if (OnlineMultiplayerController.onlineModeOn)
 			{
-				if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_ON_THIS_COMPUTER)
+				if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 				{
 					CheckInFrontForImpendingCrash();
 				}

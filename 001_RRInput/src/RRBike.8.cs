@@ -1,11 +1,9 @@
 using UnityEngine;
 using BradaNo.Tools;
-using BradaNo.Tools.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System;
 using XInputDotNetPure;
-using Bradano.Tools.ExtensionMethods;
 
 
 public partial class RRBike : MonoBehaviour
@@ -145,7 +143,7 @@ public partial class RRBike : MonoBehaviour
 
 
     
-    public IEnumerator ApplyBikeFallDownWhenActorShotForce()
+    private IEnumerator MaintainVelocityAfterGrab()
     {
         float timer = 0;
 
@@ -292,7 +290,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-    private IEnumerator KeepPlayerBikeVelocityWithYDropNullifiedWhilePushingMotorcycle()
+    private IEnumerator MaintainRelativePositionWhileGrabbed()
     {
         while (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER)
         {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using BradaNo.Tools;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools.Presentation;
 using I2.Loc;
 using UnityEngine;
@@ -1549,10 +1548,10 @@ public partial class RRMission : MonoBehaviour
 			return;
 		}
 
-		var dialogueSetType = didWin ? StorySegment.DialogueSetType.MissionEndPlayerWon : StorySegment.DialogueSetType.Custom3;
+		var dialogueSetType = didWin ? StorySegment.DialogueSetType.MissionEndingWin : StorySegment.DialogueSetType.MissionEndingFail;
 		if (!didWin && RRGameMode.Current.PlaythroughStatus == RRGameMode.Status.FailedDied)
 		{
-			dialogueSetType = StorySegment.DialogueSetType.Custom5;
+			dialogueSetType = StorySegment.DialogueSetType.PlayerDied;
 		}
 
 		PlayDialogue(dialogueSetType);

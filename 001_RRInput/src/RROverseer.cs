@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using BradaNo.Tools;
-using BradaNo.Tools.Audio;
 using BradaNo.Tools.Input;
 using BradaNo.Tools.NGUI;
-using BradaNo.Tools.Logging;
 using BradaNo.Tools.Presentation;
 using I2.Loc;
 using UnityEngine;
@@ -280,7 +278,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
         IsGUIModeActive = false;
 
-        if (GUIManager.GUICamera.CurrentState != GUICamera.State.ClearImage)
+        if (GUIManager.GUICamera.CurrentState != GUICamera.State.Unblurred)
         {
             GUIManager.GUICamera.StopBlurringGameView();
         }
@@ -349,7 +347,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         }
         else
         {
-            if (GUIManager.GUICamera.CurrentState != GUICamera.State.ClearImage)
+            if (GUIManager.GUICamera.CurrentState != GUICamera.State.Unblurred)
             {
                 GUIManager.GUICamera.StopBlurringGameView(pauseTransitionTime);
             }
