@@ -1,0 +1,303 @@
+// Stand-in for the engine's physics (UnityEngine): rigidbodies, colliders, joints, wheels, cloth and the Physics
+// queries. Nothing is simulated: bodies keep the values set on them (a force changes only the velocity, once),
+// queries hit nothing, and collision messages come only from whoever sends them (the start or a test).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	[Flags]
+	public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public float maxAngularVelocity { get; set; } = 7f;
+		public RigidbodyInterpolation interpolation { get; set; }
+		public CollisionDetectionMode collisionDetectionMode { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
+		public bool freezeRotation
+		{
+			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
+			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
+		}
+		public Vector3 centerOfMass { get; set; }
+		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+		public Vector3 inertiaTensor { get; set; } = Vector3.one;
+		public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
+		public void ResetInertiaTensor() { }
+
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		// The velocity change one step of the force would make.
+		Vector3 Change(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic) return Vector3.zero;
+			switch (mode)
+			{
+				case ForceMode.Force: return force * (Time.fixedDeltaTime / mass);
+				case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
+				case ForceMode.Impulse: return force / mass;
+				default: return force;
+			}
+		}
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
+		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
+		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+		{
+			Vector3 away = worldCenterOfMass - explosionPosition;
+			float distance = away.magnitude;
+			if (explosionRadius > 0f && distance > explosionRadius) return;
+			float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+			AddForce((away.normalized + Vector3.up * upwardsModifier).normalized * explosionForce * falloff, mode);
+		}
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
+	}
+
+	public class PhysicMaterial : Object { }
+
+	public class Collider : Component
+	{
+		PhysicMaterial shared;
+
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public PhysicMaterial sharedMaterial { get { return shared; } set { shared = value; } }
+		public PhysicMaterial material { get { return shared; } set { shared = value; } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		/// <summary>World-space box around the collider (from its center and size and the transform).</summary>
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public Vector3 ClosestPointOnBounds(Vector3 position)
+		{
+			Bounds b = bounds;
+			Vector3 lo = b.min, hi = b.max;
+			return new Vector3(Mathf.Clamp(position.x, lo.x, hi.x), Mathf.Clamp(position.y, lo.y, hi.y), Mathf.Clamp(position.z, lo.z, hi.z));
+		}
+
+		// The box of a local box after the transform, axis aligned.
+		internal Bounds WorldBounds(Vector3 localCenter, Vector3 localSize)
+		{
+			Vector3 c = transform.TransformPoint(localCenter);
+			Vector3 h = localSize * 0.5f;
+			Vector3 ax = transform.TransformVector(new Vector3(h.x, 0f, 0f)), ay = transform.TransformVector(new Vector3(0f, h.y, 0f)), az = transform.TransformVector(new Vector3(0f, 0f, h.z));
+			var e = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+			return new Bounds(c, e * 2f);
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		public override Bounds bounds { get { return WorldBounds(center, size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public override Bounds bounds { get { return WorldBounds(center, Vector3.one * (radius * 2f)); } }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		/// <summary>The axis of the capsule: 0 x, 1 y, 2 z.</summary>
+		public int direction { get; set; } = 1;
+		public override Bounds bounds
+		{
+			get
+			{
+				float d = radius * 2f, h = Mathf.Max(height, d);
+				return WorldBounds(center, direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d));
+			}
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+		public bool convex { get; set; }
+		public override Bounds bounds { get { return sharedMesh == null ? base.bounds : WorldBounds(sharedMesh.bounds.center, sharedMesh.bounds.size); } }
+	}
+
+	public struct WheelFrictionCurve
+	{
+		public float stiffness { get; set; }
+	}
+
+	public struct WheelHit
+	{
+		public Collider collider { get; set; }
+		public Vector3 normal { get; set; }
+		public float forwardSlip { get; set; }
+		public float sidewaysSlip { get; set; }
+	}
+
+	public class WheelCollider : Collider
+	{
+		public float radius { get; set; } = 0.5f;
+		public float motorTorque { get; set; }
+		public float brakeTorque { get; set; }
+		public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
+		public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
+		/// <summary>No ground is ever touched here.</summary>
+		public bool isGrounded { get { return false; } }
+		public float rpm { get { return 0f; } }
+		public bool GetGroundHit(out WheelHit hit) { hit = default(WheelHit); return false; }
+		public void GetWorldPose(out Vector3 pos, out Quaternion quat) { pos = transform.position; quat = transform.rotation; }
+		public override Bounds bounds { get { return WorldBounds(Vector3.zero, Vector3.one * (radius * 2f)); } }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; internal set; }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+	}
+
+	public struct ContactPoint
+	{
+		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
+		{
+			this.point = point;
+			this.normal = normal;
+			this.thisCollider = thisCollider;
+			this.otherCollider = otherCollider;
+		}
+		public Vector3 point { get; private set; }
+		public Vector3 normal { get; private set; }
+		public Collider thisCollider { get; private set; }
+		public Collider otherCollider { get; private set; }
+	}
+
+	/// <summary>What OnCollisionEnter/Stay/Exit receive: the other collider, its body and the contacts.</summary>
+	public class Collision
+	{
+		internal Collision(Collider other, Vector3 relativeVelocity, ContactPoint[] contacts)
+		{
+			collider = other;
+			this.relativeVelocity = relativeVelocity;
+			this.contacts = contacts ?? new ContactPoint[0];
+		}
+		public Collider collider { get; private set; }
+		public Vector3 relativeVelocity { get; private set; }
+		public ContactPoint[] contacts { get; private set; }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider == null ? null : collider.transform; } }
+		public GameObject gameObject { get { Transform t = transform; return t == null ? null : t.gameObject; } }
+	}
+
+	public static class Physics
+	{
+		const int DefaultRaycastLayers = ~(1 << 2);
+
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return false;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = default(RaycastHit);
+			return false;
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+		}
+		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return 0; }
+		public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = default(RaycastHit);
+			return false;
+		}
+		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layermask = DefaultRaycastLayers) { return false; }
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
+		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
+	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody { get; set; }
+		public Vector3 anchor { get; set; }
+		public Vector3 connectedAnchor { get; set; }
+		public bool autoConfigureConnectedAnchor { get; set; } = true;
+		public float breakForce { get; set; } = float.PositiveInfinity;
+		public bool enableCollision { get; set; }
+		public bool enablePreprocessing { get; set; } = true;
+	}
+
+	public class FixedJoint : Joint { }
+
+	public struct SoftJointLimit
+	{
+		public float limit { get; set; }
+		public float bounciness { get; set; }
+		public float contactDistance { get; set; }
+	}
+
+	public struct SoftJointLimitSpring
+	{
+		public float spring { get; set; }
+		public float damper { get; set; }
+	}
+
+	public class CharacterJoint : Joint
+	{
+		public Vector3 swingAxis { get; set; } = Vector3.up;
+		public SoftJointLimit lowTwistLimit { get; set; }
+		public SoftJointLimit highTwistLimit { get; set; }
+		public SoftJointLimit swing1Limit { get; set; }
+		public SoftJointLimit swing2Limit { get; set; }
+		public SoftJointLimitSpring twistLimitSpring { get; set; }
+		public SoftJointLimitSpring swingLimitSpring { get; set; }
+		public bool enableProjection { get; set; }
+		public float projectionDistance { get; set; } = 0.1f;
+		public float projectionAngle { get; set; } = 180f;
+	}
+
+	public enum ConfigurableJointMotion { Locked, Limited, Free }
+
+	public class ConfigurableJoint : Joint
+	{
+		public ConfigurableJointMotion xMotion { get; set; } = ConfigurableJointMotion.Free;
+		public ConfigurableJointMotion yMotion { get; set; } = ConfigurableJointMotion.Free;
+		public ConfigurableJointMotion zMotion { get; set; } = ConfigurableJointMotion.Free;
+	}
+
+	public class ConstantForce : Behaviour
+	{
+		public Vector3 force { get; set; }
+	}
+
+	public class Cloth : Component
+	{
+		public float worldVelocityScale { get; set; } = 0.5f;
+		public float worldAccelerationScale { get; set; } = 1f;
+		public void ClearTransformMotion() { }
+	}
+}
