@@ -53,10 +53,9 @@ namespace UnityEngine
 		public void ResetTrigger(int id) { parameters[id] = false; }
 
 		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) { float w; return layerWeights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f; }
 
-		public Vector3 lookAtPosition { get; private set; }
-		public float lookAtWeight { get; private set; }
+		Vector3 lookAtPosition;
+		float lookAtWeight;
 		public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
 		public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
 
@@ -64,6 +63,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
 		public bool IsInTransition(int layerIndex) { return false; }
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 		public void StartPlayback() { }
 		public void Update(float deltaTime) { }
 	}

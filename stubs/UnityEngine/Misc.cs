@@ -50,10 +50,9 @@ namespace UnityEngine
 
 	public class WWW : CustomYieldInstruction
 	{
-		public WWW(string url) { this.url = url; }
+		public WWW(string url) { }
 		public WWW(string url, WWWForm form) : this(url) { }
 
-		public string url { get; private set; }
 		public bool isDone { get { return true; } }
 		public string text { get { return ""; } }
 		public string error { get { return "Cannot connect to destination host"; } }

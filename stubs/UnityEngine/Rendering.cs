@@ -37,7 +37,7 @@ namespace UnityEngine
 		}
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+		float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
@@ -53,7 +53,7 @@ namespace UnityEngine
 			float hh = halfHeight;
 			return new Vector3(0.5f + p.x / (scale * hh * aspect) * 0.5f, 0.5f + p.y / (scale * hh) * 0.5f, p.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
+		Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			float scale = orthographic ? 1f : position.z;
 			float hh = halfHeight;
@@ -138,12 +138,9 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[2];
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
-		public void SetVertexCount(int count) { positionCount = count; }
+		float startWidth = 1f, endWidth = 1f;
+		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
@@ -187,15 +184,13 @@ namespace UnityEngine
 
 		T Get<T>(int id) { object value; return properties.TryGetValue(id, out value) && value is T ? (T)value : default(T); }
 		public void SetColor(string name, Color value) { properties[Shader.PropertyToID(name)] = value; }
-		public Color GetColor(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name), out value) ? (Color)value : Color.white; }
+		Color GetColor(string name) { object value; return properties.TryGetValue(Shader.PropertyToID(name), out value) ? (Color)value : Color.white; }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { properties[nameID] = value; }
-		public float GetFloat(string name) { return Get<float>(Shader.PropertyToID(name)); }
 		public void SetInt(string name, int value) { SetFloat(name, value); }
 		public void SetTextureScale(string name, Vector2 value) { properties[Shader.PropertyToID(name + "_ST")] = value; }
 		public void EnableKeyword(string keyword) { keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 		public bool SetPass(int pass) { return true; }
 	}
 
@@ -216,7 +211,6 @@ namespace UnityEngine
 		public int subMeshCount { get { return submeshes.Length; } set { Array.Resize(ref submeshes, Math.Max(1, value)); for (int i = 0; i < submeshes.Length; i++) if (submeshes[i] == null) submeshes[i] = new int[0]; } }
 		public int[] triangles { get { return submeshes.SelectMany(s => s).ToArray(); } set { submeshes = new[] { value ?? new int[0] }; } }
 		public int[] GetTriangles(int submesh) { return (int[])submeshes[submesh].Clone(); }
-		public void SetTriangles(int[] triangles, int submesh) { submeshes[submesh] = triangles; }
 
 		public void Clear()
 		{
@@ -268,10 +262,7 @@ namespace UnityEngine
 		public int anisoLevel { get; set; } = 1;
 	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
 	public enum RenderTextureReadWrite { Default, Linear, sRGB }
@@ -279,11 +270,10 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		bool created;
+		readonly int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public int depth { get; set; }
 		public bool Create() { created = true; return true; }
 		public bool IsCreated() { return created; }
-		public void Release() { created = false; }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
 		{
 			return new RenderTexture(width, height, depthBuffer);
@@ -299,7 +289,6 @@ namespace UnityEngine
 	{
 		public float intensity { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class LensFlare : Behaviour
