@@ -1,5 +1,4 @@
 using UnityEngine;
-using RootMotion.Dynamics;
 
 /// <summary>
 /// Works with the main car health tracker to keep track of our HP and to handle collisions

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BradaNo.Tools;
 using UnityEngine;
 using UnityEngine.UI;
-using SteamAPIPlus;
 using UnityEngine.Video;
 using I2.Loc;
 

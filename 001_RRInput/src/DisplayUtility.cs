@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using XboxCtrlrInput;
 
 public static class DisplayUtility{
   public static event Action DisplayConfigurationChanged;

@@ -1,4 +1,3 @@
-using AdaptUI;
 #if UNITY_EDITOR
 using UnityEditor.UI;
 #endif

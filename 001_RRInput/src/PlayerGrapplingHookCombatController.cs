@@ -1,4 +1,3 @@
-using RootMotion.FinalIK;
 using UnityEngine;
 using BradaNo.Tools;
 using UnityEngine.Networking;

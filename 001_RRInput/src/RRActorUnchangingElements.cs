@@ -1,5 +1,4 @@
 using UnityEngine;
-using RootMotion.Dynamics;
 
 /// <summary>
 /// The actor class works hand-in-hand with the gamemode to store all the properties that we may want to tweak externally, as well as

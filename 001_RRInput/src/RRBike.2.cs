@@ -3,7 +3,6 @@ using BradaNo.Tools;
 using BradaNo.Types;
 using System.Collections;
 using System.Collections.Generic;
-using TheXDay.Menu;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BradaNoTools.Logging;
-using XboxCtrlrInput;
 
 
 public class RearviewMirrorCamera : MonoBehaviour{

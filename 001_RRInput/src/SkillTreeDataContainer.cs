@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Rayark.DataBinding;
 using UnityEngine;
 
 public class SkillTreeDataContainer : ScriptableObject

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using BradaNo.Tools;
-using FullSerializer.Internal;
 
 public class StoryMissionDialogueManager
 {

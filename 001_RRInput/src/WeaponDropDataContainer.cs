@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Rayark.DataBinding;
 using UnityEngine;
 
 public class WeaponDropDataContainer : ScriptableObject {

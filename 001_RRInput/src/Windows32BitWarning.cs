@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using BradaNo.Tools;
 using BradaNo.Tools.Behaviours;
-using Rayark.DataBinding;
-using Rayark.TextServices;
 
 public class Windows32BitWarning : MonoBehaviour
 {
