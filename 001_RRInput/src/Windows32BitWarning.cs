@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using BradaNo.Tools;
-using Rayark.DataBinding;
-using Rayark.TextServices;
 
 public class Windows32BitWarning : MonoBehaviour
 {
