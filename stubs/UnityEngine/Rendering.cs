@@ -396,3 +396,29 @@ namespace UnityEngine
 		float alpha = 1f;
 	}
 }
+
+namespace UnityEngine
+{
+	// The scene's render settings, lightmaps and reflection: kept as set; nothing is rendered.
+	public static class RenderSettings
+	{
+		public static Color ambientLight { get; set; }
+		public static bool fog { get; set; }
+		public static Color fogColor { get; set; }
+		public static float fogDensity { get; set; }
+		public static Cubemap customReflection { get; set; }
+	}
+
+	public sealed class Cubemap : Texture { }
+
+	public sealed class LightmapData
+	{
+		public Texture2D lightmapColor { get; set; }
+		public Texture2D lightmapDir { get; set; }
+	}
+
+	public static class LightmapSettings
+	{
+		public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
+	}
+}
