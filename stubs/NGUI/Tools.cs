@@ -2,6 +2,7 @@
 // objects, widget bounds and pivots, unscaled frame time and NGUI's list type.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class NGUITools
@@ -76,5 +77,10 @@ public class BetterList<T>
 		buffer[size++] = item;
 	}
 
-	public void Sort(Comparison<T> comparer) { Array.Sort(buffer, 0, size, Comparer<T>.Create(comparer)); }
+	/// <summary>Sorts the items, keeping the order of equal ones.</summary>
+	public void Sort(Comparison<T> comparer)
+	{
+		T[] sorted = buffer.Take(size).OrderBy(item => item, Comparer<T>.Create(comparer)).ToArray();
+		Array.Copy(sorted, buffer, size);
+	}
 }
