@@ -1,0 +1,130 @@
+// Stand-in for Steamworks.NET's API classes (namespace Steamworks): no Steam client runs here. SteamAPI.Init answers
+// false and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
+// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list, no game server.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Steamworks
+{
+	public static class SteamAPI
+	{
+		public static bool Init() { return false; }
+
+		/// <summary>
+		/// Steam's answer is false when Steam started this process or a steam_appid.txt lies beside the program, and true
+		/// otherwise (quit; Steam starts the game again). Steam did not start this process, but the invalid app id names no
+		/// app to start again, so for it the answer is false.
+		/// </summary>
+		public static bool RestartAppIfNecessary(AppId_t unOwnAppID)
+		{
+			return unOwnAppID.m_AppId != AppId_t.Invalid.m_AppId && !File.Exists(Path.Combine(AppContext.BaseDirectory, "steam_appid.txt"));
+		}
+
+		public static void RunCallbacks() { PendingCallbacks.Run(); }
+		public static void Shutdown() { }
+	}
+
+	public static class InteropHelp
+	{
+		/// <summary>Steam's library exists for the desktop systems this runs on, so this doesn't throw.</summary>
+		public static void TestIfPlatformSupported() { }
+	}
+
+	public static class SteamClient
+	{
+		public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction) { }
+	}
+
+	public static class SteamUtils
+	{
+		public static AppId_t GetAppID() { return AppId_t.Invalid; }
+		public static string GetIPCountry() { return ""; }
+	}
+
+	public static class SteamUser
+	{
+		public static CSteamID GetSteamID() { return new CSteamID(0); }
+
+		public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket)
+		{
+			pcbTicket = 0;
+			return HAuthTicket.Invalid;
+		}
+	}
+
+	public static class SteamFriends
+	{
+		public static string GetPersonaName() { return ""; }
+		public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) { }
+	}
+
+	/// <summary>Nothing is owned. Only tests may mark an app or DLC owned, through ownedInTests.</summary>
+	public static class SteamApps
+	{
+		internal static readonly HashSet<uint> ownedInTests = new HashSet<uint>();
+
+		public static bool BIsSubscribedApp(AppId_t appID) { return ownedInTests.Contains(appID.m_AppId); }
+		public static bool BIsDlcInstalled(AppId_t appID) { return ownedInTests.Contains(appID.m_AppId); }
+	}
+
+	public static class SteamUserStats
+	{
+		public static bool RequestCurrentStats() { return false; }
+		public static bool GetStat(string pchName, out int pData) { pData = 0; return false; }
+		public static bool SetStat(string pchName, int nData) { return false; }
+		public static bool StoreStats() { return false; }
+		public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = false; return false; }
+		public static bool SetAchievement(string pchName) { return false; }
+		public static string GetAchievementDisplayAttribute(string pchName, string pchKey) { return ""; }
+	}
+
+	public static class SteamMatchmaking
+	{
+		public static SteamAPICall_t JoinLobby(CSteamID steamIDLobby) { return SteamAPICall_t.Invalid; }
+		public static string GetLobbyData(CSteamID steamIDLobby, string pchKey) { return ""; }
+		public static int GetNumLobbyMembers(CSteamID steamIDLobby) { return 0; }
+		public static int GetLobbyMemberLimit(CSteamID steamIDLobby) { return 0; }
+	}
+
+	/// <summary>Server lists come back empty: the request completes with "no servers listed" on the next RunCallbacks.</summary>
+	public static class SteamMatchmakingServers
+	{
+		static uint lastRequest;
+
+		public static HServerListRequest RequestInternetServerList(AppId_t iApp, MatchMakingKeyValuePair_t[] ppchFilters, uint nFilters, ISteamMatchmakingServerListResponse pRequestServersResponse)
+		{
+			var request = new HServerListRequest(++lastRequest);
+			PendingCallbacks.queue.Add(() => pRequestServersResponse.onRefreshComplete(request, EMatchMakingServerResponse.eNoServersListedOnMasterServer));
+			return request;
+		}
+
+		public static gameserveritem_t GetServerDetails(HServerListRequest hRequest, int iServer) { return null; }
+		public static void ReleaseRequest(HServerListRequest hServerListRequest) { }
+	}
+
+	/// <summary>No Steam game server can start here.</summary>
+	public static class GameServer
+	{
+		public static bool InitSafe(uint unIP, ushort usSteamPort, ushort usGamePort, ushort usQueryPort, EServerMode eServerMode, string pchVersionString) { return false; }
+	}
+
+	public static class SteamGameServer
+	{
+		public static bool InitGameServer(uint unIP, ushort usGamePort, ushort usQueryPort, uint unFlags, AppId_t nGameAppId, string pchVersionString) { return false; }
+		public static CSteamID GetSteamID() { return new CSteamID(0); }
+		public static void LogOnAnonymous() { }
+		public static void SetModDir(string pszModDir) { }
+		public static void SetProduct(string pszProduct) { }
+		public static void SetGameDescription(string pszGameDescription) { }
+		public static void SetServerName(string pszServerName) { }
+		public static void SetMapName(string pszMapName) { }
+		public static void SetMaxPlayerCount(int cPlayersMax) { }
+		public static void SetPasswordProtected(bool bPasswordProtected) { }
+		public static void SetDedicatedServer(bool bDedicated) { }
+		public static void EnableHeartbeats(bool bActive) { }
+		public static void SetHeartbeatInterval(int iHeartbeatInterval) { }
+		public static void ForceHeartbeat() { }
+		public static void EndAuthSession(CSteamID steamID) { }
+	}
+}
