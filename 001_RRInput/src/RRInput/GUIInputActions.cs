@@ -106,10 +106,10 @@ namespace RRInput
                 new InputBinding(SecondaryNegativeKey, KeyCode.F1),
                 new InputBinding(UpKey, KeyCode.W),
                 new InputBinding(UpKey, KeyCode.UpArrow),
-                new InputBinding(UpKey, Axis.Type.Negative2),
+                new InputBinding(UpKey, Axis.Type.MouseScrollwheel),
                 new InputBinding(DownKey, KeyCode.S),
                 new InputBinding(DownKey, KeyCode.DownArrow),
-                new InputBinding(DownKey, Axis.Type.Negative2, true),
+                new InputBinding(DownKey, Axis.Type.MouseScrollwheel, null, true),
 
                 new InputBinding(LeftKey, KeyCode.A),
                 new InputBinding(LeftKey, KeyCode.LeftArrow),
