@@ -194,7 +194,7 @@ namespace BradaNo.Tools.Input.Unity
 						snap = true;
 					}
 
-					IAxis axis = new AxisFromButton(button1, button2, gravity: gravity, snap: snap);
+					IAxis axis = new AxisFromButton(button1, button2, smoothingTime: gravity, snap: snap);
 					return axis;
 				}
 
@@ -235,16 +235,16 @@ namespace BradaNo.Tools.Input.Unity
 #if !BACKBONE_WINDOWS
                     if (Application.platform.IsOSX())
                     {
-                        return new OSX.Trigger(type, joystickNumber, inverted: invert);
+                        return new OSX.Trigger(type, joystickNumber, invert: invert);
                     }
 #endif
                 }
 
-                return new Axis(type, joystickNumber, smoothing, inverted: invert);
+                return new Axis(type, joystickNumber, smoothing, invert: invert);
             }
 
 
-            return new Axis(binding.input, smoothing, inverted: invert);
+            return new Axis(binding.input, smoothing, invert: invert);
 		}
 
 		public override BindingDisplayInfo GetDisplayInfo(InputBinding binding, int joystickNum = -1)
