@@ -206,7 +206,7 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
             Manager<RROverseer>.Instance.GoToSceneSync(
                 garageScene,
                 LoadingScreen.HintType.Random,
-                resetHasMissionBeenLoadedInThisCurrentScene: false,
+                doGameplayInit: false,
                 EnterBikeSelectForEndless);
             return;
         }
@@ -241,7 +241,7 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
             {
                 sceneLoadHint = LoadingScreen.HintType.FadeToBlack;
             }
-            Manager<RROverseer>.Instance.GoToSceneAsync(scene, sceneLoadHint, resetHasMissionBeenLoadedInThisCurrentScene: true, onCompleteAction: EnterStoreForEndless);
+            Manager<RROverseer>.Instance.GoToSceneAsync(scene, sceneLoadHint, doGameplayInit: true, onSceneLoaded: EnterStoreForEndless);
             return;
         }
 
@@ -289,7 +289,7 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
     private void EnterGameplayForEndless()
     {
         GUIManager.GUICamera.StopBlurringGameView(0.4f);
-        Manager<RROverseer>.Instance.SetPauseState(shouldPause:false, fadeDuration:0.25f);
+        Manager<RROverseer>.Instance.SetPauseState(isPaused:false, pauseTransitionTime:0.25f);
         Manager<RROverseer>.Instance.SwitchFromGUIModeToGameplayMode();
         Manager<RROverseer>.Instance.RRActuateForGameplay();
     }
