@@ -428,7 +428,6 @@ public abstract class RRGameMode
         overseer.RRTeardownForGameplay();
         overseer.RRTeardownForScene();
         overseer.RRTeardownForPlaythrough();
-        overseer.SetPauseState(false, null, 0f);
         overseer.SwitchFromGameplayModeToGuiMode();
 
         if (newPlaythroughType.HasValue && SetCurrentGameMode(newPlaythroughType.Value))
