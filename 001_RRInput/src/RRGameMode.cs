@@ -88,8 +88,10 @@ public abstract class RRGameMode
                 gameMode = new RRGameMode_QuickRace();
                 break;
             case Type.Debug:
-            case Type.PerformanceTesting:
                 gameMode = new RRGameMode_Debug();
+                break;
+            case Type.PerformanceTesting:
+                gameMode = new RRGameMode_PerformanceTesting();
                 break;
             default:
                 PDLogger.LogErrorFormat("Unimplemented {0}: {1}", type.GetType(), type);
