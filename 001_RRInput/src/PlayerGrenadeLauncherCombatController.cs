@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 

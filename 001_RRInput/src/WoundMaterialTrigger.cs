@@ -1,6 +1,5 @@
 using BradaNo.Tools;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 // Allows for "Wounded Materials"
 public abstract class WoundMaterialTrigger : MonoBehaviour

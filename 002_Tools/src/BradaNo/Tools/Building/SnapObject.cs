@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace BradaNo.Tools.Building {
     public class SnapObject : MonoBehaviour {
