@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keptOnLoad;
+		internal bool isPrefab;
 		bool selfActive = true;
 
 		public GameObject() : this("New Game Object") { }
@@ -35,7 +36,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return selfActive; } internal set { selfActive = value; } }
 		public bool activeInHierarchy
 		{
-			get { return selfActive && !isDestroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return selfActive && !isDestroyed && !isPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)
@@ -104,6 +105,18 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+		/// <summary>
+		/// Makes a prefab: an asset that belongs to no scene, is never awake and survives scene loads; Instantiate makes
+		/// live copies of it. (What the engine loads from the project's assets.)
+		/// </summary>
+		public static GameObject CreatePrefab(string name)
+		{
+			var prefab = new GameObject(name, true);
+			prefab.isPrefab = true;
+			prefab.keptOnLoad = true;
+			return prefab;
+		}
 
 		public static GameObject Find(string name)
 		{

@@ -186,11 +186,14 @@ namespace UnityEngine
 	{
 		internal static readonly List<ScriptableObject> all = new List<ScriptableObject>();
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
+		public static ScriptableObject CreateInstance(Type type) { return CreateInstance(type, null); }
+		/// <summary>Makes an instance whose fields are filled before its Awake and OnEnable, as an asset is loaded.</summary>
+		public static ScriptableObject CreateInstance(Type type, Action<ScriptableObject> fill)
 		{
 			var instance = (ScriptableObject)Activator.CreateInstance(type, true);
 			instance.name = "";
 			all.Add(instance);
+			if (fill != null) fill(instance);
 			Player.SendMessageTo(instance, "Awake");
 			Player.SendMessageTo(instance, "OnEnable");
 			return instance;
