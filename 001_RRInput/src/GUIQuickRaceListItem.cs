@@ -1,10 +1,11 @@
 using System;
+using BradaNo.Tools;
 using UnityEngine;
 
 /// <summary>
 /// A row of the quick-race list: one mission, its name and lock. Selecting it and clicking it report the mission.
 /// </summary>
-public class GUIQuickRaceListItem : MonoBehaviour
+public class GUIQuickRaceListItem : MonoBehaviour, IResetable
 {
     [SerializeField]
     private GUIInteractable missionButton = null;
@@ -45,6 +46,16 @@ public class GUIQuickRaceListItem : MonoBehaviour
         {
             lockIndicator.SetActive(IsLocked);
         }
+    }
+
+    /// <summary>
+    /// Back to the pool: hidden, with no callbacks.
+    /// </summary>
+    public void Reset()
+    {
+        onSelected = null;
+        onClicked = null;
+        gameObject.SetActive(false);
     }
 
     private bool IsLocked

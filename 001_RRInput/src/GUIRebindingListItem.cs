@@ -1,4 +1,5 @@
 using System;
+using BradaNo.Tools;
 using BradaNo.Tools.Input;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ using UnityEngine;
 /// the next key and hands it to the menu as the new keyboard binding; Escape cancels. While it waits, the menu takes
 /// no other input.
 /// </summary>
-public class GUIRebindingListItem : MonoBehaviour
+public class GUIRebindingListItem : MonoBehaviour, IResetable
 {
     private static readonly KeyCode[] allKeys = (KeyCode[])Enum.GetValues(typeof(KeyCode));
 
@@ -101,6 +102,20 @@ public class GUIRebindingListItem : MonoBehaviour
         {
             onRebind(new InputBinding(string.Empty, key));
         }
+    }
+
+    /// <summary>
+    /// Back to the pool: hidden, with no callback.
+    /// </summary>
+    public void Reset()
+    {
+        if (isWaitingForKey)
+        {
+            GUIInputManager.PopSelectionLayer();
+        }
+        StopWaiting();
+        onRebind = null;
+        gameObject.SetActive(false);
     }
 
     private void StopWaiting()

@@ -14,7 +14,7 @@ public class UnlockReportMenu : GUIMenu
     private UILabel unlockedItemsLabel = null;
 
     [SerializeField]
-    private LocalizedString nothingUnlockedText = null;
+    private LocalizedString nothingUnlockedText;
 
     public void Show(Action onHide, bool closePreviousMenu)
     {
