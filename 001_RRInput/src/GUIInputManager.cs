@@ -530,10 +530,6 @@ public class GUIInputManager : RRSessionManagerBase<GUIInputManager>
                 CurrentInput = allInput[i];
             }
         }
-        if (Input.GetKeyDown(KeyCode.Mouse0))
-        {
-            CurrentInput = KeyboardInput;
-        }
 
         SelectionLayer layer = CurrentSelectionLayer;
         if (layer == null || layer.popup == null || !layer.popup.isActiveAndEnabled)
@@ -547,6 +543,11 @@ public class GUIInputManager : RRSessionManagerBase<GUIInputManager>
             if (state != null && state.allowInput && state.input != null)
             {
                 state.UpdateSelection(layer.popup);
+            }
+            // A click may have opened or closed a popup: the rest of the input is for the new layer, next frame.
+            if (CurrentSelectionLayer != layer)
+            {
+                return;
             }
         }
     }
