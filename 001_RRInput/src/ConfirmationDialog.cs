@@ -119,7 +119,7 @@ public class ConfirmationDialog : GUIPopup
 
     public void Dismiss()
     {
-        HideGUIPopup(allowInput: false);
+        HideGUIPopup(false);
         confirmationDataQueue.Dequeue();
     }
 
@@ -159,7 +159,7 @@ public class ConfirmationDialog : GUIPopup
 
     private void AffirmativeButtonClicked(int playerIndex)
     {
-        HideGUIPopup(allowInput: false);
+        HideGUIPopup(false);
         Data data = confirmationDataQueue.Dequeue();
         if (data.onResponse != null) data.onResponse(Response.Affirmative);
         if (data.onFinished != null) data.onFinished();
@@ -167,7 +167,7 @@ public class ConfirmationDialog : GUIPopup
 
     private void NegativeButtonClicked(int playerIndex)
     {
-        HideGUIPopup(allowInput: false);
+        HideGUIPopup(false);
         Data data = confirmationDataQueue.Dequeue();
         if (data.onResponse != null) data.onResponse(Response.Negative);
         if (data.onFinished != null) data.onFinished();

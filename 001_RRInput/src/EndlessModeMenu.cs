@@ -115,14 +115,14 @@ public class EndlessModeMenu : GUIMenu
         RRGameMode_QuickRace gameMode = RRGameMode.Current as RRGameMode_QuickRace;
         gameMode.SetMissionSequence(new MissionReference[] { missionReference });
 
-		HideGUIPopup(allowInput: false);
+		HideGUIPopup(false);
     }
 
     protected override void BackClicked(int playerIndex)
     {
         onHideCallback = null;
         
-        HideGUIPopup(allowInput: false);
+        HideGUIPopup(false);
 
         lastPlayedMissionIndex = 0;
 
