@@ -396,8 +396,17 @@ public abstract class RRGameMode
         }
     }
 
+    /// <summary>
+    /// The playthrough is ending (won, died or quit): notes what it unlocked for the unlock report, then tells the listeners.
+    /// </summary>
     protected void GameModeEnding()
     {
+        RROverseer overseer = Manager<RROverseer>.Instance;
+        if (overseer != null && overseer.UnlockablesTracker != null)
+        {
+            overseer.UnlockablesTracker.UpdateRecentlyUnlocked();
+        }
+
         if (GameModeEndingAction != null)
         {
             GameModeEndingAction();

@@ -51,9 +51,6 @@ public class RRGameMode_CampaignNormal : RRGameMode_CampaignCommon
     // Properties
     //
 
-    /// <summary>The level a new playthrough starts at (level skips). A saved crashed playthrough starts where it was saved.</summary>
-    public int StartingLevelIndex { get; set; }
-
     public override RRGameMode.Type GameType { get { return gameType; } }
 
     public override GameModeDataContainer.GameModeData GameData
@@ -290,8 +287,10 @@ public class RRGameMode_CampaignNormal : RRGameMode_CampaignCommon
         playthroughEndCondition = PlaythroughEndCondition.None;
         currentFlowPosition = GameFlow.None;
 
-        CampaignState restoreState = SavedDataManager.CurrentProfileSave.crashRestoreState;
-        int startIndex = restoreState != null ? restoreState.levelIndex : StartingLevelIndex;
+        // A continued campaign starts where it was saved, a new one at the level skip chosen (0 without one).
+        SavedDataManager.PlayerSave save = SavedDataManager.CurrentProfileSave;
+        CampaignState restoreState = gameType == RRGameMode.Type.Campaign ? save.crashRestoreState : null;
+        int startIndex = restoreState != null ? restoreState.levelIndex : (gameType == RRGameMode.Type.Campaign ? save.levelSkipTargetMission : 0);
         CurrentLevelIndex = Mathf.Clamp(startIndex, 0, levelSequence.Count - 1);
 
         if (IsPlayingFromRandomScene)
