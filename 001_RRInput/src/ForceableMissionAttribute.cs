@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Field, AllowMultiple = false)]
 public class ForceableMissionAttribute : PropertyAttribute
 {
     public ForceableMissionAttribute()

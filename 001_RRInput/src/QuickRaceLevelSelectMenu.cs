@@ -1,32 +1,7 @@
-using System;
-
 /// <summary>
-/// The quick race's level picker. Continue and Back close it and hand control back through the hide callback.
+/// The quick race's level picker: the quick-race list that EndlessModeMenu holds (list of races, selection preview,
+/// a click sets the race and hides, Back leaves the mode).
 /// </summary>
-public class QuickRaceLevelSelectMenu : GUIMenu
+public class QuickRaceLevelSelectMenu : EndlessModeMenu
 {
-    [NonSerialized]
-    public bool isShowing;
-
-    protected override void GUIPopupShowCompleted()
-    {
-        base.GUIPopupShowCompleted();
-        isShowing = true;
-    }
-
-    protected override void ContinueClicked(int playerIndex)
-    {
-        HideGUIPopup();
-    }
-
-    protected override void BackClicked(int playerIndex)
-    {
-        HideGUIPopup();
-    }
-
-    protected override void GUIPopupHideCompleted()
-    {
-        base.GUIPopupHideCompleted();
-        isShowing = false;
-    }
 }
