@@ -1,12 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using BradaNo.Tools;
-<<<<<<< HEAD
-using Rayark.DataBinding;
-using Rayark.TextServices;
-=======
-using BradaNo.Tools.Behaviours;
->>>>>>> plugins
 
 public class MacTattieBogleWarning : MonoBehaviour
 {
