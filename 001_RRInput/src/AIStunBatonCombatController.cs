@@ -178,7 +178,7 @@ public class AIStunBatonCombatController : AICombatControllerBase
 		CosmeticOnlyColliderScript component2 = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
 		if (component2 != null)
 		{
-			component2.DetermineDefaultEffectLocationAndRotation(out position, out quaternion);
+			component2.DetermineDefaultEffectLocationAndRotation(ref position, ref quaternion);
 		}
 	}
 

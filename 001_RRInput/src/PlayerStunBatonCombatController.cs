@@ -159,7 +159,7 @@ public class PlayerStunBatonCombatController : PlayerCombatController
 		CosmeticOnlyColliderScript component4 = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
 		if (component4 != null)
 		{
-			component4.DetermineDefaultEffectLocationAndRotation(out position, out quaternion);
+			component4.DetermineDefaultEffectLocationAndRotation(ref position, ref quaternion);
 		}
 	}
 
