@@ -24,4 +24,18 @@ public class DontHurtYourselfScript : MonoBehaviour {
             AddAdditionalSelfCollider(additionalSelfColliders[i]);
         }
     }
+
+    /// <summary>
+    /// Forgets the collider of a helmet knocked off the rider, so attacks hit it again.
+    /// </summary>
+    public void RemoveOldHelmetCollider(Collider helmetCollider) {
+        int index = System.Array.IndexOf(selfColliders, helmetCollider);
+        if (index < 0) {
+            return;
+        }
+        Collider[] remaining = new Collider[selfColliders.Length - 1];
+        System.Array.Copy(selfColliders, 0, remaining, 0, index);
+        System.Array.Copy(selfColliders, index + 1, remaining, index, selfColliders.Length - index - 1);
+        selfColliders = remaining;
+    }
 }
