@@ -19,7 +19,7 @@ public class CameraShakeScriptNoCoroutines : MonoBehaviour {
     /// Shakes back and forth this many times along the axes (scaled per axis), this far, at this speed, settling
     /// over the decay time.
     /// </summary>
-    public void DoShakeSimple(int numberOfShakes, Vector3 axes, float distance, float speed, float decayTime) {
+    public void DoShakeSimple(int numberOfShakes, Vector3 axes, float distance, float speed, float decayTime = 0.4f) {
         float remainingStrength = shakesLeft > 0 ? shakeDistance * CurrentFraction() : 0f;
         if (distance < remainingStrength) {
             return;
