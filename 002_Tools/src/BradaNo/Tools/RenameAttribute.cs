@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace BradaNo.Tools.Presentation
+namespace BradaNo.Tools
 {
 	/// <summary>
 	/// Shows a field in the inspector under another label.
