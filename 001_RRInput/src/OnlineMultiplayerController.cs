@@ -589,6 +589,10 @@ public class OnlineMultiplayerController : MonoBehaviour
             controller.NetworksyncRacePositionPoints = points;
             controller.NetworksyncCumulativeRacePositionPoints = controller.syncCumulativeRacePositionPoints + points;
             controller.NetworksyncCumulativePoints = controller.syncCumulativePoints + points;
+            if (controller.localPlayerOnlineStats != null)
+            {
+                controller.localPlayerOnlineStats.AddRaceFinish_server(numberOfPlayersWhoFinished, raceTime);
+            }
             myMultiplayerNetworkFunctionsScript.CallRpcTellClientsPlayerCrossedTheFinishLine(controller.syncSteamUsername, (int)controller.myTeam,
                 controller.netId, points, numberOfPlayersWhoFinished, raceTime);
             CalculateTeamScores_server(false);
