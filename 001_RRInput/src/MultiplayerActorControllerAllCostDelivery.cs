@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 //similar to MultiplayerActorController, but used for checking that an RPC with ALL cost delivery got delivered to all clients.
 [NetworkSettings(channel = 2, sendInterval = 0.1f)]
-public class MultiplayerActorControllerAllCostDelivery : NetworkBehaviour
+public partial class MultiplayerActorControllerAllCostDelivery : NetworkBehaviour
 {
     //Cached references
     public MultiplayerActorController myMACScript;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using BradaNo.Tools;
 
 [NetworkSettings(channel = 2, sendInterval = 0.1f)]
-public class MultiplayerNetworkFunctions : NetworkBehaviour {
+public partial class MultiplayerNetworkFunctions : NetworkBehaviour {
 
     [SyncVar]
     public bool syncKickPlayersForCheatingIsOn;
