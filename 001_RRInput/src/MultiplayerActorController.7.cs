@@ -1,7 +1,7 @@
-// The members UNET's weaver generates for MultiplayerActorController that MultiplayerActorController.5.cs lacks: the
-// command and RPC ids and their registration, the CallCmd/CallRpc senders, the RPC handlers and the remaining
-// Networksync setters (dirty bit = the SyncVar's place in MultiplayerActorController.cs). Also the fields the pieces
-// use but none declares.
+// The members UNET's weaver generates for MultiplayerActorController that MultiplayerActorController.5.cs lacks and
+// the game calls: the command and RPC ids and their registration, the CallCmd/CallRpc senders, the RPC handlers and
+// the remaining Networksync setters (dirty bit = the SyncVar's place in MultiplayerActorController.cs). Also the
+// fields the pieces use but none declares.
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -83,11 +83,15 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 	private static int kRpcRpcFallOffBikeFromExplosionOnOtherComputers = 2134632682;
 	private static int kRpcRpcFireGrapplingHookShotOnOtherClientsThatHitAPlayer = -845080745;
 	private static int kRpcRpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer = 2112342857;
+	private static int kRpcRpcSendPlayerToRaceStartPosition = 1524015813;
 	private static int kRpcRpcSubtractHealthFromPlayer = 1737004346;
 	private static int kRpcRpcTellThisActorHeKilledSomeone = -1731605881;
 	private static int kRpcRpcTellClientsThisActorWasMurdered = 95707562;
 	private static int kRpcRpcTellClientsThisActorDiedOfHisOwnDoing = -868613473;
+	private static int kRpcRpcInformClientOfHitMismatch = -1497506853;
 	private static int kRpcRpcKickPlayer = 1455737618;
+	private static int kRpcRpcKnockThisPlayerOffBikeAfterHit = 73594989;
+	private static int kRpcRpcChangePlayerTeam = -1756657035;
 	private static int kRpcRpcSendPlayersToFlagWorld = 179875452;
 
 	static MultiplayerActorController()
@@ -160,11 +164,15 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcFallOffBikeFromExplosionOnOtherComputers, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcFallOffBikeFromExplosionOnOtherComputers));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcFireGrapplingHookShotOnOtherClientsThatHitAPlayer, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcFireGrapplingHookShotOnOtherClientsThatHitAPlayer));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcSendPlayerToRaceStartPosition, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcSendPlayerToRaceStartPosition));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcSubtractHealthFromPlayer, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcSubtractHealthFromPlayer));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcTellThisActorHeKilledSomeone, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcTellThisActorHeKilledSomeone));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcTellClientsThisActorWasMurdered, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcTellClientsThisActorWasMurdered));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcTellClientsThisActorDiedOfHisOwnDoing, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcTellClientsThisActorDiedOfHisOwnDoing));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcInformClientOfHitMismatch, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcInformClientOfHitMismatch));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcKickPlayer, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcKickPlayer));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcKnockThisPlayerOffBikeAfterHit, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcKnockThisPlayerOffBikeAfterHit));
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcChangePlayerTeam, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcChangePlayerTeam));
 		NetworkBehaviour.RegisterRpcDelegate(typeof(MultiplayerActorController), kRpcRpcSendPlayersToFlagWorld, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcSendPlayersToFlagWorld));
 	}
 
@@ -218,6 +226,18 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		}
 	}
 
+	public bool NetworksyncFinishedRace
+	{
+		get
+		{
+			return syncFinishedRace;
+		}
+		set
+		{
+			base.SetSyncVar(value, ref syncFinishedRace, 8u);
+		}
+	}
+
 	public int NetworksyncRacePosition
 	{
 		get
@@ -237,6 +257,18 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		}
 	}
 
+	public int NetworksyncRacePositionPoints
+	{
+		get
+		{
+			return syncRacePositionPoints;
+		}
+		set
+		{
+			base.SetSyncVar(value, ref syncRacePositionPoints, 32u);
+		}
+	}
+
 	public int NetworksyncNumberOfSuicides
 	{
 		get
@@ -246,6 +278,30 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		set
 		{
 			base.SetSyncVar(value, ref syncNumberOfSuicides, 64u);
+		}
+	}
+
+	public int NetworksyncCumulativeNumberOfKills
+	{
+		get
+		{
+			return syncCumulativeNumberOfKills;
+		}
+		set
+		{
+			base.SetSyncVar(value, ref syncCumulativeNumberOfKills, 256u);
+		}
+	}
+
+	public int NetworksyncCumulativePoints
+	{
+		get
+		{
+			return syncCumulativePoints;
+		}
+		set
+		{
+			base.SetSyncVar(value, ref syncCumulativePoints, 512u);
 		}
 	}
 
@@ -1123,6 +1179,18 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		}
 	}
 
+	protected static void InvokeRpcRpcSendPlayerToRaceStartPosition(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSendPlayerToRaceStartPosition called on server.");
+		}
+		else
+		{
+			((MultiplayerActorController)obj).RpcSendPlayerToRaceStartPosition((int)reader.ReadPackedUInt32());
+		}
+	}
+
 	protected static void InvokeRpcRpcSubtractHealthFromPlayer(NetworkBehaviour obj, NetworkReader reader)
 	{
 		if (!NetworkClient.active)
@@ -1171,6 +1239,18 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		}
 	}
 
+	protected static void InvokeRpcRpcInformClientOfHitMismatch(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcInformClientOfHitMismatch called on server.");
+		}
+		else
+		{
+			((MultiplayerActorController)obj).RpcInformClientOfHitMismatch();
+		}
+	}
+
 	protected static void InvokeRpcRpcKickPlayer(NetworkBehaviour obj, NetworkReader reader)
 	{
 		if (!NetworkClient.active)
@@ -1180,6 +1260,30 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		else
 		{
 			((MultiplayerActorController)obj).RpcKickPlayer((int)reader.ReadPackedUInt32());
+		}
+	}
+
+	protected static void InvokeRpcRpcKnockThisPlayerOffBikeAfterHit(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcKnockThisPlayerOffBikeAfterHit called on server.");
+		}
+		else
+		{
+			((MultiplayerActorController)obj).RpcKnockThisPlayerOffBikeAfterHit(reader.ReadNetworkId());
+		}
+	}
+
+	protected static void InvokeRpcRpcChangePlayerTeam(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcChangePlayerTeam called on server.");
+		}
+		else
+		{
+			((MultiplayerActorController)obj).RpcChangePlayerTeam((int)reader.ReadPackedUInt32());
 		}
 	}
 
@@ -1511,6 +1615,22 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		SendRPCInternal(networkWriter, 0, "RpcFireGrapplingHookShotOnOtherClientsThatDidNotHitAPlayer");
 	}
 
+	public void CallRpcSendPlayerToRaceStartPosition(int position)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSendPlayerToRaceStartPosition called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((ushort)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSendPlayerToRaceStartPosition);
+		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+		networkWriter.WritePackedUInt32((uint)position);
+		SendRPCInternal(networkWriter, 2, "RpcSendPlayerToRaceStartPosition");
+	}
+
 	public void CallRpcSubtractHealthFromPlayer(float hpToSubtract, int animationToOccur, NetworkInstanceId netIDOfPlayerWhoHit)
 	{
 		if (!NetworkServer.active)
@@ -1578,6 +1698,21 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		SendRPCInternal(networkWriter, 0, "RpcTellClientsThisActorDiedOfHisOwnDoing");
 	}
 
+	public void CallRpcInformClientOfHitMismatch()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcInformClientOfHitMismatch called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((ushort)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcInformClientOfHitMismatch);
+		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcInformClientOfHitMismatch");
+	}
+
 	public void CallRpcKickPlayer(int reason)
 	{
 		if (!NetworkServer.active)
@@ -1592,6 +1727,38 @@ public partial class MultiplayerActorController : RRNetworkBehaviour {
 		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
 		networkWriter.WritePackedUInt32((uint)reason);
 		SendRPCInternal(networkWriter, 0, "RpcKickPlayer");
+	}
+
+	public void CallRpcKnockThisPlayerOffBikeAfterHit(NetworkInstanceId playerWhoHitMeNetID)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcKnockThisPlayerOffBikeAfterHit called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((ushort)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcKnockThisPlayerOffBikeAfterHit);
+		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+		networkWriter.Write(playerWhoHitMeNetID);
+		SendRPCInternal(networkWriter, 0, "RpcKnockThisPlayerOffBikeAfterHit");
+	}
+
+	public void CallRpcChangePlayerTeam(int playerTeamInt)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcChangePlayerTeam called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((ushort)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcChangePlayerTeam);
+		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+		networkWriter.WritePackedUInt32((uint)playerTeamInt);
+		SendRPCInternal(networkWriter, 0, "RpcChangePlayerTeam");
 	}
 
 	public void CallRpcSendPlayersToFlagWorld()

@@ -1,5 +1,5 @@
-// The members UNET's weaver generates for MultiplayerActorControllerAllCostDelivery: command ids, their registration,
-// the handlers and the CallCmd senders (over the class's channel 2).
+// The members UNET's weaver generates for MultiplayerActorControllerAllCostDelivery that the game calls: the command
+// ids, their registration, the handlers and the CallCmd senders. They are sent over the class's channel 2.
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,6 +1,6 @@
-// The members UNET's weaver generates for OnlineStats that its code and callers use: the command ids, their
-// registration, the handlers and the CallCmd senders, and the Networksync setters (dirty bit = the SyncVar's place
-// in OnlineStats.cs).
+// The members UNET's weaver generates for OnlineStats that the game calls: the command ids, their registration, the
+// handlers and the CallCmd senders, and the Networksync setters (dirty bit = the SyncVar's place in OnlineStats.cs).
+// They are sent over the class's channel 2.
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,6 +1,6 @@
-// The members UNET's weaver generates for PipeBombMultiplayer that its code and callers use: the RPC ids, their
-// registration, the handlers and the CallRpc senders, and the Networksync setters (dirty bit = the SyncVar's place
-// in PipeBombMultiplayer.cs).
+// The members UNET's weaver generates for PipeBombMultiplayer that the game calls: the RPC ids, their registration,
+// the handlers and the CallRpc senders, and the Networksync setter (dirty bit = the SyncVar's place in
+// PipeBombMultiplayer.cs). They are sent over the class's channel 1.
 using UnityEngine;
 using UnityEngine.Networking;
 

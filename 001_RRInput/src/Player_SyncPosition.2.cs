@@ -1,6 +1,6 @@
-// The members UNET's weaver generates for Player_SyncPosition that its code and callers use: the command ids, their
+// The members UNET's weaver generates for Player_SyncPosition that the game calls: the command ids, their
 // registration, the handlers and the CallCmd senders, and the Networksync setters (dirty bit = the SyncVar's place
-// in Player_SyncPosition.cs).
+// in Player_SyncPosition.cs). They are sent over the class's channel 1.
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,5 +1,5 @@
-// The members UNET's weaver generates for Player_SyncRotation that its code and callers use: the Networksync setter
-// (dirty bit = the SyncVar's place in Player_SyncRotation.cs).
+// The members UNET's weaver generates for Player_SyncRotation that the game calls: the Networksync setter (dirty bit
+// = the SyncVar's place in Player_SyncRotation.cs).
 using UnityEngine;
 using UnityEngine.Networking;
 
