@@ -11,6 +11,7 @@ public class ActorHealthTracker : HealthTracker
     [SerializeField]
     float InvincibleAfterHitDuration;
     public RRActor AssociatedActor { get; private set; }
+    private Vector3 healthPopupOffset;
 
     public static event Action<RRActor> IncomingAttackLanded_Event;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using BradaNo.Tools;
 using System.Collections;
 
 /// <summary>

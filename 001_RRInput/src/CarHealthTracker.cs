@@ -1,4 +1,5 @@
 using UnityEngine;
+using BradaNo.Tools;
 
 /// <summary>
 /// Works with the main car health tracker to keep track of our HP and to handle collisions

@@ -53,7 +53,7 @@ public class FileHandlerDesktop : FileHandler
 			{
 				PDLogger.LogError($"Failed to access file: {path}\n\n{ex}");
 				GUIManager.ConfirmationDialog.ShowWithChoice(
-					GUIManager.ConfirmationDialog.ChoiceIndex.Ok_Choice,
+					MessageBoxButton.Ok,
 					string.Format(ScriptLocalization.Misc.UnableToReadWriteFormat, path));
 			}
 			else

@@ -9,6 +9,8 @@ public class GUIMenu : GUIPopup
 	[SerializeField]
 	protected GUINavBar.NavType[] navBarButtons;
 	protected GUINavBar.ButtonData[] navButtonData;
+	private Vector3 initialPosition;
+	private Quaternion initialRotation;
 
 	
 	

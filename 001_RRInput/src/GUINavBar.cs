@@ -76,49 +76,49 @@ public class GUINavBar : MonoBehaviour
 
 
     [SerializeField]
-    private LocalizedString backText = null;
+    private LocalizedString backText;
 
     [SerializeField]
-    private LocalizedString continueText = null;
+    private LocalizedString continueText;
 
     [SerializeField]
-    private LocalizedString retryText = null;
+    private LocalizedString retryText;
 
     [SerializeField]
-    private LocalizedString resumeText = null;
+    private LocalizedString resumeText;
 
     [SerializeField]
-    private LocalizedString doneText = null;
+    private LocalizedString doneText;
 
     [SerializeField]
-    private LocalizedString cancelText = null;
+    private LocalizedString cancelText;
 
     [SerializeField]
-    private LocalizedString selectText = null;
+    private LocalizedString selectText;
 
     [SerializeField]
-    private LocalizedString toggleText = null;
+    private LocalizedString toggleText;
 
     [SerializeField]
-    private LocalizedString tabLeftText = null;
+    private LocalizedString tabLeftText;
 
     [SerializeField]
-    private LocalizedString tabRightText = null;
+    private LocalizedString tabRightText;
 
     [SerializeField]
-    private LocalizedString restoreDefaultsText = null;
+    private LocalizedString restoreDefaultsText;
 
     [SerializeField]
-    private LocalizedString nextText = null;
+    private LocalizedString nextText;
 
     [SerializeField]
-    private LocalizedString previousText = null;
+    private LocalizedString previousText;
 
     [SerializeField]
-    private LocalizedString skipText = null;
+    private LocalizedString skipText;
 
     [SerializeField]
-    private LocalizedString leaveGameText = null;
+    private LocalizedString leaveGameText;
     
 
     [NonSerialized]

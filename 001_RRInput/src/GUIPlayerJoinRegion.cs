@@ -440,8 +440,8 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 
 	static void OnExitPlayerJoin(PlayerJoinState s, SharedState shared, State newState)
 	{
-		s.connectPromptAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
-		s.joinPromptAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+		s.connectPromptAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
+		s.joinPromptAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 	}
 
 	static void RefreshDisplay(PlayerJoinState s, SharedState shared)
@@ -466,7 +466,7 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 			}
 			else
 			{
-				s.connectPromptAnimator.GoToState(GUIAnimator.State.Show, wait: 0.2f);
+				s.connectPromptAnimator.GoToState(GUIAnimator.State.Show, delay: 0.2f);
 				s.joinPromptAnimator.GoToState(GUIAnimator.State.Hide);
 			}
 		}
@@ -481,7 +481,7 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 				else
 				{
 					s.connectPromptAnimator.GoToState(GUIAnimator.State.Hide);
-					s.joinPromptAnimator.GoToState(GUIAnimator.State.Show, wait: 0.2f);
+					s.joinPromptAnimator.GoToState(GUIAnimator.State.Show, delay: 0.2f);
 				}
 			}
 			s.wasInJoinState = true;
@@ -572,10 +572,10 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 
 	static void OnExitBikeSelect(BikeSelectState s, SharedState shared, State newState)
 	{
-		s.bikeInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+		s.bikeInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 		shared.slider.gameObject.SetActive(false);
-		shared.unlockHintAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+		shared.unlockHintAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 		shared.selectionCameraDisplay.enabled = false;
 	}
@@ -700,10 +700,10 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 	{
 		if (newState != State.Ready)
 		{
-			s.riderInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+			s.riderInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 			shared.slider.gameObject.SetActive(false);
-			shared.unlockHintAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+			shared.unlockHintAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 			shared.selectionCameraDisplay.enabled = false;
 			this.hasNotWonCampaignWithThisRiderFadedCrown.SetActive(false);
@@ -853,11 +853,11 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 	{
 		if (newState == State.None)
 		{
-			s.readyAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+			s.readyAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 			var riderInfoPanelState = shared.region.riderSelectState;
 
-			riderInfoPanelState.riderInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, isForced: true);
+			riderInfoPanelState.riderInfoPanel.GUIAnimator.GoToState(GUIAnimator.State.Hide, immediate: true);
 
 			shared.slider.gameObject.SetActive(false);
 			shared.selectionCameraDisplay.enabled = false;

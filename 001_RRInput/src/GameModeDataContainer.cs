@@ -15,7 +15,7 @@ public class GameModeDataContainer : ScriptableObject
     public class GameModeData
     {
 
-        [SerializeField] private LocalizedString toBeContinuedText = null;
+        [SerializeField] private LocalizedString toBeContinuedText;
         public string ToBeContinuedText { get { return toBeContinuedText.Value; } }
 
         [SerializeField] private bool useSkillTree = false;
@@ -43,7 +43,7 @@ public class GameModeDataContainer : ScriptableObject
         [Tooltip("The order in which the player(s) will experience levels. Multiple 'levels' will take place in the same unity scene. Each level will draw a random mission from a single group of missions in that scene for the player to experience.")]
         public RRLevel[] levelSequence = null;
 
-        [SerializeField] private LocalizedString storyText = null;
+        [SerializeField] private LocalizedString storyText;
         public string StoryText { get { return storyText.Value; } }
 
         [Tooltip("This is the assassin fight mission.  Index of level to replay when failed")]

@@ -154,6 +154,12 @@ public class HealthTracker : MonoBehaviour
 
 	public virtual void AddToCurrentHealth(float healthToAdd){}
 
+	/// <summary>Kills us outright, whatever our health and armor: a blow nothing survives.</summary>
+	public void gos_I_WasKilledByArmored(GameObject attacker)
+	{
+		DamageDealtAttempt(float.MaxValue, attacker, null);
+	}
+
 	public bool DidPlayerActorHaveCreditForOurDeath()
 	{
 		return ActorWhoKilledUs != null && ActorWhoKilledUs.IsPlayer;

@@ -147,7 +147,7 @@ public class InputOptionsMenu : GUIMenu
 			
 			bool[] runsInPlayerInput = new bool[5] { false, false, false, false, true };
 			runsInPlayerInput[playerIndex] = true;
-			ShowInternal (triggerButton:null, runsInPlayerInput:runsInPlayerInput, refocusOnPreviousMenu:false);
+			ShowInternal (null, runsInPlayerInput);
 		}
 	#endregion
 	

@@ -49,7 +49,7 @@ public class KickPlayersMenu : GUIMenu
 				}
 			}
 
-		    ShowInternal(triggerButton: null, runsInPlayerInput: GUIPopup.SystemInputOnly, refocusOnPreviousMenu: false);
+		    ShowInternal(null, GUIPopup.SystemInputOnly);
 		}
 		
 		
@@ -70,19 +70,17 @@ public class KickPlayersMenu : GUIMenu
 		RRActor playerToKick = possiblePlayersToKick[playerIndexToKick];
 
 		GUIManager.ConfirmationDialog.ShowWithChoice(playerIndexPressingButton,
-			message: string.Format(kickPlayerConfirmationText.Value, playerToKick.myMultiplayerActorControllerScript.syncSteamUsername),
-			triggerButton: null,
-			yesButtonText: null,
-			noButtonText: null,
-			complete: delegate(ConfirmationDialog.Response response)
+			promptText: string.Format(kickPlayerConfirmationText.Value, playerToKick.myMultiplayerActorControllerScript.syncSteamUsername),
+			affirmativeText: null,
+			negativeText: null,
+			onResponse: delegate(ConfirmationDialog.Response response)
 			{
 			
 				if(response == ConfirmationDialog.Response.Affirmative)
                 {
                     GUIManager.ConfirmationDialog.Show(playerIndex: 4,
-                        message: "Your team will now vote to kick this player.",
-                        triggerButton: null,
-                        complete: () =>
+                        promptText: "Your team will now vote to kick this player.",
+                        onFinished: () =>
                         {
                             GUIManager.PauseMenu.Show();
 

@@ -415,7 +415,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
         float startTimeOfStopBike = Time.time;
         if (!isLocalPlayer)
         {
-            myPlayer_SyncPositionScript.SetPositionAndRotationOnlyOnce(myTransform.position, myTransform.forward, myTransform.up, associatedActor.RoadPosition.NodeBehindIndex);
+            myPlayer_SyncPositionScript.SetPositionAndRotationOnlyOnce(myTransform.position, myTransform.forward, myTransform.up, associatedActor.RoadPosition.PrevNodeIndex);
 
             associatedActor.Bike.DontLetPhysicsMoveBikeThisFrame = true;
         }
@@ -430,7 +430,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
             {
                 associatedActor.Bike.Rigidbody.velocity = Vector3.zero;
                 associatedActor.Bike.Rigidbody.angularVelocity =  Vector3.zero;
-                myPlayer_SyncPositionScript.SetPositionAndRotationOnlyOnce(myTransform.position, myTransform.forward, myTransform.up, associatedActor.RoadPosition.NodeBehindIndex);
+                myPlayer_SyncPositionScript.SetPositionAndRotationOnlyOnce(myTransform.position, myTransform.forward, myTransform.up, associatedActor.RoadPosition.PrevNodeIndex);
                 
 
                 var bikeDirection = new Vector3(myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.velocity.x, 0, myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.velocity.z);
@@ -443,7 +443,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 
             if (isLocalPlayer)
             {
-                RRPlayer player = associatedActor as RRPlayer;
+                RRPlayer player = associatedActor.AssociatedPlayer;
                 if (player.userIsControllingBike)
                 {
                     Rigidbody obRigidbody = associatedActor.ActorController.sphere;
@@ -457,7 +457,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 
         if (isLocalPlayer)
         {
-            RRPlayer player = associatedActor as RRPlayer;
+            RRPlayer player = associatedActor.AssociatedPlayer;
             if (player != null && player.userIsControllingBike)
             {
                 player.SetRotationOnlyOnce(myTransform.position, myTransform.forward, myTransform.rotation);

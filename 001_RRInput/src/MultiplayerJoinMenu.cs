@@ -303,12 +303,12 @@ public class MultiplayerJoinMenu : GUIMenu
 		}
 		if (Manager<RROverseer>.Instance.GarageData.MultiplayerRiders[this.riderSelectionSlider.Value].BlueRider.LockCondition.IsLocked || Manager<RROverseer>.Instance.GarageData.MultiplayerBikes[this.bikeSelectionSlider.Value].LockCondition.IsLocked)
 		{
-			GUIManager.ConfirmationDialog.Show(ConfirmationDialog.ButtonSet.OK, this.cannotUseLockedItems.Value, null, null, null);
+			GUIManager.ConfirmationDialog.Show(MessageBoxButton.Ok, this.cannotUseLockedItems.Value, null, null, null);
 			return;
 		}
 		if ((this.IsBlueTeam && this.teamList.BlueTeamCount >= OnlineMultiplayerController.Instance.numberOfPlayersPerTeam) || (!this.IsBlueTeam && this.teamList.RedTeamCount >= OnlineMultiplayerController.Instance.numberOfPlayersPerTeam))
 		{
-			GUIManager.ConfirmationDialog.Show(ConfirmationDialog.ButtonSet.OK, this.teamFullText.Value, null, null, null);
+			GUIManager.ConfirmationDialog.Show(MessageBoxButton.Ok, this.teamFullText.Value, null, null, null);
 			return;
 		}
 		this.Hide();

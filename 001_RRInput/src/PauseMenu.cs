@@ -253,7 +253,7 @@ public class PauseMenu : GUIMenu {
 			bool success = false;
     		KeyCode pauseKey = KeyCode.A;
     		InputBinding pauseKeyBinding = SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard.First(b => b.action == "Pause");
-    		success = EnumParseUtils<System.Enum>.TryParse<KeyCode>(pauseKeyBinding.input, out pauseKey);
+    		success = EnumParseUtils<System.Enum>.TryParse<KeyCode>(pauseKeyBinding.input, ref pauseKey);
 
     		bool pauseKeyPressed = (success && Input.GetKeyUp(pauseKey))
     				|| (guiInput.Negative != null && guiInput.Negative.Pressed);
@@ -475,7 +475,7 @@ public class PauseMenu : GUIMenu {
 		{
 			if(playerWhoPaused.actor.HealthTracker.isAlive)
 			{
-				playerWhoPaused.actor.Bike.PutThisBikerBackOnTheTrack();
+				playerWhoPaused.actor.Bike.PutThisBikerBackOnTheTrack(false);
 				PutMeBackOnTheTrackHasBeenClicked = true;
 			}
 		}

@@ -125,7 +125,7 @@ public class QualitySettingsManager : RRSessionManagerBase<QualitySettingsManage
             Resolution resolution = SavedDataManager.Settings.resolution;
             if (!Application.isEditor && Array.IndexOf(Screen.resolutions, resolution) == -1)
             {
-                Resolution closestMatch = resolution.FindBestSupportedResolution();
+                Resolution closestMatch = ResolutionExtensions.FindBestSupportedResolution(resolution);
                 Debug.LogError("Unsupported resolution: " + resolution.ToStringDescription() + "  Falling back to closest match." + closestMatch.ToStringDescription());
                 resolution = closestMatch;
                 SavedDataManager.Settings.resolution = resolution;

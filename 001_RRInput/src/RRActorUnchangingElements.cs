@@ -1,4 +1,5 @@
 using UnityEngine;
+using BradaNo.Tools;
 
 /// <summary>
 /// The actor class works hand-in-hand with the gamemode to store all the properties that we may want to tweak externally, as well as

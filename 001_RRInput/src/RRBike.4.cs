@@ -359,7 +359,7 @@ public partial class RRBike : MonoBehaviour
                     }
                     else
                     {
-                        colliderWeCrashedInto.associatedRigidbody.GetComponent<RRCar>().carHealthScript.DamageDealtAttempt(1e9f, this.gameObject);
+                        colliderWeCrashedInto.associatedRigidbody.GetComponent<RRCar>().carHealthScript.DamageDealtAttempt(1e9f, this.gameObject, null);
                     }
 
                     colliderWeCrashedInto.associatedRigidbody.AddForce(Vector3.up * BikePowershieldForce * 0.33f, ForceMode.VelocityChange); //flip the car

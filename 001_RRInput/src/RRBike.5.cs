@@ -16,7 +16,7 @@ public partial class RRBike : MonoBehaviour
 			UnifiedCrashMethod();
 			locationWhenKnockedOffBike = bikeTransform.position;
 			AssociatedActor.UnchangingElements.myGeneralCombatScript.CancelCurrentCombatAction();
-			RagdollController ragdoll = AssociatedActor.GetRagdoll();
+			RagdollController ragdoll = AssociatedActor.GetRagdoll(true);
 			ragdoll.ToggleRagdoll(true);
 			ragdoll.AnimateRagdollUntilSettled(RagdollController.SpinDirection.Backward);
 			StartCoroutine(WaitAndAttemptRespawn());
@@ -31,7 +31,7 @@ public partial class RRBike : MonoBehaviour
 			UnifiedCrashMethod(true);
 			locationWhenKnockedOffBike = bikeTransform.position;
 			AssociatedActor.UnchangingElements.myGeneralCombatScript.CancelCurrentCombatAction();
-			RagdollController ragdoll = AssociatedActor.GetRagdoll();
+			RagdollController ragdoll = AssociatedActor.GetRagdoll(true);
 			ragdoll.ToggleRagdoll(true);
 			ragdoll.AnimateRagdollUntilSettled(RagdollController.SpinDirection.Backward);
 			yield return StartCoroutine(WaitAndAttemptRespawn());
@@ -45,7 +45,7 @@ public partial class RRBike : MonoBehaviour
 			UnifiedCrashMethod(true);
 			locationWhenKnockedOffBike = bikeTransform.position;
 			AssociatedActor.UnchangingElements.myGeneralCombatScript.CancelCurrentCombatAction();
-			RagdollController ragdoll = AssociatedActor.GetRagdoll();
+			RagdollController ragdoll = AssociatedActor.GetRagdoll(true);
 			ragdoll.ToggleRagdoll(true);
 			ragdoll.AnimateRagdollUntilSettled(RagdollController.SpinDirection.Backward);
 			yield return StartCoroutine(WaitAndAttemptRespawn());
@@ -363,7 +363,7 @@ public partial class RRBike : MonoBehaviour
 			IsKnockedOffBike = false;
 			inShortcutTriggerBoxCount = 0;
 			bikeOnBikeCollider.ToggleBikeOnBikeColliderBecauseKnockedOffBikeOrRespawned(true);
-			RagdollController ragdollController = AssociatedActor.GetRagdoll(destroyRagdollIfNull: false);
+			RagdollController ragdollController = AssociatedActor.GetRagdoll(false);
 			if (ragdollController != null)
 			{
 				ragdollController.ToggleRagdoll(false);
@@ -438,7 +438,7 @@ public partial class RRBike : MonoBehaviour
 		IsKnockedOffBike = false;
 		inShortcutTriggerBoxCount = 0;
 		bikeOnBikeCollider.ToggleBikeOnBikeColliderBecauseKnockedOffBikeOrRespawned(true);
-		RagdollController ragdollController = AssociatedActor.GetRagdoll(destroyRagdollIfNull: false);
+		RagdollController ragdollController = AssociatedActor.GetRagdoll(false);
 		if (ragdollController != null)
 		{
 			ragdollController.ToggleRagdoll(false);
@@ -486,7 +486,7 @@ public partial class RRBike : MonoBehaviour
 				damage = Math.Max(healthLeft - dontKillActorDamage, 0.0f);
 			}
 
-			AssociatedActor.HealthTracker.DamageDealtAttempt(damage);
+			AssociatedActor.HealthTracker.DamageDealtAttempt(damage, null, null);
 
 			PuttingThisRiderBackOnThePath = false;
 		}
@@ -525,7 +525,7 @@ public partial class RRBike : MonoBehaviour
 				damage = Math.Max(healthLeft - dontKillActorDamage, 0.0f);
 			}
 
-			AssociatedActor.HealthTracker.DamageDealtAttempt(damage);
+			AssociatedActor.HealthTracker.DamageDealtAttempt(damage, null, null);
 
 			PuttingThisRiderBackOnThePath = false;
 		}
@@ -555,7 +555,7 @@ public partial class RRBike : MonoBehaviour
 		IsKnockedOffBike = false;
 		inShortcutTriggerBoxCount = 0;
 		bikeOnBikeCollider.ToggleBikeOnBikeColliderBecauseKnockedOffBikeOrRespawned(true);
-		RagdollController ragdollController = AssociatedActor.GetRagdoll(destroyRagdollIfNull: false);
+		RagdollController ragdollController = AssociatedActor.GetRagdoll(false);
 		if (ragdollController != null)
 		{
 			ragdollController.ToggleRagdoll(false);

@@ -33,7 +33,7 @@ public partial class RRBike : MonoBehaviour
 		// faster than half of playerMaxSpeed; with playerMaxSpeed 40 that limit is -20.
 		if (this.wheelColliderRear.rpm > -8000f && this.ForwardSpeed > -0.5f * this.playerMaxSpeed)
 		{
-			num = -(this.PlayerAccelerationBoostOfCurrentBike + this.BasePlayerMotorForce) * this.ActorController.Reverse.Value * this.SteeringMultiplierWhenInTheAir;
+			num = -(this.PlayerAccelerationBoostOfCurrentBike + BasePlayerMotorForce) * this.ActorController.Reverse.Value * SteeringMultiplierWhenInTheAir;
 		}
 		// AddForce runs even when num is zero, which adds nothing.
 		this.Rigidbody.AddForce(this.bikeTransformForward * 1.5f * num);
@@ -55,7 +55,7 @@ public partial class RRBike : MonoBehaviour
 				// Unity's Mathf.Sign returns 1 for zero, so at standstill the force pushes
 				// backwards. When already rolling backwards the sign is -1 and the force pushes
 				// forwards, slowing the reverse motion.
-				num = -Mathf.Sign(this.ForwardSpeed) * num2 * this.MaximumManualReverseForce;
+				num = -Mathf.Sign(this.ForwardSpeed) * num2 * MaximumManualReverseForce;
 			}
 			this.Rigidbody.AddForce(this.bikeTransformForward * 3f * num);
 		}
@@ -210,7 +210,7 @@ public partial class RRBike : MonoBehaviour
 			// at the initial value, so grip returns over several calls.
 			if (this.wheelColliderRear.sidewaysFriction.stiffness < this.playerInitRearWheelSidewaysFriction.stiffness)
 			{
-				float num2 = this.wheelColliderRear.sidewaysFriction.stiffness + this.BounceForceMultiplier;
+				float num2 = this.wheelColliderRear.sidewaysFriction.stiffness + BounceForceMultiplier;
 				num2 = Mathf.Min(num2, this.playerInitRearWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitRearWheelSidewaysFriction;
 				sidewaysFriction.stiffness = num2;
@@ -218,7 +218,7 @@ public partial class RRBike : MonoBehaviour
 			}
 			if (this.wheelColliderFront.sidewaysFriction.stiffness < this.playerInitFrontWheelSidewaysFriction.stiffness)
 			{
-				float num3 = this.wheelColliderFront.sidewaysFriction.stiffness + this.BounceForceMultiplier;
+				float num3 = this.wheelColliderFront.sidewaysFriction.stiffness + BounceForceMultiplier;
 				num3 = Mathf.Min(num3, this.playerInitFrontWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitFrontWheelSidewaysFriction;
 				sidewaysFriction.stiffness = num3;
@@ -330,13 +330,13 @@ public partial class RRBike : MonoBehaviour
 		}
 		// The ray starts SteeringMultiplierWhenInTheAir above the rigidbody position and points
 		// along the travel direction, not the bike's facing.
-		Vector3 origin = this.cachedRigidbody.position + new Vector3(0f, this.SteeringMultiplierWhenInTheAir, 0f);
+		Vector3 origin = this.cachedRigidbody.position + new Vector3(0f, SteeringMultiplierWhenInTheAir, 0f);
 		Vector3 normalized = this.cachedRigidbody.velocity.normalized;
 		RaycastHit raycastHit;
 		bool flag = false;
 		// A hit counts only on a rigidbody whose forward is within 25 degrees of ours, so crossing
 		// or oncoming vehicles are ignored.
-		if (Physics.Raycast(origin, normalized, out raycastHit, this.DraftRayTraceDistance, (int)this.draftingRayTraceLayers) && raycastHit.rigidbody != null && Vector3.Angle(raycastHit.rigidbody.transform.forward, this.bikeTransformForward) < 25f)
+		if (Physics.Raycast(origin, normalized, out raycastHit, DraftRayTraceDistance, (int)this.draftingRayTraceLayers) && raycastHit.rigidbody != null && Vector3.Angle(raycastHit.rigidbody.transform.forward, this.bikeTransformForward) < 25f)
 		{
 			flag = true;
 			// The timer starts only on the first hit of a run; later hits keep the start time.
@@ -482,7 +482,7 @@ public partial class RRBike : MonoBehaviour
 			// shake nor the stun given to AI.
 			if (this.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 			{
-				this.AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(5, 1.5f * Vector3.one, 0.1f, 76.3f, this.TimeOffGroundUntilRiderStandup);
+				this.AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(5, 1.5f * Vector3.one, 0.1f, 76.3f, TimeOffGroundUntilRiderStandup);
 				return;
 			}
 		}

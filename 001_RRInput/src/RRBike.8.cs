@@ -47,7 +47,7 @@ public partial class RRBike : MonoBehaviour
 
         yield return new WaitForFixedUpdate();
 
-        bikeRider.AnimateRagdollUntilSettled();
+        bikeRider.AnimateRagdollUntilSettled(RagdollController.SpinDirection.None);
         bikeRider.ApplyGettingShotForceToBody(positionOfOurAttacker, killShotForce);
 
         Vector3 normal = (bikeRider.ragdollRootBone.transform.position - positionOfOurAttacker).normalized;
@@ -81,7 +81,7 @@ public partial class RRBike : MonoBehaviour
 
         yield return new WaitForFixedUpdate();
 
-        bikeRider.AnimateRagdollUntilSettled();
+        bikeRider.AnimateRagdollUntilSettled(RagdollController.SpinDirection.None);
         bikeRider.ApplyGettingShotForceToBody(positionOfOurAttacker, killShotForce);
 
         StartCoroutine(ApplyBikeFallDownWhenActorShotForce());
@@ -136,7 +136,7 @@ public partial class RRBike : MonoBehaviour
         bikeRider = AssociatedActor.GetRagdoll(true);
         bikeRider.ToggleRagdoll(true, 0);
 
-        bikeRider.AnimateRagdollUntilSettled();
+        bikeRider.AnimateRagdollUntilSettled(RagdollController.SpinDirection.None);
 
 		StartCoroutine(WaitAndAttemptRespawn());
 	}

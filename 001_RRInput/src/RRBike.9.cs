@@ -71,4 +71,7 @@ public partial class RRBike : MonoBehaviour {
 		rayCastRear.enabled = true;
 		AttemptRespawnAfterKnockedOffBike();
 	}
+
+	/// <summary>Where the shot that knocked the rider into the crashed bike's back seat came from.</summary>
+	Vector3 positionOfOurAttacker;
 }

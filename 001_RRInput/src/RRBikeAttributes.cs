@@ -31,6 +31,9 @@ public class RRBikeAttributes : MonoBehaviour
     [Tooltip("How should the rider sit on this bike?  He'll do different poses for diffent motorcycle types.")]
     public RiderPose riderPose;
 
+    [Tooltip("Where the jump jets sit on this bike, relative to the bike.")]
+    public Vector3 JumpJetsOffest;
+
     [Tooltip("We'll multiply the standard front wheelCollider radius by this value. This way a developer can ensure that the size of the wheel meshes matches the size of the wheel colliders. A value of 1 is the standard, obviously.")]
     public float frontWheelColliderRadiusMultiplier = 1;
 

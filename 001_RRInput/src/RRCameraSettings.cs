@@ -10,6 +10,8 @@ public class RRCameraSettings : MonoBehaviour
 	[Tooltip("Whether it rains where this camera looks")]
 	public bool usingRain;
 	[SerializeField] private bool carHeadlightsOn;
+	[Tooltip("The tint of the rain clouds over cars; none when its alpha is 0")]
+	[SerializeField] private Color carRainColor = Color.clear;
 
 	[Header("Render Settings")]
 	[SerializeField] private Color ambientLight = Color.white;
@@ -22,6 +24,7 @@ public class RRCameraSettings : MonoBehaviour
 
 	public SceneLighting SceneLighting { get { return sceneLighting; } }
 	public bool CarHeadlightsOn { get { return carHeadlightsOn; } }
+	public Color CarRainColor { get { return carRainColor; } }
 
 	public void ApplyRenderSettings()
 	{

@@ -23,6 +23,7 @@ public class RRDynamicSummoner : RRSummonerBase
     private int NodesToTryInFrontIfDesiredNodeIsntClear = 3;
 
     private List<RRParticipant> rrParticipantsSummonedFromThisSummoner;
+    private IList<RoadNode> roadNodes;
 
     protected override void AttemptRRInitializeSummoner()
     {

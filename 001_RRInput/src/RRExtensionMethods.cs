@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -22,5 +23,13 @@ public static class RRExtensionMethods
         }
 
         audioSource.Play();
+    }
+
+    /// <summary>
+    /// Whether the culture shows the time of day on a 24-hour clock.
+    /// </summary>
+    public static bool Is24HourTime(this CultureInfo culture)
+    {
+        return culture.DateTimeFormat.ShortTimePattern.Contains("H");
     }
 }

@@ -1569,7 +1569,7 @@ public partial class RRMission : MonoBehaviour
 		endZoneMultiIndicator.RRInitialize(null);
 		endZoneMultiIndicator.SetTransformToFollow(finishLine.endZone.transform, 4);
 
-		endZoneMultiIndicator.SetIndicatorTexture(endZoneIndicatorTexture, MultiIndicator.TexturePriority.MISSION_BASED, forceSetThisIndicatorsTexture: true);
+		endZoneMultiIndicator.SetIndicatorTexture(endZoneIndicatorTexture, MultiIndicator.TexturePriority.MISSION_BASED, scaleWithCamDistance: true);
 		endZoneMultiIndicator.transform.SetParent(Manager<RRSceneManager>.Instance.DynamicObjectContainer.transform);
 	}
 

@@ -72,6 +72,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
     }
 
     public PersistentOnlineData persistentOnlineData = new PersistentOnlineData();
+    public MultiplayerGUI myMultiplayerGUI;
     public AssetGPULoader assetGPULoader_public //Other code needs a reference to the assetGPULoader, and this is the way.
     {
         get
@@ -1796,7 +1797,7 @@ private void DEBUG_CheckForInputs()
                     if (Input.GetKeyDown(KeyCode.Backspace))
                     {
                         PDLogger.Log("Debug-Autocrashed player bike at coordinates " + thisPlayer.actor.Bike.bikeTransform.position);
-                        thisPlayer.actor.Bike.RayTraceCrashIntoObstacle();
+                        thisPlayer.actor.Bike.RayTraceCrashIntoObstacle(thisPlayer.actor.Bike.ForwardSpeed, false);
                     }
 
                     if (Input.GetKeyDown(KeyCode.Alpha8))

@@ -168,6 +168,20 @@ public class RRPlayer
     public RRActor actor;
 
     /// <summary>
+    /// Whether the player is riding the bike (not knocked off it).
+    /// </summary>
+    public bool userIsControllingBike { get { return actor != null && !actor.IsKnockedOffBike; } }
+
+    /// <summary>
+    /// Puts the player's bike at a place and rotation once, as the network says it is.
+    /// </summary>
+    public void SetRotationOnlyOnce(Vector3 position, Vector3 forward, Quaternion rotation)
+    {
+        actor.Bike.bikeTransform.position = position;
+        actor.Bike.bikeTransform.rotation = rotation;
+    }
+
+    /// <summary>
     /// This participants stats.
     /// </summary>
     public PlayerStats stats;

@@ -177,7 +177,7 @@ public partial class RagdollController : MonoBehaviour
                 {
                     if (associatedActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory[i] != null)
                     {
-                        StartCoroutine(weaponSelector.DropPhysicalWeaponObjectFromRidersBody(associatedActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory[i]));
+                        StartCoroutine(weaponSelector.DropPhysicalWeaponObjectFromRidersBody(associatedActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory[i], 0));
                     }
                 }
 

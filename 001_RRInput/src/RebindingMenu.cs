@@ -458,7 +458,7 @@ public class RebindingMenu : GUIMenu
 		GUIManager.ConfirmationDialog.ShowWithChoice(playerIndex, I2.Loc.ScriptLocalization.GUI.RebindingResetDefaultsPrompt, I2.Loc.ScriptLocalization.Input_GUI.RestoreDefaults, null, null,
 			(response) =>
 			{
-				if (response == ConfirmationDialog.Response.FirstButton)
+				if (response == ConfirmationDialog.Response.Affirmative)
 				{
 					ResetDefaults(playerIndex);
 				}

@@ -190,21 +190,21 @@ public static partial class SavedDataManager
 
         gameplayKeybindings_Keyboard = SanitizeBindings(value);
 
-        InputBinding kickNoBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteNo);
-        InputBinding kickYesBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteYes);
-        InputBinding groupSelectBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.SelectWeaponInGroup);
+        InputBinding kickNoBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteNoKey);
+        InputBinding kickYesBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteYesKey);
+        InputBinding groupSelectBinding = gameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action == RRInput.GameplayInputActions.SelectWeaponInGroupKey);
 
         List<InputBinding> tempList = gameplayKeybindings_Keyboard.ToList();
         if (string.IsNullOrEmpty(groupSelectBinding.input))
         {
-          groupSelectBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.SelectWeaponInGroup);
+          groupSelectBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.SelectWeaponInGroupKey);
           tempList.Add(groupSelectBinding);
         }
 
         if (string.IsNullOrEmpty(kickNoBinding.input) && string.IsNullOrEmpty(kickYesBinding.input))
         {
-          kickNoBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteNo);
-          kickYesBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteYes);
+          kickNoBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteNoKey);
+          kickYesBinding = RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action == RRInput.GameplayInputActions.KickPlayerVoteYesKey);
           tempList.Add(kickNoBinding);
           tempList.Add(kickYesBinding);
         }
@@ -871,11 +871,11 @@ public static partial class SavedDataManager
     ArePlayerProfilesLoaded = true;
 
     if (string.IsNullOrEmpty(CurrentProfileSettings.GameplayKeybindings_Keyboard.FirstOrDefault(binding => binding.action ==
-                                                                                            RRInput.GameplayInputActions.OpenScoreMenu).input))
+                                                                                            RRInput.GameplayInputActions.OpenScoreMenuKey).input))
     {
       List<InputBinding> bindings = CurrentProfileSettings.GameplayKeybindings_Keyboard.ToList();
       bindings.Add(RRInput.GameplayInputActions.DefaultKeyboardBindings().First(binding => binding.action ==
-                                                                                RRInput.GameplayInputActions.OpenScoreMenu));
+                                                                                RRInput.GameplayInputActions.OpenScoreMenuKey));
       CurrentProfileSettings.GameplayKeybindings_Keyboard = bindings.ToArray();
     }
   }

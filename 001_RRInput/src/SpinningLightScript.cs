@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BradaNo.Tools;
 
 /// <summary>
 /// Class that makes our police lights spin around

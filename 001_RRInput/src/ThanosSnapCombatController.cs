@@ -242,7 +242,7 @@ public class ThanosSnapCombatController : PlayerCombatController{
                 }
             }
             ActorHealthTracker thanosWeaponSnapDoesADamnTonOfDmgHealthTracker = (bikeController.Actor.HealthTracker as ActorHealthTracker);
-            thanosWeaponSnapDoesADamnTonOfDmgHealthTracker.DamageDealtAttempt(9999, associatedPlayer.actor.gameObject, collidedCollider:null, sourceWeapon:thanosWeapon, disableInvincibility:false, checkIfOwnerIsPlayer:false);
+            thanosWeaponSnapDoesADamnTonOfDmgHealthTracker.DamageDealtAttempt(9999, associatedPlayer.actor.gameObject, null, thanosWeapon);
         }
         foreach (Material materialToFade in materialsToFade)
             materialToFade.ChangeRenderMode(StandardShaderUtils.BlendMode.Fade);   

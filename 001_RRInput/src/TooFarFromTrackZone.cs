@@ -6,6 +6,7 @@ public class TooFarFromTrackZone : TriggerZone
     private static bool[] zoneTriggered = new bool[4] { false, false, false, false };
 
     [SerializeField] private float timeToWaitBeforeRespawnOnTrack = 3.0f;	/// Contains the time to wait before respawning at this zone.
+    private Vector3 entryLocation;	/// Where the rider left the track, to put them back there.
 
     protected override Color GizmoColor
     {

@@ -84,6 +84,13 @@ namespace UnityEngine
 		}
 
 		// Angle in degrees between two directions, 0..180.
+		/// <summary>The angle from one vector to another, signed by which way it turns about the axis.</summary>
+		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
+		{
+			float angle = Angle(from, to);
+			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
+		}
+
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			double denominator = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);

@@ -21,7 +21,7 @@ namespace RRInput
         public static readonly InputActionDescription ReverseDesc = new InputActionDescription(ReverseKey, ScriptLocalization.Input_Gameplay.Reverse);
 
         public const string BrakeKey = "Brake";
-        public static readonly InputActionDescription BrakeDesc = new InputActionDescription(BrakeKey, ScriptLocalization.Input_Gameplay.Brake, captureTimeout : true);
+        public static readonly InputActionDescription BrakeDesc = new InputActionDescription(BrakeKey, ScriptLocalization.Input_Gameplay.Brake);
 
         public const string NitroKey = "Nitro";
         public static readonly InputActionDescription NitroDesc = new InputActionDescription(NitroKey, ScriptLocalization.Input_Gameplay.Nitro);

@@ -61,5 +61,16 @@ namespace RRInput
         {
             get { return true; }
         }
+
+        // Code writes this provider's inputs; no binding makes one.
+        protected override IButton CreateButtonWithBinding(InputBinding binding, InputActionDescription description)
+        {
+            return null;
+        }
+
+        protected override IAxis CreateAxisWithBinding(InputBinding binding, InputActionDescription description)
+        {
+            return null;
+        }
     }
 }
