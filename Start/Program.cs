@@ -4,17 +4,18 @@ using UnityEngine;
 namespace Start
 {
 	/// <summary>
-	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, then runs the player
-	/// loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow or
+	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, loads the first scene,
+	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow or
 	/// Escape) or "wait N" frames; at the end of input it runs a few more frames and quits.
 	/// </summary>
 	public static class Program
 	{
-		const int FramesAtEnd = 120;
+		// Ten seconds: enough for the splash screens to pass when no key is typed.
+		const int FramesAtEnd = 600;
 
 		public static int Main(string[] args)
 		{
-			Player.RunInitializeOnLoadMethods(typeof(BradaNo.Tools.PDLogger).Assembly);
+			Boot();
 			string line;
 			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
 			{
@@ -22,7 +23,15 @@ namespace Start
 				Console.WriteLine(Status());
 			}
 			Player.RunFrames(FramesAtEnd);
+			Console.WriteLine(Status());
 			return 0;
+		}
+
+		/// <summary>Does what the engine does when the game starts: up to the first scene's objects waking.</summary>
+		public static void Boot()
+		{
+			Player.RunInitializeOnLoadMethods(typeof(RROverseer).Assembly);
+			FirstScene.Load();
 		}
 
 		/// <summary>Runs the frames that one line of input asks for.</summary>
@@ -50,7 +59,9 @@ namespace Start
 		/// <summary>What the game shows now, in one line.</summary>
 		public static string Status()
 		{
-			return "frame " + Time.frameCount;
+			GUIInputManager.SelectionState selection = GUIInputManager.Instance == null ? null : GUIInputManager.SystemSelection;
+			return "menu: " + (GUIMenu.CurrentMenu != null ? GUIMenu.CurrentMenu.name : "none")
+				+ ", selected: " + (selection != null && selection.selected != null ? selection.selected.name : "none");
 		}
 	}
 }

@@ -1,0 +1,210 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+	/// <summary>
+	/// The first scene (OpeningSplash) as the engine loads it: the overseer placeholder and the overseer prefab it
+	/// instantiates, with the data containers, the GUI root with its camera, splash, loading screen, menus and dialog,
+	/// and the managers. Scene files aren't part of the project, so every serialized reference is filled the plainest
+	/// way a scene holds it: a component on the same object, else a child object that holds one; a data asset is a new
+	/// instance; strings, arrays and serializable classes are never null, as the engine's serializer leaves them.
+	/// </summary>
+	public static class FirstScene
+	{
+		// How deep the plainest scene goes below an object the boot chain reaches.
+		const int MaxDepth = 5;
+
+		static readonly Assembly GameAssembly = typeof(RROverseer).Assembly;
+
+		/// <summary>Loads the first scene; its objects wake up at once.</summary>
+		public static void Load()
+		{
+			SceneManager.SetFirstScene(RRScene.OpeningSplash.GetName());
+
+			GameObject overseerPrefab = GameObject.CreatePrefab("RROverseer");
+			RROverseer overseer = overseerPrefab.AddComponent<RROverseer>();
+			GameObject guiRoot = Child(overseerPrefab, "GUI");
+			guiRoot.AddComponent<GUIManager>();
+			foreach (Type manager in new[] { typeof(GUIInputManager), typeof(AudioManager), typeof(RRCameraManager),
+				typeof(SteamManager), typeof(RRAchievementManager), typeof(RRStats) })
+			{
+				Child(overseerPrefab, manager.Name).AddComponent(manager);
+			}
+			Fill(overseer, overseerPrefab, 0);
+			foreach (Component component in overseerPrefab.GetComponentsInChildren<Component>(true).ToArray())
+			{
+				Fill(component, component.gameObject, 1);
+			}
+			SetData(overseer, guiRoot);
+
+			var placeholderObject = new GameObject("RROverseerPlaceholder");
+			placeholderObject.SetActive(false);
+			RROverseerPlaceholder placeholder = placeholderObject.AddComponent<RROverseerPlaceholder>();
+			Set(placeholder, "overseerPrefab", overseer);
+			placeholderObject.SetActive(true);
+		}
+
+		/// <summary>The data and settings a scene gives the objects that the boot chain reads.</summary>
+		static void SetData(RROverseer overseer, GameObject guiRoot)
+		{
+			var gameModeData = (GameModeDataContainer)Get(overseer, "gameModeData");
+			gameModeData.CampaignNormalData.levelSequence = new[] { new RRLevel(RRScene.FullSpectrumHighway, RRMission.Group.A) };
+
+			var guiManager = guiRoot.GetComponent<GUIManager>();
+			Set(guiManager, "allPopups", guiRoot.GetComponentsInChildren<GUIPopup>(true));
+			Set(guiManager, "allOverlays", guiRoot.GetComponentsInChildren<GUIOverlay>(true));
+
+			SplashScreenControl splash = GUIManager_Get<SplashScreenControl>(guiManager, "splashScreenControl");
+			Set(splash, "ScreenDisplayDuration", 2f);
+			Set(splash, "FadeDuration", 0.5f);
+			Set(splash, "SplashScreens", new List<UIPanel> { Child(splash.gameObject, "SplashScreen").AddComponent<UIPanel>() });
+
+			var quality = overseer.GetComponentInChildren<QualitySettingsManager>(true);
+			Set(quality, "qualityLevels", QualitySettings.names.Select(n => new QualitySettingsManager.QualityLevel()).ToArray());
+		}
+
+		static T GUIManager_Get<T>(GUIManager guiManager, string field) where T : Component
+		{
+			return (T)Get(guiManager, field);
+		}
+
+		/// <summary>
+		/// Fills the null serialized fields of an object of the scene (a component, a data asset, or a serializable
+		/// class inside one of them), the plainest way a scene holds them; owner is the object it lives on, if any.
+		/// </summary>
+		static void Fill(object target, GameObject owner, int depth)
+		{
+			foreach (FieldInfo field in SerializedFields(target.GetType()))
+			{
+				object value = field.GetValue(target);
+				Type type = field.FieldType;
+				if (type == typeof(string))
+				{
+					if (value == null) field.SetValue(target, "");
+				}
+				else if (type.IsArray)
+				{
+					if (value == null) field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+				}
+				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					if (value == null) field.SetValue(target, Activator.CreateInstance(type));
+				}
+				else if (typeof(Component).IsAssignableFrom(type))
+				{
+					if ((value as UnityEngine.Object) == null && owner != null) field.SetValue(target, ComponentFor(owner, type, field.Name, depth));
+				}
+				else if (type == typeof(GameObject))
+				{
+					if ((value as UnityEngine.Object) == null && owner != null && depth < MaxDepth) field.SetValue(target, Child(owner, field.Name));
+				}
+				else if (typeof(ScriptableObject).IsAssignableFrom(type))
+				{
+					if ((value as UnityEngine.Object) == null && !type.IsAbstract)
+						field.SetValue(target, ScriptableObject.CreateInstance(type, asset => { asset.name = field.Name; Fill(asset, null, depth + 1); }));
+				}
+				else if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+				{
+					if (value == null)
+					{
+						object instance = Activator.CreateInstance(type);
+						field.SetValue(target, instance);
+						if (depth < MaxDepth) Fill(instance, owner, depth + 1);
+					}
+				}
+			}
+		}
+
+		/// <summary>The component a scene gives a field: the one on the same object, else a child object holding one.</summary>
+		static Component ComponentFor(GameObject owner, Type type, string name, int depth)
+		{
+			Component existing = owner.GetComponent(type);
+			if (existing != null) return existing;
+			if (depth >= MaxDepth || type.IsAbstract || !IsScenePart(type, depth)) return null;
+			GameObject child = Child(owner, name);
+			Component component = child.AddComponent(type);
+			AddRequired(child, type);
+			foreach (Component part in child.GetComponents<Component>())
+			{
+				if (!(part is Transform)) Fill(part, child, depth + 1);
+			}
+			return component;
+		}
+
+		/// <summary>Below the objects the boot chain reaches, a scene holds the GUI's parts and the engine's components.</summary>
+		static bool IsScenePart(Type type, int depth)
+		{
+			if (depth == 0 || type.Assembly != GameAssembly) return true;
+			return typeof(GUIPopup).IsAssignableFrom(type) || typeof(GUIOverlay).IsAssignableFrom(type)
+				|| type.Name.StartsWith("GUI") || type == typeof(TransitionIntoView) || type == typeof(SplashScreenControl);
+		}
+
+		/// <summary>Adds the components that a component's [RequireComponent] asks for.</summary>
+		static void AddRequired(GameObject go, Type type)
+		{
+			foreach (Type required in RequiredTypes(type))
+			{
+				if (go.GetComponent(required) == null && !required.IsAbstract) go.AddComponent(required);
+			}
+		}
+
+		static IEnumerable<Type> RequiredTypes(Type type)
+		{
+			return type.GetCustomAttributesData()
+				.Concat(BaseTypes(type).SelectMany(t => t.GetCustomAttributesData()))
+				.Where(a => a.AttributeType == typeof(RequireComponent))
+				.Select(a => (Type)a.ConstructorArguments[0].Value);
+		}
+
+		static IEnumerable<Type> BaseTypes(Type type)
+		{
+			for (Type t = type.BaseType; t != null; t = t.BaseType) yield return t;
+		}
+
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+			{
+				if (t.Namespace == "UnityEngine") continue;
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = field.IsPublic ? !field.IsNotSerialized : field.GetCustomAttribute<SerializeField>() != null;
+					if (serialized && !field.IsInitOnly) yield return field;
+				}
+			}
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform, false);
+			return child;
+		}
+
+		static object Get(object target, string field)
+		{
+			return FindField(target.GetType(), field).GetValue(target);
+		}
+
+		static void Set(object target, string field, object value)
+		{
+			FindField(target.GetType(), field).SetValue(target, value);
+		}
+
+		static FieldInfo FindField(Type type, string name)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (field != null) return field;
+			}
+			throw new MissingFieldException(type.Name, name);
+		}
+	}
+}
