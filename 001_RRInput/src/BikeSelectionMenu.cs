@@ -1,7 +1,6 @@
 using System;
 using XInputDotNetPure;
 using UnityEngine;
-using PDUnityLib;
 using BradaNo.Tools;
 using UnityEngine.Audio;
 

@@ -40,7 +40,7 @@ public class PlayerStunBatonCombatController : PlayerCombatController
 
 		if (this.actorController.AttackLeft.Pressed)
 		{
-			if (actor.Bike.IsKnockedOffBike || this.meleeCombatScript.CurrentGrabMoveState != MeleeCombatScript.GrabAttackState.NONE || actor.currentCapabilityState != BuffMagazine.CapabilityType.NONE || this.IsWeaponEmpty) return;
+			if (actor.Bike.IsKnockedOffBike || this.meleeCombatScript.CurrentGrabMoveState != MeleeCombatScript.GrabMoveState.NONE || actor.currentCapabilityState != BuffMagazine.CapabilityType.NONE || this.IsWeaponEmpty) return;
 
 			if (Time.time > this.momentOfMostRecentAttack + this.MinTimeBetweenAttacks || this.currentAttackSide == MeleeCombatScript.AttackSide.RIGHT)
 			{
@@ -54,7 +54,7 @@ public class PlayerStunBatonCombatController : PlayerCombatController
 		}
 		else if (this.actorController.AttackRight.Pressed)
 		{
-			if (actor.Bike.IsKnockedOffBike || this.meleeCombatScript.CurrentGrabMoveState != MeleeCombatScript.GrabAttackState.NONE || actor.currentCapabilityState != BuffMagazine.CapabilityType.NONE || IsWeaponEmpty) return;
+			if (actor.Bike.IsKnockedOffBike || this.meleeCombatScript.CurrentGrabMoveState != MeleeCombatScript.GrabMoveState.NONE || actor.currentCapabilityState != BuffMagazine.CapabilityType.NONE || IsWeaponEmpty) return;
 			
 			if (Time.time > this.momentOfMostRecentAttack + this.MinTimeBetweenAttacks || this.currentAttackSide == MeleeCombatScript.AttackSide.LEFT)
 			{

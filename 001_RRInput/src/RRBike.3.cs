@@ -338,7 +338,7 @@ public partial class RRBike : MonoBehaviour
 
         // Select over an empty list yields an empty list, so this starts with no entries; the
         // insertion below keeps the entries in ascending order of squared distance.
-        List<ng<AIBikeController, float>> magnetingList = new List<object>().Select(t => new ng<AIBikeController, float>(null, 0f)).ToList();
+        List<KeyValuePair<AIBikeController, float>> magnetingList = new List<object>().Select(t => new KeyValuePair<AIBikeController, float>(null, 0f)).ToList();
         foreach (var instance in aiList)
         {
             // A candidate is skipped if it is this bike's own controller, inactive, already
@@ -354,23 +354,23 @@ public partial class RRBike : MonoBehaviour
             // the end. Example: distances arriving as 9, 4, 16 end up ordered 4, 9, 16.
             if (magnetingList.Count == 0)
             {
-                magnetingList.Add(new ng<AIBikeController, float>(instance, distance));
+                magnetingList.Add(new KeyValuePair<AIBikeController, float>(instance, distance));
             }
             else
             {
                 bool inserted = false;
                 for (int i = 0; i < magnetingList.Count; i++)
                 {
-                    if (magnetingList[i].Distance > distance)
+                    if (magnetingList[i].Value > distance)
                     {
-                        magnetingList.Insert(i, new ng<AIBikeController, float>(instance, distance));
+                        magnetingList.Insert(i, new KeyValuePair<AIBikeController, float>(instance, distance));
                         inserted = true;
                         break;
                     }
                 }
                 if (!inserted)
                 {
-                    magnetingList.Add(new ng<AIBikeController, float>(instance, distance));
+                    magnetingList.Add(new KeyValuePair<AIBikeController, float>(instance, distance));
                 }
             }
         }
@@ -381,7 +381,7 @@ public partial class RRBike : MonoBehaviour
             // Claims the closest candidates, up to maxMagneting of them, and sets both sides of
             // each link. This bike is marked as a target and records the AI; the AI records this
             // bike's transform and this bike's actor.
-            var newAIBikeController = magnetingList[i].BikeController;
+            var newAIBikeController = magnetingList[i].Key;
 
             AIBikeController.WeAreTheTargetOfAMagnet = true;
             AIBikeController.AIbikesMagnetingMe.Add(newAIBikeController);
@@ -444,7 +444,7 @@ public partial class RRBike : MonoBehaviour
             return;
         }
         var onlineAiList = OnlineAiBikeController.AllInstances;
-        List<ng<OnlineAiBikeController, float>> magnetingList = new List<object>().Select(t => new ng<OnlineAiBikeController, float>(null, 0f)).ToList();
+        List<KeyValuePair<OnlineAiBikeController, float>> magnetingList = new List<object>().Select(t => new KeyValuePair<OnlineAiBikeController, float>(null, 0f)).ToList();
         for (int i = 0; i < onlineAiList.Count; i++)
         {
             if (onlineAiList[i] == null) { continue; }
@@ -457,7 +457,7 @@ public partial class RRBike : MonoBehaviour
             if (distance > magnetingDistance) { continue; }
             if (magnetingList.Count == 0)
             {
-                magnetingList.Add(new ng<OnlineAiBikeController, float>(onlineAiList[i], distance));
+                magnetingList.Add(new KeyValuePair<OnlineAiBikeController, float>(onlineAiList[i], distance));
             }
             else
             {
@@ -466,9 +466,9 @@ public partial class RRBike : MonoBehaviour
                 // candidate seen.
                 for (int j = 0; j < magnetingList.Count; j++)
                 {
-                    if (magnetingList[j].Distance > distance)
+                    if (magnetingList[j].Value > distance)
                     {
-                        magnetingList.Insert(j, new ng<OnlineAiBikeController, float>(onlineAiList[i], distance));
+                        magnetingList.Insert(j, new KeyValuePair<OnlineAiBikeController, float>(onlineAiList[i], distance));
                         break;
                     }
                 }
@@ -478,7 +478,7 @@ public partial class RRBike : MonoBehaviour
         // max 1 AI claiming you online
         for (int i = 0; i < 1 && i < magnetingList.Count; i++)
         {
-            OnlineAiBikeController newOnlineAiBikeController = magnetingList[i].BikeController;
+            OnlineAiBikeController newOnlineAiBikeController = magnetingList[i].Key;
             if (newOnlineAiBikeController.isMagnetingATarget)
             {
                 // When the chosen AI already has a target that is an RRActor, the links on that

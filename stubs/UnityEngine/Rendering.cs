@@ -1,6 +1,6 @@
 // Stand-in for the engine's rendering types (UnityEngine): cameras (with a plain pinhole projection), renderers,
-// materials, shaders, meshes, textures, lights, LOD groups, quality settings, the screen and displays, the cursor
-// and canvases. Nothing is drawn: they keep the values set on them.
+// materials, shaders, meshes, textures, lights, world text meshes, LOD groups, quality settings, the screen and
+// displays, the cursor and canvases. Nothing is drawn: they keep the values set on them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -294,6 +294,12 @@ namespace UnityEngine
 	public class LensFlare : Behaviour
 	{
 		public float brightness { get; set; } = 1f;
+	}
+
+	/// <summary>Text placed in the world (a debug label); it keeps its text.</summary>
+	public class TextMesh : Component
+	{
+		public string text { get; set; }
 	}
 
 	public struct LOD

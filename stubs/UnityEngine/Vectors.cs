@@ -93,6 +93,13 @@ namespace UnityEngine
 			return (float)(Math.Acos(cos) * 180.0 / Math.PI);
 		}
 
+		// Angle in degrees from one direction to another, -180..180: positive when their cross product points along axis.
+		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
+		{
+			float angle = Angle(from, to);
+			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
+		}
+
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
 		{
 			Vector3 delta = target - current;
