@@ -211,10 +211,14 @@ namespace UnityEngine
 		public int subMeshCount { get { return submeshes.Length; } set { Array.Resize(ref submeshes, Math.Max(1, value)); for (int i = 0; i < submeshes.Length; i++) if (submeshes[i] == null) submeshes[i] = new int[0]; } }
 		public int[] triangles { get { return submeshes.SelectMany(s => s).ToArray(); } set { submeshes = new[] { value ?? new int[0] }; } }
 		public int[] GetTriangles(int submesh) { return (int[])submeshes[submesh].Clone(); }
+		public void SetTriangles(int[] triangles, int submesh) { submeshes[submesh] = triangles == null ? new int[0] : (int[])triangles.Clone(); }
+		/// <summary>Skinning data: the bones each vertex follows, and the bones' bind poses.</summary>
+		public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
+		public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
 
 		public void Clear()
 		{
-			vertices = new Vector3[0]; normals = new Vector3[0]; uv = uv2 = uv3 = uv4 = new Vector2[0]; colors = new Color[0];
+			vertices = new Vector3[0]; normals = new Vector3[0]; uv = uv2 = uv3 = uv4 = new Vector2[0]; colors = new Color[0]; boneWeights = new BoneWeight[0];
 			submeshes = new[] { new int[0] };
 		}
 		public void RecalculateBounds()
@@ -230,8 +234,16 @@ namespace UnityEngine
 			vertices = (Vector3[])source.vertices.Clone(); normals = (Vector3[])source.normals.Clone();
 			uv = source.uv; uv2 = source.uv2; uv3 = source.uv3; uv4 = source.uv4; colors = source.colors;
 			submeshes = source.submeshes.Select(s => (int[])s.Clone()).ToArray();
+			boneWeights = source.boneWeights; bindposes = source.bindposes;
 			bounds = source.bounds;
 		}
+	}
+
+	/// <summary>The (up to four) bones a mesh vertex follows and how much.</summary>
+	public struct BoneWeight
+	{
+		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+		public float weight0, weight1, weight2, weight3;
 	}
 
 	public class MeshFilter : Component
