@@ -83,7 +83,6 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		// Angle in degrees between two directions, 0..180.
 		/// <summary>The angle from one vector to another, signed by which way it turns about the axis.</summary>
 		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
 		{
@@ -91,6 +90,7 @@ namespace UnityEngine
 			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
 		}
 
+		// Angle in degrees between two directions, 0..180.
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			double denominator = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
@@ -98,13 +98,6 @@ namespace UnityEngine
 				return 0f;
 			double cos = Math.Max(-1.0, Math.Min(1.0, Dot(from, to) / denominator));
 			return (float)(Math.Acos(cos) * 180.0 / Math.PI);
-		}
-
-		// Angle in degrees from one direction to another, -180..180: positive when their cross product points along axis.
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float angle = Angle(from, to);
-			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
 		}
 
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
