@@ -32,7 +32,7 @@ namespace Start
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
 			foreach (Type manager in new[] { typeof(GUIInputManager), typeof(AudioManager), typeof(RRCameraManager),
-				typeof(SteamManager), typeof(RRAchievementManager), typeof(RRStats) })
+				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
 			}
@@ -59,6 +59,30 @@ namespace Start
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Set(guiManager, "allPopups", guiRoot.GetComponentsInChildren<GUIPopup>(true));
 			Set(guiManager, "allOverlays", guiRoot.GetComponentsInChildren<GUIOverlay>(true));
+			foreach (GUIPopup popup in guiRoot.GetComponentsInChildren<GUIPopup>(true))
+			{
+				popup.enabled = false; // as GUIPopup.OnValidate leaves it in the scene
+				// The plainest layout: each popup's buttons in a column, in the order the popup names them.
+				GUIInteractable[] buttons = popup.GetComponentsInChildren<GUIInteractable>(true);
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					buttons[i].transform.position = popup.transform.position + new Vector3(0f, -100f * i, 0f);
+				}
+			}
+			GameObject dlcGui = overseer.GetComponentInChildren<DLCandEmailGUI>(true).gameObject;
+			dlcGui.AddComponent<Canvas>(); // its uGUI texts are drawn on a canvas
+			foreach (JpegViewer viewer in guiRoot.GetComponentsInChildren<JpegViewer>(true))
+			{
+				Set(viewer, "numberOfFrames", 1); // the cutscene's art isn't here: one blank frame
+			}
+			foreach (GUIMenu menu in guiRoot.GetComponentsInChildren<GUIMenu>(true))
+			{
+				Set(menu, "navBarButtons", NavBarButtonsOf(menu.GetType()));
+			}
+			foreach (UITweener tween in guiRoot.GetComponentsInChildren<UITweener>(true))
+			{
+				tween.enabled = false; // tweens wait to be played
+			}
 
 			SplashScreenControl splash = GUIManager_Get<SplashScreenControl>(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);
@@ -67,6 +91,22 @@ namespace Start
 
 			var quality = overseer.GetComponentInChildren<QualitySettingsManager>(true);
 			Set(quality, "qualityLevels", QualitySettings.names.Select(n => new QualitySettingsManager.QualityLevel()).ToArray());
+		}
+
+		/// <summary>A menu's nav bar has the buttons whose handlers the menu has.</summary>
+		static GUINavBar.NavType[] NavBarButtonsOf(Type menu)
+		{
+			var handlers = new[]
+			{
+				new KeyValuePair<string, GUINavBar.NavType>("BackClicked", GUINavBar.NavType.Back),
+				new KeyValuePair<string, GUINavBar.NavType>("ContinueClicked", GUINavBar.NavType.Continue),
+				new KeyValuePair<string, GUINavBar.NavType>("RetryClicked", GUINavBar.NavType.Retry),
+				new KeyValuePair<string, GUINavBar.NavType>("DoneClicked", GUINavBar.NavType.Done),
+				new KeyValuePair<string, GUINavBar.NavType>("LeftTabClicked", GUINavBar.NavType.TabLeft_Instruction),
+				new KeyValuePair<string, GUINavBar.NavType>("RightTabClicked", GUINavBar.NavType.TabRight_Instruction),
+			};
+			return handlers.Where(h => menu.GetMethod(h.Key, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).DeclaringType != typeof(GUIMenu))
+				.Select(h => h.Value).ToArray();
 		}
 
 		static T GUIManager_Get<T>(GUIManager guiManager, string field) where T : Component
@@ -137,17 +177,20 @@ namespace Start
 			return component;
 		}
 
-		/// <summary>Below the objects the boot chain reaches, a scene holds the GUI's parts and the engine's components.</summary>
+		/// <summary>The first scene holds no riders, bikes, cars or missions: those come with a level.</summary>
 		static bool IsScenePart(Type type, int depth)
 		{
-			if (depth == 0 || type.Assembly != GameAssembly) return true;
-			return typeof(GUIPopup).IsAssignableFrom(type) || typeof(GUIOverlay).IsAssignableFrom(type)
-				|| type.Name.StartsWith("GUI") || type == typeof(TransitionIntoView) || type == typeof(SplashScreenControl);
+			return !new[] { typeof(RRParticipant), typeof(RRPlayer), typeof(RRBike), typeof(RRMission), typeof(RRCamera),
+				typeof(HealthTracker), typeof(WeaponBase), typeof(RRRiderAttributes), typeof(RRBikeAttributes),
+				typeof(PlayerCombatController), typeof(GeneralCombatController), typeof(WeaponSelector) }.Any(t => t.IsAssignableFrom(type));
 		}
 
 		/// <summary>Adds the components that a component's [RequireComponent] asks for.</summary>
 		static void AddRequired(GameObject go, Type type)
 		{
+			// What the scene puts beside a component that reaches it with GetComponent(InParent):
+			if (type == typeof(TweenClipping) && go.GetComponent<UIPanel>() == null) go.AddComponent<UIPanel>(); // it clips its panel
+			if (type == typeof(JpegViewer) && go.GetComponent<UITexture>() == null) go.AddComponent<UITexture>(); // it shows its frames
 			foreach (Type required in RequiredTypes(type))
 			{
 				if (go.GetComponent(required) == null && !required.IsAbstract) go.AddComponent(required);

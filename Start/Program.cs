@@ -23,13 +23,15 @@ namespace Start
 				Console.WriteLine(Status());
 			}
 			Player.RunFrames(FramesAtEnd);
-			Console.WriteLine(Status());
+			Console.WriteLine(Player.QuitRequested ? "the game quit" : Status());
 			return 0;
 		}
 
 		/// <summary>Does what the engine does when the game starts: up to the first scene's objects waking.</summary>
 		public static void Boot()
 		{
+			// A desktop user has a documents folder, where the game keeps its settings and saves.
+			Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
 			Player.RunInitializeOnLoadMethods(typeof(RROverseer).Assembly);
 			FirstScene.Load();
 		}

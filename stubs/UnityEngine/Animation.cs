@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
-		public bool isInitialized { get { return isActiveAndEnabled; } }
+		public bool isInitialized { get { return enabledMessageSent; } }
 
 		/// <summary>A stable hash of the name (the same name always gives the same id).</summary>
 		public static int StringToHash(string name)
