@@ -149,7 +149,7 @@ namespace Start
 					if ((value as UnityEngine.Object) == null && !type.IsAbstract)
 						field.SetValue(target, ScriptableObject.CreateInstance(type, asset => { asset.name = field.Name; Fill(asset, null, depth + 1); }));
 				}
-				else if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
 				{
 					if (value == null)
 					{
@@ -217,7 +217,7 @@ namespace Start
 				if (t.Namespace == "UnityEngine") continue;
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = field.IsPublic ? !field.IsNotSerialized : field.GetCustomAttribute<SerializeField>() != null;
+					bool serialized = field.IsPublic ? !field.IsDefined(typeof(NonSerializedAttribute)) : field.GetCustomAttribute<SerializeField>() != null;
 					if (serialized && !field.IsInitOnly) yield return field;
 				}
 			}

@@ -101,7 +101,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal List<Coroutine> coroutines = new List<Coroutine>();
-		internal bool started;
+		internal bool startCalled;
 
 		public bool useGUILayout { get; set; }
 
@@ -152,7 +152,7 @@ namespace UnityEngine
 		internal override void ResetEngineState()
 		{
 			base.ResetEngineState();
-			started = false;
+			startCalled = false;
 			coroutines = new List<Coroutine>();
 			invokes = new List<Action>();
 			invokeNames = new Dictionary<Action, string>();

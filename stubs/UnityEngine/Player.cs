@@ -48,7 +48,7 @@ namespace UnityEngine
 				Time.EndFixedStep();
 			}
 			foreach (MonoBehaviour b in Behaviours())
-				if (!b.started && b.isActiveAndEnabled) { b.started = true; SendMessageTo(b, "Start"); }
+				if (!b.startCalled && b.isActiveAndEnabled) { b.startCalled = true; SendMessageTo(b, "Start"); }
 			ForEachBehaviour("Update");
 			RunTimers();
 			ForEachCoroutine(Coroutine.Wait.NextFrame);
@@ -100,7 +100,7 @@ namespace UnityEngine
 		static void ForEachBehaviour(string message)
 		{
 			foreach (MonoBehaviour b in Behaviours())
-				if (b && b.started && b.isActiveAndEnabled) SendMessageTo(b, message);
+				if (b && b.startCalled && b.isActiveAndEnabled) SendMessageTo(b, message);
 		}
 
 		static void ForEachCoroutine(Coroutine.Wait moment)
