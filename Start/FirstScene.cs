@@ -32,7 +32,7 @@ namespace Start
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
 			foreach (Type manager in new[] { typeof(GUIInputManager), typeof(AudioManager), typeof(RRCameraManager),
-				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats) })
+				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
 			}
@@ -88,6 +88,11 @@ namespace Start
 			Set(splash, "ScreenDisplayDuration", 2f);
 			Set(splash, "FadeDuration", 0.5f);
 			Set(splash, "SplashScreens", new List<UIPanel> { Child(splash.gameObject, "SplashScreen").AddComponent<UIPanel>() });
+
+			// One video-options quality step for each of the engine's quality levels.
+			var videoOptions = GUIManager_Get<VideoOptionsMenu>(guiManager, "videoOptionsMenu");
+			Set(videoOptions, "qualityMacroSettings", Enumerable.Range(0, QualitySettings.names.Length)
+				.Select(i => new VideoOptionsMenu.CachedSettings { qualityIndex = i, shadowDist = i, textureQual = i }).ToArray());
 
 			var quality = overseer.GetComponentInChildren<QualitySettingsManager>(true);
 			Set(quality, "qualityLevels", QualitySettings.names.Select(n => new QualitySettingsManager.QualityLevel()).ToArray());
