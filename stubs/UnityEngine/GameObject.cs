@@ -48,6 +48,20 @@ namespace UnityEngine
 			if (wasActive == isActive) return;
 			if (isActive) AwakenTree(); else DisableTree(this);
 		}
+		/// <summary>A user-interface object is placed by a RectTransform, as the engine gives it one.</summary>
+		internal void UseRectTransform()
+		{
+			if (transform is RectTransform) return;
+			Transform old = transform;
+			var rect = new RectTransform();
+			rect.AttachTo(this);
+			components.Remove(rect);
+			components[components.IndexOf(old)] = rect;
+			old.MoveInto(rect);
+			transform = rect;
+			old.isDestroyed = true;
+		}
+
 		internal void SetActiveTreeChanged() { DisableTree(this); }
 
 		/// <summary>Sends Awake/OnEnable to the components of an active tree that haven't had them.</summary>
@@ -67,6 +81,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
+			if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(type) || type == typeof(Canvas)) UseRectTransform();
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.AttachTo(this);
 			c.Activate();

@@ -122,6 +122,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
 		{
 			var copy = new GameObject(source.name, true) { tag = source.tag, layer = source.layer };
+			if (source.transform is RectTransform) copy.UseRectTransform();
 			copy.activeSelf = source.activeSelf;
 			map[source] = copy;
 			map[source.transform] = copy.transform;

@@ -44,6 +44,19 @@ namespace UnityEngine
 		}
 		static float Divide(float a, float b) { return b == 0f ? a : a / b; }
 
+		/// <summary>Hands this transform's place in the hierarchy, and its placement, to another one.</summary>
+		internal void MoveInto(Transform other)
+		{
+			other.parentTransform = parentTransform;
+			if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = other;
+			parentTransform = null;
+			foreach (Transform child in children) { child.parentTransform = other; other.children.Add(child); }
+			children.Clear();
+			other.localPos = localPos;
+			other.localRot = localRot;
+			other.localScl = localScl;
+		}
+
 		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
