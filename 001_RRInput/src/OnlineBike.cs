@@ -1,30 +1,9 @@
 using System;
-using UnityEngine;
 
+/// <summary>
+/// A bike of online play: the same entry as a garage bike (sprite, prefab, lock condition).
+/// </summary>
 [Serializable]
-public class OnlineBike : IUnlockable
+public class OnlineBike : GarageBike
 {
-    [SerializeField]
-    private SpriteReference sprite;
-    [SerializeField]
-    private RRBikeAttributes bikePrefab;
-    [SerializeField]
-    private LockCondition lockCondition;
-
-    public string ItemName
-    {
-        get { return bikePrefab.Name; }
-    }
-    public SpriteReference Sprite
-    {
-        get { return sprite; }
-    }
-    public RRBikeAttributes BikePrefab
-    {
-        get { return bikePrefab; }
-    }
-    public LockCondition LockCondition
-    {
-        get { return lockCondition; }
-    }
 }
