@@ -63,35 +63,4 @@ public abstract class AICombatControllerBase : MonoBehaviour {
         }
         isWeaponStartedUp = true;
     }
-
-    protected void ShiftPhysicalWeaponToAppropriateHand(MeleeCombatScript.AttackSide side) {
-        if (WeaponSelector == null || WeaponSelector.currentWeaponSelected == null) {
-            return;
-        }
-        if (side == MeleeCombatScript.AttackSide.LEFT) {
-            WeaponSelector.PutPhysicalWeaponInLeftHand();
-        }
-        else {
-            WeaponSelector.PutPhysicalWeaponInRightHand();
-        }
-    }
-
-    /// <summary>
-    /// A copy of the physical weapon, in the hand where the weapon is, kinematic until released.
-    /// </summary>
-    protected GameObject CreateExpendableCopyOfPhysicalWeapon() {
-        GameObject physicalWeapon = Weapon.PhysicalWeapon;
-        GameObject copy = Instantiate(physicalWeapon, physicalWeapon.transform.position, physicalWeapon.transform.rotation);
-        copy.transform.SetParent(physicalWeapon.transform.parent, true);
-        copy.SetActive(true);
-        Rigidbody body = copy.GetComponentInChildren<Rigidbody>();
-        if (body != null) {
-            body.isKinematic = true;
-        }
-        Collider collider = copy.GetComponentInChildren<Collider>();
-        if (collider != null) {
-            collider.enabled = false;
-        }
-        return copy;
-    }
 }
