@@ -84,13 +84,13 @@ namespace Start
 				tween.enabled = false; // tweens wait to be played
 			}
 
-			SplashScreenControl splash = GUIManager_Get<SplashScreenControl>(guiManager, "splashScreenControl");
+			SplashScreenControl splash = (SplashScreenControl)Get(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);
 			Set(splash, "FadeDuration", 0.5f);
 			Set(splash, "SplashScreens", new List<UIPanel> { Child(splash.gameObject, "SplashScreen").AddComponent<UIPanel>() });
 
 			// One video-options quality step for each of the engine's quality levels.
-			var videoOptions = GUIManager_Get<VideoOptionsMenu>(guiManager, "videoOptionsMenu");
+			var videoOptions = (VideoOptionsMenu)Get(guiManager, "videoOptionsMenu");
 			Set(videoOptions, "qualityMacroSettings", Enumerable.Range(0, QualitySettings.names.Length)
 				.Select(i => new VideoOptionsMenu.CachedSettings { qualityIndex = i, shadowDist = i, textureQual = i }).ToArray());
 
@@ -112,11 +112,6 @@ namespace Start
 			};
 			return handlers.Where(h => menu.GetMethod(h.Key, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).DeclaringType != typeof(GUIMenu))
 				.Select(h => h.Value).ToArray();
-		}
-
-		static T GUIManager_Get<T>(GUIManager guiManager, string field) where T : Component
-		{
-			return (T)Get(guiManager, field);
 		}
 
 		/// <summary>
