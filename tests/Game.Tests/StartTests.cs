@@ -1,70 +1,47 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game started the way the start starts it, once for these tests, with its own documents folder.</summary>
-public class StartedGame : IDisposable
+public class StartTests
 {
-	public readonly string Documents;
-	readonly string home;
-
-	public StartedGame()
-	{
-		home = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Start.Program.Boot();
-		Documents = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-		Player.RunFrames(600);
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(home, true);
-	}
-
-	public void Type(params string[] lines)
-	{
-		foreach (string line in lines)
-		{
-			Start.Program.RunInputLine(line);
-		}
-	}
-}
-
-public class StartTests : IClassFixture<StartedGame>
-{
-	readonly StartedGame game;
-
-	public StartTests(StartedGame game)
-	{
-		this.game = game;
-	}
-
 	[Fact]
 	public void TheStartPassesTheSplashScreensToTheMainMenu()
 	{
-		Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
-		Assert.Equal("menu: mainMenu, selected: campaignButton", Start.Program.Status());
+		Fresh.Run(() =>
+		{
+			Fresh.BootToMainMenu();
+			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
+			Assert.Equal("menu: mainMenu, selected: campaignButton", Start.Program.Status());
+		});
 	}
 
 	[Fact]
-	public void AVolumeChangedInTheSoundOptionsIsSavedWhenGoingBack()
+	public void AVolumeChangedInTheSoundOptionsIsSavedAndReadAtTheNextStart()
 	{
-		// Options is the seventh button of the main menu; Sound the second of the options.
-		game.Type("DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 60");
-		Assert.Same(GUIManager.MainOptionsMenu, GUIMenu.CurrentMenu);
-		game.Type("DownArrow", "Space", "wait 60");
-		Assert.Equal("menu: soundOptionsMenu, selected: masterVolumeSlider", Start.Program.Status());
-		game.Type("DownArrow", "LeftArrow", "LeftArrow");
+		string home = Fresh.NewHome();
+		Fresh.Run(() =>
+		{
+			Fresh.BootToMainMenu();
+			// Options is the seventh button of the main menu; Sound the second of the options.
+			Fresh.Type("DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 60");
+			Assert.Same(GUIManager.MainOptionsMenu, GUIMenu.CurrentMenu);
+			Fresh.Type("DownArrow", "Space", "wait 60");
+			Assert.Equal("menu: soundOptionsMenu, selected: masterVolumeSlider", Start.Program.Status());
+			Fresh.Type("DownArrow", "LeftArrow", "LeftArrow");
 
-		game.Type("Escape", "wait 120");
+			Fresh.Type("Escape", "wait 120");
 
-		string settings = File.ReadAllText(Directory.GetFiles(game.Documents, "GameSettings.xml", SearchOption.AllDirectories)[0]);
-		Assert.Contains("<musicVolume>0.98</musicVolume>", settings);
-		Assert.Same(GUIManager.MainOptionsMenu, GUIMenu.CurrentMenu);
-		game.Type("Escape", "wait 60");
-		Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
+			string settings = File.ReadAllText(Directory.GetFiles(Fresh.Documents, "GameSettings.xml", SearchOption.AllDirectories)[0]);
+			Assert.Contains("<musicVolume>0.98</musicVolume>", settings);
+			Assert.Same(GUIManager.MainOptionsMenu, GUIMenu.CurrentMenu);
+			Fresh.Type("Escape", "wait 60");
+			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
+		}, home);
+		Fresh.Run(() =>
+		{
+			Fresh.BootToMainMenu();
+			Assert.Equal(0.98f, SavedDataManager.Settings.musicVolume, 3);
+		}, home);
+		Directory.Delete(home, true);
 	}
 }

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using UnityEngine;
+
+/// <summary>
+/// Runs a test on a game started anew: the game, the stand-ins, the start and these tests are loaded again into a
+/// load context of their own, so every static (the engine's time, input and objects, the game's singletons) starts
+/// from a clean state, as in a new process. The test is a lambda that captures nothing but the test class.
+/// </summary>
+public static class Fresh
+{
+	static readonly string[] LoadedAnew = { "Game", "Stubs", "Start", "Game.Tests" };
+
+	class Context : AssemblyLoadContext
+	{
+		public Context() : base("fresh game", true) { }
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			if (Array.IndexOf(LoadedAnew, name.Name) < 0) return null;
+			return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+		}
+	}
+
+	/// <summary>Runs the test in a fresh load context, with the user's documents and data in home (a new folder if null).</summary>
+	public static void Run(Action test, string home = null)
+	{
+		if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
+		{
+			test();
+			return;
+		}
+		bool ownHome = home == null;
+		home = home ?? NewHome();
+		Environment.SetEnvironmentVariable("HOME", home);
+		Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+		var context = new Context();
+		try
+		{
+			Assembly tests = context.LoadFromAssemblyName(typeof(Fresh).Assembly.GetName());
+			MethodBase method = tests.ManifestModule.ResolveMethod(test.Method.MetadataToken);
+			object target = method.IsStatic ? null : Activator.CreateInstance(method.DeclaringType, true);
+			method.Invoke(target, null);
+		}
+		catch (TargetInvocationException e)
+		{
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
+		finally
+		{
+			context.Unload();
+			if (ownHome) Directory.Delete(home, true);
+		}
+	}
+
+	/// <summary>A new, empty home folder for the user of a test.</summary>
+	public static string NewHome()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		return home;
+	}
+
+	/// <summary>Boots the game as the start does and lets the splash screens pass to the main menu.</summary>
+	public static void BootToMainMenu()
+	{
+		Start.Program.Boot();
+		Player.RunFrames(600);
+	}
+
+	/// <summary>Types lines of input as the start reads them.</summary>
+	public static void Type(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			Start.Program.RunInputLine(line);
+		}
+	}
+
+	/// <summary>The user's documents folder, where the game keeps its settings and saves.</summary>
+	public static string Documents { get { return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); } }
+}
