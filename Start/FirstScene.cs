@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -29,18 +31,26 @@ namespace Start
 
 			GameObject overseerPrefab = GameObject.CreatePrefab("RROverseer");
 			RROverseer overseer = overseerPrefab.AddComponent<RROverseer>();
+			// The input devices are read before the menus, as the scene's script order has it.
+			Child(overseerPrefab, typeof(GUIInputManager).Name).AddComponent<GUIInputManager>();
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
-			foreach (Type manager in new[] { typeof(GUIInputManager), typeof(AudioManager), typeof(RRCameraManager),
+			foreach (Type manager in new[] { typeof(AudioManager), typeof(RRCameraManager),
 				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
 			}
+			// The start-up notices: each decides for itself whether it shows.
+			Child(guiRoot, typeof(Windows32BitWarning).Name).AddComponent<Windows32BitWarning>();
+			Child(guiRoot, typeof(MacTattieBogleWarning).Name).AddComponent<MacTattieBogleWarning>();
 			Fill(overseer, overseerPrefab, 0);
 			foreach (Component component in overseerPrefab.GetComponentsInChildren<Component>(true).ToArray())
 			{
 				Fill(component, component.gameObject, 1);
 			}
+			var mainMenu = (MainMenu)Get(guiRoot.GetComponent<GUIManager>(), "mainMenu");
+			MainMenuCrashMessage crashMessage = Child(mainMenu.gameObject, typeof(MainMenuCrashMessage).Name).AddComponent<MainMenuCrashMessage>();
+			Fill(crashMessage, crashMessage.gameObject, 2);
 			SetData(overseer, guiRoot);
 
 			var placeholderObject = new GameObject("RROverseerPlaceholder");
@@ -84,6 +94,12 @@ namespace Start
 				tween.enabled = false; // tweens wait to be played
 			}
 
+			// The key-rebinding list's rows are rows of its scroll view's grid, the template among them.
+			var rebindingMenu = (RebindingMenu)Get(guiManager, "rebindingMenu");
+			var rowTemplate = (GUIRebindingListItem)Get(rebindingMenu, "listItemTemplate");
+			rowTemplate.transform.SetParent(((GUIScrollView)Get(rebindingMenu, "scrollView")).grid.transform, false);
+			rowTemplate.gameObject.AddComponent<GUIScrollViewItem>();
+
 			SplashScreenControl splash = (SplashScreenControl)Get(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);
 			Set(splash, "FadeDuration", 0.5f);
@@ -91,8 +107,12 @@ namespace Start
 
 			// One video-options quality step for each of the engine's quality levels.
 			var videoOptions = (VideoOptionsMenu)Get(guiManager, "videoOptionsMenu");
+			// The game's default settings are the step of its default quality level; lower steps shade nearer and use
+			// smaller textures (texture quality 0 is the highest of the four the menu names).
+			var defaults = new SavedDataManager.GameSettings();
 			Set(videoOptions, "qualityMacroSettings", Enumerable.Range(0, QualitySettings.names.Length)
-				.Select(i => new VideoOptionsMenu.CachedSettings { qualityIndex = i, shadowDist = i, textureQual = i }).ToArray());
+				.Select(i => new VideoOptionsMenu.CachedSettings { qualityIndex = i, shadowDist = i * defaults.shadowDistance / defaults.qualityLevelMacro,
+					textureQual = Mathf.Clamp(defaults.qualityLevelMacro - i + defaults.textureQuality, 0, 3), antialiasing = defaults.antialiasing, rearView = defaults.rearView }).ToArray());
 
 			var quality = overseer.GetComponentInChildren<QualitySettingsManager>(true);
 			Set(quality, "qualityLevels", QualitySettings.names.Select(n => new QualitySettingsManager.QualityLevel()).ToArray());
@@ -149,7 +169,12 @@ namespace Start
 					if ((value as UnityEngine.Object) == null && !type.IsAbstract)
 						field.SetValue(target, ScriptableObject.CreateInstance(type, asset => { asset.name = field.Name; Fill(asset, null, depth + 1); }));
 				}
-				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+				else if (type == typeof(LocalizedString))
+				{
+					if (((LocalizedString)value).Value == "") field.SetValue(target, TermFor(field.Name));
+				}
+				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null
+					&& !type.FullName.StartsWith("System.")) // the engine serializes no dictionaries or other collections but lists
 				{
 					if (value == null)
 					{
@@ -159,6 +184,22 @@ namespace Start
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// The text a scene gives a localized string: the game's own term whose name the field's names (yesText: GUI_Button/Yes),
+		/// else the field's name as plain text.
+		/// </summary>
+		static LocalizedString TermFor(string fieldName)
+		{
+			string name = Regex.Replace(fieldName, "(Text|Label|String|Term)$", "");
+			string term = typeof(ScriptLocalization).GetNestedTypes()
+				.SelectMany(category => category.GetProperties(BindingFlags.Static | BindingFlags.Public).Select(p => category.Name + "/" + p.Name))
+				.FirstOrDefault(t => t.Substring(t.IndexOf('/') + 1).Equals(name, StringComparison.OrdinalIgnoreCase));
+			object text = new LocalizedString();
+			Set(text, "value", term ?? fieldName);
+			Set(text, "isUnlocalized", term == null);
+			return (LocalizedString)text;
 		}
 
 		/// <summary>The component a scene gives a field: the one on the same object, else a child object holding one.</summary>

@@ -5,8 +5,8 @@ namespace Start
 {
 	/// <summary>
 	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, loads the first scene,
-	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow or
-	/// Escape) or "wait N" frames; at the end of input it runs a few more frames and quits.
+	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow,
+	/// Escape or Joystick1Button0), "wait N" frames, or "pad" (plugs in a gamepad); at the end of input it runs a few more frames and quits.
 	/// </summary>
 	public static class Program
 	{
@@ -22,8 +22,13 @@ namespace Start
 				RunInputLine(line.Trim());
 				Console.WriteLine(Status());
 			}
-			Player.RunFrames(FramesAtEnd);
-			Console.WriteLine(Player.QuitRequested ? "the game quit" : Status());
+			if (!Player.QuitRequested)
+			{
+				Player.RunFrames(FramesAtEnd);
+				Console.WriteLine(Status());
+				Player.Quit();
+			}
+			Console.WriteLine("the game quit");
 			return 0;
 		}
 
@@ -46,6 +51,11 @@ namespace Start
 				Player.RunFrames(frames);
 				return;
 			}
+			if (line.StartsWith("pad", StringComparison.OrdinalIgnoreCase))
+			{
+				PlugInPad(line.Substring(3).Trim());
+				return;
+			}
 			KeyCode key;
 			if (!Enum.TryParse(line, true, out key))
 			{
@@ -55,6 +65,16 @@ namespace Start
 			Input.SetKey(key, true);
 			Player.RunFrames(1);
 			Input.SetKey(key, false);
+			Player.RunFrames(1);
+		}
+
+		/// <summary>Plugs in one more gamepad, with the name the device gives (a plain pad when none is given).</summary>
+		static void PlugInPad(string name)
+		{
+			string[] names = Input.GetJoystickNames();
+			Array.Resize(ref names, names.Length + 1);
+			names[names.Length - 1] = name.Length > 0 ? name : "Gamepad";
+			Input.SetJoystickNames(names);
 			Player.RunFrames(1);
 		}
 

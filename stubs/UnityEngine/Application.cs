@@ -41,6 +41,6 @@ namespace UnityEngine
 				return path;
 			}
 		}
-		public static void Quit() { Player.QuitRequested = true; }
+		public static void Quit() { Player.Quit(); }
 	}
 }

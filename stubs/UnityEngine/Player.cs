@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop (UnityEngine): runs frames with a fixed time step (fixed steps, Start,
 // Update, Invoke timers, coroutines, LateUpdate, end of frame, the destroy queue, scene loads), finds messages by
-// reflection and logs an exception thrown from a message while the frame goes on.
+// reflection and logs an exception thrown from a message while the frame goes on; quitting sends OnApplicationQuit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,6 +30,14 @@ namespace UnityEngine
 					foreach (MethodInfo m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						if (m.GetCustomAttributes(typeof(RuntimeInitializeOnLoadMethodAttribute), false).Length > 0)
 							Call(() => m.Invoke(null, null), null);
+		}
+
+		/// <summary>Quits as the engine does: each behaviour is sent OnApplicationQuit, then the player loop ends.</summary>
+		public static void Quit()
+		{
+			if (QuitRequested) return;
+			foreach (MonoBehaviour b in Behaviours()) if (b) SendMessageTo(b, "OnApplicationQuit");
+			QuitRequested = true;
 		}
 
 		/// <summary>Runs n frames.</summary>
