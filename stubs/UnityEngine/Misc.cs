@@ -1,10 +1,13 @@
 // Stand-in for the engine's remaining services (UnityEngine): Resources (no assets here), SystemInfo, Network,
-// WWW/WWWForm (no backend is reachable: every request ends at once with a connection error) and Terrain.
+// WWW/WWWForm (without the STUDIO_WEB_SERVER setting no backend is reachable: every request ends at once with a
+// connection error; with it, requests go to the same path on the stand-in of the studio's web server it names) and Terrain.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -43,20 +46,51 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
+	/// <summary>
+	/// A web request. The addresses the game names are not contacted: with the STUDIO_WEB_SERVER setting (e.g.
+	/// http://127.0.0.1:5080) the request (GET, or POST with its form) goes to the same path and query on the host it
+	/// names, in the background, and the coroutine waits for the reply; without it the request ends at once with an error.
+	/// </summary>
 	public class WWW : CustomYieldInstruction
 	{
-		public WWW(string url) { }
-		public WWW(string url, WWWForm form) : this(url) { }
+		public const string ServerSetting = "STUDIO_WEB_SERVER";
+		static readonly HttpClient client = new HttpClient();
+		readonly Task<Tuple<string, string>> reply;
 
-		public bool isDone { get { return true; } }
-		public string text { get { return ""; } }
-		public string error { get { return "Cannot connect to destination host"; } }
-		public override bool keepWaiting { get { return false; } }
+		public WWW(string url) : this(url, null) { }
+		public WWW(string url, WWWForm form)
+		{
+			string server = Environment.GetEnvironmentVariable(ServerSetting);
+			reply = string.IsNullOrEmpty(server) ? Task.FromResult(Tuple.Create("", "Cannot connect to destination host"))
+				: Send(new Uri(new Uri(server), new Uri(url).PathAndQuery), form);
+		}
+
+		static async Task<Tuple<string, string>> Send(Uri address, WWWForm form)
+		{
+			try
+			{
+				using (HttpResponseMessage response = form == null ? await client.GetAsync(address)
+					: await client.PostAsync(address, new FormUrlEncodedContent(form.fields)))
+				{
+					string text = await response.Content.ReadAsStringAsync();
+					return Tuple.Create(text, response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase);
+				}
+			}
+			catch (Exception e)
+			{
+				return Tuple.Create("", e.Message);
+			}
+		}
+
+		public bool isDone { get { return reply.IsCompleted; } }
+		public string text { get { return isDone ? reply.Result.Item1 : ""; } }
+		public string error { get { return isDone ? reply.Result.Item2 : null; } }
+		public override bool keepWaiting { get { return !isDone; } }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 	}
