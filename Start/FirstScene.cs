@@ -71,6 +71,9 @@ namespace Start
 			}
 			GameObject dlcGui = overseer.GetComponentInChildren<DLCandEmailGUI>(true).gameObject;
 			dlcGui.AddComponent<Canvas>(); // its uGUI texts are drawn on a canvas
+			// The e-mail catcher and the name-a-character screen are offered; the studio's web server and Steam ownership decide.
+			dlcGui.GetComponent<DLCandEmailGUI>().AllowEmailCatcher = true;
+			dlcGui.GetComponent<DLCandEmailGUI>().AllowNameACharacterDLCGUI = true;
 			foreach (JpegViewer viewer in guiRoot.GetComponentsInChildren<JpegViewer>(true))
 			{
 				Set(viewer, "numberOfFrames", 1); // the cutscene's art isn't here: one blank frame

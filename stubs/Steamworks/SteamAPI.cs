@@ -1,5 +1,5 @@
 // Stand-in for Steamworks.NET's API classes (namespace Steamworks): no Steam client runs here. SteamAPI.Init answers
-// false and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
+// false (only tests may sign in) and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
 // no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list, no game server.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,10 @@ namespace Steamworks
 {
 	public static class SteamAPI
 	{
-		public static bool Init() { return false; }
+		/// <summary>Not signed in. Only tests may sign in, through signedInInTests.</summary>
+		internal static bool signedInInTests;
+
+		public static bool Init() { return signedInInTests; }
 
 		/// <summary>
 		/// Steam's answer is false when Steam started this process or a steam_appid.txt lies beside the program, and true
