@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -78,6 +80,28 @@ public static class Fresh
 		foreach (string line in lines)
 		{
 			Start.Program.RunInputLine(line);
+		}
+	}
+
+	/// <summary>Runs frames until the condition holds, at most ten seconds: a web reply comes in real time, the frames don't wait for it.</summary>
+	public static void RunFramesUntil(Func<bool> condition)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!condition() && clock.Elapsed.TotalSeconds < 10)
+		{
+			Player.Frame();
+			Thread.Sleep(1);
+		}
+	}
+
+	/// <summary>Runs the test with the stand-in of the studio's web server started and the game's web requests pointed at it.</summary>
+	public static void WithWebServer(Action<StudioWebServer> test)
+	{
+		using (var server = new StudioWebServer())
+		{
+			Environment.SetEnvironmentVariable(WWW.ServerSetting, server.Address);
+			try { test(server); }
+			finally { Environment.SetEnvironmentVariable(WWW.ServerSetting, null); }
 		}
 	}
 
