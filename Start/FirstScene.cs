@@ -36,7 +36,8 @@ namespace Start
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
 			foreach (Type manager in new[] { typeof(AudioManager), typeof(RRCameraManager),
-				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom) })
+				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom),
+				typeof(ImpactEffectsManager), typeof(RRSpawnPool) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
 			}
@@ -67,13 +68,23 @@ namespace Start
 			gameModeData.CampaignNormalData.levelSequence = new[] { new RRLevel(RRScene.FullSpectrumHighway, RRMission.Group.A) };
 
 			var guiManager = guiRoot.GetComponent<GUIManager>();
+			Garage.SetData(overseer.GarageData);
+			// The bike selection holds a join region for each of the four local players.
+			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
+			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>
+			{
+				GUIPlayerJoinRegion region = Child(bikeSelection.gameObject, "playerRegion" + i).AddComponent<GUIPlayerJoinRegion>();
+				Fill(region, region.gameObject, 1);
+				return region;
+			}).ToArray());
 			Set(guiManager, "allPopups", guiRoot.GetComponentsInChildren<GUIPopup>(true));
 			Set(guiManager, "allOverlays", guiRoot.GetComponentsInChildren<GUIOverlay>(true));
 			foreach (GUIPopup popup in guiRoot.GetComponentsInChildren<GUIPopup>(true))
 			{
 				popup.enabled = false; // as GUIPopup.OnValidate leaves it in the scene
 				// The plainest layout: each popup's buttons in a column, in the order the popup names them.
-				GUIInteractable[] buttons = popup.GetComponentsInChildren<GUIInteractable>(true);
+				GUIInteractable[] buttons = popup.GetComponentsInChildren<GUIInteractable>(true)
+					.Where(b => !Above(b.transform).Any(t => t.GetComponent<GUIInteractable>() != null)).ToArray(); // a slider's arrows sit on it
 				for (int i = 0; i < buttons.Length; i++)
 				{
 					buttons[i].transform.position = popup.transform.position + new Vector3(0f, -100f * i, 0f);
@@ -141,10 +152,11 @@ namespace Start
 		/// Fills the null serialized fields of an object of the scene (a component, a data asset, or a serializable
 		/// class inside one of them), the plainest way a scene holds them; owner is the object it lives on, if any.
 		/// </summary>
-		static void Fill(object target, GameObject owner, int depth)
+		internal static void Fill(object target, GameObject owner, int depth)
 		{
 			foreach (FieldInfo field in SerializedFields(target.GetType()))
 			{
+				if (field.Name.StartsWith("debug", StringComparison.OrdinalIgnoreCase)) continue; // the developers' test helpers stay empty
 				object value = field.GetValue(target);
 				Type type = field.FieldType;
 				if (type == typeof(string))
@@ -159,9 +171,17 @@ namespace Start
 				{
 					if (value == null) field.SetValue(target, Activator.CreateInstance(type));
 				}
+				else if (typeof(Component).IsAssignableFrom(type) && (field.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || owner == null)) // a data asset names prefabs
+				{
+					if ((value as UnityEngine.Object) == null && !type.IsAbstract) field.SetValue(target, Prefabs.Of(type, field.Name));
+				}
 				else if (typeof(Component).IsAssignableFrom(type))
 				{
-					if ((value as UnityEngine.Object) == null && owner != null) field.SetValue(target, ComponentFor(owner, type, field.Name, depth));
+					if ((value as UnityEngine.Object) == null && owner != null) field.SetValue(target, ComponentFor(owner, type, field.Name, depth, target));
+				}
+				else if (type == typeof(GameObject) && field.Name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+				{
+					if ((value as UnityEngine.Object) == null) field.SetValue(target, Prefabs.Of<Transform>(field.Name).gameObject);
 				}
 				else if (type == typeof(GameObject))
 				{
@@ -179,12 +199,8 @@ namespace Start
 				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null
 					&& !type.FullName.StartsWith("System.")) // the engine serializes no dictionaries or other collections but lists
 				{
-					if (value == null)
-					{
-						object instance = Activator.CreateInstance(type);
-						field.SetValue(target, instance);
-						if (depth < MaxDepth) Fill(instance, owner, depth + 1);
-					}
+					if (value == null) field.SetValue(target, value = Activator.CreateInstance(type));
+					if (depth < MaxDepth) Fill(value, owner, depth + 1);
 				}
 			}
 		}
@@ -199,21 +215,41 @@ namespace Start
 			string term = typeof(ScriptLocalization).GetNestedTypes()
 				.SelectMany(category => category.GetProperties(BindingFlags.Static | BindingFlags.Public).Select(p => category.Name + "/" + p.Name))
 				.FirstOrDefault(t => t.Substring(t.IndexOf('/') + 1).Equals(name, StringComparison.OrdinalIgnoreCase));
+			return term == null ? PlainText(fieldName) : Text(term, false);
+		}
+
+		/// <summary>A localized string that holds plain text, as a scene may give one.</summary>
+		internal static LocalizedString PlainText(string text)
+		{
+			return Text(text, true);
+		}
+
+		static LocalizedString Text(string value, bool isUnlocalized)
+		{
 			object text = new LocalizedString();
-			Set(text, "value", term ?? fieldName);
-			Set(text, "isUnlocalized", term == null);
+			Set(text, "value", value);
+			Set(text, "isUnlocalized", isUnlocalized);
 			return (LocalizedString)text;
 		}
 
-		/// <summary>The component a scene gives a field: the one on the same object, else a child object holding one.</summary>
-		static Component ComponentFor(GameObject owner, Type type, string name, int depth)
+		/// <summary>
+		/// The component a scene gives a field: the one on the same object (but the component itself: a component's
+		/// field names another one), else in a prefab its one part of the game's of that type, else a child object holding one.
+		/// </summary>
+		internal static Component ComponentFor(GameObject owner, Type type, string name, int depth, object target = null)
 		{
-			Component existing = owner.GetComponent(type);
+			// A prefab's named places (Transform fields) are objects of their own.
+			Component existing = Prefabs.Building && type == typeof(Transform) ? null : owner.GetComponents(type).FirstOrDefault(c => c != (target as Component));
+			if (existing == null && Prefabs.Building && type.Assembly == GameAssembly)
+				existing = owner.transform.root.GetComponentsInChildren(type, true).FirstOrDefault(c => c != (target as Component));
 			if (existing != null) return existing;
 			if (depth >= MaxDepth || type.IsAbstract || !IsScenePart(type, depth)) return null;
 			GameObject child = Child(owner, name);
-			Component component = child.AddComponent(type);
+			if (type == typeof(Transform)) return child.transform;
+			Component component = child.AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type); // a collider has a shape
 			AddRequired(child, type);
+			if (Prefabs.Building)
+				foreach (Type part in Prefabs.PartsLookedUpBeside(component, name)) AddRequired(child, part, true);
 			foreach (Component part in child.GetComponents<Component>())
 			{
 				if (!(part is Transform)) Fill(part, child, depth + 1);
@@ -221,17 +257,25 @@ namespace Start
 			return component;
 		}
 
-		/// <summary>The first scene holds no riders, bikes, cars or missions: those come with a level.</summary>
+		/// <summary>
+		/// The first scene holds no riders, bikes, cars or missions: those come with a level. A prefab holds its own
+		/// parts, but not the actors, missions and cameras it is linked to at run time, nor the bikes, riders, helmets,
+		/// weapons and health trackers that are prefabs of their own.
+		/// </summary>
 		static bool IsScenePart(Type type, int depth)
 		{
+			if (Prefabs.Building) return !new[] { typeof(RRParticipant), typeof(RRMission), typeof(RRCamera), typeof(RRBikeAttributes),
+				typeof(RRRiderAttributes), typeof(Helmet), typeof(WeaponBase), typeof(PlayerCombatController), typeof(AICombatControllerBase), typeof(HealthTracker) }
+				.Any(t => t.IsAssignableFrom(type));
 			return !new[] { typeof(RRParticipant), typeof(RRPlayer), typeof(RRBike), typeof(RRMission), typeof(RRCamera),
 				typeof(HealthTracker), typeof(WeaponBase), typeof(RRRiderAttributes), typeof(RRBikeAttributes),
 				typeof(PlayerCombatController), typeof(GeneralCombatController), typeof(WeaponSelector) }.Any(t => t.IsAssignableFrom(type));
 		}
 
 		/// <summary>Adds the components that a component's [RequireComponent] asks for.</summary>
-		static void AddRequired(GameObject go, Type type)
+		internal static void AddRequired(GameObject go, Type type, bool withType = false)
 		{
+			if (withType && go.GetComponent(type) == null) go.AddComponent(type);
 			// What the scene puts beside a component that reaches it with GetComponent(InParent):
 			if (type == typeof(TweenClipping) && go.GetComponent<UIPanel>() == null) go.AddComponent<UIPanel>(); // it clips its panel
 			if (type == typeof(JpegViewer) && go.GetComponent<UITexture>() == null) go.AddComponent<UITexture>(); // it shows its frames
@@ -247,6 +291,11 @@ namespace Start
 				.Concat(BaseTypes(type).SelectMany(t => t.GetCustomAttributesData()))
 				.Where(a => a.AttributeType == typeof(RequireComponent))
 				.Select(a => (Type)a.ConstructorArguments[0].Value);
+		}
+
+		static IEnumerable<Transform> Above(Transform transform)
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent) yield return t;
 		}
 
 		static IEnumerable<Type> BaseTypes(Type type)
@@ -267,19 +316,19 @@ namespace Start
 			}
 		}
 
-		static GameObject Child(GameObject parent, string name)
+		internal static GameObject Child(GameObject parent, string name)
 		{
 			var child = new GameObject(name);
 			child.transform.SetParent(parent.transform, false);
 			return child;
 		}
 
-		static object Get(object target, string field)
+		internal static object Get(object target, string field)
 		{
 			return FindField(target.GetType(), field).GetValue(target);
 		}
 
-		static void Set(object target, string field, object value)
+		internal static void Set(object target, string field, object value)
 		{
 			FindField(target.GetType(), field).SetValue(target, value);
 		}

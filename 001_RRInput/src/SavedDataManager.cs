@@ -812,6 +812,7 @@ public static partial class SavedDataManager
             PDLogger.LogWarning("Player save found for a profile that doesn't exist: " + saveFiles[i] + ". Adding new profile.");
             PlayerData playerData = new PlayerData();
             playerData.settings.profileIndex = playerSave.profileIndex;
+            playerData.settings.InitializeBindings();
             PlayerProfiles[playerSave.profileIndex] = playerData;
           }
 

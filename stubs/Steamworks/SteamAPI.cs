@@ -59,7 +59,9 @@ namespace Steamworks
 	public static class SteamFriends
 	{
 		public static string GetPersonaName() { return ""; }
-		public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) { }
+		/// <summary>The app whose store page the overlay last showed (no overlay is drawn here).</summary>
+		internal static AppId_t? storePageShown;
+		public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) { storePageShown = nAppID; }
 	}
 
 	/// <summary>Nothing is owned. Only tests may mark an app or DLC owned, through ownedInTests.</summary>

@@ -142,21 +142,27 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static void RemapFields(object target, Dictionary<Object, Object> map)
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// Gives a clone its own copy of what the engine serializes by value (serializable classes and structs in its
+		// serialized fields, and in arrays and lists of them), and points references into the cloned tree at the clone's objects.
+		static void RemapFields(object target, Dictionary<Object, Object> map, int depth = 0)
 		{
-			for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
+			for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
 			{
 				if (type.Assembly == typeof(Object).Assembly && type.Namespace == "UnityEngine") continue;
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), false);
 					object value = field.GetValue(target);
-					object mapped = RemapValue(value, map);
+					object mapped = RemapValue(value, map, serialized && depth < 10 ? depth + 1 : -1);
 					if (!ReferenceEquals(mapped, value)) field.SetValue(target, mapped);
 				}
 			}
 		}
 
-		static object RemapValue(object value, Dictionary<Object, Object> map)
+		// depth < 0: the value is shared, not copied (only references into the tree are remapped).
+		static object RemapValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			Object asObject = value as Object;
 			if (!ReferenceEquals(asObject, null))
@@ -168,18 +174,31 @@ namespace UnityEngine
 			if (array != null)
 			{
 				var copy = (Array)array.Clone();
-				if (!array.GetType().GetElementType().IsValueType)
-					for (int i = 0; i < copy.Length; i++) copy.SetValue(RemapValue(copy.GetValue(i), map), i);
+				if (!array.GetType().GetElementType().IsPrimitive)
+					for (int i = 0; i < copy.Length; i++) copy.SetValue(RemapValue(copy.GetValue(i), map, depth), i);
 				return copy;
 			}
 			var list = value as IList;
 			if (list != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
 			{
 				var copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object item in list) copy.Add(RemapValue(item, map));
+				foreach (object item in list) copy.Add(RemapValue(item, map, depth));
+				return copy;
+			}
+			if (depth >= 0 && value != null && IsSerializedByValue(value.GetType()))
+			{
+				object copy = memberwiseClone.Invoke(value, null);
+				RemapFields(copy, map, depth);
 				return copy;
 			}
 			return value;
+		}
+
+		static bool IsSerializedByValue(Type type)
+		{
+			if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Delegate).IsAssignableFrom(type)) return false;
+			if ((type.Namespace != null && type.Namespace.StartsWith("System")) || (type.IsValueType && type.Assembly == typeof(Object).Assembly)) return false;
+			return type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false);
 		}
 	}
 

@@ -42,8 +42,10 @@ namespace UnityEngine.UI
 
 	public class Text : MaskableGraphic
 	{
+		static readonly Font builtinFont = new Font { name = "Arial" };
 		public string text { get; set; } = "";
-		public Font font { get; set; }
+		/// <summary>A new text uses the engine's built-in font.</summary>
+		public Font font { get; set; } = builtinFont;
 		public int fontSize { get; set; } = 14;
 	}
 

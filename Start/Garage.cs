@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+	/// <summary>
+	/// The garage's data in its plainest working form: two bikes and two riders, each a prefab built in code. The
+	/// second bike is locked until the player has died once (a new profile hasn't), the second rider by the expansion DLC.
+	/// </summary>
+	static class Garage
+	{
+		internal static void SetData(GarageDataContainer garage)
+		{
+			var bikes = (List<GarageBike>)FirstScene.Get(garage, "selectableBikes");
+			bikes.Add(Entry<GarageBike>("bikePrefab", Named<RRBikeAttributes>("Bike 1", "bikeName"), null));
+			bikes.Add(Entry<GarageBike>("bikePrefab", Named<RRBikeAttributes>("Bike 2", "bikeName"), Lock<LockDeathCount>()));
+
+			var riders = garage.selectableRiders;
+			riders.Add(Rider("Rider 1", null));
+			LockDLC dlcLock = Lock<LockDLC>();
+			FirstScene.Set(dlcLock, "dlc", SteamManager.DLCs.ExpansionPack);
+			riders.Add(Rider("Rider 2", dlcLock));
+		}
+
+		static GarageRider Rider(string name, LockCondition lockCondition)
+		{
+			// The parts the game looks up beside a rider's attributes.
+			RRRiderAttributes rider = Named<RRRiderAttributes>(name, "riderName", typeof(RagdollController), typeof(RiderAnimScript), typeof(RiderLookAtScript));
+			FirstScene.Set(rider, "riderGUID", name);
+			GarageRider entry = Entry<GarageRider>("riderPrefab", rider, lockCondition);
+			FirstScene.Set(entry, "helmetPrefab", Prefabs.Of(typeof(Helmet), name + " helmetPrefab"));
+			return entry;
+		}
+
+		/// <summary>A prefab of its own whose name field reads the given name.</summary>
+		static T Named<T>(string name, string nameField, params Type[] parts) where T : Component
+		{
+			T prefab = Prefabs.Of<T>(name, parts);
+			FirstScene.Set(prefab, nameField, FirstScene.PlainText(name));
+			return prefab;
+		}
+
+		static T Entry<T>(string prefabField, Component prefab, LockCondition lockCondition) where T : new()
+		{
+			var entry = new T();
+			FirstScene.Set(entry, prefabField, prefab);
+			FirstScene.Set(entry, "lockCondition", lockCondition);
+			return entry;
+		}
+
+		static T Lock<T>() where T : LockCondition
+		{
+			return (T)ScriptableObject.CreateInstance(typeof(T), asset => { asset.name = typeof(T).Name; FirstScene.Fill(asset, null, 1); });
+		}
+	}
+}
