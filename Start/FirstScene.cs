@@ -65,7 +65,15 @@ namespace Start
 		static void SetData(RROverseer overseer, GameObject guiRoot)
 		{
 			var gameModeData = (GameModeDataContainer)Get(overseer, "gameModeData");
-			gameModeData.CampaignNormalData.levelSequence = new[] { new RRLevel(RRScene.FullSpectrumHighway, RRMission.Group.A) };
+			// The player's first weapon, and the one the player's actor starts with: a plain melee weapon.
+			var firstWeapon = Prefabs.Of<SwingableMeleeWeapon>("defaultPlayerWeapon");
+			firstWeapon.weaponDamageType = WeaponBase.WeaponDamageType.Blunt;
+			Set(overseer.GeneralData, "defaultPlayerWeapon", firstWeapon);
+			overseer.GeneralData.PlayerActorPrefab.startingWeapons[0] = firstWeapon;
+
+			// The campaigns' levels: each gameplay scene once, in order, each drawing its mission from the scene's group A.
+			gameModeData.CampaignNormalData.levelSequence = RRSceneExtensions.GameplayScenes.Select(scene => new RRLevel(scene, RRMission.Group.A)).ToArray();
+			gameModeData.CampaignHalloweenData.levelSequence = gameModeData.CampaignNormalData.levelSequence;
 
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
@@ -114,6 +122,11 @@ namespace Start
 			rowTemplate.transform.SetParent(((GUIScrollView)Get(rebindingMenu, "scrollView")).grid.transform, false);
 			rowTemplate.gameObject.AddComponent<GUIScrollViewItem>();
 
+			// The opening cutscene's video and overlay start hidden: the cutscene fades them in, then out.
+			var cutscene = (OpeningCutscene)Get(guiManager, "openingCutsceneMenu");
+			((UIWidget)Get(cutscene, "videoAnimator")).alpha = 0f;
+			((UIWidget)Get(cutscene, "overlayAnimator")).alpha = 0f;
+
 			SplashScreenControl splash = (SplashScreenControl)Get(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);
 			Set(splash, "FadeDuration", 0.5f);
@@ -157,6 +170,7 @@ namespace Start
 			foreach (FieldInfo field in SerializedFields(target.GetType()))
 			{
 				if (field.Name.StartsWith("debug", StringComparison.OrdinalIgnoreCase)) continue; // the developers' test helpers stay empty
+				if (field.IsDefined(typeof(BradaNo.Tools.Presentation.LayerFieldAttribute))) continue; // layers keep what the object makes of them
 				object value = field.GetValue(target);
 				Type type = field.FieldType;
 				if (type == typeof(string))
@@ -185,12 +199,25 @@ namespace Start
 				}
 				else if (type == typeof(GameObject))
 				{
-					if ((value as UnityEngine.Object) == null && owner != null && depth < MaxDepth) field.SetValue(target, Child(owner, field.Name));
+					if ((value as UnityEngine.Object) == null && owner != null && depth < MaxDepth)
+					{
+						GameObject child = Child(owner, field.Name);
+						field.SetValue(target, child);
+						if (Prefabs.Building)
+						{
+							foreach (Type part in Prefabs.PartsLookedUpBeside(child.transform, field.Name)) AddRequired(child, part, true);
+							foreach (Component part in child.GetComponents<Component>()) if (!(part is Transform)) Fill(part, child, depth + 1);
+						}
+					}
 				}
 				else if (typeof(ScriptableObject).IsAssignableFrom(type))
 				{
 					if ((value as UnityEngine.Object) == null && !type.IsAbstract)
 						field.SetValue(target, ScriptableObject.CreateInstance(type, asset => { asset.name = field.Name; Fill(asset, null, depth + 1); }));
+				}
+				else if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite) || type == typeof(Material))
+				{
+					if ((value as UnityEngine.Object) == null) field.SetValue(target, Prefabs.BlankArt(type, field.Name));
 				}
 				else if (type == typeof(LocalizedString))
 				{
@@ -245,8 +272,7 @@ namespace Start
 			if (existing != null) return existing;
 			if (depth >= MaxDepth || type.IsAbstract || !IsScenePart(type, depth)) return null;
 			GameObject child = Child(owner, name);
-			if (type == typeof(Transform)) return child.transform;
-			Component component = child.AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type); // a collider has a shape
+			Component component = type == typeof(Transform) ? child.transform : child.AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type); // a collider has a shape
 			AddRequired(child, type);
 			if (Prefabs.Building)
 				foreach (Type part in Prefabs.PartsLookedUpBeside(component, name)) AddRequired(child, part, true);
@@ -260,13 +286,14 @@ namespace Start
 		/// <summary>
 		/// The first scene holds no riders, bikes, cars or missions: those come with a level. A prefab holds its own
 		/// parts, but not the actors, missions and cameras it is linked to at run time, nor the bikes, riders, helmets,
-		/// weapons and health trackers that are prefabs of their own.
+		/// weapons and health trackers that are prefabs of their own, nor the parts of online play, nor a road's replacement.
 		/// </summary>
 		static bool IsScenePart(Type type, int depth)
 		{
 			if (Prefabs.Building) return !new[] { typeof(RRParticipant), typeof(RRMission), typeof(RRCamera), typeof(RRBikeAttributes),
-				typeof(RRRiderAttributes), typeof(Helmet), typeof(WeaponBase), typeof(PlayerCombatController), typeof(AICombatControllerBase), typeof(HealthTracker) }
-				.Any(t => t.IsAssignableFrom(type));
+				typeof(RRRiderAttributes), typeof(Helmet), typeof(WeaponBase), typeof(PlayerCombatController), typeof(AICombatControllerBase), typeof(HealthTracker),
+				typeof(UnityEngine.Networking.NetworkBehaviour), typeof(OnlineMultiplayerController), // online parts come with online play
+				typeof(MainRoadReplacement) }.Any(t => t.IsAssignableFrom(type)); // a mission replaces the road only where a level says so
 			return !new[] { typeof(RRParticipant), typeof(RRPlayer), typeof(RRBike), typeof(RRMission), typeof(RRCamera),
 				typeof(HealthTracker), typeof(WeaponBase), typeof(RRRiderAttributes), typeof(RRBikeAttributes),
 				typeof(PlayerCombatController), typeof(GeneralCombatController), typeof(WeaponSelector) }.Any(t => t.IsAssignableFrom(type));

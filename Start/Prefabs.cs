@@ -15,8 +15,22 @@ namespace Start
 		static readonly Dictionary<string, Component> built = new Dictionary<string, Component>();
 		static int building;
 
-		/// <summary>Whether a prefab is being built (its parts are filled by the prefab's rules).</summary>
+		/// <summary>Whether a prefab or a level is being built (its parts are filled by the prefab's rules).</summary>
 		internal static bool Building { get { return building > 0; } }
+
+		/// <summary>Builds a level's objects by the prefab's rules.</summary>
+		internal static void BuildBy(Action build)
+		{
+			building++;
+			try
+			{
+				build();
+			}
+			finally
+			{
+				building--;
+			}
+		}
 
 		/// <summary>The prefab of the given component type that a field of that name holds, with the other parts given beside it.</summary>
 		public static Component Of(Type type, string name, params Type[] parts)
@@ -36,6 +50,18 @@ namespace Start
 					go.AddComponent(part);
 					FirstScene.AddRequired(go, part);
 				}
+				var weapon = prefab as WeaponBase;
+				if (weapon != null)
+				{
+					// The weapon the rider holds: its mesh, and the body and collider it falls with when dropped.
+					GameObject physical = FirstScene.Child(go, "PhysicalWeaponObject");
+					foreach (Type part in new[] { typeof(MeshRenderer), typeof(MeshFilter), typeof(Rigidbody), typeof(BoxCollider), typeof(CosmeticRigidbodyColliderScript) })
+						physical.AddComponent(part);
+					FirstScene.Set(weapon, "PhysicalWeaponObject", physical);
+					FirstScene.Set(weapon, "PhysicalWeaponDroppedCollider", physical.GetComponent<BoxCollider>());
+					weapon.PhysicalWeaponDroppedRigidbody = physical.GetComponent<Rigidbody>();
+					FirstScene.Set(weapon, "weaponName", FirstScene.PlainText(name));
+				}
 				var actor = prefab as RRActor;
 				if (actor != null)
 				{
@@ -43,6 +69,8 @@ namespace Start
 					bool player = name.StartsWith("player", StringComparison.OrdinalIgnoreCase);
 					actor.actorStats = (ActorStats)go.AddComponent(player ? typeof(PlayerStats) : typeof(ActorStats));
 					actor.HealthTrackerScript = (HealthTracker)Of(player ? typeof(PlayerHealthTracker) : typeof(ActorHealthTracker), name + " HealthTrackerScript");
+					var playerStats = actor.actorStats as PlayerStats;
+					if (playerStats != null) playerStats.playerExperienceCurve = AnimationCurve.Linear(0f, 1f, 20f, 1f); // as much XP as cash
 				}
 				foreach (Component part in go.GetComponents<Component>())
 				{
@@ -53,9 +81,52 @@ namespace Start
 			{
 				building--;
 			}
+			Furnish(prefab);
 			foreach (Type hidden in hiddenUntilShown)
 				foreach (Component part in go.GetComponentsInChildren(hidden, true)) part.gameObject.SetActive(false);
 			return prefab;
+		}
+
+		/// <summary>
+		/// What a prefab holds beyond its references: blank art for its renderers and for the HUD's weapon levels, and one
+		/// entry for each of the four local players in the lists the game indexes by player.
+		/// </summary>
+		internal static void Furnish(Component prefab)
+		{
+			foreach (MultiIndicator indicator in prefab.GetComponentsInChildren<MultiIndicator>(true))
+			{
+				var perPlayer = (List<Transform>)FirstScene.Get(indicator, "indicatorsSeenByEachPlayer");
+				for (int i = perPlayer.Count + 1; i <= 4; i++)
+				{
+					GameObject seen = FirstScene.Child(indicator.gameObject, "indicator P" + i);
+					seen.AddComponent<MeshRenderer>();
+					perPlayer.Add(seen.transform);
+				}
+				if (indicator.defaultPlayerTextures.Length == 0) indicator.defaultPlayerTextures = PerPlayer<Texture2D>("defaultPlayerTexture");
+			}
+			foreach (RRHUD hud in prefab.GetComponentsInChildren<RRHUD>(true))
+			{
+				if (hud.progressBarPlayerIcons.Length == 0) hud.progressBarPlayerIcons = PerPlayer<Sprite>("progressBarPlayerIcon");
+				if (hud.weaponLevelSprites.Length == 0) hud.weaponLevelSprites = Enumerable.Range(1, 3).Select(i => (Sprite)BlankArt(typeof(Sprite), "weaponLevelSprite " + i)).ToArray(); // a weapon's three levels
+			}
+			foreach (Renderer renderer in prefab.GetComponentsInChildren<Renderer>(true))
+			{
+				if (renderer.sharedMaterial == null) renderer.sharedMaterial = (Material)BlankArt(typeof(Material), "Blank");
+			}
+		}
+
+		static T[] PerPlayer<T>(string name) where T : UnityEngine.Object
+		{
+			return Enumerable.Range(1, 4).Select(i => (T)BlankArt(typeof(T), name + " P" + i)).ToArray();
+		}
+
+		/// <summary>A blank placeholder for missing art: a texture, sprite or material with nothing in it.</summary>
+		internal static UnityEngine.Object BlankArt(Type type, string name)
+		{
+			UnityEngine.Object art = type == typeof(Material) ? new Material(Shader.Find("Standard"))
+				: type == typeof(Sprite) ? (UnityEngine.Object)new Sprite() : new Texture2D { width = 1, height = 1 };
+			art.name = name;
+			return art;
 		}
 
 		/// <summary>Parts that a prefab holds inactive until the game shows them (their Show activates them).</summary>
@@ -70,12 +141,24 @@ namespace Start
 		{
 			{ typeof(RRActorUnchangingElements).Name, new[] { typeof(RRBike), typeof(Rigidbody), typeof(BoxCollider), typeof(BikeColliderScript),
 				typeof(BikeOnBikeColliderScript), typeof(BikeScriptMultiplayerAI) } },
+			{ typeof(RRCamera).Name, new[] { typeof(Camera), typeof(RRCameraSettings), typeof(UnityStandardAssets.ImageEffects.CameraMotionBlur), typeof(BleedBehavior),
+				typeof(UnityStandardAssets.ImageEffects.DepthOfField), typeof(UnityStandardAssets.ImageEffects.ColorCorrectionCurves), typeof(CameraShakeScriptNoCoroutines),
+				typeof(UnityStandardAssets.CinematicEffects.TonemappingColorGrading) } },
 			{ typeof(Helmet).Name, new[] { typeof(BoxCollider), typeof(HPColliderScript), typeof(TAGSubstanceHelmet), typeof(MeshRenderer) } },
 			{ "mainBodyCollider", new[] { typeof(HPColliderScript), typeof(TAGRiderBodyArea), typeof(TAGSubstanceClothing) } },
 			{ "mainHeadCollider", new[] { typeof(HPColliderScript), typeof(TAGRiderHeadArea), typeof(TAGSubstanceSkull) } },
 			{ "LeftGrabCollider", new[] { typeof(GrabHandCollider) } },
 			{ "RightGrabCollider", new[] { typeof(GrabHandCollider) } },
+			{ "myCombatObject", new[] { typeof(GeneralCombatController), typeof(WeaponSelector), typeof(MeleeCombatScript), typeof(DontHurtYourselfScript) } },
+			{ "skidMarkRendererFront", new[] { typeof(TrailRenderer) } },
+			{ "skidMarkRendererRear", new[] { typeof(TrailRenderer) } },
+			{ "roadContactRenderer", new[] { typeof(TrailRenderer) } },
+			{ "leftSideDeflectCollider", new[] { typeof(MeshFilter), typeof(TAGSubstanceMetalBlunt) } },
+			{ "rightSideDeflectCollider", new[] { typeof(MeshFilter), typeof(TAGSubstanceMetalBlunt) } },
+			{ "leftSideMeleeCollider", new[] { typeof(TAGSubstanceMetalBlunt) } },
+			{ "rightSideMeleeCollider", new[] { typeof(TAGSubstanceMetalBlunt) } },
 			{ "HUDcanvasPrefab", new[] { typeof(RRHUD) } },
+			{ "UI_EnemyIconOnMissionProgressBarPrefab", new[] { typeof(DEBUGHudEnemyIconActorReference) } },
 			{ "supplementalPostMissionHUDcanvasPrefab", new[] { typeof(RRPostMissionHUD) } },
 		};
 
@@ -83,6 +166,23 @@ namespace Start
 		{
 			Type[] parts;
 			return partsBeside.TryGetValue(name, out parts) || partsBeside.TryGetValue(prefab.GetType().Name, out parts) ? parts : new Type[0];
+		}
+
+		/// <summary>An object of a level, built as a prefab is (the component with the parts looked up beside it), then woken.</summary>
+		internal static T SceneObject<T>(string name) where T : Component
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			T component = go.AddComponent<T>();
+			foreach (Type part in PartsLookedUpBeside(component, name)) FirstScene.AddRequired(go, part, true);
+			FirstScene.AddRequired(go, typeof(T));
+			foreach (Component part in go.GetComponents<Component>())
+			{
+				if (!(part is Transform)) FirstScene.Fill(part, go, 0);
+			}
+			Furnish(component);
+			go.SetActive(true);
+			return component;
 		}
 
 		public static T Of<T>(string name, params Type[] parts) where T : Component

@@ -38,6 +38,7 @@ namespace Start
 			// A desktop user has a documents folder, where the game keeps its settings and saves.
 			Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
 			Player.RunInitializeOnLoadMethods(typeof(RROverseer).Assembly);
+			Level.Register();
 			FirstScene.Load();
 		}
 

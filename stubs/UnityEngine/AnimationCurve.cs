@@ -26,6 +26,9 @@ namespace UnityEngine
 	{
 		Keyframe[] keys;
 
+		/// <summary>An empty curve, as a new serialized curve is (it evaluates to 0).</summary>
+		public AnimationCurve() : this(new Keyframe[0]) { }
+
 		public AnimationCurve(params Keyframe[] keys)
 		{
 			this.keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone();

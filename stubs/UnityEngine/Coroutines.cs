@@ -42,9 +42,11 @@ namespace UnityEngine
 	{
 		internal Action onActivate;
 		internal bool activated;
+		/// <summary>When the load is ready to be activated (unscaled time).</summary>
+		internal float readyAt;
 		public bool allowSceneActivation { get; set; } = true;
 		public bool isDone { get { return activated; } }
-		public float progress { get { return activated ? 1f : 0.9f; } }
+		public float progress { get { return activated ? 1f : 0.9f * Mathf.Clamp01(1f - (readyAt - Time.unscaledTime) / SceneManagement.SceneManager.AsyncLoadTime); } }
 	}
 
 	public sealed class Coroutine : YieldInstruction

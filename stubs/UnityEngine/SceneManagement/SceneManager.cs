@@ -1,5 +1,6 @@
 // Stand-in for the engine's SceneManager (UnityEngine.SceneManagement): scenes have no content here; loading one
-// destroys what isn't kept with DontDestroyOnLoad, sets the active scene and raises sceneLoaded.
+// destroys what isn't kept with DontDestroyOnLoad, sets the active scene and raises sceneLoaded. A load finishes at the
+// end of the frame; an asynchronous one after half a second.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,12 +25,19 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		public static Scene GetActiveScene() { return active; }
-		public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { LoadSceneAsync(sceneBuildIndex); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex < buildScenes.Count ? buildScenes[sceneBuildIndex] : sceneBuildIndex.ToString()); }
-		public static AsyncOperation LoadSceneAsync(string sceneName)
+		/// <summary>How long an asynchronous load takes, in unscaled seconds (a load in the background is never instant).</summary>
+		public const float AsyncLoadTime = 0.5f;
+
+		public static void LoadScene(string sceneName) { Load(sceneName, 0f); }
+		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
+		public static AsyncOperation LoadSceneAsync(string sceneName) { return Load(sceneName, AsyncLoadTime); }
+
+		static string NameOf(int sceneBuildIndex) { return sceneBuildIndex < buildScenes.Count ? buildScenes[sceneBuildIndex] : sceneBuildIndex.ToString(); }
+
+		static AsyncOperation Load(string sceneName, float loadTime)
 		{
-			var op = new AsyncOperation();
+			var op = new AsyncOperation { readyAt = Time.unscaledTime + loadTime };
 			pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
 			return op;
 		}
@@ -48,7 +56,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (KeyValuePair<string, AsyncOperation> load in pending.ToArray())
 			{
-				if (!load.Value.allowSceneActivation) continue;
+				if (!load.Value.allowSceneActivation || Time.unscaledTime < load.Value.readyAt) continue;
 				pending.Remove(load);
 				foreach (GameObject go in GameObject.all.ToArray())
 					if (go && go.transform.parent == null && !go.keptOnLoad) go.DestroyNow();

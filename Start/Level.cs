@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+	/// <summary>
+	/// A gameplay scene's content, built when the game loads one, since scene files aren't part of the project: the
+	/// scene manager with a straight road (its markers, lanes and a road surface on the road layer), the scene's camera,
+	/// and in each mission group that the game modes' level data name for the scene, one mission of each kind. Each
+	/// object is filled by the rules prefabs are built by, with blank art.
+	/// </summary>
+	public static class Level
+	{
+		/// <summary>The road: markers this far apart, this many of them.</summary>
+		const float MarkerSpacing = 100f;
+		const int Markers = 21;
+		const float RoadWidth = 20f;
+
+		/// <summary>The kinds of mission the game has, one of each in a mission group.</summary>
+		internal static readonly Type[] MissionKinds =
+		{
+			typeof(RaceMission), typeof(TimeTrialMission), typeof(SurvivalMission), typeof(EscortToEscapeZoneMission),
+			typeof(EscortWithTimerMission), typeof(KillEnemiesBeforeTimeMission), typeof(KillEnemiesBeforeTheyEscapeMission),
+			typeof(KillEnemiesBeforeTimeWithFriendliesMission), typeof(KillEnemiesWithEnvironmentBeforeTimeMission),
+			typeof(AttractPoliceMission), typeof(SurvivalMission_escapeWithAssassin), typeof(TimeTrialMission_escapeWithAssassin),
+			typeof(EndingCutsceneMission),
+		};
+
+		internal static void Register()
+		{
+			SceneManager.sceneLoaded += (scene, mode) =>
+			{
+				RRScene loaded = RRSceneExtensions.GameplayScenes.FirstOrDefault(s => s.GetName() == scene.name);
+				if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
+			};
+		}
+
+		static void Build(RRScene scene)
+		{
+			var sceneManagerObject = new GameObject("RRSceneManager");
+			sceneManagerObject.SetActive(false);
+			RRSceneManager sceneManager = sceneManagerObject.AddComponent<RRSceneManager>();
+			sceneManager.mainRoadMeshObject = Road(sceneManagerObject.transform);
+			sceneManager.mainRoad = new RoadData
+			{
+				roadName = "Main road",
+				guid = "main-road",
+				markersParent = sceneManager.mainRoadMeshObject.transform.Find("Markers"),
+				baseRoadWidth = RoadWidth,
+				leftLaneOffsets = new[] { 7.5f, 2.5f },
+				rightLaneOffsets = new[] { 2.5f, 7.5f },
+			};
+			FirstScene.Fill(sceneManager, sceneManagerObject, 0);
+			var groups = FirstScene.Get(sceneManager, "missionGroups");
+			int id = ((int)scene) * 100;
+			foreach (RRMission.Group group in LevelGroups(scene))
+			{
+				var missions = (List<RRMission>)FirstScene.Get(FirstScene.Get(groups, "group" + group), "missions");
+				foreach (Type kind in MissionKinds) missions.Add(Mission(kind, group, ++id));
+			}
+			Prefabs.Furnish(sceneManager);
+			sceneManagerObject.SetActive(true);
+
+			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
+		}
+
+		/// <summary>The mission groups that the game modes' level sequences name for the scene.</summary>
+		static IEnumerable<RRMission.Group> LevelGroups(RRScene scene)
+		{
+			var data = BradaNo.Tools.Manager<RROverseer>.Instance.GameModeData;
+			return data.CampaignNormalData.levelSequence.Concat(data.CampaignHalloweenData.levelSequence).Where(level => level.Scene == scene)
+				.Select(level => level.MissionGroup).Distinct();
+		}
+
+		/// <summary>A straight road along the z axis: its surface on the road layer, and its markers.</summary>
+		static GameObject Road(Transform parent)
+		{
+			GameObject road = FirstScene.Child(parent.gameObject, "Road");
+			road.layer = BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.RoadLayer;
+			float length = MarkerSpacing * (Markers - 1);
+			var surface = road.AddComponent<BoxCollider>();
+			surface.center = new Vector3(0f, -0.5f, length / 2f);
+			surface.size = new Vector3(RoadWidth * 2f, 1f, length + 2f * MarkerSpacing);
+			GameObject markers = FirstScene.Child(road, "Markers");
+			for (int i = 0; i < Markers; i++)
+			{
+				FirstScene.Child(markers, string.Format("Marker{0:0000}", i + 1)).transform.localPosition = new Vector3(0f, 0f, i * MarkerSpacing);
+			}
+			return road;
+		}
+
+		/// <summary>A mission of the given kind, from near the start of the road to near its end.</summary>
+		static RRMission Mission(Type kind, RRMission.Group group, int id)
+		{
+			var missionObject = new GameObject(kind.Name + " " + group);
+			missionObject.SetActive(false);
+			var mission = (RRMission)missionObject.AddComponent(kind);
+			FirstScene.Set(mission, "missionName", FirstScene.PlainText(kind.Name));
+			FirstScene.Set(mission, "missionID", id);
+			mission.startPoint = new RoadPlacement { roadGUID = "main-road", nodeIndex = 4, laneIndex = 1 };
+			mission.endPoint = new RoadPlacement { roadGUID = "main-road", nodeIndex = 300, laneIndex = 1 };
+			FirstScene.Fill(mission, missionObject, 0);
+			Prefabs.Furnish(mission);
+			return mission; // left inactive: the game activates the mission it plays
+		}
+	}
+}
