@@ -69,6 +69,7 @@ namespace Start
 
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
+			Achievements.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

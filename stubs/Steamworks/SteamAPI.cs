@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET's API classes (namespace Steamworks): no Steam client runs here. SteamAPI.Init answers
 // false (only tests may sign in) and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
-// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list, no game server.
+// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list, no game server. Signed in
+// (in tests), the stats and achievements the game sets are kept.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,14 +74,36 @@ namespace Steamworks
 		public static bool BIsDlcInstalled(AppId_t appID) { return ownedInTests.Contains(appID.m_AppId); }
 	}
 
+	/// <summary>Signed in (in tests), the stats set and the achievements set are kept, and StoreStats keeps the stats set as stored.</summary>
 	public static class SteamUserStats
 	{
+		static readonly Dictionary<string, int> statsSet = new Dictionary<string, int>();
+		internal static readonly Dictionary<string, int> statsStored = new Dictionary<string, int>();
+		internal static readonly HashSet<string> achievementsSet = new HashSet<string>();
+
 		public static bool RequestCurrentStats() { return false; }
 		public static bool GetStat(string pchName, out int pData) { pData = 0; return false; }
-		public static bool SetStat(string pchName, int nData) { return false; }
-		public static bool StoreStats() { return false; }
+
+		public static bool SetStat(string pchName, int nData)
+		{
+			if (SteamAPI.signedInInTests) statsSet[pchName] = nData;
+			return SteamAPI.signedInInTests;
+		}
+
+		public static bool StoreStats()
+		{
+			if (!SteamAPI.signedInInTests) return false;
+			foreach (KeyValuePair<string, int> stat in statsSet) statsStored[stat.Key] = stat.Value;
+			return true;
+		}
+
 		public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = false; return false; }
-		public static bool SetAchievement(string pchName) { return false; }
+
+		public static bool SetAchievement(string pchName)
+		{
+			if (SteamAPI.signedInInTests) achievementsSet.Add(pchName);
+			return SteamAPI.signedInInTests;
+		}
 		public static string GetAchievementDisplayAttribute(string pchName, string pchKey) { return ""; }
 	}
 
