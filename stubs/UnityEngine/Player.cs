@@ -97,12 +97,21 @@ namespace UnityEngine
 			}
 		}
 
+		// The behaviours of the active objects: each active root object, then its active children, depth first.
 		static IEnumerable<MonoBehaviour> Behaviours()
 		{
+			var active = new List<MonoBehaviour>();
 			foreach (GameObject go in GameObject.all.ToArray())
-				if (go && go.activeInHierarchy)
-					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour) yield return (MonoBehaviour)c;
+				if (go && go.transform.parent == null && go.activeInHierarchy) AddActive(go, active);
+			return active;
+		}
+
+		static void AddActive(GameObject go, List<MonoBehaviour> active)
+		{
+			foreach (Component c in go.components)
+				if (c is MonoBehaviour) active.Add((MonoBehaviour)c);
+			foreach (Transform child in go.transform.children)
+				if (child.gameObject.activeSelf && !child.gameObject.isDestroyed) AddActive(child.gameObject, active);
 		}
 
 		static void ForEachBehaviour(string message)
