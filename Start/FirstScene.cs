@@ -77,6 +77,7 @@ namespace Start
 
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
+			Story.SetData(overseer.StoryData);
 			Achievements.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
@@ -216,13 +217,17 @@ namespace Start
 					if ((value as UnityEngine.Object) == null && !type.IsAbstract)
 						field.SetValue(target, ScriptableObject.CreateInstance(type, asset => { asset.name = field.Name; Fill(asset, null, depth + 1); }));
 				}
-				else if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite) || type == typeof(Material))
+				else if (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite) || type == typeof(Material) || type == typeof(AudioClip))
 				{
 					if ((value as UnityEngine.Object) == null) field.SetValue(target, Prefabs.BlankArt(type, field.Name));
 				}
 				else if (type == typeof(LocalizedString))
 				{
 					if (((LocalizedString)value).Value == "") field.SetValue(target, TermFor(field.Name));
+				}
+				else if (type.IsValueType && !type.IsEnum && type.Assembly == GameAssembly && type.IsDefined(typeof(SerializableAttribute), false))
+				{
+					if (depth < MaxDepth) { Fill(value, owner, depth + 1); field.SetValue(target, value); } // the boxed copy, filled
 				}
 				else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null
 					&& !type.FullName.StartsWith("System.")) // the engine serializes no dictionaries or other collections but lists
@@ -266,8 +271,9 @@ namespace Start
 		/// </summary>
 		internal static Component ComponentFor(GameObject owner, Type type, string name, int depth, object target = null)
 		{
-			// A prefab's named places (Transform fields) are objects of their own.
-			Component existing = Prefabs.Building && type == typeof(Transform) ? null : owner.GetComponents(type).FirstOrDefault(c => c != (target as Component));
+			// A prefab's named places, bodies and colliders (Transform, Rigidbody and Collider fields) are objects of their own.
+			bool ownObject = Prefabs.Building && (type == typeof(Transform) || typeof(Rigidbody).IsAssignableFrom(type) || typeof(Collider).IsAssignableFrom(type));
+			Component existing = ownObject ? null : owner.GetComponents(type).FirstOrDefault(c => c != (target as Component));
 			if (existing == null && Prefabs.Building && type.Assembly == GameAssembly)
 				existing = owner.transform.root.GetComponentsInChildren(type, true).FirstOrDefault(c => c != (target as Component));
 			if (existing != null) return existing;

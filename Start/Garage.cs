@@ -10,6 +10,10 @@ namespace Start
 	/// </summary>
 	static class Garage
 	{
+		/// <summary>The first bike and rider of the garage, which the game's AI riders ride too.</summary>
+		internal static RRBikeAttributes FirstBike { get { return Prefabs.Of<RRBikeAttributes>("Bike 1"); } }
+		internal static RRRiderAttributes FirstRider { get { return Prefabs.Of<RRRiderAttributes>("Rider 1"); } }
+
 		internal static void SetData(GarageDataContainer garage)
 		{
 			var bikes = (List<GarageBike>)FirstScene.Get(garage, "selectableBikes");

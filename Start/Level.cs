@@ -15,12 +15,13 @@ namespace Start
 	public static class Level
 	{
 		/// <summary>The road: markers this far apart, this many of them.</summary>
-		const float MarkerSpacing = 100f;
+		internal const float MarkerSpacing = 100f;
 		const int Markers = 21;
 		const float RoadWidth = 20f;
+		internal const float LaneSpacing = 5f;
 
 		/// <summary>The kinds of mission the game has, one of each in a mission group.</summary>
-		internal static readonly Type[] MissionKinds =
+		public static readonly Type[] MissionKinds =
 		{
 			typeof(RaceMission), typeof(TimeTrialMission), typeof(SurvivalMission), typeof(EscortToEscapeZoneMission),
 			typeof(EscortWithTimerMission), typeof(KillEnemiesBeforeTimeMission), typeof(KillEnemiesBeforeTheyEscapeMission),
@@ -50,8 +51,8 @@ namespace Start
 				guid = "main-road",
 				markersParent = sceneManager.mainRoadMeshObject.transform.Find("Markers"),
 				baseRoadWidth = RoadWidth,
-				leftLaneOffsets = new[] { 7.5f, 2.5f },
-				rightLaneOffsets = new[] { 2.5f, 7.5f },
+				leftLaneOffsets = new[] { LaneSpacing * 1.5f, LaneSpacing / 2f },
+				rightLaneOffsets = new[] { LaneSpacing / 2f, LaneSpacing * 1.5f },
 			};
 			FirstScene.Fill(sceneManager, sceneManagerObject, 0);
 			var groups = FirstScene.Get(sceneManager, "missionGroups");
@@ -100,9 +101,11 @@ namespace Start
 			var mission = (RRMission)missionObject.AddComponent(kind);
 			FirstScene.Set(mission, "missionName", FirstScene.PlainText(kind.Name));
 			FirstScene.Set(mission, "missionID", id);
+			FirstScene.Set(mission, "storyDialogueSet", Story.DialogueSet); // a campaign's missions are the story's
 			mission.startPoint = new RoadPlacement { roadGUID = "main-road", nodeIndex = 4, laneIndex = 1 };
 			mission.endPoint = new RoadPlacement { roadGUID = "main-road", nodeIndex = 300, laneIndex = 1 };
 			FirstScene.Fill(mission, missionObject, 0);
+			Missions.Give(mission);
 			Prefabs.Furnish(mission);
 			return mission; // left inactive: the game activates the mission it plays
 		}

@@ -120,11 +120,13 @@ namespace Start
 			return Enumerable.Range(1, 4).Select(i => (T)BlankArt(typeof(T), name + " P" + i)).ToArray();
 		}
 
-		/// <summary>A blank placeholder for missing art: a texture, sprite or material with nothing in it.</summary>
+		/// <summary>A blank placeholder for missing art: a texture, sprite, material or sound with nothing in it.</summary>
 		internal static UnityEngine.Object BlankArt(Type type, string name)
 		{
 			UnityEngine.Object art = type == typeof(Material) ? new Material(Shader.Find("Standard"))
-				: type == typeof(Sprite) ? (UnityEngine.Object)new Sprite() : new Texture2D { width = 1, height = 1 };
+				: type == typeof(Sprite) ? new Sprite()
+				: type == typeof(AudioClip) ? AudioClip.Create(name, 0, 1, 44100, false)
+				: (UnityEngine.Object)new Texture2D { width = 1, height = 1 };
 			art.name = name;
 			return art;
 		}
@@ -153,6 +155,10 @@ namespace Start
 			{ "skidMarkRendererFront", new[] { typeof(TrailRenderer) } },
 			{ "skidMarkRendererRear", new[] { typeof(TrailRenderer) } },
 			{ "roadContactRenderer", new[] { typeof(TrailRenderer) } },
+			{ "BigThrusterEffect", new[] { typeof(ParticleSystemLightScript) } },
+			{ "SmallThrusterEffect", new[] { typeof(ParticleSystemLightScript) } },
+			{ "associatedLight", new[] { typeof(LightFadeScript) } },
+			{ typeof(MeshFilter).Name, new[] { typeof(MeshRenderer) } }, // a mesh is drawn by its renderer
 			{ "leftSideDeflectCollider", new[] { typeof(MeshFilter), typeof(TAGSubstanceMetalBlunt) } },
 			{ "rightSideDeflectCollider", new[] { typeof(MeshFilter), typeof(TAGSubstanceMetalBlunt) } },
 			{ "leftSideMeleeCollider", new[] { typeof(TAGSubstanceMetalBlunt) } },

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -7,6 +8,7 @@ namespace Start
 	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, loads the first scene,
 	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow,
 	/// Escape or Joystick1Button0), "wait N" frames, or "pad" (plugs in a gamepad); at the end of input it runs a few more frames and quits.
+	/// With --development it runs as a development build, where the game's debug keys work.
 	/// </summary>
 	public static class Program
 	{
@@ -15,6 +17,7 @@ namespace Start
 
 		public static int Main(string[] args)
 		{
+			Player.IsDevelopmentBuild = Array.IndexOf(args, "--development") >= 0;
 			Boot();
 			string line;
 			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
@@ -82,7 +85,10 @@ namespace Start
 		/// <summary>What the game shows now, in one line.</summary>
 		public static string Status()
 		{
-			GUIInputManager.SelectionState selection = GUIInputManager.Instance == null ? null : GUIInputManager.SystemSelection;
+			// The system's selection, else that of the player the menu takes input from (the one who paused, say).
+			GUIInputManager.SelectionLayer layer = GUIInputManager.Instance == null ? null : GUIInputManager.CurrentSelectionLayer;
+			GUIInputManager.SelectionState selection = layer == null ? null
+				: layer.playerStates.Reverse().FirstOrDefault(state => state != null && state.selected != null);
 			return "menu: " + (GUIMenu.CurrentMenu != null ? GUIMenu.CurrentMenu.name : "none")
 				+ ", selected: " + (selection != null && selection.selected != null ? selection.selected.name : "none");
 		}

@@ -6,6 +6,8 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		internal AudioClip(string name, float length) { this.name = name; this.length = length; }
+		/// <summary>A clip of the given length in samples (its samples are silence here).</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip(name, (float)lengthSamples / frequency); }
 		/// <summary>Seconds; 0 when unknown (clips here have no data).</summary>
 		public float length { get; private set; }
 		public bool LoadAudioData() { return true; }

@@ -7,7 +7,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		/// <summary>True in a development build (Player.IsDevelopmentBuild, set by the start).</summary>
+		public static bool isDebugBuild { get { return Player.IsDevelopmentBuild; } }
 		public static bool developerConsoleVisible { get; set; }
 
 		public static void Log(object message) { Write(LogType.Log, message, null); }

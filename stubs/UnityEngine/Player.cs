@@ -19,6 +19,9 @@ namespace UnityEngine
 		static readonly List<Action> endOfFrame = new List<Action>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
+		/// <summary>Whether the player runs as a development build (Debug.isDebugBuild); set before the game starts.</summary>
+		public static bool IsDevelopmentBuild { get; set; }
+
 		/// <summary>Set when the game asks to quit (Application.Quit).</summary>
 		public static bool QuitRequested { get; internal set; }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
@@ -92,6 +93,42 @@ public static class Fresh
 			Player.Frame();
 			Thread.Sleep(1);
 		}
+	}
+
+	/// <summary>Runs frames until the condition holds, at most the given number of frames; false when it never did.</summary>
+	public static bool RunFramesUntil(Func<bool> condition, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !condition(); i++)
+		{
+			Player.Frame();
+		}
+		return condition();
+	}
+
+	/// <summary>
+	/// Boots a development build (the game's debug keys work) and plays a new campaign from the garage, on the first bike
+	/// and rider, to the start of its first mission, unpaused.
+	/// </summary>
+	public static void PlayFirstCampaignMission()
+	{
+		PlayFirstCampaignMission(null);
+	}
+
+	/// <summary>
+	/// The same with the mission of the given kind forced in each level (as a developer forces one in the scene manager).
+	/// </summary>
+	public static void PlayFirstCampaignMission(Type missionKind)
+	{
+		if (missionKind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			if (RRSceneManager.Instance != null)
+				RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == missionKind);
+		};
+		Player.IsDevelopmentBuild = true;
+		BootToMainMenu();
+		Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
+		if (!RunFramesUntil(() => RRMission.IsMissionActuated, 3600)) throw new InvalidOperationException("The first mission didn't start.");
+		Player.RunFrames(30); // the game unpauses over a quarter of a second
 	}
 
 	/// <summary>Runs the test with the stand-in of the studio's web server started and the game's web requests pointed at it.</summary>
