@@ -24,10 +24,16 @@ namespace Start
 
 		static readonly Assembly GameAssembly = typeof(RROverseer).Assembly;
 
-		/// <summary>Loads the first scene; its objects wake up at once.</summary>
-		public static void Load()
+		/// <summary>The scene that holds the automated mission tests' loader (it loads a level in the performance-testing mode).</summary>
+		public const string MissionTestLoaderScene = "Automated Mission Test Loader";
+
+		/// <summary>
+		/// Loads the first scene; its objects wake up at once. Another scene named first (as the editor plays any scene)
+		/// holds the overseer's placeholder too, and its own content: a gameplay scene's level, or the mission test loader.
+		/// </summary>
+		public static void Load(string sceneName = null)
 		{
-			SceneManager.SetFirstScene(RRScene.OpeningSplash.GetName());
+			SceneManager.SetFirstScene(sceneName ?? RRScene.OpeningSplash.GetName());
 
 			GameObject overseerPrefab = GameObject.CreatePrefab("RROverseer");
 			RROverseer overseer = overseerPrefab.AddComponent<RROverseer>();
@@ -59,6 +65,9 @@ namespace Start
 			RROverseerPlaceholder placeholder = placeholderObject.AddComponent<RROverseerPlaceholder>();
 			Set(placeholder, "overseerPrefab", overseer);
 			placeholderObject.SetActive(true);
+
+			if (sceneName == MissionTestLoaderScene) new GameObject("AutomatedMissionTestLoader", typeof(AutomatedMissionTestLoader));
+			else if (sceneName != null) Level.BuildFirst(sceneName);
 		}
 
 		/// <summary>The data and settings a scene gives the objects that the boot chain reads.</summary>

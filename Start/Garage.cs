@@ -25,6 +25,10 @@ namespace Start
 			LockDLC dlcLock = Lock<LockDLC>();
 			FirstScene.Set(dlcLock, "dlc", SteamManager.DLCs.ExpansionPack);
 			riders.Add(Rider("Rider 2", dlcLock));
+
+			// A gameplay scene played straight away gets the first bike and rider.
+			garage.debugBike = bikes[0];
+			garage.debugRider = riders[0];
 		}
 
 		static GarageRider Rider(string name, LockCondition lockCondition)

@@ -32,11 +32,14 @@ namespace Start
 
 		internal static void Register()
 		{
-			SceneManager.sceneLoaded += (scene, mode) =>
-			{
-				RRScene loaded = RRSceneExtensions.GameplayScenes.FirstOrDefault(s => s.GetName() == scene.name);
-				if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
-			};
+			SceneManager.sceneLoaded += (scene, mode) => BuildFirst(scene.name);
+		}
+
+		/// <summary>Builds the level of a gameplay scene of that name.</summary>
+		internal static void BuildFirst(string sceneName)
+		{
+			RRScene loaded = RRSceneExtensions.GameplayScenes.FirstOrDefault(s => s.GetName() == sceneName);
+			if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
 		}
 
 		static void Build(RRScene scene)

@@ -8,7 +8,8 @@ namespace Start
 	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, loads the first scene,
 	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow,
 	/// Escape or Joystick1Button0), "wait N" frames, or "pad" (plugs in a gamepad); at the end of input it runs a few more frames and quits.
-	/// With --development it runs as a development build, where the game's debug keys work.
+	/// With --development it runs as a development build, where the game's debug keys work; with --scene NAME it opens
+	/// that scene first.
 	/// </summary>
 	public static class Program
 	{
@@ -18,7 +19,8 @@ namespace Start
 		public static int Main(string[] args)
 		{
 			Player.IsDevelopmentBuild = Array.IndexOf(args, "--development") >= 0;
-			Boot();
+			int scene = Array.IndexOf(args, "--scene");
+			Boot(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : null);
 			string line;
 			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
 			{
@@ -35,14 +37,17 @@ namespace Start
 			return 0;
 		}
 
-		/// <summary>Does what the engine does when the game starts: up to the first scene's objects waking.</summary>
-		public static void Boot()
+		/// <summary>
+		/// Does what the engine does when the game starts: up to the first scene's objects waking. The first scene is the
+		/// build's (the opening splash) unless another is named, as the editor plays any scene.
+		/// </summary>
+		public static void Boot(string firstScene = null)
 		{
 			// A desktop user has a documents folder, where the game keeps its settings and saves.
 			Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
 			Player.RunInitializeOnLoadMethods(typeof(RROverseer).Assembly);
 			Level.Register();
-			FirstScene.Load();
+			FirstScene.Load(firstScene);
 		}
 
 		/// <summary>Runs the frames that one line of input asks for.</summary>

@@ -138,7 +138,9 @@ public class RRGameMode_Debug : RRGameMode
             return false;
         }
 
-        MonoBehaviourProxy.ExecuteActionAfterFrames(3, EnterMissionSelection);
+        // A restarted mission's scene enters the mission selection once it has loaded (EnterMissionSelection reloads it).
+        if (!IsRestartedMission)
+            MonoBehaviourProxy.ExecuteActionAfterFrames(3, EnterMissionSelection);
         return true;
     }
 
