@@ -146,14 +146,24 @@ namespace UnityEngine
 
 		// Gives a clone its own copy of what the engine serializes by value (serializable classes and structs in its
 		// serialized fields, and in arrays and lists of them), and points references into the cloned tree at the clone's objects.
+		// What the engine doesn't serialize in the game's own classes, the clone has as its constructor leaves it, as the
+		// engine builds a clone (the stand-ins keep their state as they hold it).
 		static void RemapFields(object target, Dictionary<Object, Object> map, int depth = 0)
 		{
+			object fresh = null;
+			bool constructed = target.GetType().IsValueType || target.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 			for (Type type = target.GetType(); type != null && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
 			{
 				if (type.Assembly == typeof(Object).Assembly && type.Namespace == "UnityEngine") continue;
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), false);
+					if (!serialized && constructed && type.Assembly != typeof(Object).Assembly)
+					{
+						fresh = fresh ?? Activator.CreateInstance(target.GetType(), true);
+						field.SetValue(target, field.GetValue(fresh));
+						continue;
+					}
 					object value = field.GetValue(target);
 					object mapped = RemapValue(value, map, serialized && depth < 10 ? depth + 1 : -1);
 					if (!ReferenceEquals(mapped, value)) field.SetValue(target, mapped);
