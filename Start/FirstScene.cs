@@ -79,6 +79,8 @@ namespace Start
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
 			Achievements.SetData(overseer);
+			Missions.SetData(overseer.GeneralData);
+			Pickups.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

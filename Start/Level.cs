@@ -66,6 +66,7 @@ namespace Start
 			sceneManagerObject.SetActive(true);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
+			Pickups.Place();
 		}
 
 		/// <summary>The mission groups that the game modes' level sequences name for the scene.</summary>

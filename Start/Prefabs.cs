@@ -146,7 +146,7 @@ namespace Start
 			{ typeof(RRCamera).Name, new[] { typeof(Camera), typeof(RRCameraSettings), typeof(UnityStandardAssets.ImageEffects.CameraMotionBlur), typeof(BleedBehavior),
 				typeof(UnityStandardAssets.ImageEffects.DepthOfField), typeof(UnityStandardAssets.ImageEffects.ColorCorrectionCurves), typeof(CameraShakeScriptNoCoroutines),
 				typeof(UnityStandardAssets.CinematicEffects.TonemappingColorGrading) } },
-			{ typeof(Helmet).Name, new[] { typeof(BoxCollider), typeof(HPColliderScript), typeof(TAGSubstanceHelmet), typeof(MeshRenderer) } },
+			{ typeof(Helmet).Name, new[] { typeof(BoxCollider), typeof(HPColliderScript), typeof(TAGSubstanceHelmet), typeof(MeshRenderer), typeof(Rigidbody) } }, // knocked off, it flies as a body
 			{ "mainBodyCollider", new[] { typeof(HPColliderScript), typeof(TAGRiderBodyArea), typeof(TAGSubstanceClothing) } },
 			{ "mainHeadCollider", new[] { typeof(HPColliderScript), typeof(TAGRiderHeadArea), typeof(TAGSubstanceSkull) } },
 			{ "LeftGrabCollider", new[] { typeof(GrabHandCollider) } },
