@@ -119,14 +119,22 @@ public static class Fresh
 	/// </summary>
 	public static void PlayFirstCampaignMission(Type missionKind)
 	{
+		PlayCampaignMission(missionKind, 0);
+	}
+
+	/// <summary>The same in the campaign continued at the given level, as a saved campaign is continued from the main menu.</summary>
+	public static void PlayCampaignMission(Type missionKind, int levelIndex)
+	{
+		Player.IsDevelopmentBuild = true;
+		BootToMainMenu();
+		if (levelIndex > 0) SavedDataManager.CurrentProfileSave.crashRestoreState = new CampaignState { levelIndex = levelIndex }; // the level select offers Continue first
 		if (missionKind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 		{
 			if (RRSceneManager.Instance != null)
 				RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == missionKind);
-		};
-		Player.IsDevelopmentBuild = true;
-		BootToMainMenu();
+		}; // after the boot, so after the start builds the level
 		Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
+		if (levelIndex > 0 && RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.MissionDetailsMenu, 3600)) Type("Space"); // a later level shows its mission first
 		if (!RunFramesUntil(() => RRMission.IsMissionActuated, 3600)) throw new InvalidOperationException("The first mission didn't start.");
 		Player.RunFrames(30); // the game unpauses over a quarter of a second
 	}
