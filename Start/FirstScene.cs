@@ -78,6 +78,7 @@ namespace Start
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
+			AI.SetData(overseer.AIData);
 			Achievements.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");

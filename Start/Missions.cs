@@ -45,8 +45,9 @@ namespace Start
 			RRActor prefab = Prefabs.Of<RRActor>(allegiance == RRParticipant.Allegiance.Ally ? "allyActorPrefab" : "enemyActorPrefab");
 			prefab.allegiance = allegiance;
 			prefab.riderVariantsPrefabs = new[] { Garage.FirstRider };
+			prefab.actorAISettings.StayNearThisTarget = null; // the fill links the actor itself: a rider stays near no one unless a level says so
 			prefab.motorcycleVariantsPrefabs = new[] { Garage.FirstBike };
-			prefab.startingWeapons[0] = BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.DefaultPlayerWeapon;
+			for (int i = 0; i < prefab.startingWeapons.Length; i++) prefab.startingWeapons[i] = BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.DefaultPlayerWeapon; // an AI rider draws one at random
 			var riders = new List<RRParticipant>();
 			for (int i = 0; i < count; i++)
 			{

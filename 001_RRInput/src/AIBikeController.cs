@@ -377,7 +377,7 @@ public class AIBikeController : MonoBehaviour {
         float reverse = 0f;
         if (speedCalculator != null) {
             gas = speedCalculator.CalculateGasPedal(applyRubberbanding, currentForwardSpeed);
-            reverse = speedCalculator.GetReverseGasPedalIfStuck();
+            reverse = Mathf.Max(0f, -speedCalculator.GetReverseGasPedalIfStuck()); // below zero only when stuck
         }
         if (!Actor.CanDrive) {
             gas = 0f;

@@ -119,13 +119,13 @@ public static class Fresh
 	/// </summary>
 	public static void PlayFirstCampaignMission(Type missionKind)
 	{
-		if (missionKind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
-		{
-			if (RRSceneManager.Instance != null)
-				RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == missionKind);
-		};
 		Player.IsDevelopmentBuild = true;
 		BootToMainMenu();
+		if (missionKind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+		{
+			if (RRSceneManager.Instance != null) // after the start has built the level
+				RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == missionKind);
+		};
 		Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
 		if (!RunFramesUntil(() => RRMission.IsMissionActuated, 3600)) throw new InvalidOperationException("The first mission didn't start.");
 		Player.RunFrames(30); // the game unpauses over a quarter of a second
