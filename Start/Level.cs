@@ -64,6 +64,7 @@ namespace Start
 			}
 			Prefabs.Furnish(sceneManager);
 			sceneManagerObject.SetActive(true);
+			Traffic.Build(sceneManager);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
 		}

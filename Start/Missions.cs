@@ -37,10 +37,11 @@ namespace Start
 			if (assassinSurvival != null) assassinSurvival.bikeToReplacePlayersBike = Garage.FirstBike;
 			var assassinTimeTrial = mission as TimeTrialMission_escapeWithAssassin;
 			if (assassinTimeTrial != null) assassinTimeTrial.bikeToReplacePlayersBike = Garage.FirstBike;
+			Summoners.Give(mission);
 		}
 
 		/// <summary>AI riders of the allegiance, placed in the mission on the road ahead of its start, one lane apart.</summary>
-		static List<RRParticipant> Riders(RRMission mission, RRParticipant.Allegiance allegiance, int count)
+		internal static List<RRParticipant> Riders(RRMission mission, RRParticipant.Allegiance allegiance, int count)
 		{
 			RRActor prefab = Prefabs.Of<RRActor>(allegiance == RRParticipant.Allegiance.Ally ? "allyActorPrefab" : "enemyActorPrefab");
 			prefab.allegiance = allegiance;

@@ -142,7 +142,7 @@ namespace Start
 		static readonly Dictionary<string, Type[]> partsBeside = new Dictionary<string, Type[]>
 		{
 			{ typeof(RRActorUnchangingElements).Name, new[] { typeof(RRBike), typeof(Rigidbody), typeof(BoxCollider), typeof(BikeColliderScript),
-				typeof(BikeOnBikeColliderScript), typeof(BikeScriptMultiplayerAI) } },
+				typeof(BikeOnBikeColliderScript), typeof(BikeScriptMultiplayerAI), typeof(TAGBike) } },
 			{ typeof(RRCamera).Name, new[] { typeof(Camera), typeof(RRCameraSettings), typeof(UnityStandardAssets.ImageEffects.CameraMotionBlur), typeof(BleedBehavior),
 				typeof(UnityStandardAssets.ImageEffects.DepthOfField), typeof(UnityStandardAssets.ImageEffects.ColorCorrectionCurves), typeof(CameraShakeScriptNoCoroutines),
 				typeof(UnityStandardAssets.CinematicEffects.TonemappingColorGrading) } },

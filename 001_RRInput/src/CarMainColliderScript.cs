@@ -78,7 +78,7 @@ public class CarMainColliderScript : HPColliderScript {
     }
 
     /// <summary>
-    /// A hard enough collision damages the car by its speed (only the server's copy of an online car).
+    /// A hard enough collision damages the car by its speed, and the car's parts it touched (only the server's copy of an online car).
     /// </summary>
     protected virtual void HandleCollisions(Collision collision) {
         if (HealthTracker == null || (isOnlineCar && !UnityEngine.Networking.NetworkServer.active)) {
@@ -88,6 +88,13 @@ public class CarMainColliderScript : HPColliderScript {
         if (speed < minCollisionSpeedForDamage) {
             return;
         }
-        HealthTracker.DamageDealtAttempt((speed - minCollisionSpeedForDamage) * damagePerCollisionSpeed, collision.gameObject, collision.collider, null);
+        float damage = (speed - minCollisionSpeedForDamage) * damagePerCollisionSpeed;
+        HealthTracker.DamageDealtAttempt(damage, collision.gameObject, collision.collider, null);
+        for (int i = 0; i < collision.contacts.Length; i++) {
+            CarPartHealthTracker part = collision.contacts[i].thisCollider == null ? null : collision.contacts[i].thisCollider.GetComponent<CarPartHealthTracker>();
+            if (part != null) {
+                part.DamageDealtAttemptFromCarCollision(damage);
+            }
+        }
     }
 }
