@@ -79,6 +79,9 @@ namespace Start
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
 			AI.SetData(overseer.AIData);
+			Hud.SetData(overseer.GeneralData);
+			Cameras.SetData(overseer.GeneralData);
+			Tutorials.SetData(overseer);
 			SpawnPool.SetData(overseer.GetComponentInChildren<RRSpawnPool>(true), overseer.GetComponentInChildren<ImpactEffectsManager>(true));
 			Achievements.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.

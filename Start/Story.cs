@@ -5,7 +5,7 @@ using System.Linq;
 namespace Start
 {
 	/// <summary>
-	/// The story's data in its plainest working form: one speaker, and one dialogue set that every mission of a level
+	/// The story's data in its plainest working form: one speaker with his HUD portrait, and one dialogue set that every mission of a level
 	/// names, with a segment of each kind (a mission beginning, won, failed, a kill, ...), each one line of subtitle over
 	/// two seconds of blank audio.
 	/// </summary>
@@ -18,6 +18,7 @@ namespace Start
 		{
 			var speaker = new StoryCharacter();
 			FirstScene.Set(speaker, "id", Speaker);
+			FirstScene.Set(speaker, "hudPortraitAnimatorController", new UnityEngine.AnimatorOverrideController { name = "Speaker portrait" });
 			((List<StoryCharacter>)FirstScene.Get(story, "characters")).Add(speaker);
 
 			var set = new StoryDialogueSet();

@@ -70,7 +70,7 @@ public class MissionProgressBar : MonoBehaviour
             RRHUD hud = players[i].rrHUD;
             hud.DisplayMissionProgressBar();
             hud.DisplayPlayerMarkerOnProgressBar();
-            playerNodes.Add(ClosestNode(players[i].actor.transform.position, -1));
+            playerNodes.Add(ClosestNode(players[i].actor.VehicleTransform.position, -1));
             hud.ForceSetPlayerMarkerOnProgressBar(AnchoredPosition(playerNodes[i]));
             for (int j = 0; j < participants.Count; j++)
             {
@@ -107,7 +107,7 @@ public class MissionProgressBar : MonoBehaviour
                 continue;
             }
 
-            participantNodes[i] = ClosestNode(participant.transform.position, participantNodes[i]);
+            participantNodes[i] = ClosestNode(participant.VehicleTransform.position, participantNodes[i]);
             bool isDead = participant.HealthTracker != null && !participant.HealthTracker.isAlive;
             Sprite icon = isDead && deadParticipantIcon != null ? deadParticipantIcon : participant.progressBarIconAlive;
             float position = AnchoredPosition(participantNodes[i]);
@@ -119,7 +119,7 @@ public class MissionProgressBar : MonoBehaviour
 
         for (int p = 0; p < players.Count && p < playerNodes.Count; p++)
         {
-            playerNodes[p] = ClosestNode(players[p].actor.transform.position, playerNodes[p]);
+            playerNodes[p] = ClosestNode(players[p].actor.VehicleTransform.position, playerNodes[p]);
             players[p].rrHUD.UpdatePlayerMarkerOnProgressBar(AnchoredPosition(playerNodes[p]));
         }
     }
