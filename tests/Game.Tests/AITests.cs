@@ -98,6 +98,7 @@ public class AITests
 			Fresh.PlayFirstCampaignMission(typeof(AttractPoliceMission));
 			RRAdvancedCar police = RRGameMode.Current.CurrentMission.GetComponentInChildren<RRAdvancedCar>();
 			var ai = (RRAdvancedCarAIController)police.thisCar.AIController;
+			Assert.True(police.thisCar.roadPosition.PrevNodeIndex > PlayerActor.RoadPosition.PrevNodeIndex + 50); // summoned ahead of the player
 			Assert.Equal(RRSceneManager.Instance.mainRoad.GetWorldPosition(0, ai.TargetLaneIndex).x, ai.targetPositionForDriveOnPath.x, 1);
 			float steerInLane = police.thisCar.steer;
 
