@@ -87,6 +87,11 @@ namespace Start
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
+			AI.SetData(overseer.AIData);
+			Hud.SetData(overseer.GeneralData);
+			Cameras.SetData(overseer.GeneralData);
+			Tutorials.SetData(overseer);
+			SpawnPool.SetData(overseer.GetComponentInChildren<RRSpawnPool>(true), overseer.GetComponentInChildren<ImpactEffectsManager>(true));
 			Achievements.SetData(overseer);
 			Missions.SetData(overseer.GeneralData);
 			Pickups.SetData(overseer);

@@ -61,25 +61,23 @@ namespace Start
 			var police = mission as AttractPoliceMission;
 			if (police != null)
 			{
-				Riders(mission, RRParticipant.Allegiance.EnemyTeam, 2); // the gang whose killing draws the police
+				Riders(mission, RRParticipant.Allegiance.EnemyTeam, 2); // the gang whose killing draws the police (Summoners: the police)
 				police.PoliceLevelToWin = 2;
-				var summoner = FirstScene.Child(mission.gameObject, "Police summoner").AddComponent<RRDynamicSummoner>();
-				FirstScene.Set(summoner, "MaxSummonableActorsAliveAllowed", 1);
-				Riders(mission, RRParticipant.Allegiance.EnemyTeam, 1, summoner.transform)[0].name = "Police 1";
-				police.policeLvl2Summoners = new[] { summoner };
 			}
 			var assassinSurvival = mission as SurvivalMission_escapeWithAssassin;
 			if (assassinSurvival != null) assassinSurvival.bikeToReplacePlayersBike = Garage.FirstBike;
 			var assassinTimeTrial = mission as TimeTrialMission_escapeWithAssassin;
 			if (assassinTimeTrial != null) assassinTimeTrial.bikeToReplacePlayersBike = Garage.FirstBike;
+			Summoners.Give(mission);
 		}
 
 		/// <summary>AI riders of the allegiance, placed in the mission (or a part of it) on the road ahead of its start, one lane apart.</summary>
-		static List<RRParticipant> Riders(RRMission mission, RRParticipant.Allegiance allegiance, int count, Transform parent = null)
+		internal static List<RRParticipant> Riders(RRMission mission, RRParticipant.Allegiance allegiance, int count, Transform parent = null)
 		{
 			RRActor prefab = Prefabs.Of<RRActor>(allegiance == RRParticipant.Allegiance.EnemyTeam ? "enemyActorPrefab" : "allyActorPrefab");
 			prefab.allegiance = allegiance;
 			prefab.riderVariantsPrefabs = new[] { Garage.FirstRider };
+			prefab.actorAISettings.StayNearThisTarget = null; // the fill links the actor itself: a rider stays near no one unless a level says so
 			prefab.motorcycleVariantsPrefabs = new[] { Garage.FirstBike };
 			prefab.startingWeapons = new[] { BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.DefaultPlayerWeapon };
 			var riders = new List<RRParticipant>();
