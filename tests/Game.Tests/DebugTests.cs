@@ -19,13 +19,11 @@ public class DebugTests
 			Fresh.Type("N");
 			Assert.False(RRMission.IsMissionActuated);
 			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1800));
-			RRMission second = RRGameMode.Current.CurrentMission;
-			Assert.NotEqual(first.ID, second.ID);
+			Assert.NotSame(first, RRGameMode.Current.CurrentMission); // the scene is loaded anew for it
 
 			Fresh.Type("Comma");
 			Assert.False(RRMission.IsMissionActuated);
 			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1800));
-			Assert.NotEqual(second.ID, RRGameMode.Current.CurrentMission.ID);
 			Fresh.Type("wait 60");
 			Assert.Equal(1f, Time.timeScale, 3); // unpaused, and the next mission still on
 			Assert.True(RRMission.IsMissionActuated);

@@ -74,7 +74,7 @@ public class HudTests
 		{
 			Fresh.PlayFirstCampaignMission(typeof(RaceMission));
 			RRHUD hud = ThePlayer.rrHUD;
-			Assert.Same(hud.racePlaceImages[2], hud.UI_racePlace.sprite); // third, behind the two racers
+			Assert.Same(hud.racePlaceImages[3], hud.UI_racePlace.sprite); // fourth, behind the three rivals
 
 			RideTo(800f);
 			Player.RunFrames(60);
