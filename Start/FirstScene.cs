@@ -79,6 +79,9 @@ namespace Start
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
 			Achievements.SetData(overseer);
+			Store.SetData(overseer, (StoreMenu)Get(guiManager, "storeMenu"));
+			SkillTrees.SetData(overseer, (UpgradesMenu)Get(guiManager, "upgradesMenu"));
+			Credits.SetData(gameModeData, (CreditsMenu)Get(guiManager, "creditsMenu"));
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

@@ -1126,6 +1126,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
                     GUIManager.Instance.RRInitializeForApplication();
 
                 // RR-Specific
+                enhancementStoreGenerator.Initialize();
                 SwitchFromGameplayModeToGuiMode();
                 CursorUtility.Initialize();
                 MultiplayerInviteManager.Initialize();

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The store between missions. Each offer slot holds an item from the enhancement store generator (the first slots)
 /// or the instant-use one (the rest); the additional-store-items skill opens more slots. A player buys an offer
-/// with his cash; Continue leaves the store.
+/// with his cash (the affirmative button on an offer); Done leaves the store.
 /// </summary>
 public class StoreMenu : GUIMenu
 {
@@ -117,7 +117,7 @@ public class StoreMenu : GUIMenu
         RefreshDisplay();
     }
 
-    protected override void ContinueClicked(int playerIndex)
+    protected override void DoneClicked(int playerIndex)
     {
         HideGUIPopup();
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The skill tree after a playthrough: each button buys the next rank of one skill of the skill-tree data with the
-/// XP earned, and the rank is saved. Continue leaves.
+/// XP earned (the affirmative button on a skill), and the rank is saved. Done leaves.
 /// </summary>
 public class UpgradesMenu : GUIMenu
 {
@@ -100,7 +100,7 @@ public class UpgradesMenu : GUIMenu
         RefreshDisplay();
     }
 
-    protected override void ContinueClicked(int playerIndex)
+    protected override void DoneClicked(int playerIndex)
     {
         HideGUIPopup();
     }

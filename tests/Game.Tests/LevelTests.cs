@@ -111,7 +111,7 @@ public class LevelTests
 
 			Fresh.Type("Space", "wait 30", "UpArrow", "Space", "wait 300");
 			Assert.False(RRMission.IsMissionActuated);
-			for (int i = 0; i < 5 && GUIMenu.CurrentMenu != GUIManager.MainMenu; i++) Fresh.Type("Space", "wait 300");
+			for (int i = 0; i < 5 && GUIMenu.CurrentMenu != GUIManager.MainMenu; i++) Fresh.Type("Space", "Return", "wait 300"); // Return leaves the upgrades
 			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
 		});
 	}
