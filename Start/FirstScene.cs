@@ -81,6 +81,7 @@ namespace Start
 			Achievements.SetData(overseer);
 			Store.SetData(overseer, (StoreMenu)Get(guiManager, "storeMenu"));
 			SkillTrees.SetData(overseer, (UpgradesMenu)Get(guiManager, "upgradesMenu"));
+			QuickRace.SetData(overseer.GeneralData);
 			Credits.SetData(gameModeData, (CreditsMenu)Get(guiManager, "creditsMenu"));
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");

@@ -9,8 +9,8 @@ namespace Start
 	/// <summary>
 	/// A gameplay scene's content, built when the game loads one, since scene files aren't part of the project: the
 	/// scene manager with a straight road (its markers, lanes and a road surface on the road layer), the scene's camera,
-	/// and in each mission group that the game modes' level data name for the scene, one mission of each kind. Each
-	/// object is filled by the rules prefabs are built by, with blank art.
+	/// and in each mission group that the game modes' level data name for the scene, one mission of each kind (in the
+	/// quick-race group, a race). Each object is filled by the rules prefabs are built by, with blank art.
 	/// </summary>
 	public static class Level
 	{
@@ -60,7 +60,7 @@ namespace Start
 			foreach (RRMission.Group group in LevelGroups(scene))
 			{
 				var missions = (List<RRMission>)FirstScene.Get(FirstScene.Get(groups, "group" + group), "missions");
-				foreach (Type kind in MissionKinds) missions.Add(Mission(kind, group, ++id));
+				foreach (Type kind in group == RRMission.Group.QuickRace ? QuickRace.Kinds : MissionKinds) missions.Add(Mission(kind, group, ++id));
 			}
 			Prefabs.Furnish(sceneManager);
 			sceneManagerObject.SetActive(true);
@@ -68,12 +68,13 @@ namespace Start
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
 		}
 
-		/// <summary>The mission groups that the game modes' level sequences name for the scene.</summary>
+		/// <summary>The mission groups that the game modes' level sequences and quick races name for the scene.</summary>
 		static IEnumerable<RRMission.Group> LevelGroups(RRScene scene)
 		{
 			var data = BradaNo.Tools.Manager<RROverseer>.Instance.GameModeData;
+			var quickRaces = BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.QuickRaceMissions;
 			return data.CampaignNormalData.levelSequence.Concat(data.CampaignHalloweenData.levelSequence).Where(level => level.Scene == scene)
-				.Select(level => level.MissionGroup).Distinct();
+				.Select(level => level.MissionGroup).Concat(quickRaces.Where(race => race.Scene == scene).Select(race => RRMission.Group.QuickRace)).Distinct();
 		}
 
 		/// <summary>A straight road along the z axis: its surface on the road layer, and its markers.</summary>

@@ -448,6 +448,7 @@ public abstract class RRGameMode
         }
 
         Current = null;
+        overseer.SetPauseState(false, null, 0.25f);
         overseer.GoToSceneSync(RRScene.MainMenu, LoadingScreen.HintType.Random);
     }
     #endregion // Ending the game mode

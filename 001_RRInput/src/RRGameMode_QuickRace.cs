@@ -230,13 +230,20 @@ public class RRGameMode_QuickRace : RRGameMode
     protected override void MissionWon()
     {
         base.MissionWon();
-        EndMissionWithDelay(GoToNextRace);
+        EndMissionWithDelay(ShowResults);
     }
 
     protected override void MissionFailed()
     {
         base.MissionFailed();
-        EndMissionWithDelay(GoToNextRace);
+        EndMissionWithDelay(ShowResults);
+    }
+
+    /// <summary>The race's results, then the next race.</summary>
+    void ShowResults()
+    {
+        RROverseer.Instance.SwitchFromGameplayModeToGuiMode();
+        GUIManager.QuickRaceResultsMenu.Show(CurrentMission.ID, GoToNextRace);
     }
 
     void GoToNextRace()

@@ -166,4 +166,33 @@ public class GameModeTests
 			Assert.Contains("<string>Rider 1</string>", Save());
 		});
 	}
+
+	[Fact]
+	public void AQuickRaceWonSavesItsResultShowsItsTrophyAndGoesBackToTheMenuUnpaused()
+	{
+		Fresh.Run(() =>
+		{
+			Player.IsDevelopmentBuild = true;
+			Fresh.BootToMainMenu();
+			Fresh.Type("DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 300", "Space", "Space", "Space", "wait 120");
+			Assert.Same(GUIManager.QuickRaceLevelSelectMenu, GUIMenu.CurrentMenu);
+			Fresh.Type("Space");
+			PlayOnUntil(() => RRMission.IsMissionActuated);
+			RRMission race = RRGameMode.Current.CurrentMission;
+			Assert.IsType<RaceMission>(race);
+
+			Fresh.Type("wait 30", "N");
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.QuickRaceResultsMenu, 1200));
+			Assert.Equal(0, SavedDataManager.CurrentProfileSave.quickRaceResults[race.ID].finishPosition);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<UILabel>(), label => label.name == "resultLabel" && label.text.Contains(I2.Loc.ScriptLocalization.Misc.GoldTrophyName));
+			Fresh.Type("Space", "wait 120");
+			Assert.Same(GUIManager.QuickRaceLevelSelectMenu, GUIMenu.CurrentMenu);
+
+			Fresh.Type("Escape");
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.MainMenu, 1200));
+			Fresh.Type("wait 30");
+			Assert.False(RROverseer.IsGamePaused);
+			Assert.Equal(1f, Time.timeScale);
+		});
+	}
 }
