@@ -132,6 +132,12 @@ namespace Start
 			var cutscene = (OpeningCutscene)Get(guiManager, "openingCutsceneMenu");
 			((UIWidget)Get(cutscene, "videoAnimator")).alpha = 0f;
 			((UIWidget)Get(cutscene, "overlayAnimator")).alpha = 0f;
+			foreach (string widget in new[] { "videoAnimator", "overlayAnimator" })
+			{
+				var fade = ((UIWidget)Get(cutscene, widget)).gameObject.AddComponent<TweenAlpha>(); // its fade, from hidden to shown and back
+				fade.from = 0f;
+				fade.enabled = false;
+			}
 
 			SplashScreenControl splash = (SplashScreenControl)Get(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);

@@ -195,4 +195,19 @@ public class GameModeTests
 			Assert.Equal(1f, Time.timeScale);
 		});
 	}
+
+	[Fact]
+	public void TheOpeningCutsceneSkippedEndsAndTheCampaignGoesOn()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.BootToMainMenu();
+			Fresh.Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.OpeningCutscene, 600));
+
+			Fresh.Type("wait 5", "Return");
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu != GUIManager.OpeningCutscene, 600));
+			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1200));
+		});
+	}
 }
