@@ -95,6 +95,10 @@ namespace Start
 			Achievements.SetData(overseer);
 			Missions.SetData(overseer.GeneralData);
 			Pickups.SetData(overseer);
+			Store.SetData(overseer, (StoreMenu)Get(guiManager, "storeMenu"));
+			SkillTrees.SetData(overseer, (UpgradesMenu)Get(guiManager, "upgradesMenu"));
+			QuickRace.SetData(overseer.GeneralData);
+			Credits.SetData(gameModeData, (CreditsMenu)Get(guiManager, "creditsMenu"));
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>
@@ -144,6 +148,12 @@ namespace Start
 			var cutscene = (OpeningCutscene)Get(guiManager, "openingCutsceneMenu");
 			((UIWidget)Get(cutscene, "videoAnimator")).alpha = 0f;
 			((UIWidget)Get(cutscene, "overlayAnimator")).alpha = 0f;
+			foreach (string widget in new[] { "videoAnimator", "overlayAnimator" })
+			{
+				var fade = ((UIWidget)Get(cutscene, widget)).gameObject.AddComponent<TweenAlpha>(); // its fade, from hidden to shown and back
+				fade.from = 0f;
+				fade.enabled = false;
+			}
 
 			SplashScreenControl splash = (SplashScreenControl)Get(guiManager, "splashScreenControl");
 			Set(splash, "ScreenDisplayDuration", 2f);
