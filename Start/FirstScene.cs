@@ -23,6 +23,7 @@ namespace Start
 		const int MaxDepth = 5;
 
 		static readonly Assembly GameAssembly = typeof(RROverseer).Assembly;
+		static RROverseer overseerToMake;
 
 		/// <summary>Loads the first scene; its objects wake up at once.</summary>
 		public static void Load()
@@ -36,7 +37,7 @@ namespace Start
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
 			foreach (Type manager in new[] { typeof(AudioManager), typeof(RRCameraManager),
-				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom),
+				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats),
 				typeof(ImpactEffectsManager), typeof(RRSpawnPool) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
@@ -54,10 +55,18 @@ namespace Start
 			Fill(crashMessage, crashMessage.gameObject, 2);
 			SetData(overseer, guiRoot);
 
+			overseerToMake = overseer;
+			Online.FirstSceneObjects();
+			Placeholder();
+		}
+
+		/// <summary>The overseer's placeholder, which every scene holds: it makes the overseer when there is none.</summary>
+		internal static void Placeholder()
+		{
 			var placeholderObject = new GameObject("RROverseerPlaceholder");
 			placeholderObject.SetActive(false);
 			RROverseerPlaceholder placeholder = placeholderObject.AddComponent<RROverseerPlaceholder>();
-			Set(placeholder, "overseerPrefab", overseer);
+			Set(placeholder, "overseerPrefab", overseerToMake);
 			placeholderObject.SetActive(true);
 		}
 
@@ -79,6 +88,7 @@ namespace Start
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
 			Achievements.SetData(overseer);
+			Online.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

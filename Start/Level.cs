@@ -39,11 +39,12 @@ namespace Start
 			};
 		}
 
-		static void Build(RRScene scene)
+		internal static void Build(RRScene scene)
 		{
 			var sceneManagerObject = new GameObject("RRSceneManager");
 			sceneManagerObject.SetActive(false);
 			RRSceneManager sceneManager = sceneManagerObject.AddComponent<RRSceneManager>();
+			if (Online.Mode) Online.Build(sceneManager);
 			sceneManager.mainRoadMeshObject = Road(sceneManagerObject.transform);
 			sceneManager.mainRoad = new RoadData
 			{
@@ -63,6 +64,7 @@ namespace Start
 				foreach (Type kind in MissionKinds) missions.Add(Mission(kind, group, ++id));
 			}
 			Prefabs.Furnish(sceneManager);
+			if (Online.Mode) Online.BakeRoad(sceneManager);
 			sceneManagerObject.SetActive(true);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor

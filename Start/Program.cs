@@ -8,7 +8,8 @@ namespace Start
 	/// The start: does the engine's part. It calls the [RuntimeInitializeOnLoadMethod] methods, loads the first scene,
 	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow,
 	/// Escape or Joystick1Button0), "wait N" frames, or "pad" (plugs in a gamepad); at the end of input it runs a few more frames and quits.
-	/// With --development it runs as a development build, where the game's debug keys work.
+	/// With --development it runs as a development build, where the game's debug keys work. With -batchmode or -nographics it
+	/// is the dedicated server (Online.cs), and each line but "wait N" is typed on the server's console.
 	/// </summary>
 	public static class Program
 	{
@@ -18,6 +19,7 @@ namespace Start
 		public static int Main(string[] args)
 		{
 			Player.IsDevelopmentBuild = Array.IndexOf(args, "--development") >= 0;
+			Online.ReadCommandLine(args);
 			Boot();
 			string line;
 			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
@@ -55,6 +57,7 @@ namespace Start
 				Player.RunFrames(frames);
 				return;
 			}
+			if (Online.ConsoleLine(line)) return;
 			if (line.StartsWith("pad", StringComparison.OrdinalIgnoreCase))
 			{
 				PlugInPad(line.Substring(3).Trim());

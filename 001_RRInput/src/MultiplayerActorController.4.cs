@@ -735,6 +735,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 
 		int closestNodeIndex = RRUtility.FindClosestRoadNode(currentPosition, roadNodes, beginningNodeIndex, endingNodeIndex);
 		associatedActor.RoadPosition.UpdatePosition(currentPosition, forwardDirection, closestNodeIndex, false, null);
+		syncCurrentNode = closestNodeIndex; // the server's node of the player, which the clients and the finish line read
 
         if (Vector3.SqrMagnitude(roadNodes[closestNodeIndex].position - currentPosition) > (40 * 40))
         {

@@ -212,7 +212,7 @@ public class NetworkManager_Custom : NetworkManager {
 
 		if (OnlineMultiplayerController.onlineModeOn &&
 		    OnlineMultiplayerController.Instance.clientHasNotBeenSetUpYetInThisScene &&
-		    !OnlineMultiplayerController.Instance.thisComputerIsServer) {
+		    (!OnlineMultiplayerController.Instance.thisComputerIsServer || OnlineMultiplayerController.Instance.serverComputerIsHost)) {
 			
 			if (!ClientScene.ready) {
 				if (Time.time - OnlineMultiplayerController.Instance.timeOfSetupCheck > 2) {

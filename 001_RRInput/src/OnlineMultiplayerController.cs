@@ -191,6 +191,13 @@ public class OnlineMultiplayerController : MonoBehaviour
                 disableGraphicsForServer = true;
             }
         }
+        if (NetworkServer.active)
+        {
+            // This computer runs the server of the scene (NetworkManager_Custom.Start says so only in the scene it starts
+            // in); with a client of its own connected, it is the host.
+            thisComputerIsServer = true;
+            serverComputerIsHost = NetworkServer.localClientActive;
+        }
         if (myCustomNetworkManagerScript == null)
         {
             myCustomNetworkManagerScript = FindObjectOfType<NetworkManager_Custom>();
@@ -202,14 +209,6 @@ public class OnlineMultiplayerController : MonoBehaviour
         if (myOnlineChatScript == null)
         {
             myOnlineChatScript = GetComponent<OnlineChat>();
-        }
-    }
-
-    private void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
         }
     }
 
@@ -280,7 +279,7 @@ public class OnlineMultiplayerController : MonoBehaviour
         listOfPlayerTriggerBoxes.Clear();
     }
 
-    /// <summary>Registers an online actor (the local one or one driven over the network) on this computer.</summary>
+    /// <summary>Registers an online actor (the local one or one driven over the network) on this computer, set up first on the bike and rider of its player's choices.</summary>
     public void SetUpOnlineActor_both(RRActor actor)
     {
         MultiplayerActorController controller = actor.GetComponent<MultiplayerActorController>();
@@ -290,6 +289,14 @@ public class OnlineMultiplayerController : MonoBehaviour
 
         bool local = controller.isLocalPlayer;
         actor.multiplayerActorControl = local ? RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER : RRActor.MultiplayerActorControl.CONTROLLED_OVER_NETWORK;
+        if (!actor.IsParticipantRRInitialized)
+        {
+            SetupRiderForTeam(actor, controller.thisPlayersChoices.riderChoice, controller.myTeam, null);
+            actor.motorcycleVariantsPrefabs = new RRBikeAttributes[] { Manager<RROverseer>.Instance.GarageData.MultiplayerBikes[Mathf.Clamp(controller.thisPlayersChoices.bikeChoice, 0, Manager<RROverseer>.Instance.GarageData.MultiplayerBikes.Count - 1)].BikePrefab };
+            actor.RRInitializeParticipant(null);
+            actor.RRInitializeParticipantForScene();
+            controller.bikeScript = actor.Bike;
+        }
         if (actor.AssociatedPlayer != null && !players.Contains(actor.AssociatedPlayer))
         {
             players.Add(actor.AssociatedPlayer);
@@ -1044,6 +1051,7 @@ public class OnlineMultiplayerController : MonoBehaviour
         if (thisComputerIsServer && serverComputerIsHost)
         {
             myCustomNetworkManagerScript.StopHost();
+            thisComputerIsServer = false; // its server stopped: the main menu's scene starts as on any client
             ShutdownMultiplayer_client();
         }
         else if (thisComputerIsServer)

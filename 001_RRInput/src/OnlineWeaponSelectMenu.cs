@@ -1,7 +1,7 @@
 /*
  * The loadout menu of the online join screen: one slider for each weapon kind the chosen rider class starts with,
- * and one for each pickup kind (shotgun, rifle). Hiding it keeps the choices for the next spawn; if the player idled
- * out while it was open, hiding it also leaves the game.
+ * and one for each pickup kind (shotgun, rifle). Hiding it keeps the choices for the next spawn and goes back to the
+ * join menu; if the player idled out while it was open, hiding it also leaves the game.
  */
 using System;
 using System.Collections.Generic;
@@ -55,6 +55,7 @@ public class OnlineWeaponSelectMenu : GUIMenu
             }
             isShowing = false;
             HideGUIPopup(false);
+            GUIManager.MultiplayerJoinMenu.Show(); // back to the join menu it was opened from
         }
         if (disconnectAfterHiding)
         {

@@ -1,7 +1,8 @@
 // Stand-in for Steamworks.NET's API classes (namespace Steamworks): no Steam client runs here. SteamAPI.Init answers
 // false (only tests may sign in) and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
-// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list, no game server. Signed in
-// (in tests), the stats and achievements the game sets are kept.
+// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list. Signed in (in tests), the
+// stats and achievements the game sets are kept, and the server list holds the servers the tests list. A game server
+// (a dedicated server, which needs no signed-in user) starts on this machine and contacts no other host.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,31 +116,49 @@ namespace Steamworks
 		public static int GetLobbyMemberLimit(CSteamID steamIDLobby) { return 0; }
 	}
 
-	/// <summary>Server lists come back empty: the request completes with "no servers listed" on the next RunCallbacks.</summary>
+	/// <summary>
+	/// Server lists come back empty: the request completes with "no servers listed" on the next RunCallbacks. Only tests
+	/// may list servers (listedInTests); each then responds before the request completes.
+	/// </summary>
 	public static class SteamMatchmakingServers
 	{
 		static uint lastRequest;
+		internal static readonly List<gameserveritem_t> listedInTests = new List<gameserveritem_t>();
 
 		public static HServerListRequest RequestInternetServerList(AppId_t iApp, MatchMakingKeyValuePair_t[] ppchFilters, uint nFilters, ISteamMatchmakingServerListResponse pRequestServersResponse)
 		{
 			var request = new HServerListRequest(++lastRequest);
-			PendingCallbacks.queue.Add(() => pRequestServersResponse.onRefreshComplete(request, EMatchMakingServerResponse.eNoServersListedOnMasterServer));
+			int listed = SteamAPI.signedInInTests ? listedInTests.Count : 0;
+			PendingCallbacks.queue.Add(() =>
+			{
+				for (int i = 0; i < listed; i++) pRequestServersResponse.onServerResponded(request, i);
+				pRequestServersResponse.onRefreshComplete(request, listed > 0 ? EMatchMakingServerResponse.eServerResponded : EMatchMakingServerResponse.eNoServersListedOnMasterServer);
+			});
 			return request;
 		}
 
-		public static gameserveritem_t GetServerDetails(HServerListRequest hRequest, int iServer) { return null; }
+		public static gameserveritem_t GetServerDetails(HServerListRequest hRequest, int iServer) { return iServer < listedInTests.Count ? listedInTests[iServer] : null; }
 		public static void ReleaseRequest(HServerListRequest hServerListRequest) { }
 	}
 
-	/// <summary>No Steam game server can start here.</summary>
+	/// <summary>
+	/// A game server starts on this machine: it needs no signed-in user and checks no ownership. It listens on no port
+	/// and reaches no master server (no other host), so no client's server list shows it.
+	/// </summary>
 	public static class GameServer
 	{
-		public static bool InitSafe(uint unIP, ushort usSteamPort, ushort usGamePort, ushort usQueryPort, EServerMode eServerMode, string pchVersionString) { return false; }
+		internal static bool running;
+
+		public static bool InitSafe(uint unIP, ushort usSteamPort, ushort usGamePort, ushort usQueryPort, EServerMode eServerMode, string pchVersionString)
+		{
+			running = true;
+			return true;
+		}
 	}
 
 	public static class SteamGameServer
 	{
-		public static bool InitGameServer(uint unIP, ushort usGamePort, ushort usQueryPort, uint unFlags, AppId_t nGameAppId, string pchVersionString) { return false; }
+		public static bool InitGameServer(uint unIP, ushort usGamePort, ushort usQueryPort, uint unFlags, AppId_t nGameAppId, string pchVersionString) { return GameServer.running; }
 		public static CSteamID GetSteamID() { return new CSteamID(0); }
 		public static void LogOnAnonymous() { }
 		public static void SetModDir(string pszModDir) { }

@@ -61,7 +61,7 @@ namespace Steamworks
 
 	public enum EResult { k_EResultOK = 1, k_EResultInvalidParam = 8 }
 	public enum EChatRoomEnterResponse { k_EChatRoomEnterResponseSuccess = 1 }
-	public enum EMatchMakingServerResponse { eServerFailedToRespond = 1, eNoServersListedOnMasterServer = 2 }
+	public enum EMatchMakingServerResponse { eServerResponded = 0, eServerFailedToRespond = 1, eNoServersListedOnMasterServer = 2 }
 	public enum EOverlayToStoreFlag { k_EOverlayToStoreFlag_AddToCartAndShow = 2 }
 	public enum EServerMode { eServerModeNoAuthentication = 1 }
 

@@ -1,7 +1,9 @@
 // Stand-in for UNET's NetworkManager (UnityEngine.Networking): starts and stops the server, the host (server and
 // client in this process) and the client, calls the On* callbacks that subclasses override, and changes the server's
 // scene. A client reaches only this machine: an address naming this machine reaches the server of this process if
-// one listens on that port; any other address ends in OnClientDisconnect. No socket is ever opened.
+// one listens on that port; any other address ends in OnClientDisconnect. No socket is ever opened. Server and client
+// share the one scene of this process: a client that connects to a server whose scene (networkSceneName) is not loaded
+// yet loads it, as a client does when the server names its scene, and the server spawns that scene's objects.
 using System.Net;
 using UnityEngine.Networking.Match;
 using UnityEngine.SceneManagement;
@@ -19,7 +21,7 @@ namespace UnityEngine.Networking
 		/// <summary>What OnServerAddPlayer spawns for a connection (a scene sets it).</summary>
 		public GameObject playerPrefab;
 		internal NetworkClient client;
-		bool changingScene;
+		bool changingScene, clientChangingScene;
 
 		static NetworkManager()
 		{
@@ -62,6 +64,7 @@ namespace UnityEngine.Networking
 			this.maxConnections = maxConnections;
 			NetworkServer.Listen(networkPort);
 			OnStartServer();
+			NetworkServer.SpawnObjects(); // the objects of the scene the server starts in
 			return true;
 		}
 
@@ -80,6 +83,11 @@ namespace UnityEngine.Networking
 				{
 					Connect(started);
 					OnClientConnect(started.connection);
+					if (networkSceneName != "" && SceneManager.GetActiveScene().name != networkSceneName)
+					{
+						clientChangingScene = true;
+						SceneManager.LoadScene(networkSceneName);
+					}
 				}
 				else
 				{
@@ -148,6 +156,13 @@ namespace UnityEngine.Networking
 
 		void SceneLoaded(string sceneName)
 		{
+			if (clientChangingScene && sceneName == networkSceneName)
+			{
+				clientChangingScene = false;
+				if (NetworkServer.active) NetworkServer.SpawnObjects();
+				if (client != null && client.connection != null && client.connection.isConnected) OnClientSceneChanged(client.connection);
+				return;
+			}
 			if (!changingScene || sceneName != networkSceneName || !NetworkServer.active) return;
 			changingScene = false;
 			OnServerSceneChanged(sceneName);

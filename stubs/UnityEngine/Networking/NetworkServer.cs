@@ -1,6 +1,7 @@
 // Stand-in for UNET's server side (UnityEngine.Networking NetworkServer and NetworkConnection): the server runs in this
-// process and takes connections only from a client in this process; it keeps the connections and the spawned
-// objects by id. No socket is opened and no other machine is contacted.
+// process and takes connections only from a client in this process (a test may accept one more, standing for another
+// computer's client); it keeps the connections and the spawned objects by id. No socket is opened and no other machine
+// is contacted.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -126,14 +127,16 @@ namespace UnityEngine.Networking
 
 		internal static void SetAllClientsNotReady() { foreach (NetworkConnection conn in links.ToArray()) SetClientNotReady(conn); }
 
-		/// <summary>Every connection comes from the client of this process, so its player is the local player.</summary>
+		/// <summary>The player of the connection of this process's client is the local player; another connection's is a remote one.</summary>
 		internal static void AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
 		{
 			NetworkIdentity identity = player.GetComponent<NetworkIdentity>();
+			NetworkManager manager = NetworkManager.singleton;
+			bool local = manager != null && manager.client != null && manager.client.connection == conn;
 			Spawn(player);
 			identity.connectionToClient = conn;
-			identity.isLocalPlayer = true;
-			identity.hasAuthority = true;
+			identity.isLocalPlayer = local;
+			identity.hasAuthority = local;
 			conn.playerControllers.Add(new PlayerController { playerControllerId = playerControllerId, unetView = identity });
 		}
 
