@@ -92,9 +92,10 @@ namespace Start
 			data.bluntWeaponGroup.weaponsInGroup = new WeaponBase[] { data.DefaultPlayerWeapon };
 			data.shotgunWeaponGroup.weaponsInGroup = new WeaponBase[] { Prefabs.Of<RayTraceProjectileWeapon>("shotgun", typeof(PlayerRaytraceGunWeaponCombatController)) };
 			data.rifleWeaponGroup.weaponsInGroup = new WeaponBase[] { Prefabs.Of<RayTraceProjectileWeapon>("rifle", typeof(PlayerRaytraceGunWeaponCombatController)) };
-			// The match results' rising experience label is a number popup.
+			// The match results' rising experience label is a number popup, a template that waits inactive.
 			var risingLabel = (GameObject)FirstScene.Get(overseer.GetComponentInChildren<MultiplayerMatchResultsMenu>(true), "risingLabel");
 			FirstScene.Fill(risingLabel.AddComponent<PopupNumber>(), risingLabel, 3);
+			risingLabel.SetActive(false);
 			var weapons = (List<OnlineWeapon>)FirstScene.Get(garage, "multiplayerWeapons");
 			var allWeapons = (List<WeaponBase>)FirstScene.Get(data, "allWeapons"); // online players name weapons by their index here
 			foreach (WeaponGroup group in new[] { data.bluntWeaponGroup, data.shotgunWeaponGroup, data.rifleWeaponGroup })

@@ -82,7 +82,7 @@ namespace Steamworks
 		internal static readonly Dictionary<string, int> statsStored = new Dictionary<string, int>();
 		internal static readonly HashSet<string> achievementsSet = new HashSet<string>();
 
-		public static bool RequestCurrentStats() { return false; }
+		public static bool RequestCurrentStats() { return SteamAPI.signedInInTests; }
 		public static bool GetStat(string pchName, out int pData) { pData = 0; return false; }
 
 		public static bool SetStat(string pchName, int nData)
