@@ -40,6 +40,12 @@ public class OnlineTests
 	/// <summary>The start run as a program of its own, with its standard input; what it prints and logs.</summary>
 	static string RunStart(string input, params string[] args)
 	{
+		return RunStart(input, () => true, args);
+	}
+
+	/// <summary>The same, its input left open (the start waits for the next line) until the condition holds, ten seconds at most.</summary>
+	static string RunStart(string input, Func<bool> untilBeforeEnd, params string[] args)
+	{
 		var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
 		foreach (string arg in args) start.ArgumentList.Add(arg);
@@ -48,6 +54,8 @@ public class OnlineTests
 		{
 			var errors = process.StandardError.ReadToEndAsync();
 			process.StandardInput.Write(input);
+			process.StandardInput.Flush();
+			for (var clock = Stopwatch.StartNew(); !untilBeforeEnd() && clock.Elapsed.TotalSeconds < 10; ) System.Threading.Thread.Sleep(10);
 			process.StandardInput.Close();
 			string output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
@@ -81,7 +89,7 @@ public class OnlineTests
 		using (var web = new StudioWebServer())
 		{
 			Environment.SetEnvironmentVariable(WWW.ServerSetting, web.Address);
-			try { RunStart("wait 1900\n", "-batchmode", "-nographics", "7791", "8791", "27072", "Test server"); }
+			try { RunStart("wait 1900\n", () => web.ServerPlayers.Count > 0, "-batchmode", "-nographics", "7791", "8791", "27072", "Test server"); }
 			finally { Environment.SetEnvironmentVariable(WWW.ServerSetting, null); }
 			Assert.Equal("0", web.ServerPlayers.Single(server => server.Key.EndsWith(":7791")).Value);
 		}
