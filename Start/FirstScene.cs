@@ -23,6 +23,7 @@ namespace Start
 		const int MaxDepth = 5;
 
 		static readonly Assembly GameAssembly = typeof(RROverseer).Assembly;
+		static RROverseer overseerToMake;
 
 		/// <summary>The scene that holds the automated mission tests' loader (it loads a level in the performance-testing mode).</summary>
 		public const string MissionTestLoaderScene = "Automated Mission Test Loader";
@@ -42,7 +43,7 @@ namespace Start
 			GameObject guiRoot = Child(overseerPrefab, "GUI");
 			guiRoot.AddComponent<GUIManager>();
 			foreach (Type manager in new[] { typeof(AudioManager), typeof(RRCameraManager),
-				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats), typeof(NetworkManager_Custom),
+				typeof(SteamManager), typeof(DLCandEmailGUI), typeof(RRAchievementManager), typeof(RRStats),
 				typeof(ImpactEffectsManager), typeof(RRSpawnPool) })
 			{
 				Child(overseerPrefab, manager.Name).AddComponent(manager);
@@ -60,10 +61,18 @@ namespace Start
 			Fill(crashMessage, crashMessage.gameObject, 2);
 			SetData(overseer, guiRoot);
 
+			overseerToMake = overseer;
+			Online.FirstSceneObjects();
+			Placeholder();
+		}
+
+		/// <summary>The overseer's placeholder, which every scene holds: it makes the overseer when there is none.</summary>
+		internal static void Placeholder()
+		{
 			var placeholderObject = new GameObject("RROverseerPlaceholder");
 			placeholderObject.SetActive(false);
 			RROverseerPlaceholder placeholder = placeholderObject.AddComponent<RROverseerPlaceholder>();
-			Set(placeholder, "overseerPrefab", overseer);
+			Set(placeholder, "overseerPrefab", overseerToMake);
 			placeholderObject.SetActive(true);
 
 			if (sceneName == MissionTestLoaderScene) new GameObject("AutomatedMissionTestLoader", typeof(AutomatedMissionTestLoader));
@@ -99,6 +108,7 @@ namespace Start
 			SkillTrees.SetData(overseer, (UpgradesMenu)Get(guiManager, "upgradesMenu"));
 			QuickRace.SetData(overseer.GeneralData);
 			Credits.SetData(gameModeData, (CreditsMenu)Get(guiManager, "creditsMenu"));
+			Online.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

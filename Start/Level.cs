@@ -42,11 +42,12 @@ namespace Start
 			if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
 		}
 
-		static void Build(RRScene scene)
+		internal static void Build(RRScene scene)
 		{
 			var sceneManagerObject = new GameObject("RRSceneManager");
 			sceneManagerObject.SetActive(false);
 			RRSceneManager sceneManager = sceneManagerObject.AddComponent<RRSceneManager>();
+			if (Online.Mode) Online.Build(sceneManager);
 			sceneManager.mainRoadMeshObject = Road(sceneManagerObject.transform);
 			sceneManager.mainRoad = new RoadData
 			{
@@ -66,6 +67,7 @@ namespace Start
 				foreach (Type kind in group == RRMission.Group.QuickRace ? QuickRace.Kinds : MissionKinds) missions.Add(Mission(kind, group, ++id));
 			}
 			Prefabs.Furnish(sceneManager);
+			if (Online.Mode) Online.BakeRoad(sceneManager);
 			sceneManagerObject.SetActive(true);
 			Traffic.Build(sceneManager);
 

@@ -9,7 +9,8 @@ namespace Start
 	/// then runs the player loop. Each line of standard input is a key pressed for one frame (a KeyCode name such as Return, DownArrow,
 	/// Escape or Joystick1Button0), "wait N" frames, or "pad" (plugs in a gamepad); at the end of input it runs a few more frames and quits.
 	/// With --development it runs as a development build, where the game's debug keys work; with --scene NAME it opens
-	/// that scene first.
+	/// that scene first. With -batchmode or -nographics it is the dedicated server (Online.cs), and each line but "wait N"
+	/// is typed on the server's console.
 	/// </summary>
 	public static class Program
 	{
@@ -19,6 +20,7 @@ namespace Start
 		public static int Main(string[] args)
 		{
 			Player.IsDevelopmentBuild = Array.IndexOf(args, "--development") >= 0;
+			Online.ReadCommandLine(args);
 			int scene = Array.IndexOf(args, "--scene");
 			Boot(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : null);
 			string line;
@@ -60,6 +62,7 @@ namespace Start
 				Player.RunFrames(frames);
 				return;
 			}
+			if (Online.ConsoleLine(line)) return;
 			if (line.StartsWith("pad", StringComparison.OrdinalIgnoreCase))
 			{
 				PlugInPad(line.Substring(3).Trim());
