@@ -29,8 +29,8 @@ namespace Start
 		public const string MissionTestLoaderScene = "Automated Mission Test Loader";
 
 		/// <summary>
-		/// Loads the first scene; its objects wake up at once. Another scene named first (as the editor plays any scene)
-		/// holds the overseer's placeholder too, and its own content: a gameplay scene's level, or the mission test loader.
+		/// Loads the first scene; its objects wake up at once. Another scene can be named first, as the editor plays any
+		/// scene: a gameplay scene's level (with the overseer's placeholder, as every scene holds), or the mission test loader.
 		/// </summary>
 		public static void Load(string sceneName = null)
 		{
@@ -63,7 +63,9 @@ namespace Start
 
 			overseerToMake = overseer;
 			Online.FirstSceneObjects();
-			Placeholder();
+			if (sceneName == MissionTestLoaderScene) new GameObject("AutomatedMissionTestLoader", typeof(AutomatedMissionTestLoader)); // the loader alone
+			else if (sceneName != null) Level.BuildFirst(sceneName);
+			else Placeholder();
 		}
 
 		/// <summary>The overseer's placeholder, which every scene holds: it makes the overseer when there is none.</summary>
@@ -74,9 +76,6 @@ namespace Start
 			RROverseerPlaceholder placeholder = placeholderObject.AddComponent<RROverseerPlaceholder>();
 			Set(placeholder, "overseerPrefab", overseerToMake);
 			placeholderObject.SetActive(true);
-
-			if (sceneName == MissionTestLoaderScene) new GameObject("AutomatedMissionTestLoader", typeof(AutomatedMissionTestLoader));
-			else if (sceneName != null) Level.BuildFirst(sceneName);
 		}
 
 		/// <summary>The data and settings a scene gives the objects that the boot chain reads.</summary>

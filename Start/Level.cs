@@ -44,6 +44,7 @@ namespace Start
 
 		internal static void Build(RRScene scene)
 		{
+			if (!Online.Mode) FirstScene.Placeholder(); // every scene holds the overseer's placeholder (online: Online.Build)
 			var sceneManagerObject = new GameObject("RRSceneManager");
 			sceneManagerObject.SetActive(false);
 			RRSceneManager sceneManager = sceneManagerObject.AddComponent<RRSceneManager>();
