@@ -5,6 +5,7 @@
 // and trigger messages come only from whoever sends them (the start or a test).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -196,10 +197,20 @@ namespace UnityEngine
 		public float brakeTorque { get; set; }
 		public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
 		public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { stiffness = 1f };
-		/// <summary>No ground is ever touched here.</summary>
-		public bool isGrounded { get { return false; } }
+		public float suspensionDistance { get; set; } = 0.3f;
+		public bool isGrounded { get { WheelHit hit; return GetGroundHit(out hit); } }
 		public float rpm { get { return 0f; } }
-		public bool GetGroundHit(out WheelHit hit) { hit = default(WheelHit); return false; }
+		/// <summary>The ground under the wheel: what a ray down from its center, as long as its suspension and radius, meets
+		/// first, but triggers and the colliders of the wheel's own body.</summary>
+		public bool GetGroundHit(out WheelHit hit)
+		{
+			hit = default(WheelHit);
+			RaycastHit ground;
+			if (!enabled || !gameObject.activeInHierarchy || !Physics.Raycast(transform.position, -transform.up, out ground, suspensionDistance + radius, ~0,
+				c => c.isTrigger || (attachedRigidbody != null && c.attachedRigidbody == attachedRigidbody))) return false;
+			hit = new WheelHit { collider = ground.collider, normal = ground.normal };
+			return true;
+		}
 		public void GetWorldPose(out Vector3 pos, out Quaternion quat) { pos = transform.position; quat = transform.rotation; }
 		public override Bounds bounds { get { return WorldBounds(Vector3.zero, Vector3.one * (radius * 2f)); } }
 	}
@@ -389,6 +400,11 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Closest(Sweep(origin, origin, 0f, direction, maxDistance, layerMask), out hitInfo);
+		}
+		// The same, passing over the colliders the engine leaves out of the query.
+		internal static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, Func<Collider, bool> ignored)
+		{
+			return Closest(Sweep(origin, origin, 0f, direction, maxDistance, layerMask).Where(h => !ignored(h.collider)), out hitInfo);
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
