@@ -70,6 +70,7 @@ namespace Start
 			firstWeapon.weaponDamageType = WeaponBase.WeaponDamageType.Blunt;
 			Set(overseer.GeneralData, "defaultPlayerWeapon", firstWeapon);
 			overseer.GeneralData.PlayerActorPrefab.startingWeapons[0] = firstWeapon;
+			Weapons.SetData(overseer);
 
 			// The campaigns' levels: each gameplay scene once, in order, each drawing its mission from the scene's group A.
 			gameModeData.CampaignNormalData.levelSequence = RRSceneExtensions.GameplayScenes.Select(scene => new RRLevel(scene, RRMission.Group.A)).ToArray();
@@ -79,6 +80,7 @@ namespace Start
 			Garage.SetData(overseer.GarageData);
 			Story.SetData(overseer.StoryData);
 			Achievements.SetData(overseer);
+			Riding.SetData(overseer);
 			// The bike selection holds a join region for each of the four local players.
 			var bikeSelection = (BikeSelectionMenu)Get(guiManager, "bikeSelectionMenu");
 			Set(bikeSelection, "playerRegions", Enumerable.Range(1, 4).Select(i =>

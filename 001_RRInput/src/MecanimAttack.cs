@@ -12,6 +12,12 @@ public abstract class MecanimAttack : StateMachineBehaviour
 
     protected RRActor associatedActor;
 
+    /// <summary>Links the state to the actor whose animator carries it.</summary>
+    public void LinkToActor(RRActor actor)
+    {
+        associatedActor = actor;
+    }
+
     #region Custom Types
     public enum SideOfBody
     {

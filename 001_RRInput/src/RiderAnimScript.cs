@@ -111,6 +111,8 @@ public partial class RiderAnimScript : MonoBehaviour {
 			return;
 
 		AssociatedActor = actor;
+		foreach (MecanimAttack attack in myAnimator.GetBehaviours<MecanimAttack>())
+			attack.LinkToActor(actor);
 
 		IsRiderAnimRRInitialized = true;
 	}
