@@ -1,7 +1,7 @@
 // Stand-in for the engine's physics (UnityEngine): rigidbodies, colliders, joints, wheels, cloth and the Physics
 // queries. Nothing is simulated: bodies keep the values set on them (a force changes only the velocity, once),
-// queries answer from the shapes of the enabled colliders on active objects by plain geometry (a mesh, wheel or other
-// collider counts as the box of its bounds; triggers are hit, as the engine's default setting has it), and collision
+// queries answer from the shapes of the enabled colliders on active objects by plain geometry (a mesh or other collider
+// counts as the box of its bounds; triggers are hit, as the engine's default setting has it; wheels are not), and collision
 // and trigger messages come only from whoever sends them (the start or a test).
 using System;
 using System.Collections.Generic;
@@ -358,13 +358,13 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-		// The colliders the queries see: enabled, on an active object, on a layer of the mask.
+		// The colliders the queries see: enabled, on an active object, on a layer of the mask; as in the engine, not wheels.
 		static IEnumerable<Collider> Colliders(int layerMask)
 		{
 			foreach (GameObject go in GameObject.all)
 				if (go && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
 					foreach (Component c in go.components)
-						if (c is Collider && c && ((Collider)c).enabled) yield return (Collider)c;
+						if (c is Collider && !(c is WheelCollider) && c && ((Collider)c).enabled) yield return (Collider)c;
 		}
 		// The hits of the segment a-b grown by the radius, moving along the direction, in the order the colliders are found.
 		static IEnumerable<RaycastHit> Sweep(Vector3 a, Vector3 b, float radius, Vector3 direction, float maxDistance, int layerMask)
