@@ -42,7 +42,7 @@ public partial class RRBike : MonoBehaviour
 	/// <summary>
 	/// This flag is set to true when the bike is knocked off.
 	/// </summary>
-	public bool IsKnockedOffBike { get; private set; }
+	public bool IsKnockedOffBike { get { return AssociatedActor.IsKnockedOffBike; } private set { AssociatedActor.IsKnockedOffBike = value; } }
     /// <summary>
     /// This flag is set to true when the bike is snapped by the Infinity Gauntlet
     /// </summary>
@@ -779,6 +779,7 @@ public partial class RRBike : MonoBehaviour
     public IEnumerator BoostZonePush(float boostTime = 0.3f)
     {
         ForwardSpeed = boostZonePushSpeed;
+        StartCoroutine(BoostEffects(boostTime));
 
         yield return new WaitForSeconds(boostTime);
 
