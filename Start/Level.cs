@@ -63,6 +63,7 @@ namespace Start
 				foreach (Type kind in MissionKinds) missions.Add(Mission(kind, group, ++id));
 			}
 			Prefabs.Furnish(sceneManager);
+			Riding.Build(sceneManagerObject.transform);
 			sceneManagerObject.SetActive(true);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor

@@ -14,6 +14,9 @@ namespace Start
 	/// </summary>
 	static class Weapons
 	{
+		/// <summary>What shots and a weapon's rays meet: all but triggers on the layer rays pass through.</summary>
+		static readonly LayerMask Shootable = ~LayerMask.GetMask("Ignore Raycast");
+
 		internal static void SetData(RROverseer overseer)
 		{
 			GeneralDataContainer data = overseer.GeneralData;
@@ -23,9 +26,9 @@ namespace Start
 				WeaponBase.WeaponHUDInventoryLocation.SLOT_ZERO), WeaponBase.WeaponHUDInventoryLocation.SLOT_ZERO, 25f);
 			StunningMeleeWeapon stunBaton = StunBaton();
 			ThrowableMeleeWeapon shield = Shield();
-			RayTraceProjectileWeapon pistol = Gun<PlayerRaytraceGunWeaponCombatController>("Pistol", false, 0.3f);
-			RayTraceProjectileWeapon rifle = Gun<PlayerRaytraceGunWeaponCombatController>("Rifle", true, 0.1f);
-			RayTraceProjectileWeapon shotgun = Gun<PlayerShotgunCombatController>("Shotgun", false, 0.8f);
+			RayTraceProjectileWeapon pistol = Gun<PlayerRaytraceGunWeaponCombatController>("Pistol", false, 0.3f, RayTraceProjectileWeapon.AutoAimMode.LONG_RANGE);
+			RayTraceProjectileWeapon rifle = Gun<PlayerRaytraceGunWeaponCombatController>("Rifle", true, 0.1f, RayTraceProjectileWeapon.AutoAimMode.LONG_RANGE);
+			RayTraceProjectileWeapon shotgun = Gun<PlayerShotgunCombatController>("Shotgun", false, 0.8f, RayTraceProjectileWeapon.AutoAimMode.SHORT_RANGE);
 			RayTraceProjectileWeapon grapplingHook = GrapplingHook();
 			PhysicalProjectileWeapon grenadeLauncher = GrenadeLauncher();
 			DroppableExplosiveWeapon pipeBomb = Explosive<PlayerPipeBombCombatController>("Pipe bomb");
@@ -62,7 +65,7 @@ namespace Start
 				weaponGroup.weaponsInGroup = new[] { group.Value };
 				groups.Add(weaponGroup);
 			}
-			FirstScene.Set(data, "weaponGroups", groups);
+			((List<WeaponGroup>)FirstScene.Get(data, "weaponGroups")).AddRange(groups); // the lists the data asset reads out when loaded
 			var playerStats = (PlayerStats)data.PlayerActorPrefab.actorStats;
 			playerStats.weaponGroupLevels = groups.Select(g =>
 			{
@@ -71,7 +74,7 @@ namespace Start
 				return (WeaponGroupLevel)level;
 			}).ToArray();
 
-			FirstScene.Set(data, "allWeapons", new List<WeaponBase> { pipe, machete, stunBaton, shield, pistol, rifle, shotgun, grapplingHook, grenadeLauncher, pipeBomb, c4 });
+			((List<WeaponBase>)FirstScene.Get(data, "allWeapons")).AddRange(new WeaponBase[] { pipe, machete, stunBaton, shield, pistol, rifle, shotgun, grapplingHook, grenadeLauncher, pipeBomb, c4 });
 			data.EnergyAndStunAndPipebombWeapons = new List<WeaponBase> { stunBaton, pipeBomb };
 
 			// The player starts with a weapon in each slot of the HUD.
@@ -126,14 +129,15 @@ namespace Start
 			return shield;
 		}
 
-		static RayTraceProjectileWeapon Gun<T>(string name, bool fullAuto, float timeBetweenShots) where T : PlayerCombatController
+		static RayTraceProjectileWeapon Gun<T>(string name, bool fullAuto, float timeBetweenShots, RayTraceProjectileWeapon.AutoAimMode autoAim) where T : PlayerCombatController
 		{
 			RayTraceProjectileWeapon gun = Weapon<RayTraceProjectileWeapon>(name, WeaponBase.WeaponDamageType.Bullets, WeaponBase.WeaponHUDInventoryLocation.SLOT_TWO,
 				typeof(T), typeof(AIProjectileWeaponCombatController));
 			gun.fullAuto = fullAuto;
+			gun.autoAimMode = autoAim;
 			gun.MinTimeBetweenShots = timeBetweenShots;
 			gun.SingleShotFireAudioSources = new[] { FirstScene.Child(gun.gameObject, "SingleShotFireAudioSource").AddComponent<AudioSource>() };
-			FirstScene.Set(gun.GetComponent<T>(), "ShootableLayers", (LayerMask)~0);
+			FirstScene.Set(gun.GetComponent<T>(), "ShootableLayers", Shootable);
 			return gun;
 		}
 
@@ -141,7 +145,8 @@ namespace Start
 		{
 			RayTraceProjectileWeapon hook = Weapon<RayTraceProjectileWeapon>("Grappling hook", WeaponBase.WeaponDamageType.Bullets, WeaponBase.WeaponHUDInventoryLocation.SLOT_TWO,
 				typeof(PlayerGrapplingHookCombatController));
-			FirstScene.Set(hook.GetComponent<PlayerGrapplingHookCombatController>(), "ShootableLayers", (LayerMask)~0);
+			hook.autoAimMode = RayTraceProjectileWeapon.AutoAimMode.LONG_RANGE;
+			FirstScene.Set(hook.GetComponent<PlayerGrapplingHookCombatController>(), "ShootableLayers", Shootable);
 			return hook;
 		}
 
@@ -151,11 +156,12 @@ namespace Start
 				typeof(PlayerGrenadeLauncherCombatController));
 			launcher.MinTimeBetweenShots = 1f;
 			launcher.MaxExplosionBaseDamagePts = 60f;
+			launcher.ExplosionDamagePlayerPts = 20f;
 			launcher.SingleShotFireAudioSources = new[] { FirstScene.Child(launcher.gameObject, "SingleShotFireAudioSource").AddComponent<AudioSource>() };
 			// The grenade and its explosion are prefabs of their own.
 			launcher.PhysicalProjectile = Prefabs.Of<Grenade>("PhysicalProjectile");
 			launcher.PhysicalProjectile.Explosion = Prefabs.Of<ExplosionScript>("Explosion");
-			FirstScene.Set(launcher.GetComponent<PlayerGrenadeLauncherCombatController>(), "RayTraceCollidableLayers", (LayerMask)~0);
+			FirstScene.Set(launcher.GetComponent<PlayerGrenadeLauncherCombatController>(), "RayTraceCollidableLayers", Shootable);
 			return launcher;
 		}
 
@@ -163,6 +169,7 @@ namespace Start
 		{
 			DroppableExplosiveWeapon bomb = Weapon<DroppableExplosiveWeapon>(name, WeaponBase.WeaponDamageType.Explosive, WeaponBase.WeaponHUDInventoryLocation.SLOT_THREE, typeof(T));
 			bomb.MaxExplosionBaseDamagePts = 60f;
+			bomb.ExplosionDamagePlayerPts = 20f;
 			bomb.explosionObj = Prefabs.Of<ExplosionScript>("Explosion").gameObject;
 			// A lit copy of the bomb counts down its fuse.
 			bomb.PhysicalWeapon.AddComponent<PipebombAndC4CountDownAndFuse>().parentWeapon = bomb;

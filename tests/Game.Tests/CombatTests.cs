@@ -13,7 +13,8 @@ public class CombatTests
 	/// <summary>The rider swings with the attack key; his animator enters the swing and the swing's event turns its collider on.</summary>
 	static Collider Swing(string key = "Mouse0")
 	{
-		Fresh.Type(key);
+		if (key != null) Fresh.Type(key);
+		else Player.Frame(); // the key is held down
 		string side = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
 		Me.RiderAnim.Animator.Play("Swing " + side);
 		Engine.AnimationEvent(Me, "OnWeaponSwing" + side + "ColliderEnable");
@@ -67,6 +68,323 @@ public class CombatTests
 			Player.Frame();
 			Assert.False(Melee(Me).currentlyPerformingMeleeWeaponAttack);
 			Assert.False(blade.enabled);
+		});
+	}
+
+	/// <summary>The enemy rides beside the player, on his right, within his kick range.</summary>
+	static void EnemyAlongside()
+	{
+		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.right * 2f;
+		Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickRangeAndCarOnBikeTriggerScript>(), Enemy.Bike.GetComponent<Collider>());
+	}
+
+	[Fact]
+	public void AKickTowardsARiderInKickRangeKnocksHisBikeAside()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			EnemyAlongside();
+			Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickZone>(), Enemy.Bike.GetComponent<Collider>());
+			Assert.True(Enemy.AIBikeController.IsAIInKickingZone);
+
+			Fresh.Type("LeftControl");
+			Assert.Equal(MeleeCombatScript.AttackSide.RIGHT, Melee(Me).currentAttackSide);
+			Me.RiderAnim.Animator.Play("Kick Right");
+			Assert.True(Melee(Me).currentlyKicking);
+			Engine.AnimationEvent(Me, "OnKickColliderRightEnable");
+			Assert.True(Melee(Me).kickRightCollider.enabled);
+			Engine.TriggerEnter(Melee(Me).kickRightCollider, Enemy.Bike.GetComponent<Collider>());
+			Player.RunFrames(3);
+
+			Assert.True(Enemy.Bike.IsBeingKicked);
+			Assert.True(Vector3.Dot(Enemy.Bike.Rigidbody.velocity, Me.Bike.transform.right) > 0f);
+		});
+	}
+
+	/// <summary>The enemy, with the player in his melee range, swings; his animator enters the swing and turns his blade on.</summary>
+	static Collider EnemySwings()
+	{
+		Engine.TriggerEnter(Melee(Enemy).meleeRangeDetectionScript, Me.Bike.GetComponent<Collider>());
+		Player.RunFrames(2);
+		string side = Melee(Enemy).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
+		Enemy.RiderAnim.Animator.Play("Swing " + side);
+		Engine.AnimationEvent(Enemy, "OnWeaponSwing" + side + "ColliderEnable");
+		var weapon = (MeleeWeaponBase)Weapons(Enemy).currentWeaponSelected;
+		return side == "Left" ? weapon.leftSideMeleeCollider : weapon.rightSideMeleeCollider;
+	}
+
+	[Fact]
+	public void ADeflectInTimeBlocksTheHitAndStunsTheAttacker()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			EnemyAlongside();
+			float health = Me.HealthTracker.CurrentHealth;
+
+			Fresh.Type("LeftShift");
+			Collider guard = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? Weapons(Me).currentWeaponSelected.leftSideDeflectCollider
+				: Weapons(Me).currentWeaponSelected.rightSideDeflectCollider;
+			Assert.True(Melee(Me).CurrentlyDeflecting);
+			Assert.True(guard.enabled);
+			Collider blade = EnemySwings();
+			Assert.True(blade.enabled);
+			Engine.TriggerEnter(blade, guard);
+			Engine.TriggerEnter(guard, blade);
+			Engine.TriggerEnter(blade, Me.RiderAttributes.mainHeadCollider);
+
+			Assert.Equal(health, Me.HealthTracker.CurrentHealth);
+			Assert.Equal(RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT, Enemy.currentCapabilityState);
+		});
+	}
+
+	[Fact]
+	public void ADeflectTooLateLetsTheHitThrough()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			EnemyAlongside();
+			float health = Me.HealthTracker.CurrentHealth;
+
+			Fresh.Type("LeftShift", "wait 40");
+			Assert.False(Melee(Me).CurrentlyDeflecting);
+			Engine.TriggerEnter(EnemySwings(), Me.RiderAttributes.mainHeadCollider);
+
+			Assert.True(Me.HealthTracker.CurrentHealth < health);
+		});
+	}
+
+	[Fact]
+	public void AGrabHoldsTheOtherRidersBikeBesideThePlayersUntilHeLetsGo()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			EnemyAlongside();
+
+			Fresh.Type("Q");
+			Assert.True(Me.RiderAttributes.RightGrabCollider.enabled);
+			Engine.TriggerEnter(Me.RiderAttributes.RightGrabCollider, Enemy.RiderAttributes.mainBodyCollider);
+			Assert.Equal(MeleeCombatScript.GrabMoveState.OTHER_RIDER_GRABBED, Melee(Me).CurrentGrabMoveState);
+			Assert.Equal(RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER, Enemy.currentCapabilityState);
+			Me.Bike.transform.position += Vector3.forward * 10f; // the player rides on
+			Player.RunFrames(2);
+			Assert.Equal(Me.Bike.transform.position + Me.Bike.transform.right, Enemy.Bike.transform.position);
+
+			Fresh.Type("Q");
+			Assert.Equal(RRActor.CapabilityState.NORMAL, Enemy.currentCapabilityState);
+		});
+	}
+
+	[Fact]
+	public void AFullCritMeterAndAnAttackKeyHeldDownMakeACriticalHitThatEmptiesTheMeter()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			Collider head = Enemy.RiderAttributes.mainHeadCollider;
+			for (int hit = 0; hit < 5; hit++)
+			{
+				Engine.TriggerEnter(Swing(), head);
+				EndSwing();
+			}
+			GeneralCombatController combat = Me.UnchangingElements.myGeneralCombatScript;
+			Assert.True(combat.CriticalAttackMeterFull);
+			float health = Enemy.HealthTracker.CurrentHealth;
+
+			Input.SetKey(KeyCode.Mouse0, true);
+			Collider blade = Swing(null);
+			Assert.True(Fresh.RunFramesUntil(() => Melee(Me).CurrentMeleeWeaponCritAttackState == MeleeCombatScript.CriticalAttackState.CRIT_ATTACK_ACTIVE, 60));
+			Engine.TriggerEnter(blade, head);
+			Input.SetKey(KeyCode.Mouse0, false);
+
+			Assert.Equal(health - 20f * 1.75f, Enemy.HealthTracker.CurrentHealth);
+			Assert.False(combat.CriticalAttackMeterFull);
+		});
+	}
+
+	/// <summary>The player picks up the weapon of that name and draws it with the key of its slot.</summary>
+	static WeaponBase Draw(string name)
+	{
+		Weapons(Me).AttemptToAcquireNewWeapon(BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.AllWeapons.First(w => w.WeaponName == name));
+		for (int i = 0; i < 4 && Weapons(Me).currentWeaponSelected.WeaponName != name; i++) Fresh.Type("Alpha" + (1 + (int)Weapons(Me).allWeaponsInInventory.First(w => w != null && w.WeaponName == name).hudInventoryLocation));
+		Fresh.Type("wait 60"); // the weapon is drawn
+		return Weapons(Me).currentWeaponSelected;
+	}
+
+	/// <summary>The enemy rides ahead of the player, where his camera looks.</summary>
+	static void EnemyAhead(float distance)
+	{
+		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.forward * distance;
+	}
+
+	[Fact]
+	public void AShotUsesARoundAndTheAimAssistSteersItIntoTheRiderItPicked()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			PlayerCombatController gun = Draw("Pistol").GetComponent<PlayerCombatController>();
+			EnemyAhead(56f);
+			float health = Enemy.HealthTracker.CurrentHealth;
+
+			Fresh.Type("Mouse0", "wait 30");
+			Assert.Equal(gun.StartingRounds - 1, gun.RemainingRounds);
+			Assert.Equal(health, Enemy.HealthTracker.CurrentHealth); // straight ahead the shot meets his bike
+
+			Engine.TriggerEnter(Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(), Enemy.RiderAttributes.mainBodyCollider);
+			Fresh.Type("Mouse0", "wait 10");
+			Assert.Equal(gun.StartingRounds - 2, gun.RemainingRounds);
+			Assert.Equal(health - 5f, Enemy.HealthTracker.CurrentHealth);
+		});
+	}
+
+	[Fact]
+	public void AnAutomaticGunFiresWhileTheTriggerIsHeldUntilItRunsOutAndAnEmptyGunIsDropped()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			PlayerCombatController rifle = Draw("Rifle").GetComponent<PlayerCombatController>();
+
+			Input.SetKey(KeyCode.Mouse0, true);
+			Player.RunFrames(30);
+			Assert.InRange(rifle.RemainingRounds, 1, rifle.StartingRounds - 2);
+			Player.RunFrames(60);
+			Input.SetKey(KeyCode.Mouse0, false);
+			Assert.Equal(0, rifle.RemainingRounds);
+			Assert.True(rifle.IsWeaponEmpty);
+
+			Fresh.Type("Alpha1", "wait 40", "Alpha3", "wait 40");
+			Assert.DoesNotContain(Weapons(Me).allWeaponsInInventory, w => w != null && w.WeaponName == "Rifle");
+			Assert.NotEqual("Rifle", Weapons(Me).currentWeaponSelected.WeaponName);
+		});
+	}
+
+	[Fact]
+	public void AGrenadeThatHitsCloseExplodesAndBlowsTheRidersInItsRadiusOffTheirBikes()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			Draw("Grenade launcher");
+			EnemyAhead(40f);
+			float health = Enemy.HealthTracker.CurrentHealth;
+
+			Fresh.Type("Mouse0", "wait 10");
+
+			Assert.Equal(health - 60f, Enemy.HealthTracker.CurrentHealth);
+			Assert.True(Enemy.Bike.IsKnockedOffBike);
+		});
+	}
+
+	static AutoAimTargetManager AimAssist { get { return Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(); } }
+
+	[Fact]
+	public void TheGrapplingHooksTetherPullsTheBikesTogetherAndItsHitKillsABeatenRiderWhoCrashes()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			Draw("Grappling hook");
+			EnemyAhead(56f);
+
+			Fresh.Type("Mouse0", "wait 5"); // straight ahead the hook catches his bike
+			Assert.True(Me.Bike.Rigidbody.velocity.z > 0f);
+			Assert.True(Enemy.Bike.Rigidbody.velocity.z < 0f);
+			Fresh.Type("Mouse0", "wait 30"); // let go
+
+			Enemy.HealthTracker.SetCurrentHealth(1f);
+			Enemy.Bike.transform.position -= Me.Bike.transform.right * 0.6f; // a little aside: only the aim assist finds him
+			Engine.TriggerEnter(AimAssist, Enemy.RiderAttributes.mainBodyCollider);
+			Fresh.Type("Mouse0", "wait 5");
+			Assert.False(Enemy.HealthTracker.isAlive);
+			Assert.True(Enemy.Bike.IsKnockedOffBike);
+		});
+	}
+
+	[Fact]
+	public void TheStunBatonsJabStunsTheRiderItTouches()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			var baton = (StunningMeleeWeapon)Draw("Stun baton");
+			PlayerCombatController charges = baton.GetComponent<PlayerCombatController>();
+			EnemyAlongside();
+
+			Fresh.Type("Mouse0");
+			Engine.AnimationEvent(Me, "OnStunAttackEnable");
+			Assert.True(baton.leftSideMeleeCollider.enabled);
+			Engine.TriggerEnter(baton.leftSideMeleeCollider, Enemy.RiderAttributes.mainBodyCollider);
+
+			Assert.Equal(RRActor.CapabilityState.STUNNED_CANT_ATTACK_NOR_DEFLECT_NOR_DRIVE, Enemy.currentCapabilityState);
+			Assert.Equal(charges.StartingRounds - 1, charges.RemainingRounds);
+		});
+	}
+
+	[Fact]
+	public void AThrownShieldHitsTheRiderItMeetsAndComesBack()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			var shield = (ThrowableMeleeWeapon)Draw("Shield");
+			EnemyAhead(30f);
+			float health = Enemy.HealthTracker.CurrentHealth;
+
+			Fresh.Type("Q", "Mouse0");
+			Assert.Equal(ThrowableMeleeWeapon.ThrowableWeaponState.DOING_THROW_ANIMATION, shield.currentThrowableWeaponState);
+			Engine.AnimationEvent(Me, "OnReleaseThrowableWeaponFromHand");
+			Assert.Equal(ThrowableMeleeWeapon.ThrowableWeaponState.FLYING_THROUGH_AIR_AWAYFROM_PLAYER, shield.currentThrowableWeaponState);
+			Engine.TriggerEnter(shield.colliderForWhenFlyingThroughAir_dealingDamage, Enemy.RiderAttributes.mainBodyCollider);
+
+			Assert.Equal(health - 20f, Enemy.HealthTracker.CurrentHealth);
+			Assert.True(Fresh.RunFramesUntil(() => shield.currentThrowableWeaponState == ThrowableMeleeWeapon.ThrowableWeaponState.MELEE, 120));
+		});
+	}
+
+	[Fact]
+	public void ADroppedPipeBombExplodesWhenItsFuseRunsOutAndBlowsTheRidersNearItOffTheirBikes()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			PlayerCombatController bombs = Draw("Pipe bomb").GetComponent<PlayerCombatController>();
+			EnemyAlongside();
+			float health = Enemy.HealthTracker.CurrentHealth, myHealth = Me.HealthTracker.CurrentHealth;
+
+			Fresh.Type("Mouse0");
+			Engine.AnimationEvent(Me, "OnDropBombAnim");
+			Assert.Equal(bombs.StartingRounds - 1, bombs.RemainingRounds);
+			Me.Bike.transform.position += Me.Bike.transform.forward * 30f; // the player rides on, the bomb lies behind
+			Fresh.Type("wait 150");
+
+			Assert.Equal(health - 60f, Enemy.HealthTracker.CurrentHealth);
+			Assert.True(Enemy.Bike.IsKnockedOffBike);
+			Assert.Equal(myHealth, Me.HealthTracker.CurrentHealth);
+		});
+	}
+
+	[Fact]
+	public void ARiderWhoseSwingIsDeflectedByAPlayerWhoDisarmsDropsHisWeapon()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			EnemyAlongside();
+			Me.AssociatedPlayer.stats.currentChanceOfDisarmingEnemy = 1f; // as the disarming skill gives
+			WeaponBase enemyWeapon = Weapons(Enemy).currentWeaponSelected;
+
+			Fresh.Type("LeftShift");
+			Collider guard = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? Weapons(Me).currentWeaponSelected.leftSideDeflectCollider
+				: Weapons(Me).currentWeaponSelected.rightSideDeflectCollider;
+			Engine.TriggerEnter(EnemySwings(), guard);
+
+			Assert.Null(Weapons(Enemy).currentWeaponSelected);
+			Assert.False(enemyWeapon.PhysicalWeaponDroppedRigidbody.isKinematic);
 		});
 	}
 }

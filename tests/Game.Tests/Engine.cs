@@ -5,7 +5,7 @@ using UnityEngine;
 public static class Engine
 {
 	/// <summary>The other collider enters the trigger: every component of the trigger's object is told.</summary>
-	public static void TriggerEnter(Collider trigger, Collider other)
+	public static void TriggerEnter(Component trigger, Collider other)
 	{
 		foreach (MonoBehaviour part in trigger.GetComponents<MonoBehaviour>().ToArray()) Player.SendMessageTo(part, "OnTriggerEnter", other);
 	}
