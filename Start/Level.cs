@@ -32,11 +32,14 @@ namespace Start
 
 		internal static void Register()
 		{
-			SceneManager.sceneLoaded += (scene, mode) =>
-			{
-				RRScene loaded = RRSceneExtensions.GameplayScenes.FirstOrDefault(s => s.GetName() == scene.name);
-				if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
-			};
+			SceneManager.sceneLoaded += (scene, mode) => BuildFirst(scene.name);
+		}
+
+		/// <summary>Builds the level of a gameplay scene of that name.</summary>
+		internal static void BuildFirst(string sceneName)
+		{
+			RRScene loaded = RRSceneExtensions.GameplayScenes.FirstOrDefault(s => s.GetName() == sceneName);
+			if (loaded != RRScene.Unknown) Prefabs.BuildBy(() => Build(loaded));
 		}
 
 		static void Build(RRScene scene)
@@ -67,6 +70,7 @@ namespace Start
 			sceneManagerObject.SetActive(true);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
+			Pickups.Place();
 		}
 
 		/// <summary>The mission groups that the game modes' level sequences name for the scene.</summary>
