@@ -67,12 +67,12 @@ namespace Start
 			}
 			((List<WeaponGroup>)FirstScene.Get(data, "weaponGroups")).AddRange(groups); // the lists the data asset reads out when loaded
 			var playerStats = (PlayerStats)data.PlayerActorPrefab.actorStats;
-			playerStats.weaponGroupLevels = groups.Select(g =>
+			playerStats.weaponGroupLevels = playerStats.weaponGroupLevels.Concat(groups.Select(g =>
 			{
-				object level = new WeaponGroupLevel();
+				object level = new WeaponGroupLevel(); // the player holds each group's first weapon
 				FirstScene.Set(level, "weaponGroup", g);
 				return (WeaponGroupLevel)level;
-			}).ToArray();
+			})).ToArray();
 
 			((List<WeaponBase>)FirstScene.Get(data, "allWeapons")).AddRange(new WeaponBase[] { pipe, machete, stunBaton, shield, pistol, rifle, shotgun, grapplingHook, grenadeLauncher, pipeBomb, c4 });
 			data.EnergyAndStunAndPipebombWeapons = new List<WeaponBase> { stunBaton, pipeBomb };
