@@ -10,16 +10,23 @@ public class CombatTests
 	static WeaponSelector Weapons(RRActor rider) { return rider.UnchangingElements.myWeaponSelectScript; }
 	static MeleeCombatScript Melee(RRActor rider) { return rider.UnchangingElements.myMeleeCombatScript; }
 
-	/// <summary>The rider swings with the attack key; his animator enters the swing and the swing's event turns its collider on.</summary>
-	static Collider Swing(string key = "Mouse0")
+	static AutoAimTargetManager AimAssist { get { return Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(); } }
+
+	/// <summary>The rider's animator enters the swing he started, and the swing's event turns its blade on.</summary>
+	static Collider SwingReaches(RRActor rider)
 	{
-		if (key != null) Fresh.Type(key);
-		else Player.Frame(); // the key is held down
-		string side = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
-		Me.RiderAnim.Animator.Play("Swing " + side);
-		Engine.AnimationEvent(Me, "OnWeaponSwing" + side + "ColliderEnable");
-		var weapon = (MeleeWeaponBase)Weapons(Me).currentWeaponSelected;
+		string side = Melee(rider).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
+		rider.RiderAnim.Animator.Play("Swing " + side);
+		Engine.AnimationEvent(rider, "OnWeaponSwing" + side + "ColliderEnable");
+		var weapon = (MeleeWeaponBase)Weapons(rider).currentWeaponSelected;
 		return side == "Left" ? weapon.leftSideMeleeCollider : weapon.rightSideMeleeCollider;
+	}
+
+	/// <summary>The player swings with the attack key.</summary>
+	static Collider Swing()
+	{
+		Fresh.Type("Mouse0");
+		return SwingReaches(Me);
 	}
 
 	/// <summary>The swing's animation ends and the animator goes back to riding.</summary>
@@ -27,6 +34,44 @@ public class CombatTests
 	{
 		Engine.AnimationEvent(Me, Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "OnEndSwingWeaponLeftAnim" : "OnEndSwingWeaponRightAnim");
 		Me.RiderAnim.Animator.Play("Riding");
+	}
+
+	/// <summary>The enemy rides beside the player, on his right, within his kick range.</summary>
+	static void EnemyAlongside()
+	{
+		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.right * 2f;
+		Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickRangeAndCarOnBikeTriggerScript>(), Enemy.Bike.GetComponent<Collider>());
+	}
+
+	/// <summary>The enemy rides ahead of the player, where his camera looks.</summary>
+	static void EnemyAhead(float distance)
+	{
+		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.forward * distance;
+	}
+
+	/// <summary>The enemy, with the player in his melee range, swings at him.</summary>
+	static Collider EnemySwings()
+	{
+		Engine.TriggerEnter(Melee(Enemy).meleeRangeDetectionScript, Me.Bike.GetComponent<Collider>());
+		Player.RunFrames(2);
+		return SwingReaches(Enemy);
+	}
+
+	/// <summary>The player deflects with the deflect key: his weapon's guard comes up on the enemy's side.</summary>
+	static Collider Deflect()
+	{
+		Fresh.Type("LeftShift");
+		WeaponBase weapon = Weapons(Me).currentWeaponSelected;
+		return Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? weapon.leftSideDeflectCollider : weapon.rightSideDeflectCollider;
+	}
+
+	/// <summary>The player picks up the weapon of that name and draws it with the key of its slot.</summary>
+	static WeaponBase Draw(string name)
+	{
+		Weapons(Me).AttemptToAcquireNewWeapon(BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.AllWeapons.First(w => w.WeaponName == name));
+		for (int i = 0; i < 4 && Weapons(Me).currentWeaponSelected.WeaponName != name; i++) Fresh.Type("Alpha" + (1 + (int)Weapons(Me).allWeaponsInInventory.First(w => w != null && w.WeaponName == name).hudInventoryLocation));
+		Fresh.Type("wait 60"); // the weapon is drawn
+		return Weapons(Me).currentWeaponSelected;
 	}
 
 	[Fact]
@@ -71,13 +116,6 @@ public class CombatTests
 		});
 	}
 
-	/// <summary>The enemy rides beside the player, on his right, within his kick range.</summary>
-	static void EnemyAlongside()
-	{
-		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.right * 2f;
-		Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickRangeAndCarOnBikeTriggerScript>(), Enemy.Bike.GetComponent<Collider>());
-	}
-
 	[Fact]
 	public void AKickTowardsARiderInKickRangeKnocksHisBikeAside()
 	{
@@ -102,18 +140,6 @@ public class CombatTests
 		});
 	}
 
-	/// <summary>The enemy, with the player in his melee range, swings; his animator enters the swing and turns his blade on.</summary>
-	static Collider EnemySwings()
-	{
-		Engine.TriggerEnter(Melee(Enemy).meleeRangeDetectionScript, Me.Bike.GetComponent<Collider>());
-		Player.RunFrames(2);
-		string side = Melee(Enemy).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
-		Enemy.RiderAnim.Animator.Play("Swing " + side);
-		Engine.AnimationEvent(Enemy, "OnWeaponSwing" + side + "ColliderEnable");
-		var weapon = (MeleeWeaponBase)Weapons(Enemy).currentWeaponSelected;
-		return side == "Left" ? weapon.leftSideMeleeCollider : weapon.rightSideMeleeCollider;
-	}
-
 	[Fact]
 	public void ADeflectInTimeBlocksTheHitAndStunsTheAttacker()
 	{
@@ -123,9 +149,7 @@ public class CombatTests
 			EnemyAlongside();
 			float health = Me.HealthTracker.CurrentHealth;
 
-			Fresh.Type("LeftShift");
-			Collider guard = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? Weapons(Me).currentWeaponSelected.leftSideDeflectCollider
-				: Weapons(Me).currentWeaponSelected.rightSideDeflectCollider;
+			Collider guard = Deflect();
 			Assert.True(Melee(Me).CurrentlyDeflecting);
 			Assert.True(guard.enabled);
 			Collider blade = EnemySwings();
@@ -148,7 +172,8 @@ public class CombatTests
 			EnemyAlongside();
 			float health = Me.HealthTracker.CurrentHealth;
 
-			Fresh.Type("LeftShift", "wait 40");
+			Deflect();
+			Fresh.Type("wait 40");
 			Assert.False(Melee(Me).CurrentlyDeflecting);
 			Engine.TriggerEnter(EnemySwings(), Me.RiderAttributes.mainHeadCollider);
 
@@ -194,8 +219,9 @@ public class CombatTests
 			Assert.True(combat.CriticalAttackMeterFull);
 			float health = Enemy.HealthTracker.CurrentHealth;
 
-			Input.SetKey(KeyCode.Mouse0, true);
-			Collider blade = Swing(null);
+			Input.SetKey(KeyCode.Mouse0, true); // held down
+			Player.Frame();
+			Collider blade = SwingReaches(Me);
 			Assert.True(Fresh.RunFramesUntil(() => Melee(Me).CurrentMeleeWeaponCritAttackState == MeleeCombatScript.CriticalAttackState.CRIT_ATTACK_ACTIVE, 60));
 			Engine.TriggerEnter(blade, head);
 			Input.SetKey(KeyCode.Mouse0, false);
@@ -203,21 +229,6 @@ public class CombatTests
 			Assert.Equal(health - 20f * 1.75f, Enemy.HealthTracker.CurrentHealth);
 			Assert.False(combat.CriticalAttackMeterFull);
 		});
-	}
-
-	/// <summary>The player picks up the weapon of that name and draws it with the key of its slot.</summary>
-	static WeaponBase Draw(string name)
-	{
-		Weapons(Me).AttemptToAcquireNewWeapon(BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.AllWeapons.First(w => w.WeaponName == name));
-		for (int i = 0; i < 4 && Weapons(Me).currentWeaponSelected.WeaponName != name; i++) Fresh.Type("Alpha" + (1 + (int)Weapons(Me).allWeaponsInInventory.First(w => w != null && w.WeaponName == name).hudInventoryLocation));
-		Fresh.Type("wait 60"); // the weapon is drawn
-		return Weapons(Me).currentWeaponSelected;
-	}
-
-	/// <summary>The enemy rides ahead of the player, where his camera looks.</summary>
-	static void EnemyAhead(float distance)
-	{
-		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.forward * distance;
 	}
 
 	[Fact]
@@ -234,7 +245,7 @@ public class CombatTests
 			Assert.Equal(gun.StartingRounds - 1, gun.RemainingRounds);
 			Assert.Equal(health, Enemy.HealthTracker.CurrentHealth); // straight ahead the shot meets his bike
 
-			Engine.TriggerEnter(Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(), Enemy.RiderAttributes.mainBodyCollider);
+			Engine.TriggerEnter(AimAssist, Enemy.RiderAttributes.mainBodyCollider);
 			Fresh.Type("Mouse0", "wait 10");
 			Assert.Equal(gun.StartingRounds - 2, gun.RemainingRounds);
 			Assert.Equal(health - 5f, Enemy.HealthTracker.CurrentHealth);
@@ -279,8 +290,6 @@ public class CombatTests
 			Assert.True(Enemy.Bike.IsKnockedOffBike);
 		});
 	}
-
-	static AutoAimTargetManager AimAssist { get { return Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(); } }
 
 	[Fact]
 	public void TheGrapplingHooksTetherPullsTheBikesTogetherAndItsHitKillsABeatenRiderWhoCrashes()
@@ -378,10 +387,7 @@ public class CombatTests
 			Me.AssociatedPlayer.stats.currentChanceOfDisarmingEnemy = 1f; // as the disarming skill gives
 			WeaponBase enemyWeapon = Weapons(Enemy).currentWeaponSelected;
 
-			Fresh.Type("LeftShift");
-			Collider guard = Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? Weapons(Me).currentWeaponSelected.leftSideDeflectCollider
-				: Weapons(Me).currentWeaponSelected.rightSideDeflectCollider;
-			Engine.TriggerEnter(EnemySwings(), guard);
+			Engine.TriggerEnter(EnemySwings(), Deflect());
 
 			Assert.Null(Weapons(Enemy).currentWeaponSelected);
 			Assert.False(enemyWeapon.PhysicalWeaponDroppedRigidbody.isKinematic);
