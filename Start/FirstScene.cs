@@ -87,6 +87,7 @@ namespace Start
 			firstWeapon.weaponDamageType = WeaponBase.WeaponDamageType.Blunt;
 			Set(overseer.GeneralData, "defaultPlayerWeapon", firstWeapon);
 			overseer.GeneralData.PlayerActorPrefab.startingWeapons[0] = firstWeapon;
+			Weapons.SetData(overseer);
 
 			// The campaigns' levels: each gameplay scene once, in order, each drawing its mission from the scene's group A.
 			gameModeData.CampaignNormalData.levelSequence = RRSceneExtensions.GameplayScenes.Select(scene => new RRLevel(scene, RRMission.Group.A)).ToArray();
@@ -101,6 +102,7 @@ namespace Start
 			Tutorials.SetData(overseer);
 			SpawnPool.SetData(overseer.GetComponentInChildren<RRSpawnPool>(true), overseer.GetComponentInChildren<ImpactEffectsManager>(true));
 			Achievements.SetData(overseer);
+			Riding.SetData(overseer);
 			Missions.SetData(overseer.GeneralData);
 			Pickups.SetData(overseer);
 			Store.SetData(overseer, (StoreMenu)Get(guiManager, "storeMenu"));

@@ -69,6 +69,7 @@ namespace Start
 			}
 			Prefabs.Furnish(sceneManager);
 			if (Online.Mode) Online.BakeRoad(sceneManager);
+			Riding.Build(sceneManagerObject.transform);
 			sceneManagerObject.SetActive(true);
 			Traffic.Build(sceneManager);
 
