@@ -89,9 +89,6 @@ namespace Start
 				.Add(new GarageDataContainer.OnlineRiderAllTeams { RedRider = rider, BlueRider = rider });
 			((List<OnlineBike>)FirstScene.Get(garage, "multiplayerBikes")).Add(Entry<OnlineBike>("bikePrefab", Garage.FirstBike));
 
-			data.bluntWeaponGroup.weaponsInGroup = new WeaponBase[] { data.DefaultPlayerWeapon };
-			data.shotgunWeaponGroup.weaponsInGroup = new WeaponBase[] { Prefabs.Of<RayTraceProjectileWeapon>("shotgun", typeof(PlayerRaytraceGunWeaponCombatController)) };
-			data.rifleWeaponGroup.weaponsInGroup = new WeaponBase[] { Prefabs.Of<RayTraceProjectileWeapon>("rifle", typeof(PlayerRaytraceGunWeaponCombatController)) };
 			// The match results' rising experience label is a number popup, a template that waits inactive.
 			var risingLabel = (GameObject)FirstScene.Get(overseer.GetComponentInChildren<MultiplayerMatchResultsMenu>(true), "risingLabel");
 			FirstScene.Fill(risingLabel.AddComponent<PopupNumber>(), risingLabel, 3);

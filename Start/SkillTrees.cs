@@ -9,7 +9,7 @@ namespace Start
 	/// with three ranks that alter its stat by a tenth each (the double-health skill doubles it, the max-nitro skill adds
 	/// ten); the upgrades menu has a button and a rank label for each, and the ranks cost 5, 10 and 15 XP. The campaigns and
 	/// the endless mode, whose playthroughs end in the upgrades menu, use the skill tree; the riders then start with the
-	/// weapons it names, each the game's one plain weapon.
+	/// weapons it names.
 	/// </summary>
 	static class SkillTrees
 	{
@@ -24,9 +24,11 @@ namespace Start
 			FirstScene.Set(menu, "skillButtons", Store.Parts<GUIInteractable>(menu, "skillButton", skills.Length));
 			FirstScene.Set(menu, "skillRankLabels", Store.Parts<UILabel>(menu, "skillRankLabel", skills.Length));
 			FirstScene.Set(menu, "xpCostPerRank", XPCostPerRank);
-			// The weapons a rider starts with under the skill tree (by rider, and by the starting-weapon skills).
+			// The weapons a rider starts with under the skill tree (by rider, and by the starting-weapon skills): those the
+			// weapons' data (Start/Weapons.cs) leaves empty are the plain weapon.
 			SkillTreeDataContainer.WeaponPrefabs weapons = overseer.SkillTreeData.StartingWeaponPrefabs;
-			foreach (FieldInfo field in weapons.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) field.SetValue(weapons, overseer.GeneralData.DefaultPlayerWeapon);
+			foreach (FieldInfo field in weapons.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+				if ((field.GetValue(weapons) as UnityEngine.Object) == null) field.SetValue(weapons, overseer.GeneralData.DefaultPlayerWeapon);
 
 			GameModeDataContainer modes = overseer.GameModeData;
 			foreach (GameModeDataContainer.GameModeData mode in new[] { modes.CampaignNormalData, modes.CampaignHalloweenData, modes.CampaignPlusData,

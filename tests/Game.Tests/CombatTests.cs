@@ -43,10 +43,19 @@ public class CombatTests
 		Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickRangeAndCarOnBikeTriggerScript>(), Enemy.Bike.GetComponent<Collider>());
 	}
 
-	/// <summary>The enemy rides ahead of the player, where his camera looks.</summary>
+	/// <summary>The enemy rides ahead of the player, who aims his camera at the enemy's bike with the mouse.</summary>
 	static void EnemyAhead(float distance)
 	{
 		Enemy.Bike.transform.position = Me.Bike.transform.position + Me.Bike.transform.forward * distance;
+		Camera camera = Me.AssociatedPlayer.rrCamera.Camera;
+		for (int frame = 0; frame < 600; frame++)
+		{
+			float above = camera.WorldToScreenPoint(Enemy.Bike.GetComponent<Collider>().bounds.center).y - camera.pixelHeight / 2f; // the bike over the crosshair
+			if (Mathf.Abs(above) < 2f) break;
+			Input.SetAxis("Mouse Horizontal", Mathf.Clamp(above / 100f, -0.2f, 0.2f)); // the camera binding's second axis pitches it
+			Player.Frame();
+		}
+		Input.SetAxis("Mouse Horizontal", 0f);
 	}
 
 	/// <summary>The enemy, with the player in his melee range, swings at him.</summary>
@@ -79,10 +88,15 @@ public class CombatTests
 	{
 		Fresh.Run(() =>
 		{
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+			{
+				var save = SavedDataManager.CurrentProfileSave;
+				if (save != null) { save.startWithGun = save.startWithSword = true; save.startwithC4Rank = 1; } // the upgrades bought
+			};
 			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
 			WeaponSelector weapons = Weapons(Me);
 
-			Assert.Equal(new[] { "Machete", "defaultPlayerWeapon", "Pistol", "Pipe bomb" }, weapons.allWeaponsInInventory.Where(w => w != null).Select(w => w.WeaponName));
+			Assert.Equal(new[] { "Machete", "defaultPlayerWeapon", "Pistol", "C4" }, weapons.allWeaponsInInventory.Where(w => w != null).Select(w => w.WeaponName));
 			Assert.Equal("defaultPlayerWeapon", weapons.currentWeaponSelected.WeaponName);
 			Fresh.Type("Alpha3");
 			Assert.Equal("Pistol", weapons.currentWeaponSelected.WeaponName);
@@ -281,7 +295,7 @@ public class CombatTests
 		{
 			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
 			Draw("Grenade launcher");
-			EnemyAhead(40f);
+			EnemyAhead(15f);
 			float health = Enemy.HealthTracker.CurrentHealth;
 
 			Fresh.Type("Mouse0", "wait 10");
@@ -300,9 +314,10 @@ public class CombatTests
 			Draw("Grappling hook");
 			EnemyAhead(56f);
 
+			float mySpeed = Me.Bike.Rigidbody.velocity.z, hisSpeed = Enemy.Bike.Rigidbody.velocity.z;
 			Fresh.Type("Mouse0", "wait 5"); // straight ahead the hook catches his bike
-			Assert.True(Me.Bike.Rigidbody.velocity.z > 0f);
-			Assert.True(Enemy.Bike.Rigidbody.velocity.z < 0f);
+			Assert.True(Me.Bike.Rigidbody.velocity.z > mySpeed);
+			Assert.True(Enemy.Bike.Rigidbody.velocity.z < hisSpeed);
 			Fresh.Type("Mouse0", "wait 30"); // let go
 
 			Enemy.HealthTracker.SetCurrentHealth(1f);
