@@ -3,7 +3,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Achievements: completed from the stats the game counts, handed to Steam.</summary>
+/// <summary>Achievements: completed from the stats the game counts, handed to Steam; the expansion's popup, by the campaign's progress.</summary>
 public class AchievementTests
 {
 	[Fact]
@@ -23,6 +23,21 @@ public class AchievementTests
 			Assert.True(batKills.IsAchieved);
 			Assert.Equal(new[] { "ACH_50_BAT_KILLS" }, SteamUserStats.achievementsSet);
 			Assert.Equal(50, SteamUserStats.statsStored["NumBatKills"]);
+		});
+	}
+
+	[Fact]
+	public void BackInTheMainMenuFromACampaignPastLevelFiveTheExpansionPopupShows()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayCampaignMission(null, 6);
+			Assert.False(DLCandEmailGUI.Instance.dlcExpansionGameobject.activeSelf); // the main menu at the start didn't show it
+
+			Fresh.Type("Escape", "wait 60", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 30", "UpArrow", "Space", "wait 300"); // quit, confirmed
+			for (int i = 0; i < 5 && GUIMenu.CurrentMenu != GUIManager.MainMenu; i++) Fresh.Type("Space", "Return", "wait 300");
+			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
+			Assert.True(DLCandEmailGUI.Instance.dlcExpansionGameobject.activeSelf);
 		});
 	}
 }
