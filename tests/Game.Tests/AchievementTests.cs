@@ -31,7 +31,7 @@ public class AchievementTests
 	{
 		Fresh.Run(() =>
 		{
-			Fresh.PlayCampaignMission(null, 6);
+			Fresh.PlayCampaignMission(typeof(SurvivalMission), 6);
 			Assert.False(DLCandEmailGUI.Instance.dlcExpansionGameobject.activeSelf); // the main menu at the start didn't show it
 
 			Fresh.Type("Escape", "wait 60", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 30", "UpArrow", "Space", "wait 300"); // quit, confirmed
