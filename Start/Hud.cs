@@ -5,7 +5,7 @@ namespace Start
 {
 	/// <summary>
 	/// The HUD's art in its plainest working form: a blank picture for each place in a race (on the HUD, and over the AI
-	/// racers' heads) and for each number of enemies left to take down.
+	/// racers' heads) and for each number of enemies left to take down; a label for each finisher of an online race.
 	/// </summary>
 	static class Hud
 	{
@@ -17,6 +17,14 @@ namespace Start
 			RRHUD hud = general.ActorUnchangingElementsPrefab.HUDcanvasPrefab.GetComponent<RRHUD>();
 			hud.racePlaceImages = Art<Sprite>("racePlaceImage", Places);
 			hud.enemiesRemainingImages = Art<Sprite>("enemiesRemainingImage", Places);
+			hud.finishedRacers = Labels(hud, "finishedRacer");
+			hud.finishedRacersNumbers = Labels(hud, "finishedRacersNumber");
+		}
+
+		/// <summary>An online race's list of finishers: a name and a number for each place.</summary>
+		static UnityEngine.UI.Text[] Labels(RRHUD hud, string name)
+		{
+			return Enumerable.Range(1, Places).Select(place => FirstScene.Child(hud.gameObject, name + place).AddComponent<UnityEngine.UI.Text>()).ToArray();
 		}
 
 		static T[] Art<T>(string name, int count) where T : Object

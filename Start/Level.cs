@@ -74,6 +74,7 @@ namespace Start
 			Traffic.Build(sceneManager);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
+			if (Online.Mode) sceneManager.onlineController.cameraPrefabFromScene = RRCameraManager.CurrentCamera; // online players' cameras are made from it
 			Pickups.Place();
 		}
 

@@ -100,6 +100,11 @@ namespace Start
 				weapons.Add(Entry<OnlineWeapon>("weaponPrefab", group.weaponsInGroup[0]));
 				if (!allWeapons.Contains(group.weaponsInGroup[0])) allWeapons.Add(group.weaponsInGroup[0]);
 			}
+			// The kick menu has a button, a name and a picture for each team mate.
+			var kickMenu = overseer.GetComponentInChildren<KickPlayersMenu>(true);
+			FirstScene.Set(kickMenu, "playerButtons", Store.Parts<GUIInteractable>(kickMenu, "playerButton", StartPositionsPerTeam - 1).ToList());
+			FirstScene.Set(kickMenu, "playerNames", Store.Parts<UILabel>(kickMenu, "playerName", StartPositionsPerTeam - 1));
+			FirstScene.Set(kickMenu, "playerImages", Store.Parts<UISprite>(kickMenu, "playerImage", StartPositionsPerTeam - 1));
 			// The loadout menu has a slider for each kind of weapon a rider class may start with.
 			var weaponSelect = overseer.GetComponentInChildren<OnlineWeaponSelectMenu>(true);
 			FirstScene.Set(weaponSelect, "startingWeaponItems", typeof(OnlineMultiplayerController.OnlineStartingWeapons).GetFields().Select(kind =>

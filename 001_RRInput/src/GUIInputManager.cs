@@ -577,10 +577,14 @@ public class GUIInputManager : RRSessionManagerBase<GUIInputManager>
     }
 
     /// <summary>
-    /// The input of a player of the game mode, if the player is driven by a device.
+    /// The input of a player of the game mode, if the player is driven by a device; online, that of this computer's player.
     /// </summary>
     private static InputData PlayerInput(int playerIndex)
     {
+        if (OnlineMultiplayerController.onlineModeOn)
+        {
+            return playerIndex == 0 ? InputFromSource(Manager<RROverseer>.Instance.persistentOnlineData.playerInputSource) : null;
+        }
         if (RRGameMode.Current == null || playerIndex >= RRGameMode.Current.Players.Count)
         {
             return null;

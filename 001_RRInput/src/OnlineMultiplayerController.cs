@@ -7,6 +7,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using BradaNo.Tools;
+using BradaNo.Tools.Input;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -291,10 +292,13 @@ public class OnlineMultiplayerController : MonoBehaviour
         actor.multiplayerActorControl = local ? RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER : RRActor.MultiplayerActorControl.CONTROLLED_OVER_NETWORK;
         if (!actor.IsParticipantRRInitialized)
         {
-            SetupRiderForTeam(actor, controller.thisPlayersChoices.riderChoice, controller.myTeam, null);
+            // Each online rider is a player; the one of this computer reads this computer's input, the others are driven over the network.
+            var player = new RRPlayer { actor = actor, inputSource = local ? Manager<RROverseer>.Instance.persistentOnlineData.playerInputSource : InputSource.Writeable };
+            SetupRiderForTeam(actor, controller.thisPlayersChoices.riderChoice, controller.myTeam, player);
             actor.motorcycleVariantsPrefabs = new RRBikeAttributes[] { Manager<RROverseer>.Instance.GarageData.MultiplayerBikes[Mathf.Clamp(controller.thisPlayersChoices.bikeChoice, 0, Manager<RROverseer>.Instance.GarageData.MultiplayerBikes.Count - 1)].BikePrefab };
-            actor.RRInitializeParticipant(null);
-            actor.RRInitializeParticipantForScene();
+            actor.ActorController.SetInputSource(player.inputSource);
+            actor.RRInitializeParticipant(player);
+            SetUpOnlinePlayer_both(player);
             controller.bikeScript = actor.Bike;
         }
         if (actor.AssociatedPlayer != null && !players.Contains(actor.AssociatedPlayer))
@@ -322,6 +326,40 @@ public class OnlineMultiplayerController : MonoBehaviour
         {
             RecreateProgressBarIcons_client();
         }
+    }
+
+    /// <summary>
+    /// Sets up the player of an online actor as RRPlayer.RRInitializePlayer does offline for the actor it makes: his health,
+    /// stats, HUD and jump jets, the weapons chosen in the lobby; then, for the scene, his camera and listener (this computer's player alone).
+    /// </summary>
+    void SetUpOnlinePlayer_both(RRPlayer player)
+    {
+        RRActor actor = player.actor;
+        player.health = (PlayerHealthTracker)actor.HealthTracker;
+        player.health.RRInitializeHealthTracker(actor);
+        player.stats = (PlayerStats)actor.actorStats;
+        player.stats.RRInitialize(player);
+        Canvas hudCanvas = Instantiate(actor.UnchangingElements.HUDcanvasPrefab);
+        hudCanvas.transform.SetParent(actor.transform);
+        player.rrHUD = hudCanvas.GetComponent<RRHUD>();
+        player.rrHUD.RRInitializeHUD(player);
+        player.hudCamera = new GameObject("HUDCamera").AddComponent<Camera>();
+        player.hudCamera.transform.parent = actor.transform;
+        hudCanvas.worldCamera = player.hudCamera;
+        player.health.SetCurrentHealth(player.stats.currentMaxHealth);
+        player.stats.CurrentNitro = player.stats.actualMaxNitro;
+        player.cameraPivot = actor.UnchangingElements.myCameraPivot;
+        if (actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
+        {
+            player.audioListener = actor.RiderAttributes.gameObject.AddComponent<AudioListener>();
+            player.audioListener.enabled = false;
+        }
+        // Every online player has jump jets.
+        actor.jumpJets = Instantiate(Manager<RROverseer>.Instance.GeneralData.JumpJetsPrefab);
+        actor.jumpJets.SetupJumpJets(actor);
+        actor.jumpJets.RRActuate();
+        actor.UnchangingElements.myWeaponSelectScript.SetupStartingWeaponsForPlayerActor();
+        player.RRInitializeForScene(cameraPrefabFromScene);
     }
 
     /// <summary>Gives the actor the rider of its chosen class in its team's colours, and that rider's helmet.</summary>
@@ -592,7 +630,7 @@ public class OnlineMultiplayerController : MonoBehaviour
             float raceTime = Time.time - timeRaceStarted;
             int points = Mathf.Max(0, racers.Count - numberOfPlayersWhoFinished + 1);
             controller.NetworksyncFinishedRace = true;
-            controller.NetworksyncRacePosition = numberOfPlayersWhoFinished;
+            controller.NetworksyncRacePosition = numberOfPlayersWhoFinished - 1; // counted from 0, as the HUD and the place rewards read it
             controller.NetworksyncRacePositionPoints = points;
             controller.NetworksyncCumulativeRacePositionPoints = controller.syncCumulativeRacePositionPoints + points;
             controller.NetworksyncCumulativePoints = controller.syncCumulativePoints + points;
@@ -618,7 +656,7 @@ public class OnlineMultiplayerController : MonoBehaviour
         foreach (MultiplayerActorController controller in racers)
         {
             int kills = controller.syncNumberOfKills - controller.syncNumberOfSuicides;
-            int potential = controller.syncFinishedRace ? 0 : Mathf.Max(0, racers.Count - Mathf.Max(controller.syncRacePosition, 1) + 1);
+            int potential = controller.syncFinishedRace ? 0 : Mathf.Max(0, racers.Count - controller.syncRacePosition);
             if (controller.myTeam == MultiplayerTeam.RED_TEAM)
             {
                 redKills += kills;

@@ -33,6 +33,19 @@ public class OnlineTests
 		Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.MultiplayerJoinMenu, 1200);
 	}
 
+	/// <summary>The player joins the server and the race; another computer's player joins the same team.</summary>
+	static MultiplayerActorController JoinWithATeamMate()
+	{
+		FindAndJoin();
+		Fresh.Type("Space", "wait 30");
+		NetworkConnection other = NetworkServer.Accept();
+		NetworkManager.singleton.OnServerAddPlayer(other, 0);
+		Player.RunFrames(1); // the team mate's actor starts
+		var teamMate = other.playerControllers[0].unetView.GetComponent<MultiplayerActorController>();
+		teamMate.CmdSendServerMyLoadoutChoices(LocalPlayer.syncMyTeamInt, 1, 0, "Team mate");
+		return teamMate;
+	}
+
 	static string DialogText { get { return GUIManager.ConfirmationDialog.GetComponentsInChildren<UILabel>(true).First(label => label.name == "promptLabel").text; } }
 
 	static MultiplayerActorController LocalPlayer { get { return OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript; } }
@@ -128,6 +141,7 @@ public class OnlineTests
 			Assert.Contains(LocalPlayer.associatedActor, OnlineMultiplayerController.Instance.ParticipantsInTheRace);
 			Assert.True(Fresh.RunFramesUntil(() => OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.DURING_RACE, 1200));
 			Assert.True(LocalPlayer.associatedActor.ActorController.AllowInput);
+			Assert.Contains(LocalPlayer.associatedActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory, weapon => weapon != null && weapon.WeaponName == BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.DefaultPlayerWeapon.WeaponName);
 		}));
 	}
 
@@ -158,17 +172,30 @@ public class OnlineTests
 	{
 		Fresh.Run(() => Fresh.WithWebServer(server =>
 		{
-			FindAndJoin();
-			Fresh.Type("Space", "wait 30");
-			// Another computer's player joins the same team, then asks the team to kick this computer's player.
-			NetworkConnection other = NetworkServer.Accept();
-			NetworkManager.singleton.OnServerAddPlayer(other, 0);
-			var teamMate = other.playerControllers[0].unetView.GetComponent<MultiplayerActorController>();
-			teamMate.CmdSendServerMyLoadoutChoices(LocalPlayer.syncMyTeamInt, 1, 0, "Team mate");
+			// Another computer's player asks the team to kick this computer's player.
+			MultiplayerActorController teamMate = JoinWithATeamMate();
 			teamMate.CmdStartKickPlayerVote(LocalPlayer.netId, teamMate.netId);
 
 			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.MainMenu && GUIPopup.CurrentPopup == GUIManager.ConfirmationDialog, 1200));
 			Assert.Equal("You were kicked from the game.", DialogText);
+		}));
+	}
+
+	[Fact]
+	public void ThePauseMenusKickPlayersMenuKicksATeamMateByVote()
+	{
+		Fresh.Run(() => Fresh.WithWebServer(server =>
+		{
+			JoinWithATeamMate();
+			Assert.True(Fresh.RunFramesUntil(() => LocalPlayer.associatedActor.ActorController.AllowInput, 1200));
+
+			// Escape pauses; Kick Players is the pause menu's fifth button; the team mate is the first; Up selects Yes.
+			Fresh.Type("Escape", "wait 30", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 30");
+			Assert.Same(GUIManager.KickPlayersMenu, GUIMenu.CurrentMenu);
+			Fresh.Type("Space", "wait 30", "UpArrow", "Space", "wait 30", "Space", "wait 30");
+			Assert.Same(GUIManager.PauseMenu, GUIMenu.CurrentMenu);
+			string kicked = string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Team mate");
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), label => label.text == kicked);
 		}));
 	}
 
