@@ -19,6 +19,8 @@ namespace Start
 			hud.enemiesRemainingImages = Art<Sprite>("enemiesRemainingImage", Places);
 			hud.finishedRacers = Labels(hud, "finishedRacer");
 			hud.finishedRacersNumbers = Labels(hud, "finishedRacersNumber");
+			foreach (UnityEngine.UI.Image image in hud.GetComponentsInChildren<UnityEngine.UI.Image>(true))
+				if (image.sprite == null) image.sprite = (Sprite)Prefabs.BlankArt(typeof(Sprite), image.name); // each picture shows blank art
 		}
 
 		/// <summary>An online race's list of finishers: a name and a number for each place.</summary>

@@ -38,13 +38,21 @@ public class OnlineTests
 	{
 		FindAndJoin();
 		Fresh.Type("Space", "wait 30");
+		return TeamMateJoins("Team mate");
+	}
+
+	/// <summary>Another computer's player joins the team of this computer's player.</summary>
+	static MultiplayerActorController TeamMateJoins(string name)
+	{
 		NetworkConnection other = NetworkServer.Accept();
 		NetworkManager.singleton.OnServerAddPlayer(other, 0);
 		Player.RunFrames(1); // the team mate's actor starts
 		var teamMate = other.playerControllers[0].unetView.GetComponent<MultiplayerActorController>();
-		teamMate.CmdSendServerMyLoadoutChoices(LocalPlayer.syncMyTeamInt, 1, 0, "Team mate");
+		teamMate.CmdSendServerMyLoadoutChoices(LocalPlayer.syncMyTeamInt, 1, 0, name);
 		return teamMate;
 	}
+
+	static bool Shows(string message) { return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(label => label.text == message); }
 
 	static string DialogText { get { return GUIManager.ConfirmationDialog.GetComponentsInChildren<UILabel>(true).First(label => label.name == "promptLabel").text; } }
 
@@ -194,8 +202,27 @@ public class OnlineTests
 			Assert.Same(GUIManager.KickPlayersMenu, GUIMenu.CurrentMenu);
 			Fresh.Type("Space", "wait 30", "UpArrow", "Space", "wait 30", "Space", "wait 30");
 			Assert.Same(GUIManager.PauseMenu, GUIMenu.CurrentMenu);
-			string kicked = string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Team mate");
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), label => label.text == kicked);
+			Assert.True(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Team mate")));
+		}));
+	}
+
+	[Fact]
+	public void OnATeamMatesVoteTheVotePopupTakesThePlayersYes()
+	{
+		Fresh.Run(() => Fresh.WithWebServer(server =>
+		{
+			// Of three team mates on other computers, one asks to kick another; the third vote is this player's.
+			MultiplayerActorController caller = JoinWithATeamMate(), votedOn = TeamMateJoins("Voted on");
+			Assert.True(Fresh.RunFramesUntil(() => LocalPlayer.associatedActor.ActorController.AllowInput, 1200));
+			caller.CmdStartKickPlayerVote(votedOn.netId, caller.netId);
+			Player.RunFrames(1);
+			var popup = LocalPlayer.associatedActor.AssociatedPlayer.rrHUD.GetComponentInChildren<KickPlayerVotePopup>();
+			Assert.NotNull(popup);
+			Assert.False(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Voted on")));
+
+			Fresh.Type("F1", "wait 1"); // the yes key
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.True(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Voted on")));
 		}));
 	}
 
