@@ -5,7 +5,8 @@ namespace Start
 {
 	/// <summary>
 	/// The HUD's art in its plainest working form: a blank picture for each place in a race (on the HUD, and over the AI
-	/// racers' heads) and for each number of enemies left to take down; a label for each finisher of an online race.
+	/// racers' heads) and for each number of enemies left to take down, blank art in its other pictures; a label for each
+	/// finisher of an online race.
 	/// </summary>
 	static class Hud
 	{
