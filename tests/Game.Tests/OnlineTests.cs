@@ -52,7 +52,12 @@ public class OnlineTests
 		return teamMate;
 	}
 
-	static bool Shows(string message) { return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(label => label.text == message); }
+	/// <summary>Whether this computer shows the message that the named player was kicked.</summary>
+	static bool ShowsKicked(string name)
+	{
+		string message = string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, name);
+		return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(label => label.text == message);
+	}
 
 	static string DialogText { get { return GUIManager.ConfirmationDialog.GetComponentsInChildren<UILabel>(true).First(label => label.name == "promptLabel").text; } }
 
@@ -202,7 +207,7 @@ public class OnlineTests
 			Assert.Same(GUIManager.KickPlayersMenu, GUIMenu.CurrentMenu);
 			Fresh.Type("Space", "wait 30", "UpArrow", "Space", "wait 30", "Space", "wait 30");
 			Assert.Same(GUIManager.PauseMenu, GUIMenu.CurrentMenu);
-			Assert.True(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Team mate")));
+			Assert.True(ShowsKicked("Team mate"));
 		}));
 	}
 
@@ -211,18 +216,18 @@ public class OnlineTests
 	{
 		Fresh.Run(() => Fresh.WithWebServer(server =>
 		{
-			// Of three team mates on other computers, one asks to kick another; the third vote is this player's.
+			// Of the player's two team mates on other computers, one asks to kick the other; the second vote is this player's.
 			MultiplayerActorController caller = JoinWithATeamMate(), votedOn = TeamMateJoins("Voted on");
 			Assert.True(Fresh.RunFramesUntil(() => LocalPlayer.associatedActor.ActorController.AllowInput, 1200));
 			caller.CmdStartKickPlayerVote(votedOn.netId, caller.netId);
 			Player.RunFrames(1);
 			var popup = LocalPlayer.associatedActor.AssociatedPlayer.rrHUD.GetComponentInChildren<KickPlayerVotePopup>();
 			Assert.NotNull(popup);
-			Assert.False(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Voted on")));
+			Assert.False(ShowsKicked("Voted on"));
 
 			Fresh.Type("F1", "wait 1"); // the yes key
 			Assert.False(popup.gameObject.activeSelf);
-			Assert.True(Shows(string.Format(I2.Loc.ScriptLocalization.HUD_Multiplayer.PlayerKicked, "Voted on")));
+			Assert.True(ShowsKicked("Voted on"));
 		}));
 	}
 
