@@ -65,7 +65,7 @@ namespace Start
 			Online.FirstSceneObjects();
 			if (sceneName == MissionTestLoaderScene) new GameObject("AutomatedMissionTestLoader", typeof(AutomatedMissionTestLoader)); // the loader alone
 			else if (sceneName != null) Level.BuildFirst(sceneName);
-			else Placeholder();
+			else if (!Online.DedicatedServer) Placeholder(); // the dedicated server's first scene holds its own (Online.Build)
 		}
 
 		/// <summary>The overseer's placeholder, which every scene holds: it makes the overseer when there is none.</summary>
@@ -87,11 +87,14 @@ namespace Start
 			firstWeapon.weaponDamageType = WeaponBase.WeaponDamageType.Blunt;
 			Set(overseer.GeneralData, "defaultPlayerWeapon", firstWeapon);
 			overseer.GeneralData.PlayerActorPrefab.startingWeapons[0] = firstWeapon;
+			Set(overseer.GeneralData, "roadLayer", 18); // the road's layer, the one the road's nodes snap to online
 			Weapons.SetData(overseer);
 
-			// The campaigns' levels: each gameplay scene once, in order, each drawing its mission from the scene's group A.
-			gameModeData.CampaignNormalData.levelSequence = RRSceneExtensions.GameplayScenes.Select(scene => new RRLevel(scene, RRMission.Group.A)).ToArray();
+			// The campaigns' levels: each gameplay scene once, in order, but Full Spectrum Highway (the game's last level) last,
+			// each drawing its mission from the scene's group A; the assassin's level in the middle.
+			gameModeData.CampaignNormalData.levelSequence = RRSceneExtensions.GameplayScenes.OrderBy(scene => scene == RRScene.FullSpectrumHighway).Select(scene => new RRLevel(scene, RRMission.Group.A)).ToArray();
 			gameModeData.CampaignHalloweenData.levelSequence = gameModeData.CampaignNormalData.levelSequence;
+			gameModeData.CampaignNormalData.AssassinMissionLevelIndexToRepeatWhenFailed = 3;
 
 			var guiManager = guiRoot.GetComponent<GUIManager>();
 			Garage.SetData(overseer.GarageData);
@@ -131,6 +134,10 @@ namespace Start
 					buttons[i].transform.position = popup.transform.position + new Vector3(0f, -100f * i, 0f);
 				}
 			}
+			foreach (TransitionIntoView transition in guiRoot.GetComponentsInChildren<TransitionIntoView>(true))
+			{
+				Set(transition, "targetCamera", Get(Get(guiManager, "guiCamera"), "cachedCamera")); // the GUI's camera, which the popups fly into view of
+			}
 			GameObject dlcGui = overseer.GetComponentInChildren<DLCandEmailGUI>(true).gameObject;
 			dlcGui.AddComponent<Canvas>(); // its uGUI texts are drawn on a canvas
 			// The e-mail catcher and the name-a-character screen are offered; the studio's web server and Steam ownership decide.
@@ -138,7 +145,7 @@ namespace Start
 			dlcGui.GetComponent<DLCandEmailGUI>().AllowNameACharacterDLCGUI = true;
 			foreach (JpegViewer viewer in guiRoot.GetComponentsInChildren<JpegViewer>(true))
 			{
-				Set(viewer, "numberOfFrames", 1); // the cutscene's art isn't here: one blank frame
+				Set(viewer, "numberOfFrames", 240); // the cutscene's art isn't here: eight seconds of blank frames
 			}
 			foreach (GUIMenu menu in guiRoot.GetComponentsInChildren<GUIMenu>(true))
 			{
@@ -154,6 +161,14 @@ namespace Start
 			var rowTemplate = (GUIRebindingListItem)Get(rebindingMenu, "listItemTemplate");
 			rowTemplate.transform.SetParent(((GUIScrollView)Get(rebindingMenu, "scrollView")).grid.transform, false);
 			rowTemplate.gameObject.AddComponent<GUIScrollViewItem>();
+			// The quick-race list's rows are rows of a grid under its menu, the template among them; the menu is hidden in the
+			// scene, so the grid lays out the rows when it first shows.
+			var quickRaceMenu = (QuickRaceLevelSelectMenu)Get(guiManager, "quickRaceLevelSelectMenu");
+			quickRaceMenu.gameObject.SetActive(false);
+			var raceTemplate = (GUIQuickRaceListItem)Get(quickRaceMenu, "listItemTemplate");
+			GameObject raceGrid = Child(quickRaceMenu.gameObject, "grid");
+			raceGrid.AddComponent<UIGrid>().arrangement = UIGrid.Arrangement.Vertical;
+			raceTemplate.transform.SetParent(raceGrid.transform, false);
 
 			// The opening cutscene's video and overlay start hidden: the cutscene fades them in, then out.
 			var cutscene = (OpeningCutscene)Get(guiManager, "openingCutsceneMenu");

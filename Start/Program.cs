@@ -22,17 +22,24 @@ namespace Start
 			Player.IsDevelopmentBuild = Array.IndexOf(args, "--development") >= 0;
 			Online.ReadCommandLine(args);
 			int scene = Array.IndexOf(args, "--scene");
-			Boot(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : null);
+			string firstScene = scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : null;
+			string[] scenes = RRSceneExtensions.GameplayScenes.Select(s => s.GetName()).Concat(new[] { FirstScene.MissionTestLoaderScene }).ToArray();
+			if (firstScene != null && !scenes.Contains(firstScene))
+			{
+				Console.Error.WriteLine("--scene: \"" + firstScene + "\" is no scene to open; it takes " + string.Join(", ", scenes));
+				return 1;
+			}
+			Boot(firstScene);
 			string line;
 			while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
 			{
 				RunInputLine(line.Trim());
-				Console.WriteLine(Status());
+				PrintShown();
 			}
 			if (!Player.QuitRequested)
 			{
 				Player.RunFrames(FramesAtEnd);
-				Console.WriteLine(Status());
+				PrintShown();
 				Player.Quit();
 			}
 			Console.WriteLine("the game quit");
@@ -90,6 +97,14 @@ namespace Start
 			Player.RunFrames(1);
 		}
 
+		/// <summary>Prints what the game shows now: the yes/no dialog's text while it shows, then the status line.</summary>
+		static void PrintShown()
+		{
+			var dialog = GUIPopup.CurrentPopup as ConfirmationDialog;
+			if (dialog != null) Console.WriteLine("dialog: " + ((UILabel)FirstScene.Get(dialog, "promptLabel")).text);
+			Console.WriteLine(Status());
+		}
+
 		/// <summary>What the game shows now, in one line.</summary>
 		public static string Status()
 		{
@@ -97,8 +112,10 @@ namespace Start
 			GUIInputManager.SelectionLayer layer = GUIInputManager.Instance == null ? null : GUIInputManager.CurrentSelectionLayer;
 			GUIInputManager.SelectionState selection = layer == null ? null
 				: layer.playerStates.Reverse().FirstOrDefault(state => state != null && state.selected != null);
+			// A key-rebinding row's button is named alike in every row: the row's name tells them apart.
+			Component row = selection != null && selection.selected != null ? selection.selected.GetComponentInParent<GUIRebindingListItem>() : null;
 			return "menu: " + (GUIMenu.CurrentMenu != null ? GUIMenu.CurrentMenu.name : "none")
-				+ ", selected: " + (selection != null && selection.selected != null ? selection.selected.name : "none");
+				+ ", selected: " + (row != null ? row.name : selection != null && selection.selected != null ? selection.selected.name : "none");
 		}
 	}
 }

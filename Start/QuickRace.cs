@@ -5,7 +5,7 @@ namespace Start
 {
 	/// <summary>
 	/// The quick-race list in its plainest working form: the race of each gameplay scene's quick-race group, in the
-	/// campaign's order, unlocked. A level holds its quick-race group's missions when this list names its scene.
+	/// scenes' order, unlocked. A level holds its quick-race group's missions when this list names its scene.
 	/// </summary>
 	static class QuickRace
 	{

@@ -74,9 +74,11 @@ public abstract class RRGameMode
         switch (type)
         {
             case Type.Campaign:
-            case Type.Campaign_Plus:
             case Type.Campaign_Halloween:
                 gameMode = new RRGameMode_CampaignNormal(type);
+                break;
+            case Type.Campaign_Plus:
+                gameMode = new RRGameMode_CampaignPlus();
                 break;
             case Type.Campaign_PlusPlus:
                 gameMode = new RRGameMode_CampaignPlusPlus();

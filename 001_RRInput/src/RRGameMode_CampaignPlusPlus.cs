@@ -377,12 +377,12 @@ public class RRGameMode_CampaignPlusPlus : RRGameMode_CampaignCommon
         CampaignPlusPlusData = RROverseer.Instance.GameModeData.CampaignPlusPlusData;
 
         levelSequence = RROverseer.Instance.GameModeData.CampaignNormalData.levelSequence.ToList();
-        ListExtensions.ShuffleRange(levelSequence, 0, levelSequence.Count - 6);
+        ListExtensions.ShuffleRange(levelSequence, 0, levelSequence.Count - 5);
 
         CurrentLevelIndex = 0;
         while(levelSequence[0].Scene == RRScene.DevilsCave && levelSequence[0].MissionGroup == RRMission.Group.B 
             || levelSequence[0].Scene == RRScene.RagingPlateaus && levelSequence[0].MissionGroup == RRMission.Group.B ) //Does not have enough missions for start, and for other levels cause weird bugs
-            ListExtensions.ShuffleRange(levelSequence, 0, levelSequence.Count - 6);
+            ListExtensions.ShuffleRange(levelSequence, 0, levelSequence.Count - 5);
 
         bool inGameplayScene = !RRSceneExtensions.GetCurrent().IsMenu();
         IsPlayingFromRandomScene = inGameplayScene && !RROverseer.Instance.HasAMissionBeenLoadedInThisScene && !RRScene.Garage.IsCurrent();

@@ -296,6 +296,22 @@ public static partial class SavedDataManager
     [Obsolete("This should not be used in code. It only exists to aid in serialization.")]
     public KeyValuePair<int, RaceResultProxy>[] quickRaceResultsProxy;
 
+    /// <summary>
+    /// A key and its value as the XML serializer writes them: the framework's KeyValuePair has read-only Key and
+    /// Value, which it leaves out.
+    /// </summary>
+    public struct KeyValuePair<TKey, TValue>
+    {
+      public TKey Key;
+      public TValue Value;
+
+      public KeyValuePair(TKey key, TValue value)
+      {
+        Key = key;
+        Value = value;
+      }
+    }
+
     public struct RaceResultProxy
     {
       public int finishPosition;
@@ -509,7 +525,7 @@ public static partial class SavedDataManager
 
       missionsPlayedProxy = missionsPlayed.ToArray();
 
-      missionsPlayedSinceTypeProxy = missionsPlayedSinceType.ToArray();
+      missionsPlayedSinceTypeProxy = missionsPlayedSinceType.Select(pair => new KeyValuePair<RRMission.TypeOfMission, int>(pair.Key, pair.Value)).ToArray();
 
       quickRaceResultsProxy = new KeyValuePair<int, RaceResultProxy>[quickRaceResults.Count];
       int index = 0;

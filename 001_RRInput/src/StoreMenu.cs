@@ -61,6 +61,7 @@ public class StoreMenu : GUIMenu
             }
             offerButtons[i].gameObject.SetActive(isOffered && offers[i] != null);
             offerButtons[i].IsClickable = true;
+            offerButtons[i].IsPressable = true;
         }
         RefreshDisplay();
         ShowInternal(onHide, SystemInputOnly);

@@ -54,6 +54,9 @@ public class UIGrid : UIWidgetContainer
 	public float cellHeight = 200f;
 	public bool hideInactive;
 
+	/// <summary>Places its children when it starts, as NGUI's grid does.</summary>
+	void Start() { Reposition(); }
+
 	/// <summary>The children to place, in order (sorted when sorting asks for it); inactive ones left out when hideInactive.</summary>
 	public BetterList<Transform> GetChildList()
 	{

@@ -105,6 +105,17 @@ public static class Fresh
 		return condition();
 	}
 
+	/// <summary>The same, passing a level's store (Return) and briefing (Space) on the way.</summary>
+	public static bool PlayOnUntil(Func<bool> condition, int maxFrames)
+	{
+		return RunFramesUntil(() =>
+		{
+			if (GUIMenu.CurrentMenu == GUIManager.StoreMenu) Type("Return", "wait 30");
+			else if (GUIMenu.CurrentMenu == GUIManager.MissionDetailsMenu) Type("Space", "wait 30");
+			return condition();
+		}, maxFrames);
+	}
+
 	/// <summary>
 	/// Boots a development build (the game's debug keys work) and plays a new campaign from the garage, on the first bike
 	/// and rider, to the start of its first mission, unpaused.
@@ -115,17 +126,18 @@ public static class Fresh
 	}
 
 	/// <summary>
-	/// The same with the mission of the given kind forced in each level (as a developer forces one in the scene manager).
+	/// The same with the mission of the given kind forced in each level (as a developer forces one in the scene manager),
+	/// in a development build or not.
 	/// </summary>
-	public static void PlayFirstCampaignMission(Type missionKind)
+	public static void PlayFirstCampaignMission(Type missionKind, bool development = true)
 	{
-		PlayCampaignMission(missionKind, 0);
+		PlayCampaignMission(missionKind, 0, development);
 	}
 
 	/// <summary>The same in the campaign continued at the given level, as a saved campaign is continued from the main menu.</summary>
-	public static void PlayCampaignMission(Type missionKind, int levelIndex)
+	public static void PlayCampaignMission(Type missionKind, int levelIndex, bool development = true)
 	{
-		Player.IsDevelopmentBuild = true;
+		Player.IsDevelopmentBuild = development;
 		BootToMainMenu();
 		if (levelIndex > 0) SavedDataManager.CurrentProfileSave.crashRestoreState = new CampaignState { levelIndex = levelIndex }; // the level select offers Continue first
 		if (missionKind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
@@ -134,8 +146,7 @@ public static class Fresh
 				RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == missionKind);
 		}; // after the boot, so after the start builds the level
 		Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
-		if (levelIndex > 0 && RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.MissionDetailsMenu, 3600)) Type("Space"); // a later level shows its mission first
-		if (!RunFramesUntil(() => RRMission.IsMissionActuated, 3600)) throw new InvalidOperationException("The first mission didn't start.");
+		if (!PlayOnUntil(() => RRMission.IsMissionActuated, 3600)) throw new InvalidOperationException("The first mission didn't start.");
 		Player.RunFrames(30); // the game unpauses over a quarter of a second
 	}
 

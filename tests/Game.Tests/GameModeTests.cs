@@ -45,7 +45,7 @@ public class GameModeTests
 		Fresh.Run(() =>
 		{
 			Fresh.PlayFirstCampaignMission();
-			PlayOnUntil(() => GUIMenu.CurrentMenu == GUIManager.StoreMenu); // from the fourth level on: none after the assassin's level
+			PlayOnUntil(() => GUIMenu.CurrentMenu == GUIManager.StoreMenu && RRGameMode.Current.CurrentLevelIndex == 3); // with three missions' cash
 			RRPlayer player = RRGameMode.Current.Players.Single();
 			int cash = player.stats.currentMoney;
 			Fresh.Type("wait 30");
@@ -89,7 +89,9 @@ public class GameModeTests
 		Fresh.Run(() =>
 		{
 			Fresh.PlayFirstCampaignMission();
+			Assert.Contains("<NumberOfWins>0</NumberOfWins>", Save());
 			PlayOnUntil(() => GUIMenu.CurrentMenu == GUIManager.UnlockReportMenu);
+			Assert.Contains("<NumberOfWins>1</NumberOfWins>", Save());
 			Fresh.Type("Space", "wait 60");
 			Assert.Same(GUIManager.PlaythroughResultsMenu, GUIMenu.CurrentMenu);
 			Fresh.Type("Space", "wait 60", "Return", "wait 60");
@@ -109,7 +111,7 @@ public class GameModeTests
 		Fresh.Run(() =>
 		{
 			Fresh.PlayFirstCampaignMission();
-			Fresh.Type("N");
+			Fresh.Type("Alpha7", "N"); // the debug keys: a hit of 51, then the mission won
 			Assert.True(Fresh.RunFramesUntil(() => Save().Contains("<levelIndex>1</levelIndex>"), 1200));
 		}, home);
 		Fresh.Run(() =>
@@ -119,7 +121,11 @@ public class GameModeTests
 			Assert.Equal("menu: none, selected: continueButton", Start.Program.Status());
 			StartSelectedMode();
 			Assert.Equal(1, RRGameMode.Current.CurrentLevelIndex);
-			Assert.True(RRScene.ImminentDeath.IsCurrent());
+			Assert.True(RRScene.DevilsCave.IsCurrent());
+			RRPlayer player = RRGameMode.Current.Players.Single();
+			Assert.True(player.stats.currentMoney > 0 && player.health.CurrentHealth < player.stats.currentMaxHealth);
+			Assert.Contains("<playerCash>" + player.stats.currentMoney + "</playerCash>", Save());
+			Assert.Contains("<playerHealth>" + player.health.CurrentHealth + "</playerHealth>", Save());
 		}, home);
 		Directory.Delete(home, true);
 	}
@@ -136,10 +142,10 @@ public class GameModeTests
 			Fresh.Type("DownArrow", "DownArrow");
 			StartSelectedMode();
 			Fresh.Type("wait 30", "N");
-			PlayOnUntil(() => RRMission.IsMissionActuated); // the second level: a failed first one is played again (the assassin's level)
+			PlayOnUntil(() => RRMission.IsMissionActuated); // the first level won, the second starts
 
-			Fresh.Type("wait 30", "Comma");
-			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1200));
+			Fresh.Type("wait 30", "Comma"); // the second failed: the third starts
+			PlayOnUntil(() => RRMission.IsMissionActuated);
 			Assert.Equal(2, RRGameMode.Current.CurrentLevelIndex);
 		});
 	}
@@ -170,16 +176,18 @@ public class GameModeTests
 	[Fact]
 	public void AQuickRaceWonSavesItsResultShowsItsTrophyAndGoesBackToTheMenuUnpaused()
 	{
+		string home = Fresh.NewHome();
 		Fresh.Run(() =>
 		{
 			Player.IsDevelopmentBuild = true;
 			Fresh.BootToMainMenu();
 			Fresh.Type("DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 300", "Space", "Space", "Space", "wait 120");
 			Assert.Same(GUIManager.QuickRaceLevelSelectMenu, GUIMenu.CurrentMenu);
-			Fresh.Type("Space");
+			Fresh.Type("DownArrow", "DownArrow", "Space"); // the third race
 			PlayOnUntil(() => RRMission.IsMissionActuated);
 			RRMission race = RRGameMode.Current.CurrentMission;
 			Assert.IsType<RaceMission>(race);
+			Assert.Equal(RROverseer.Instance.GeneralData.QuickRaceMissions[2].MissionID, race.ID);
 
 			Fresh.Type("wait 30", "N");
 			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.QuickRaceResultsMenu, 1200));
@@ -193,7 +201,14 @@ public class GameModeTests
 			Fresh.Type("wait 30");
 			Assert.False(RROverseer.IsGamePaused);
 			Assert.Equal(1f, Time.timeScale);
-		});
+		}, home);
+		Fresh.Run(() =>
+		{
+			Fresh.BootToMainMenu();
+			int third = RROverseer.Instance.GeneralData.QuickRaceMissions[2].MissionID;
+			Assert.Equal(0, SavedDataManager.CurrentProfileSave.quickRaceResults.Single(result => result.Key == third).Value.finishPosition);
+		}, home);
+		Directory.Delete(home, true);
 	}
 
 	[Fact]
@@ -205,9 +220,9 @@ public class GameModeTests
 			Fresh.Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
 			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.OpeningCutscene, 600));
 
-			Fresh.Type("wait 5", "Return");
-			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu != GUIManager.OpeningCutscene, 600));
-			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1200));
+			Fresh.Type("wait 90", "Return"); // once the video plays
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu != GUIManager.OpeningCutscene, 60));
+			PlayOnUntil(() => RRMission.IsMissionActuated);
 		});
 	}
 }

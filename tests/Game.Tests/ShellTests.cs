@@ -85,8 +85,7 @@ public class ShellTests
 			Fresh.Type("Space", "wait 60");
 			Assert.Same(GUIManager.RebindingMenu, GUIMenu.CurrentMenu);
 			Down(3);
-			Assert.StartsWith("03 - ", GUIInputManager.SystemSelection.selected.transform.parent.name);
-			Assert.EndsWith("Reverse", GUIInputManager.SystemSelection.selected.transform.parent.name);
+			Assert.Equal("menu: rebindingMenu, selected: 03 - Input_Gameplay/Reverse", Start.Program.Status());
 
 			Fresh.Type("Space", "Q", "wait 2", "Escape", "wait 60");
 
@@ -94,15 +93,19 @@ public class ShellTests
 			InputBinding[] saved = SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard;
 			Assert.Equal("Q", saved.Single(b => b.action == GameplayInputActions.ReverseKey).input);
 			Assert.DoesNotContain(saved, b => b.action == GameplayInputActions.GrabKey && b.input == "Q");
-			Assert.Contains("Reverse", ProfileSettings());
+			Assert.Contains("<Binding action=\"Reverse\" input=\"Q\" />", ProfileSettings());
 
-			var actions = new GameplayInputActions();
-			InputProvider keyboard = InputUtility.GetProvider(InputSource.MouseAndKeyboard, saved, actions);
+			// Back in the main menu, a new campaign: the player's own keyboard input reverses on Q and grabs no more.
+			Fresh.Type("Escape", "wait 60", "Escape", "wait 60");
+			for (int i = 0; i < 12 && Start.Program.Status() != "menu: mainMenu, selected: campaignButton"; i++) Fresh.Type("UpArrow");
+			Fresh.Type("Space", "wait 60", "Space", "wait 300", "Space", "Space", "Space");
+			Assert.True(Fresh.PlayOnUntil(() => RRMission.IsMissionActuated, 3600));
+			Player.RunFrames(30);
+			RRActorController player = RRGameMode.Current.Players.Single().actor.ActorController;
 			Input.SetKey(KeyCode.Q, true);
-			Player.Frame();
-			keyboard.UpdateInputProvider();
-			Assert.Equal(1f, actions.Reverse.Value);
-			Assert.False(actions.Grab.IsDown);
+			Player.RunFrames(60); // held for a second, the axis is full
+			Assert.Equal(1f, player.Reverse.Value);
+			Assert.False(player.Grab.IsDown);
 		});
 	}
 
