@@ -4,7 +4,7 @@ namespace Start
 	/// <summary>
 	/// A level's traffic in its plainest working form: the traffic manager with a pool of traffic cars, and a traffic
 	/// density for each mission of the level, so that cars come in both directions (the mission's lane directions)
-	/// while it is played.
+	/// while it is played. Online, the scene also holds the online traffic manager, which the server's console sets.
 	/// </summary>
 	static class Traffic
 	{
@@ -18,6 +18,7 @@ namespace Start
 			FirstScene.Set(traffic, "vehiclesPoolCount", new[] { CarsInPool });
 			for (RRMission.Group group = RRMission.Group.A; group < RRMission.Group.NULL; group++)
 				foreach (RRMission mission in sceneManager.MissionGroups[group].Missions) FirstScene.Set(mission, "trafficDensity", Density);
+			if (Online.Mode) Prefabs.SceneObject<OnlineRRTrafficManager>("OnlineRRTrafficManager");
 		}
 	}
 }

@@ -313,7 +313,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		}
 		this.Hide();
 		GUIManager.NavBar.Hide();
-		OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.CallCmdSendServerMyLoadoutChoices((int)(this.IsBlueTeam ? OnlineMultiplayerController.MultiplayerTeam.BLUE_TEAM : OnlineMultiplayerController.MultiplayerTeam.RED_TEAM), this.riderSelectionSlider.Value + 1, this.bikeSelectionSlider.Value, OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.syncSteamUsername);
+		OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.CallCmdSendServerMyLoadoutChoices(this.teamSelectionSlider.Value, this.riderSelectionSlider.Value + 1, this.bikeSelectionSlider.Value, OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.syncSteamUsername);
 		this.playerPickedLoadoutChoices = true;
 		Manager<RROverseer>.Instance.persistentOnlineData.chosenRiderIndex = this.riderSelectionSlider.Value;
 		Manager<RROverseer>.Instance.persistentOnlineData.chosenBikeIndex = this.bikeSelectionSlider.Value;

@@ -19,9 +19,10 @@ public class OnlineMultiplayerController : MonoBehaviour
         PRE_RACE, GET_READY, START_OF_RACE, DURING_RACE, END_OF_RACE, GENERAL_GAMEPLAY, CLIENT_JOINING_MID_RACE
     }
 
+    /// <summary>In the join menu's order: its team slider sends 0 for red, 1 for blue.</summary>
     public enum MultiplayerTeam
     {
-        BLUE_TEAM, RED_TEAM, NO_TEAM
+        RED_TEAM, BLUE_TEAM, NO_TEAM
     }
 
     public enum ReasonsForKickByServer

@@ -1,7 +1,7 @@
 // Stand-in for Steamworks.NET's API classes (namespace Steamworks): no Steam client runs here. SteamAPI.Init answers
 // false (only tests may sign in) and the game goes on without Steam; the calls answer as they do for a user who is not signed in: no user id,
-// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list. Signed in (in tests), the
-// stats and achievements the game sets are kept, and the server list holds the servers the tests list. A game server
+// no name, no ticket, no stats or achievements, nothing owned, no lobby, an empty server list. Signed in (in tests), a
+// ticket is valid, the stats and achievements the game sets are kept and answered, and the server list holds the servers the tests list. A game server
 // (a dedicated server, which needs no signed-in user) starts on this machine and contacts no other host.
 using System;
 using System.Collections.Generic;
@@ -51,10 +51,11 @@ namespace Steamworks
 	{
 		public static CSteamID GetSteamID() { return new CSteamID(0); }
 
+		/// <summary>Signed in (in tests), a valid ticket of one byte; else none.</summary>
 		public static HAuthTicket GetAuthSessionTicket(byte[] pTicket, int cbMaxTicket, out uint pcbTicket)
 		{
-			pcbTicket = 0;
-			return HAuthTicket.Invalid;
+			pcbTicket = SteamAPI.signedInInTests ? 1u : 0u;
+			return SteamAPI.signedInInTests ? new HAuthTicket(1) : HAuthTicket.Invalid;
 		}
 	}
 
@@ -75,7 +76,7 @@ namespace Steamworks
 		public static bool BIsDlcInstalled(AppId_t appID) { return ownedInTests.Contains(appID.m_AppId); }
 	}
 
-	/// <summary>Signed in (in tests), the stats set and the achievements set are kept, and StoreStats keeps the stats set as stored.</summary>
+	/// <summary>Signed in (in tests), the stats set and the achievements set are kept and answered (a stat not set since, as stored), and StoreStats keeps the stats set as stored.</summary>
 	public static class SteamUserStats
 	{
 		static readonly Dictionary<string, int> statsSet = new Dictionary<string, int>();
@@ -83,7 +84,11 @@ namespace Steamworks
 		internal static readonly HashSet<string> achievementsSet = new HashSet<string>();
 
 		public static bool RequestCurrentStats() { return SteamAPI.signedInInTests; }
-		public static bool GetStat(string pchName, out int pData) { pData = 0; return false; }
+		public static bool GetStat(string pchName, out int pData)
+		{
+			if (!statsSet.TryGetValue(pchName, out pData)) statsStored.TryGetValue(pchName, out pData);
+			return SteamAPI.signedInInTests;
+		}
 
 		public static bool SetStat(string pchName, int nData)
 		{
@@ -98,7 +103,11 @@ namespace Steamworks
 			return true;
 		}
 
-		public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = false; return false; }
+		public static bool GetAchievement(string pchName, out bool pbAchieved)
+		{
+			pbAchieved = achievementsSet.Contains(pchName);
+			return SteamAPI.signedInInTests;
+		}
 
 		public static bool SetAchievement(string pchName)
 		{

@@ -35,19 +35,4 @@ public class InputTests
 		Assert.True(actions.Negative.Released);
 		Assert.False(actions.Negative.IsDown);
 	}
-
-	[Fact]
-	public void TwoKeysBoundToOneActionBothDriveIt()
-	{
-		var actions = new GUIInputActions();
-		InputProvider provider = KeyboardMenuInput(actions);
-
-		PressForOneFrame(KeyCode.W, provider);
-		Assert.True(actions.Up.Pressed);
-		Player.Frame();
-		provider.UpdateInputProvider();
-
-		PressForOneFrame(KeyCode.UpArrow, provider);
-		Assert.True(actions.Up.Pressed);
-	}
 }

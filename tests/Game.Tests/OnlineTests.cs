@@ -94,18 +94,22 @@ public class OnlineTests
 	public void AnInviteFromTheCommandLineEndsInTheConnectionFailureAndTheMainMenu()
 	{
 		string run = RunStart("wait 900\n", "+connect_lobby", "109775241021923456");
-		Assert.Contains("Could not connect to", run);
+		Assert.Contains("dialog: Server connection failed.", run);
 		Assert.DoesNotContain("Exception", run);
 		Assert.Contains("menu: mainMenu, selected: affirmativeButton\nthe game quit", run);
 	}
 
 	[Fact]
-	public void TheDedicatedServerStartsFromTheCommandLineAndChangesSceneOnItsConsole()
+	public void TheDedicatedServerStartsFromTheCommandLineAndChangesItsTrafficAndSceneOnItsConsole()
 	{
-		string run = RunStart("wait 60\nstatus\nchange scene\nwait 300\n", "-batchmode", "-nographics", "7790", "8790", "27071", "Test server");
+		string run = RunStart("wait 60\nstatus\ntraffic:50\ntraffic off\nchange scene\nwait 300\n", "-batchmode", "-nographics", "7790", "8790", "27071", "Test server");
 		Assert.Contains("successfully made server!!!!", run);
+		Assert.Contains("setting traffic to none", run);
+		Assert.DoesNotContain("Failed to snap", run);
+		Assert.DoesNotContain("A second RROverseerPlaceholder", run);
 		Assert.Contains("Players 0 ServerName Test server GamePort 7790", run);
 		Assert.Contains("changing scene to: ", run);
+		Assert.Contains("Disabling Scene Manager because we're in online mode.", run.Substring(run.LastIndexOf("changing scene to: "))); // the new scene's manager started
 		Assert.DoesNotContain("Exception", run);
 	}
 
@@ -130,6 +134,8 @@ public class OnlineTests
 			Assert.Same(GUIManager.MultiplayerJoinMenu, GUIMenu.CurrentMenu);
 			Assert.Equal(RRScene.ImminentDeath.GetName(), UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Assert.True(LocalPlayer.isLocalPlayer);
+			Fresh.RunFramesUntil(() => server.JoinLog.Count > 0);
+			Assert.Contains(server.JoinLog, entry => entry.Contains("serverName=Test_server"));
 		}));
 	}
 
@@ -147,7 +153,9 @@ public class OnlineTests
 
 			Assert.Equal(new[] { BradaNo.Tools.Manager<RROverseer>.Instance.GeneralData.DefaultPlayerWeapon }, BradaNo.Tools.Manager<RROverseer>.Instance.persistentOnlineData.chosenWeapons);
 			Assert.True(LocalPlayer.syncPlayerHasJoinedGame);
-			Assert.Equal((int)OnlineMultiplayerController.MultiplayerTeam.BLUE_TEAM, LocalPlayer.syncMyTeamInt);
+			Assert.Equal((int)OnlineMultiplayerController.MultiplayerTeam.BLUE_TEAM, LocalPlayer.syncMyTeamInt); // not the red team the slider starts on
+			Assert.Equal(OnlineMultiplayerController.MultiplayerTeam.BLUE_TEAM, LocalPlayer.myTeam);
+			Assert.Contains(OnlineMultiplayerController.Instance.raceStartPositions.blueTeamStartPositions, slot => slot.position.x == LocalPlayer.associatedActor.Bike.transform.position.x); // on the blue team's start
 			Assert.Equal(1, LocalPlayer.syncRider);
 			Assert.Equal(0, LocalPlayer.syncBike);
 			Assert.True(LocalPlayer.actorHasBeenSetup);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Steamworks;
 using Xunit;
@@ -36,27 +37,41 @@ public class WebServerTests
 	}
 
 	[Fact]
-	public void ANameForTheNameACharacterDLCIsSubmittedThenChanged()
+	public void ANameForTheNameACharacterDLCIsSubmittedThenChangedAndComesBackAsARiderName()
 	{
-		Fresh.Run(() => Fresh.WithWebServer(server =>
+		Fresh.WithWebServer(server =>
 		{
-			SteamAPI.signedInInTests = true;
-			SteamApps.ownedInTests.Add(625500); // the name-a-character DLC
-			Fresh.BootToMainMenu();
-			DLCandEmailGUI gui = DLCandEmailGUI.Instance;
-			Assert.True(gui.DLCsubmitButtonUI.gameObject.activeSelf);
+			Fresh.Run(() =>
+			{
+				SteamAPI.signedInInTests = true;
+				SteamApps.ownedInTests.Add(625500); // the name-a-character DLC
+				Fresh.BootToMainMenu();
+				DLCandEmailGUI gui = DLCandEmailGUI.Instance;
+				Assert.True(gui.DLCsubmitButtonUI.gameObject.activeSelf);
 
-			gui.dlcCharacterNameInputUI.text = "Big Al";
-			gui.OnDLCNameSubmitButtonPressed();
-			Fresh.RunFramesUntil(() => gui.dlcConfirmationUIText.text != "");
-			Assert.Equal("Name submitted!", gui.dlcConfirmationUIText.text);
+				gui.dlcCharacterNameInputUI.text = "Big Al";
+				gui.OnDLCNameSubmitButtonPressed();
+				Fresh.RunFramesUntil(() => gui.dlcConfirmationUIText.text != "");
+				Assert.Equal("Name submitted!", gui.dlcConfirmationUIText.text);
 
-			gui.dlcCharacterNameInputUI.text = "Al";
-			gui.OnDLCNameSubmitButtonPressed();
-			Fresh.RunFramesUntil(() => gui.dlcConfirmationUIText.text != "Name submitted!");
-			Assert.Equal("Name changed!", gui.dlcConfirmationUIText.text);
+				gui.dlcCharacterNameInputUI.text = "Al";
+				gui.OnDLCNameSubmitButtonPressed();
+				Fresh.RunFramesUntil(() => gui.dlcConfirmationUIText.text != "Name submitted!");
+				Assert.Equal("Name changed!", gui.dlcConfirmationUIText.text);
+			});
 			Assert.Equal("Al", server.CharacterNames[SteamUser.GetSteamID().ToString()]);
-		}));
+
+			// At the next start, signed in, the game pulls the names kept from the rider-names page.
+			Fresh.Run(() =>
+			{
+				SteamAPI.signedInInTests = true;
+				Fresh.BootToMainMenu();
+				var field = typeof(RiderNames).GetField("riderNames", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				Func<string[]> riderNames = () => (string[])field.GetValue(BradaNo.Tools.Manager<RROverseer>.Instance.RiderNames);
+				Fresh.RunFramesUntil(() => riderNames().Length > 0);
+				Assert.Equal(new[] { "Al" }, riderNames());
+			});
+		});
 	}
 
 	[Fact]
