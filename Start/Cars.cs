@@ -6,7 +6,8 @@ namespace Start
 {
 	/// <summary>
 	/// The cars of a level, each a prefab in its plainest working form: a body (the car's script, rigidbody, main
-	/// collider and health) with four wheels, the collider bikes crash into, a mesh with one door that takes damage
+	/// collider, health and references) with four wheels, the collider bikes crash into (around the body, on while a
+	/// rider's zone holds the car), a mesh with one door that takes damage
 	/// and falls off, and the AI prefab that drives it: a traffic car's, a police or gang car's (an advanced car that
 	/// side-swipes riders) or a run-over car's.
 	/// </summary>
@@ -23,7 +24,8 @@ namespace Start
 
 		static T Car<T>(string name, Type ai, Type health) where T : Component
 		{
-			T prefab = Prefabs.Of<T>(name, typeof(RRCar), health, typeof(Rigidbody), typeof(BoxCollider), typeof(CarMainColliderScript), typeof(TAGSubstanceMetalBlunt));
+			T prefab = Prefabs.Of<T>(name, typeof(RRCar), health, typeof(Rigidbody), typeof(BoxCollider), typeof(CarMainColliderScript), typeof(TAGSubstanceMetalBlunt),
+				typeof(TAGVehicle), typeof(RRCarReferences)); // what a rider's zones and the level's find a car by
 			GameObject body = prefab.gameObject;
 			RRCar car = body.GetComponent<RRCar>();
 			if (car.CarMainColors.Count > 0) return prefab; // built before
@@ -38,6 +40,7 @@ namespace Start
 			car.carOnWorldColliders = new Collider[] { body.GetComponent<BoxCollider>() };
 			FirstScene.Set(body.GetComponent<CarHealthTracker>(), "carMainColliderScripts", new HPColliderScript[] { body.GetComponent<CarMainColliderScript>() });
 			car.carOnBikeCollider.gameObject.AddComponent<CarOnBikeColliderScript>();
+			((BoxCollider)car.carOnBikeCollider).size = new Vector3(2.2f, 1.5f, 4.7f); // around the body: what a bike beside it crashes into
 
 			// Four wheels, the front ones first.
 			WheelCollider[] wheels = new[] { "Front left", "Front right", "Rear left", "Rear right" }.Select((wheel, i) =>

@@ -33,8 +33,8 @@ namespace Start
 
 		static GarageRider Rider(string name, LockCondition lockCondition)
 		{
-			// The parts the game looks up beside a rider's attributes.
-			RRRiderAttributes rider = Named<RRRiderAttributes>(name, "riderName", typeof(RagdollController), typeof(RiderAnimScript), typeof(RiderLookAtScript));
+			// The parts the game looks up beside a rider's attributes; his animator sends its events to his animation script beside it.
+			RRRiderAttributes rider = Named<RRRiderAttributes>(name, "riderName", typeof(RagdollController), typeof(RiderAnimScript), typeof(RiderLookAtScript), typeof(Animator));
 			FirstScene.Set(rider, "riderGUID", name);
 			GarageRider entry = Entry<GarageRider>("riderPrefab", rider, lockCondition);
 			FirstScene.Set(entry, "helmetPrefab", Prefabs.Of(typeof(Helmet), name + " helmetPrefab"));

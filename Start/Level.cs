@@ -62,15 +62,19 @@ namespace Start
 			FirstScene.Fill(sceneManager, sceneManagerObject, 0);
 			var groups = FirstScene.Get(sceneManager, "missionGroups");
 			int id = ((int)scene) * 100;
+			var all = new List<RRMission>();
 			foreach (RRMission.Group group in LevelGroups(scene))
 			{
 				var missions = (List<RRMission>)FirstScene.Get(FirstScene.Get(groups, "group" + group), "missions");
 				foreach (Type kind in group == RRMission.Group.QuickRace ? QuickRace.Kinds : MissionKinds) missions.Add(Mission(kind, group, ++id));
+				all.AddRange(missions);
 			}
 			Prefabs.Furnish(sceneManager);
-			if (Online.Mode) Online.BakeRoad(sceneManager);
 			Riding.Build(sceneManagerObject.transform);
 			sceneManagerObject.SetActive(true);
+			if (Online.Mode) Online.BakeRoad(sceneManager); // the road's surface is active, so its nodes snap to it
+			Player.SendMessageTo(sceneManager, "OnValidate"); // as the editor validates the scene: its roads, then each mission's
+			foreach (RRMission mission in all) Player.SendMessageTo(mission, "OnValidate"); // placement and finish line
 			Traffic.Build(sceneManager);
 
 			RRCameraManager.RegisterCamera(Prefabs.SceneObject<RRCamera>("SceneCamera")); // as the scene's camera registers itself in the editor
@@ -110,6 +114,7 @@ namespace Start
 			var missionObject = new GameObject(kind.Name + " " + group);
 			missionObject.SetActive(false);
 			var mission = (RRMission)missionObject.AddComponent(kind);
+			FirstScene.AddRequired(missionObject, kind);
 			FirstScene.Set(mission, "missionName", FirstScene.PlainText(kind.Name));
 			FirstScene.Set(mission, "missionID", id);
 			FirstScene.Set(mission, "storyDialogueSet", Story.DialogueSet); // a campaign's missions are the story's

@@ -7,7 +7,7 @@ namespace Start
 	/// The pickups a level holds along its road, in their plainest working form: a health, a nitro and a weapon pickup,
 	/// each a trigger with its visible part (the root it hides while it comes back), its sound and effect. And what a kill
 	/// hands out: the weapon each campaign level drops, from the one weapon group the pickups and drops give (the
-	/// player's starting weapon, at the level the player holds it).
+	/// player's starting weapon, at the level the player holds it), a decapitation the same.
 	/// </summary>
 	static class Pickups
 	{
@@ -33,6 +33,7 @@ namespace Start
 			dropData.WeaponGroupData.AddRange(overseer.GameModeData.CampaignNormalData.levelSequence.Select(l => drops)); // one for each campaign level
 			dropData.CampaignPlusWeaponDropsRooftops = drops;
 			dropData.CampaignPlusWeaponDropsNotRooftops = drops;
+			FirstScene.Set(overseer.GeneralData, "decapMultiplier", 1f); // a decapitation's drops: the least its range allows
 		}
 
 		/// <summary>The pickups, on the road ahead of the missions' start, one lane apart.</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace Start
@@ -5,8 +6,8 @@ namespace Start
 	/// <summary>
 	/// What riding and fighting need of the bikes and riders beyond the fill: a bike's wheels sit their radius above the
 	/// ground the bike stands on, its kick range and kick zone are triggers beside it; a rider's body and head sit above
-	/// the bike, and his animator has the riding state, the weapon swing states and the kick states, each side's carrying
-	/// the behaviour that tells the rider what he is doing.
+	/// the bike, and his animator runs from riding to the moves the fight asks for: a swing, a kick, a stun baton's jab, a
+	/// deflect, a throw, a bomb drop and a C4 attach, whose clips' events make them happen.
 	/// </summary>
 	static class Riding
 	{
@@ -27,14 +28,35 @@ namespace Start
 			FirstScene.Set(Trigger<KickRangeAndCarOnBikeTriggerScript>(elements, "kickRange"), "meleeCombatScript", elements.myMeleeCombatScript);
 			Trigger<KickZone>(elements, "kickZone");
 
+			// The rider's animator: from riding, each move the game's triggers ask for (the trigger, its side and, for a swing,
+			// its weapon's speed) plays its clip, whose events the rider's animation script handles, then riding again.
+			var riding = new AnimatorState { name = "Riding" };
+			AnimatorState swingLeft = Move("Swing Left", riding, "OnWeaponSwingLeftColliderEnable", "OnEndSwingWeaponLeftAnim");
+			AnimatorState swingRight = Move("Swing Right", riding, "OnWeaponSwingRightColliderEnable", "OnEndSwingWeaponRightAnim");
+			AnimatorState kickLeft = Move("Kick Left", riding, "OnKickColliderLeftEnable", "OnEndKickLeftAnim");
+			AnimatorState kickRight = Move("Kick Right", riding, "OnKickColliderRightEnable", "OnEndKickRightAnim");
+			AnimatorState stab = Move("Stab", riding, "OnStunAttackEnable", "OnStunAttackDisable");
+			AnimatorState deflect = Move("Deflect", riding);
+			AnimatorState throwWeapon = Move("Throw", riding, "OnReleaseThrowableWeaponFromHand");
+			AnimatorState dropBomb = Move("Drop Bomb", riding, "OnDropBombAnim");
+			AnimatorState attachBomb = Move("Attach Sticky Bomb", riding, "OnAttachStickyStart", "OnAttachStickyEnd");
+			Attack<MecanimWeaponSwingAttack>(swingLeft, "weaponSwing", MecanimAttack.SideOfBody.LEFT);
+			Attack<MecanimWeaponSwingAttack>(swingRight, "weaponSwing", MecanimAttack.SideOfBody.RIGHT);
+			Attack<MecanimKickAttack>(kickLeft, "kick", MecanimAttack.SideOfBody.LEFT);
+			Attack<MecanimKickAttack>(kickRight, "kick", MecanimAttack.SideOfBody.RIGHT);
 			var riderAnimations = new RuntimeAnimatorController { name = "Rider" };
-			riderAnimations.states = new[]
+			riderAnimations.states = new[] { riding, swingLeft, swingRight, kickLeft, kickRight, stab, deflect, throwWeapon, dropBomb, attachBomb };
+			riderAnimations.anyStateTransitions = new[]
 			{
-				new AnimatorState { name = "Riding" },
-				Attack<MecanimWeaponSwingAttack>("Swing Left", "weaponSwing", MecanimAttack.SideOfBody.LEFT),
-				Attack<MecanimWeaponSwingAttack>("Swing Right", "weaponSwing", MecanimAttack.SideOfBody.RIGHT),
-				Attack<MecanimKickAttack>("Kick Left", "kick", MecanimAttack.SideOfBody.LEFT),
-				Attack<MecanimKickAttack>("Kick Right", "kick", MecanimAttack.SideOfBody.RIGHT),
+				To(swingLeft, "HighAttack", "LeftSide", "SlowestWeapon"), To(swingRight, "HighAttack", "RightSide", "SlowestWeapon"),
+				To(kickLeft, "Kick", "LeftSide"), To(kickRight, "Kick", "RightSide"), To(kickLeft, "KickSlow", "LeftSide"), To(kickRight, "KickSlow", "RightSide"),
+				To(stab, "StabStunBaton", "LeftSide"), To(stab, "StabStunBaton", "RightSide"),
+				To(deflect, "Deflect", "LeftSide"), To(deflect, "Deflect", "RightSide"),
+				To(dropBomb, "HoldDroppable", "LeftSide"), To(dropBomb, "HoldDroppable", "RightSide"),
+				To(attachBomb, "AttachStickyBomb", "LeftSide"), To(attachBomb, "AttachStickyBomb", "RightSide"),
+				To(throwWeapon, "ThrowWeaponForwardsLeft"), To(throwWeapon, "ThrowWeaponForwardsRight"), To(throwWeapon, "ThrowWeaponBackwardsLeft"),
+				To(throwWeapon, "ThrowWeaponBackwardsRight"), To(throwWeapon, "ThrowWeaponSidewaysLeft"), To(throwWeapon, "ThrowWeaponSidewaysRight"),
+				To(throwWeapon, "ThrowWeaponAcrossBodyLeft"), To(throwWeapon, "ThrowWeaponAcrossBodyRight"),
 			};
 			foreach (GarageRider rider in overseer.GarageData.selectableRiders)
 			{
@@ -44,6 +66,8 @@ namespace Start
 				rider.RiderPrefab.mainHeadCollider.transform.localPosition = new Vector3(0f, 1.75f, 0f);
 				rider.RiderPrefab.HelmetAttach.localPosition = new Vector3(0f, 1.75f, 0f);
 				rider.RiderPrefab.bodyMeshRenderer.rootBone = rider.RiderPrefab.bones.hips; // his body's mesh hangs from his hips
+				rider.RiderPrefab.bodyMeshRenderer.bones = new[] { rider.RiderPrefab.bones.hips, rider.RiderPrefab.bones.head }; // and its head from his head
+				rider.RiderPrefab.bodyMeshRenderer.sharedMesh = new Mesh { name = "Body" }; // blank
 			}
 		}
 
@@ -87,12 +111,30 @@ namespace Start
 			return trigger.AddComponent<T>();
 		}
 
-		static AnimatorState Attack<T>(string name, string tag, MecanimAttack.SideOfBody side) where T : MecanimAttack
+		/// <summary>A move's state: its clip of the same name plays for 0.9 s, its events spread evenly over it, then it goes back.</summary>
+		static AnimatorState Move(string name, AnimatorState back, params string[] events)
+		{
+			const float length = 0.9f;
+			var clip = new AnimationClip { name = name, length = length };
+			clip.events = events.Select((e, i) => new AnimationEvent { functionName = e, time = length * (i + 1) / (events.Length + 1) }).ToArray();
+			var end = new AnimatorStateTransition { destinationState = back, hasExitTime = true };
+			return new AnimatorState { name = name, motion = clip, transitions = new[] { end } };
+		}
+
+		/// <summary>A transition to the state when all of the triggers are set.</summary>
+		static AnimatorStateTransition To(AnimatorState state, params string[] triggers)
+		{
+			return new AnimatorStateTransition { destinationState = state, conditions = triggers.Select(t => new AnimatorCondition { mode = AnimatorConditionMode.If, parameter = t }).ToArray() };
+		}
+
+		/// <summary>An attack's state carries its tag and the behaviour that tells the rider, from its side, what he is doing.</summary>
+		static void Attack<T>(AnimatorState state, string tag, MecanimAttack.SideOfBody side) where T : MecanimAttack
 		{
 			T attack = ScriptableObject.CreateInstance<T>();
-			attack.name = name;
+			attack.name = state.name;
 			FirstScene.Set(attack, "sideOfBody", side);
-			return new AnimatorState { name = name, tag = tag, behaviours = new StateMachineBehaviour[] { attack } };
+			state.tag = tag;
+			state.behaviours = new StateMachineBehaviour[] { attack };
 		}
 	}
 }

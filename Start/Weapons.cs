@@ -32,7 +32,9 @@ namespace Start
 			RayTraceProjectileWeapon grapplingHook = GrapplingHook();
 			PhysicalProjectileWeapon grenadeLauncher = GrenadeLauncher();
 			DroppableExplosiveWeapon pipeBomb = Explosive<PlayerPipeBombCombatController>("Pipe bomb");
-			DroppableExplosiveWeapon c4 = Explosive<PlayerC4CombatController>("C4");
+			DroppableExplosiveWeapon c4 = C4();
+			FirstScene.Set(pipe, "typeOfWeapon", WeaponBase.WeaponType.Bat); // the kinds the kill stats count
+			FirstScene.Set(c4, "typeOfWeapon", WeaponBase.WeaponType.C4Explosive);
 
 			// The skill tree's starting weapons: each the weapon of its kind.
 			object starting = overseer.SkillTreeData.StartingWeaponPrefabs;
@@ -163,6 +165,19 @@ namespace Start
 			launcher.PhysicalProjectile.Explosion = Prefabs.Of<ExplosionScript>("Explosion");
 			FirstScene.Set(launcher.GetComponent<PlayerGrenadeLauncherCombatController>(), "RayTraceCollidableLayers", Shootable);
 			return launcher;
+		}
+
+		static DroppableExplosiveWeapon C4()
+		{
+			DroppableExplosiveWeapon c4 = Explosive<PlayerC4CombatController>("C4");
+			// Its sticky trigger is on the bomb beside its combat script, which hears what it touches; off until the attach reaches out.
+			PlayerC4CombatController combat = c4.GetComponent<PlayerC4CombatController>();
+			UnityEngine.Object.DestroyImmediate(((Collider)FirstScene.Get(combat, "stickyBombCollider")).gameObject);
+			var sticky = c4.gameObject.AddComponent<BoxCollider>();
+			sticky.isTrigger = true;
+			sticky.enabled = false;
+			FirstScene.Set(combat, "stickyBombCollider", sticky);
+			return c4;
 		}
 
 		static DroppableExplosiveWeapon Explosive<T>(string name) where T : PlayerCombatController

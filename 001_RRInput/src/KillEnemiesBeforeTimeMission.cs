@@ -188,7 +188,7 @@ public class KillEnemiesBeforeTimeMission : TimedMission
 		int DeadEnemyCount = 0;
 		for ( int i = 0; i < RRParticipantsToKill.Count; i++ )
 		{
-			if ( RRParticipantsToKill[i].gameObject.activeSelf && !RRParticipantsToKill[i].HealthTracker.isAlive )
+			if ( RRParticipantsToKill[i].gameObject.activeSelf && !RRParticipantsToKill[i].HealthTracker.isAlive && EnemyKilledInAppropriateMannerForMissionCredit( RRParticipantsToKill[i] ) )
 			{
 				DeadEnemyCount++;
 			}

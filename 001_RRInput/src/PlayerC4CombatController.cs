@@ -35,4 +35,18 @@ public class PlayerC4CombatController : PlayerExpendablesCombatController {
             stickyBombCollider.enabled = false;
         }
     }
+
+    /// <summary>
+    /// The sticky collider touched something that isn't the rider's own: a copy of the bomb stays on it with its fuse lit.
+    /// </summary>
+    private void OnTriggerEnter(Collider other) {
+        if (System.Array.IndexOf(dontHurtSelfScript.selfColliders, other) >= 0) {
+            return;
+        }
+        DisableStickyBombCollider();
+        GameObject bomb = CreateExpendableCopyOfPhysicalWeapon();
+        bomb.transform.SetParent(other.transform, true);
+        bomb.GetComponent<PipebombAndC4CountDownAndFuse>().StartMyCountdownAndFuse(false);
+        DecrementRoundsRemaining();
+    }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop (UnityEngine): runs frames with a fixed time step (fixed steps, Start,
-// Update, Invoke timers, coroutines, LateUpdate, end of frame, the destroy queue, scene loads), finds messages by
-// reflection and logs an exception thrown from a message while the frame goes on; quitting sends OnApplicationQuit.
+// Update, Invoke timers, coroutines, the animators, LateUpdate, end of frame, the destroy queue, scene loads), finds
+// messages by reflection and logs an exception thrown from a message while the frame goes on; quitting sends OnApplicationQuit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,6 +63,7 @@ namespace UnityEngine
 			ForEachBehaviour("Update");
 			RunTimers();
 			ForEachCoroutine(Coroutine.Wait.NextFrame);
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>()) animator.Update(Time.deltaTime);
 			ForEachBehaviour("LateUpdate");
 			ForEachCoroutine(Coroutine.Wait.EndOfFrame);
 			foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); Call(a, null); }

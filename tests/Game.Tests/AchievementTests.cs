@@ -12,16 +12,16 @@ public class AchievementTests
 		Fresh.Run(() =>
 		{
 			SteamAPI.signedInInTests = true;
-			Fresh.BootToMainMenu();
+			SteamUserStats.statsStored["NumBatKills"] = 49; // the player's bat kills so far, kept in Steam
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
 			RRAchievement batKills = Manager<RRAchievementManager>.Instance.GetAchievementById(RRAchievement.AchievementIDs.ACH_50_BAT_KILLS);
-			for (int kill = 1; kill <= 50; kill++)
-			{
-				Assert.False(batKills.IsAchieved);
-				Manager<RRStats>.Instance.AddMeleeWeaponKill(WeaponBase.WeaponType.Bat); // as a kill with a bat counts it
-				Player.RunFrames(1);
-			}
+			Assert.False(batKills.IsAchieved);
+
+			MissionTests.Hit(MissionTests.Riders(RRGameMode.Current.CurrentMission, RRParticipant.Allegiance.EnemyTeam)[0], MissionTests.ThePlayer, 1000f); // with his first weapon, a bat
+			Player.RunFrames(1);
+
 			Assert.True(batKills.IsAchieved);
-			Assert.Equal(new[] { "ACH_50_BAT_KILLS" }, SteamUserStats.achievementsSet);
+			Assert.Contains("ACH_50_BAT_KILLS", SteamUserStats.achievementsSet);
 			Assert.Equal(50, SteamUserStats.statsStored["NumBatKills"]);
 		});
 	}

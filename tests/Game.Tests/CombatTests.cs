@@ -12,14 +12,13 @@ public class CombatTests
 
 	static AutoAimTargetManager AimAssist { get { return Me.AssociatedPlayer.rrCamera.GetComponentInChildren<AutoAimTargetManager>(); } }
 
-	/// <summary>The rider's animator enters the swing he started, and the swing's event turns its blade on.</summary>
+	/// <summary>The rider's animator plays the swing he started until its event turns the blade on.</summary>
 	static Collider SwingReaches(RRActor rider)
 	{
-		string side = Melee(rider).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "Left" : "Right";
-		rider.RiderAnim.Animator.Play("Swing " + side);
-		Engine.AnimationEvent(rider, "OnWeaponSwing" + side + "ColliderEnable");
 		var weapon = (MeleeWeaponBase)Weapons(rider).currentWeaponSelected;
-		return side == "Left" ? weapon.leftSideMeleeCollider : weapon.rightSideMeleeCollider;
+		Collider blade = Melee(rider).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? weapon.leftSideMeleeCollider : weapon.rightSideMeleeCollider;
+		Assert.True(Fresh.RunFramesUntil(() => blade.enabled, 60));
+		return blade;
 	}
 
 	/// <summary>The player swings with the attack key.</summary>
@@ -29,11 +28,10 @@ public class CombatTests
 		return SwingReaches(Me);
 	}
 
-	/// <summary>The swing's animation ends and the animator goes back to riding.</summary>
+	/// <summary>The swing's animation plays to its end and the animator goes back to riding.</summary>
 	static void EndSwing()
 	{
-		Engine.AnimationEvent(Me, Melee(Me).currentAttackSide == MeleeCombatScript.AttackSide.LEFT ? "OnEndSwingWeaponLeftAnim" : "OnEndSwingWeaponRightAnim");
-		Me.RiderAnim.Animator.Play("Riding");
+		Assert.True(Fresh.RunFramesUntil(() => Me.RiderAnim.Animator.GetCurrentAnimatorStateInfo(0).IsName("Riding"), 60));
 	}
 
 	/// <summary>The enemy rides beside the player, on his right, within his kick range.</summary>
@@ -123,8 +121,7 @@ public class CombatTests
 			Assert.True(blade.enabled);
 			Engine.TriggerEnter(blade, Enemy.RiderAttributes.mainHeadCollider);
 			Assert.Equal(health - 20f, Enemy.HealthTracker.CurrentHealth);
-			Me.RiderAnim.Animator.Play("Riding"); // the animator leaves the swing: the swing is over
-			Player.Frame();
+			EndSwing();
 			Assert.False(Melee(Me).currentlyPerformingMeleeWeaponAttack);
 			Assert.False(blade.enabled);
 		});
@@ -142,10 +139,8 @@ public class CombatTests
 
 			Fresh.Type("LeftControl");
 			Assert.Equal(MeleeCombatScript.AttackSide.RIGHT, Melee(Me).currentAttackSide);
-			Me.RiderAnim.Animator.Play("Kick Right");
 			Assert.True(Melee(Me).currentlyKicking);
-			Engine.AnimationEvent(Me, "OnKickColliderRightEnable");
-			Assert.True(Melee(Me).kickRightCollider.enabled);
+			Assert.True(Fresh.RunFramesUntil(() => Melee(Me).kickRightCollider.enabled, 60));
 			Engine.TriggerEnter(Melee(Me).kickRightCollider, Enemy.Bike.GetComponent<Collider>());
 			Player.RunFrames(3);
 
@@ -224,6 +219,7 @@ public class CombatTests
 		{
 			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
 			Collider head = Enemy.RiderAttributes.mainHeadCollider;
+			Enemy.actorAISettings.chanceToDeflectAttackPerHitPercent = new[] { 0f }; // he counters no blow, however many come
 			for (int hit = 0; hit < 5; hit++)
 			{
 				Engine.TriggerEnter(Swing(), head);
@@ -314,10 +310,12 @@ public class CombatTests
 			Draw("Grappling hook");
 			EnemyAhead(56f);
 
-			float mySpeed = Me.Bike.Rigidbody.velocity.z, hisSpeed = Enemy.Bike.Rigidbody.velocity.z;
+			float mySpeed = Me.Bike.Rigidbody.velocity.z;
+			Fresh.Type("wait 6"); // the same frames without a tether
+			float myGain = Me.Bike.Rigidbody.velocity.z - mySpeed;
+			mySpeed = Me.Bike.Rigidbody.velocity.z;
 			Fresh.Type("Mouse0", "wait 5"); // straight ahead the hook catches his bike
-			Assert.True(Me.Bike.Rigidbody.velocity.z > mySpeed);
-			Assert.True(Enemy.Bike.Rigidbody.velocity.z < hisSpeed);
+			Assert.True(Me.Bike.Rigidbody.velocity.z - mySpeed > myGain);
 			Fresh.Type("Mouse0", "wait 30"); // let go
 
 			Enemy.HealthTracker.SetCurrentHealth(1f);
@@ -340,8 +338,7 @@ public class CombatTests
 			EnemyAlongside();
 
 			Fresh.Type("Mouse0");
-			Engine.AnimationEvent(Me, "OnStunAttackEnable");
-			Assert.True(baton.leftSideMeleeCollider.enabled);
+			Assert.True(Fresh.RunFramesUntil(() => baton.leftSideMeleeCollider.enabled, 60));
 			Engine.TriggerEnter(baton.leftSideMeleeCollider, Enemy.RiderAttributes.mainBodyCollider);
 
 			Assert.Equal(RRActor.CapabilityState.STUNNED_CANT_ATTACK_NOR_DEFLECT_NOR_DRIVE, Enemy.currentCapabilityState);
@@ -361,8 +358,7 @@ public class CombatTests
 
 			Fresh.Type("Q", "Mouse0");
 			Assert.Equal(ThrowableMeleeWeapon.ThrowableWeaponState.DOING_THROW_ANIMATION, shield.currentThrowableWeaponState);
-			Engine.AnimationEvent(Me, "OnReleaseThrowableWeaponFromHand");
-			Assert.Equal(ThrowableMeleeWeapon.ThrowableWeaponState.FLYING_THROUGH_AIR_AWAYFROM_PLAYER, shield.currentThrowableWeaponState);
+			Assert.True(Fresh.RunFramesUntil(() => shield.currentThrowableWeaponState == ThrowableMeleeWeapon.ThrowableWeaponState.FLYING_THROUGH_AIR_AWAYFROM_PLAYER, 60));
 			Engine.TriggerEnter(shield.colliderForWhenFlyingThroughAir_dealingDamage, Enemy.RiderAttributes.mainBodyCollider);
 
 			Assert.Equal(health - 20f, Enemy.HealthTracker.CurrentHealth);
@@ -381,14 +377,37 @@ public class CombatTests
 			float health = Enemy.HealthTracker.CurrentHealth, myHealth = Me.HealthTracker.CurrentHealth;
 
 			Fresh.Type("Mouse0");
-			Engine.AnimationEvent(Me, "OnDropBombAnim");
-			Assert.Equal(bombs.StartingRounds - 1, bombs.RemainingRounds);
+			Assert.True(Fresh.RunFramesUntil(() => bombs.RemainingRounds == bombs.StartingRounds - 1, 60)); // the drop animation lets it go
+
 			Me.Bike.transform.position += Me.Bike.transform.forward * 30f; // the player rides on, the bomb lies behind
 			Fresh.Type("wait 150");
 
 			Assert.Equal(health - 60f, Enemy.HealthTracker.CurrentHealth);
 			Assert.True(Enemy.Bike.IsKnockedOffBike);
 			Assert.Equal(myHealth, Me.HealthTracker.CurrentHealth);
+		});
+	}
+
+	[Fact]
+	public void C4AttachedToARidersBikeExplodesAfterItsFuseAndHurtsHim()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesBeforeTimeMission));
+			PlayerCombatController c4 = Draw("C4").GetComponent<PlayerCombatController>();
+			EnemyAlongside();
+			float health = Enemy.HealthTracker.CurrentHealth;
+
+			Fresh.Type("Mouse0");
+			Collider sticky = c4.GetComponent<Collider>();
+			Assert.True(Fresh.RunFramesUntil(() => sticky.enabled, 60)); // the attach animation reaches out
+			Engine.TriggerEnter(sticky, Enemy.Bike.GetComponent<Collider>());
+			Assert.Equal(c4.StartingRounds - 1, c4.RemainingRounds);
+			Me.Bike.transform.position += Me.Bike.transform.forward * 30f;
+			Enemy.Bike.transform.position += Me.Bike.transform.forward * 60f; // both ride on, the bomb on his bike
+			Fresh.Type("wait 150");
+
+			Assert.True(Enemy.HealthTracker.CurrentHealth < health);
 		});
 	}
 

@@ -8,7 +8,7 @@ using static MissionTests;
 public class HealthTests
 {
 	[Fact]
-	public void DeathsAreAnnouncedToTheMissionAndTheGameModeAndARiderKilledByThePlayerDropsHealthNitroAndCash()
+	public void DeathsAreAnnouncedToTheMissionAndTheGameModeAndARiderKilledByThePlayersMacheteDropsHealthNitroCashAndAWeapon()
 	{
 		Fresh.Run(() =>
 		{
@@ -21,6 +21,11 @@ public class HealthTests
 			Assert.True(Fresh.RunFramesUntil(() => !StoryMissionDialogueManager.ActiveStoryDialogueManager.IsDialgouePlaying, 600)); // the opening words
 			Hurt(player, 50f);
 			stats.RemoveAllNitro();
+			WeaponSelector weapons = player.UnchangingElements.myWeaponSelectScript;
+			weapons.DropAllWeapons();
+			weapons.AttemptToAcquireNewWeapon(RROverseer.Instance.GeneralData.AllWeapons.First(w => w.WeaponName == "Machete"));
+			Fresh.Type("Alpha1", "wait 60"); // drawn
+			Assert.False(weapons.IsWeaponInInventory(RROverseer.Instance.GeneralData.DefaultPlayerWeapon));
 
 			RRParticipant[] rivals = Riders(race, RRParticipant.Allegiance.EnemyTeam);
 			Hit(rivals[0], player, 100f);
@@ -34,6 +39,7 @@ public class HealthTests
 			Assert.Equal(stats.currentMaxHealth - 50f + 1f, player.HealthTracker.CurrentHealth);
 			Assert.Equal(1f, stats.CurrentNitro);
 			Assert.Equal(1, stats.currentMoney);
+			Assert.True(weapons.IsWeaponInInventory(RROverseer.Instance.GeneralData.DefaultPlayerWeapon));
 
 			Hurt(player, 1000f);
 			Assert.Equal("RRActor_P0 by a crash", deaths.Last());

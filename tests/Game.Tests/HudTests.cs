@@ -155,7 +155,7 @@ public class HudTests
 			Player.IsDevelopmentBuild = true;
 			Fresh.BootToMainMenu();
 			Fresh.Type("Space", "wait 60", "Space", "wait 300", "pad", "Space", "Joystick1Button0", "Joystick1Button0", "Joystick1Button0", "Space", "Space");
-			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 3600));
+			Assert.True(Fresh.PlayOnUntil(() => RRMission.IsMissionActuated, 3600));
 
 			Rect[] viewports = DisplayUtility.GetPlayerViewportRectsForAllPlayers(2);
 			Assert.Equal(new Rect(0f, 0.5f, 1f, 0.5f), viewports[0]);
@@ -180,14 +180,20 @@ public class HudTests
 	}
 
 	[Fact]
-	public void ATutorialSeenEnoughIsRememberedInTheSaveAndNotShownAgain()
+	public void TheBrakeTutorialShownSixTimesIsSavedAsViewedAndTheNextMissionShowsTheNitroTutorialInstead()
 	{
 		Fresh.Run(() =>
 		{
 			Fresh.PlayFirstCampaignMission(typeof(RaceMission));
-			SavedDataManager.CurrentProfileSave.tutorialHandbrakeViewed = true; // as after its sixth showing
-			Fresh.Type("Comma");
-			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 3600));
+			for (int showing = 0; showing < 6; showing++) // once at the start of each try of a mission
+			{
+				Assert.False(SavedDataManager.CurrentProfileSave.tutorialHandbrakeViewed);
+				Text shown = ThePlayer.rrHUD.UI_tutorialBlinkingPopupText;
+				Assert.True(Fresh.RunFramesUntil(() => shown.enabled && shown.text == "tutorialHandBrake", 1800));
+				Assert.True(Fresh.RunFramesUntil(() => !shown.enabled, 600));
+				Fresh.Type("Comma"); // failed: the campaign goes on to the next level
+				Assert.True(Fresh.PlayOnUntil(() => RRMission.IsMissionActuated, 3600));
+			}
 			Assert.Contains("<tutorialHandbrakeViewed>true</tutorialHandbrakeViewed>", File.ReadAllText(Directory.GetFiles(Fresh.Documents, "0_0.save", SearchOption.AllDirectories).Single()));
 
 			Text popup = ThePlayer.rrHUD.UI_tutorialBlinkingPopupText;

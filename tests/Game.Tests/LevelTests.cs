@@ -18,7 +18,7 @@ public class LevelTests
 		{
 			Fresh.PlayFirstCampaignMission();
 
-			Assert.Equal(RRScene.FullSpectrumHighway, RRSceneExtensions.GetCurrent());
+			Assert.Equal(RRScene.ImminentDeath, RRSceneExtensions.GetCurrent());
 			Assert.Equal(0, RRGameMode.Current.CurrentLevelIndex);
 			Assert.Contains(RRGameMode.Current.CurrentMission, RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A));
 			Assert.True(RROverseer.IsGameplayModeActive);
@@ -46,7 +46,7 @@ public class LevelTests
 			Assert.True(Fresh.RunFramesUntil(() => RRGameMode.Current.CurrentLevelIndex == 1, 1200));
 			Assert.Contains("<levelIndex>1</levelIndex>", Save());
 			Assert.Contains("<int>" + mission.ID + "</int>", Save());
-			Assert.True(Fresh.RunFramesUntil(() => RRScene.ImminentDeath.IsCurrent(), 1200));
+			Assert.True(Fresh.RunFramesUntil(() => RRScene.DevilsCave.IsCurrent(), 1200));
 		});
 	}
 
@@ -55,7 +55,7 @@ public class LevelTests
 	{
 		Fresh.Run(() =>
 		{
-			Fresh.PlayFirstCampaignMission();
+			Fresh.PlayCampaignMission(null, 3); // the assassin's level
 			RRPlayer player = RRGameMode.Current.Players.Single();
 			float maxHealth = player.stats.currentMaxHealth;
 
@@ -63,7 +63,7 @@ public class LevelTests
 
 			Assert.False(RRMission.IsMissionActuated);
 			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 3600));
-			Assert.Equal(0, RRGameMode.Current.CurrentLevelIndex);
+			Assert.Equal(3, RRGameMode.Current.CurrentLevelIndex);
 			Assert.True(player.stats.currentMaxHealth < maxHealth);
 			Assert.Contains("<playerMaxHealth>" + player.stats.currentMaxHealth + "</playerMaxHealth>", Save());
 		});
@@ -74,8 +74,7 @@ public class LevelTests
 	{
 		Fresh.Run(() =>
 		{
-			Fresh.PlayFirstCampaignMission();
-			Player.IsDevelopmentBuild = false;
+			Fresh.PlayFirstCampaignMission(null, development: false);
 
 			Fresh.Type("N", "Comma", "wait 10");
 

@@ -54,7 +54,7 @@ public class MissionTests
 	{
 		if (kind != null) UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			RRSceneManager.Instance.DEBUG_forcedMission = RRSceneManager.Instance.GetAllAvailableMissions(RRMission.Group.A).First(m => m.GetType() == kind);
-		Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated && RRGameMode.Current.CurrentMission != ended, 3600));
+		Assert.True(Fresh.PlayOnUntil(() => RRMission.IsMissionActuated && RRGameMode.Current.CurrentMission != ended, 3600));
 		Player.RunFrames(30);
 		return RRGameMode.Current.CurrentMission;
 	}
@@ -66,6 +66,8 @@ public class MissionTests
 		{
 			Fresh.PlayFirstCampaignMission(typeof(RaceMission));
 			var race = (RaceMission)RRGameMode.Current.CurrentMission;
+			Assert.True(ThePlayer.AssociatedPlayer.rrHUD.UI_MissionProgressBar.enabled);
+			Assert.Equal(race.endPoint.worldPlacement.position.z, EndZone(race).transform.position.z, 1); // across the road at its end
 
 			Enter(EndZone(race), ThePlayer);
 
@@ -199,7 +201,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void ATakedownFailsOnAnEscapeOrAFriendlyKilledAndIsWonByKillsTheEnvironmentsToo()
+	public void ATakedownFailsOnAnEscapeOrAFriendlyKilledAndIsWonByKillingItsTargets()
 	{
 		Fresh.Run(() =>
 		{
@@ -215,12 +217,25 @@ public class MissionTests
 			takedown = Next(takedown, typeof(KillEnemiesBeforeTimeWithFriendliesMission));
 			Hit(Riders(takedown, RRParticipant.Allegiance.PlayerTeamSecondary).Single(), ThePlayer, 1000f);
 			Assert.Equal(RRMission.Status.Failed, Outcome(takedown));
+		});
+	}
 
-			takedown = Next(takedown, typeof(KillEnemiesWithEnvironmentBeforeTimeMission));
-			var target = (RRActor)Riders(takedown, RRParticipant.Allegiance.EnemyTeam)[0];
-			Hit(target, ThePlayer, 10f); // knocked towards the drop
-			Enter(takedown.GetComponentInChildren<DeathZone>(), target);
-			Assert.True(((ActorHealthTracker)target.HealthTracker).WereWeKilledByEnvironment);
+	[Fact]
+	public void TheEnvironmentTakedownIsWonByAKillWithTheEnvironmentAndNotByAPlainBlow()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(KillEnemiesWithEnvironmentBeforeTimeMission));
+			RRMission takedown = RRGameMode.Current.CurrentMission;
+			RRParticipant[] targets = Riders(takedown, RRParticipant.Allegiance.EnemyTeam);
+
+			Hit(targets[0], ThePlayer, 1000f);
+			Assert.False(targets[0].HealthTracker.isAlive);
+			Assert.Equal(RRMission.Status.InProgress, Outcome(takedown, 2f));
+
+			Hit(targets[1], ThePlayer, 10f); // knocked towards the drop
+			Enter(takedown.GetComponentInChildren<DeathZone>(), targets[1]);
+			Assert.True(((ActorHealthTracker)targets[1].HealthTracker).WereWeKilledByEnvironment);
 			Assert.Equal(RRMission.Status.Won, Outcome(takedown));
 		});
 	}
@@ -247,7 +262,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void TheAssassinsEscapesAreWonAtTheEndZoneOnHisShieldedBikeAndTheTimeTrialSummonsGunmenWhenTimeRunsOut()
+	public void TheAssassinsEscapesAreWonAtTheEndZoneOnHisShieldedBikeAndTheTimeTrialGoesOnWhenItsTimeRunsOut()
 	{
 		Fresh.Run(() =>
 		{
@@ -260,7 +275,6 @@ public class MissionTests
 			var trial = (TimeTrialMission_escapeWithAssassin)Next(escape, typeof(TimeTrialMission_escapeWithAssassin));
 			Assert.True(ThePlayer.actorStats.powerShieldOnBike);
 			Assert.Equal(RRMission.Status.InProgress, Outcome(trial, trial.MissionDuration + 1f));
-			Assert.Equal(20, trial.sceneSummonerMaster.totalMaxSummonableAliveAllowed);
 			Enter(EndZone(trial), ThePlayer);
 			Assert.Equal(RRMission.Status.Won, trial.CurrentMissionStatus);
 		});

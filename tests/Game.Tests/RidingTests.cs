@@ -70,12 +70,28 @@ public class RidingTests
 			Assert.True(Bike.ForwardSpeed > 65f);
 
 			Bike.transform.position = Object.FindObjectOfType<TAGCrashableObstacle>().transform.position - Bike.transform.forward * 2.5f; // the bike rides up to it
-			Player.Frame();
 
-			Assert.True(Bike.IsKnockedOffBike);
+			Assert.True(Fresh.RunFramesUntil(() => Bike.IsKnockedOffBike, 60));
 			Assert.True(Me.HealthTracker.CurrentHealth < health);
 			Assert.True(Fresh.RunFramesUntil(() => !Bike.IsKnockedOffBike, 600));
 			Assert.True(Me.HealthTracker.isAlive);
+		});
+	}
+
+	[Fact]
+	public void ABikeRidingIntoACarCrashes()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(SurvivalMission));
+			Hold(KeyCode.W, 300); // the first cars come by
+			RRCar car = Object.FindObjectsOfType<RRCar>().First(c => c.IsCarRRActuated && c.transform.position.x < 0f); // oncoming in a left lane
+
+			Engine.TriggerEnter(Me.UnchangingElements.GetComponentInChildren<KickRangeAndCarOnBikeTriggerScript>(), car.GetComponent<Collider>()); // the car comes near
+			Bike.transform.position = car.transform.position - Bike.transform.forward * 4f; // the bike rides up to it
+
+			Assert.True(Fresh.RunFramesUntil(() => Bike.IsKnockedOffBike, 60));
+			Assert.Equal(1, RRStats.Instance.NumberOfTrafficCrashesInCurrentMission);
 		});
 	}
 
@@ -118,7 +134,7 @@ public class RidingTests
 			Fresh.PlayFirstCampaignMission(typeof(SurvivalMission));
 			Assert.NotNull(Me.jumpJets);
 
-			Fresh.Type("F");
+			Fresh.Type("F", "wait 2"); // the thrust comes at a fixed step, which not every frame has
 
 			Assert.True(Bike.Rigidbody.velocity.y > 5f);
 		});
