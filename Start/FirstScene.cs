@@ -103,7 +103,11 @@ namespace Start
 			Hud.SetData(overseer.GeneralData);
 			Cameras.SetData(overseer.GeneralData);
 			Tutorials.SetData(overseer);
-			SpawnPool.SetData(overseer.GetComponentInChildren<RRSpawnPool>(true), overseer.GetComponentInChildren<ImpactEffectsManager>(true));
+			RagdollController ragdoll = overseer.GeneralData.RagdollPrefab; // baked, as the editor leaves it: its first pose kept, its limbs' goals set
+			ragdoll.DEBUG_IsOptimized = true;
+			Set(ragdoll, "DEBUG_OptimizeAnimGoals", true);
+			Player.SendMessageTo(ragdoll, "OnValidate");
+			SpawnPool.SetData(overseer.GetComponentInChildren<RRSpawnPool>(true), overseer.GetComponentInChildren<ImpactEffectsManager>(true), ragdoll);
 			Achievements.SetData(overseer);
 			Riding.SetData(overseer);
 			Missions.SetData(overseer.GeneralData);
@@ -345,13 +349,13 @@ namespace Start
 		/// <summary>
 		/// The first scene holds no riders, bikes, cars or missions: those come with a level. A prefab holds its own
 		/// parts, but not the actors, missions and cameras it is linked to at run time, nor the bikes, riders, helmets,
-		/// weapons and health trackers that are prefabs of their own, nor the parts of online play, nor a road's replacement.
+		/// weapons, health trackers and ragdolls that are prefabs of their own, nor the parts of online play, nor a road's replacement.
 		/// </summary>
 		static bool IsScenePart(Type type, int depth)
 		{
 			if (Prefabs.Building) return !new[] { typeof(RRParticipant), typeof(RRMission), typeof(RRCamera), typeof(RRBikeAttributes),
 				typeof(RRRiderAttributes), typeof(Helmet), typeof(WeaponBase), typeof(PlayerCombatController), typeof(AICombatControllerBase), typeof(HealthTracker),
-				typeof(UnityEngine.Networking.NetworkBehaviour), typeof(OnlineMultiplayerController), // online parts come with online play
+				typeof(RagdollController), typeof(UnityEngine.Networking.NetworkBehaviour), typeof(OnlineMultiplayerController), // online parts come with online play
 				typeof(MainRoadReplacement) }.Any(t => t.IsAssignableFrom(type)); // a mission replaces the road only where a level says so
 			return !new[] { typeof(RRParticipant), typeof(RRPlayer), typeof(RRBike), typeof(RRMission), typeof(RRCamera),
 				typeof(HealthTracker), typeof(WeaponBase), typeof(RRRiderAttributes), typeof(RRBikeAttributes),

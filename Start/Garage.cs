@@ -34,7 +34,9 @@ namespace Start
 		static GarageRider Rider(string name, LockCondition lockCondition)
 		{
 			// The parts the game looks up beside a rider's attributes; his animator sends its events to his animation script beside it.
-			RRRiderAttributes rider = Named<RRRiderAttributes>(name, "riderName", typeof(RagdollController), typeof(RiderAnimScript), typeof(RiderLookAtScript), typeof(Animator));
+			// He is baked: his ragdoll is the overseer's pooled ragdoll prefab, not a part of his own.
+			RRRiderAttributes rider = Named<RRRiderAttributes>(name, "riderName", typeof(RiderAnimScript), typeof(RiderLookAtScript), typeof(Animator));
+			rider.DEBUG_IsOptimized = true;
 			FirstScene.Set(rider, "riderGUID", name);
 			GarageRider entry = Entry<GarageRider>("riderPrefab", rider, lockCondition);
 			FirstScene.Set(entry, "helmetPrefab", Prefabs.Of(typeof(Helmet), name + " helmetPrefab"));

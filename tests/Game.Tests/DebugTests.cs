@@ -1,7 +1,8 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The debug ways in: a gameplay scene played straight away, and the automated mission tests' loader.</summary>
+/// <summary>The debug ways in: a gameplay scene played straight away, the automated mission tests' loader, and the ragdoll key.</summary>
 public class DebugTests
 {
 	[Fact]
@@ -39,6 +40,28 @@ public class DebugTests
 			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1200));
 			Assert.Equal(RRGameMode.Type.PerformanceTesting, RRGameMode.Current.GameType);
 			Assert.Equal(RRScene.RidgeRampage, RRSceneExtensions.GetCurrent());
+		});
+	}
+
+	[Fact]
+	public void Alpha8RagdollsThePlayersRiderAndPutsHimBack()
+	{
+		Fresh.Run(() =>
+		{
+			Player.IsDevelopmentBuild = true;
+			Start.Program.Boot("Ridge Rampage");
+			Assert.True(Fresh.RunFramesUntil(() => RRMission.IsMissionActuated, 1200));
+			RRActor rider = RRGameMode.Current.Players.Single().actor;
+			Assert.Null(rider.GetRagdoll(false)); // baked: the pool hands one out only when he falls
+
+			Fresh.Type("Alpha8");
+			RagdollController ragdoll = rider.GetRagdoll(false);
+			Assert.Equal(rider.RiderAttributes.transform.position, ragdoll.transform.position);
+			Assert.False(rider.RiderAnim.Animator.enabled);
+
+			Fresh.Type("Alpha8");
+			Assert.True(rider.RiderAnim.Animator.enabled);
+			Assert.Equal(-500f, ragdoll.transform.position.y);
 		});
 	}
 }
