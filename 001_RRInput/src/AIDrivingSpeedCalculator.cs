@@ -203,7 +203,7 @@ public class AIDrivingSpeedCalculator
 
         gasPedal = aiDataContainer.MaximumGasPedalAmount; // Initial gas pedal at our max gas pedal amount.
         AdjustGasPedalfWeAreOverOrCloseToOurDesiredSpeed(); // next few lines will determine if we are close to our desired speed or over and ajust accordingly.
-        Mathf.Clamp(gasPedal, aiDataContainer.MinimumGasPedalAmount, aiDataContainer.MaximumGasPedalAmount);
+        gasPedal = Mathf.Clamp(gasPedal, aiDataContainer.MinimumGasPedalAmount, aiDataContainer.MaximumGasPedalAmount);
 
         if (currentForwardSpeed > 5f)
         {
