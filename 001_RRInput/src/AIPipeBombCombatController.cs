@@ -122,7 +122,7 @@ public class AIPipeBombCombatController : AICombatControllerBase
         {
             PDLogger.Log("Rigidbody of AI's droppable explosive is null.");
         }
-        return null;
+        return physicsDriverCopyOfExpendableWeapon;
     }
 
     /// <summary>
