@@ -51,7 +51,7 @@ public class AIProjectileTargetFinderZone : TriggerZone
 		}
 	}
 
-	private void Awake()
+	private void OnEnable()
 	{
 		ActorHealthTracker.ActorDied_Event += this.ActorHealthTracker_ActorDied_Event;
 		AdvancedCarHealthTracker.AdvancedCarDied_Event += this.AdvancedCarHealthTracker_AdvancedCarDied_Event;
