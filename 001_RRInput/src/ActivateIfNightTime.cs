@@ -32,7 +32,7 @@ public class ActivateIfNightTime : MonoBehaviour
         {
             for (int i = 0; i < childrenToActivateIfNight.Length; i++)
             {
-                if (childrenToActivateIfNight[i].activeInHierarchy)
+                if (childrenToActivateIfNight[i].activeSelf)
                 {
                     childrenToActivateIfNight[i].SetActive(false);
                 }
