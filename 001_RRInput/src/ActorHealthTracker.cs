@@ -81,12 +81,12 @@ public class ActorHealthTracker : HealthTracker
                 {
                     var allies = allyPlayers[i].actor.actorStats.alliesHaveIncreasedHealth;
                     healthMod += allies;
-                    AssociatedActor.actorStats.currentMaxHealth = AssociatedActor.actorStats.currentMaxHealth * healthMod;
                 }
+                AssociatedActor.actorStats.currentMaxHealth = AssociatedActor.actorStats.currentMaxHealth * healthMod;
             }
         }
 
-        CurrentHealth = AssociatedActor.actorStats.currentMaxHealth * healthMod;
+        CurrentHealth = AssociatedActor.actorStats.currentMaxHealth;
 
 
         if (AssociatedActor.actorStats.hasPowerShield)
