@@ -53,9 +53,9 @@ public class ActorTauntSet
     {
         taunts.RemoveAll(t => t.Clip == null);
         
-        Taunts = new ReadOnlyCollection<Taunt>(taunts);
         RefreshFrequencySum();
         SortTaunts();
+        Taunts = new ReadOnlyCollection<Taunt>(taunts);
     }
 
     private void RefreshFrequencySum()
@@ -76,6 +76,6 @@ public class ActorTauntSet
         }
 
         if (isSorted) return;
-        taunts = taunts.OrderBy(t => t.RelativeFrequency).ToList();
+        taunts = taunts.OrderByDescending(t => t.RelativeFrequency).ToList();
     }
 }
