@@ -34,6 +34,7 @@ public class AdjacentRRBikeDetector : MonoBehaviour
         if (rrBike != null && listOfBikesInTriggerZone.Contains (rrBike))
         {
             listOfBikesInTriggerZone.Remove (rrBike);
+            rrBike.BikeCrashed -= BikeScript_BikeCrashed;
         }
     }
 }
