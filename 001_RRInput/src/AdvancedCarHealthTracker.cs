@@ -101,7 +101,7 @@ public class AdvancedCarHealthTracker : CarHealthTracker
             return false;
         }
 
-        return base.DamageDealtAttempt(damageWeWantToTakeOff, attacker, ourColliderThatWasAttacked);
+        return base.DamageDealtAttempt(damageWeWantToTakeOff, attacker, ourColliderThatWasAttacked, weaponDoingDamage, isCritAttack, isDamageReduced);
     }
 
     #endregion
