@@ -85,6 +85,7 @@ public class AttractPoliceMission : TimedMission{
         CurrentPoliceLevel = initialPoliceLevel; // Determined in the editor
 
         // Compute totalMayhemPoints for each level gained until the initial police alert level
+        totalMayhemPoints = 0;
         for ( int level = 0; level < initialPoliceLevel; level++ )
             totalMayhemPoints += MayhemPointsToRaisePoliceLevelFromZeroToOne + MayhemPointsIncreaseForEachSubsequentPoliceLvl * level;
 
@@ -144,8 +145,8 @@ public class AttractPoliceMission : TimedMission{
 			}
 		}
 		if( initialPoliceLevel >= 8){
-			foreach( RRDynamicSummoner policeLvl8Summoner in policeLvl8Summoners ){
-				policeLvl8Summoner.RRDeactuateSummoner();
+			foreach( RRDynamicSummoner policeLvl6Summoner in policeLvl6Summoners ){
+				policeLvl6Summoner.RRDeactuateSummoner();
 			}
 		}
 
@@ -186,6 +187,7 @@ public class AttractPoliceMission : TimedMission{
                 if (actorThatShotTheParticipant != null && actorThatShotTheParticipant.IsPlayer) {
                     newMayhemPoints += CalculateMayhemEarnedForKill( AllRRParticipantsInPoliceMission[i]);
                     AllRRParticipantsInPoliceMission.RemoveAt( i );
+                    i--;
                 }
             }
         }
