@@ -117,6 +117,10 @@ public class BikeAICollisionAvoidance : MonoBehaviour
                 thisBikesAI.forwardRayCastResults.NonCarColliderThatIsInFrontOfUs = null;
             }
         }
+        else
+        {
+            UpdateCollisionBehavior();
+        }
     }
 
     /// <summary>
@@ -332,6 +336,10 @@ public class BikeAICollisionAvoidanceOnline : MonoBehaviour
                 thisBikesAI.forwardRayCastResults.NonCarColliderThatIsInFrontOfUs = null;
             }
         }
+        else
+        {
+            UpdateCollisionBehavior();
+        }
     }
 
     /// <summary>
@@ -350,6 +358,12 @@ public class BikeAICollisionAvoidanceOnline : MonoBehaviour
         //iterate through all things that we collided with
         for (int i = 0; i < cars.Count; i++)
         {
+            //check if the car is destroyed before trying to access its transform
+            if (cars[i] == null)
+            {
+                continue;
+            }
+
             float currentSqrDistance = (cars[i].Rigidbody.position - thisBikeRigidbody.position).sqrMagnitude;
 
             if (currentSqrDistance < closestSqrDistance)
