@@ -56,7 +56,6 @@ public class CarPartHealthTracker : HealthTracker
 
     public CarPartHealthTracker()
     {
-        GravityAccelerationForNonRigidbodyDamagedPart = Physics.gravity;
     }
 
     protected override bool AttemptRRInitializeHealthTracker(RRParticipant participant)
@@ -68,6 +67,7 @@ public class CarPartHealthTracker : HealthTracker
 
         FindCarThatThisPartBelongsTo(transform);
         thisCollider = GetComponent<Collider>();
+        GravityAccelerationForNonRigidbodyDamagedPart = Physics.gravity;
 
         if (damagedMesh != null)
         {
@@ -175,6 +175,7 @@ public class CarPartHealthTracker : HealthTracker
 
         currentDamageState = CarPartDamagedState.UNDAMAGED_MESH_ONCAR;
         CurrentHealth = initialHP;
+        thisCollider.enabled = true;
         damagedMesh.GetComponent<Renderer>().enabled = false;
         transform.parent.GetComponent<Renderer>().enabled = true;
         if (damagedMeshRigidbody != null)
