@@ -39,9 +39,9 @@ public class CarTauntSet
     {
         taunts.RemoveAll(t => t.Clip == null);
         
-        Taunts = new ReadOnlyCollection<Taunt>(taunts);
         RefreshFrequencySum();
         SortTaunts();
+        Taunts = new ReadOnlyCollection<Taunt>(taunts);
     }
 
     private void RefreshFrequencySum()
@@ -62,6 +62,6 @@ public class CarTauntSet
         }
 
         if (isSorted) return;
-        taunts = taunts.OrderBy(t => t.RelativeFrequency).ToList();
+        taunts = taunts.OrderByDescending(t => t.RelativeFrequency).ToList();
     }
 }
