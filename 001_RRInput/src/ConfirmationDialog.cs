@@ -73,6 +73,11 @@ public class ConfirmationDialog : GUIPopup
 
     public void Update()
     {        
+        if (confirmationDataQueue.Count == 0)
+        {
+            return;
+        }
+
         GUIInteractable genericButton = negativeButton.gameObject.activeInHierarchy ? negativeButton : affirmativeButton;
         int firstPendingPlayerIndex = confirmationDataQueue.Peek().playerIndex;
 
