@@ -35,7 +35,7 @@ public partial class CreditsMenu : GUIMenu
 		base.Update ();
 
 		if (rollCredits) {
-			this.localY += autoscrollSpeed * Time.fixedDeltaTime * 500;
+			this.localY += autoscrollSpeed * Time.deltaTime * 500;
 			this.creditsText.transform.localPosition = new Vector3(0,this.localY,0);
 		}
 	}
