@@ -36,7 +36,7 @@ public class DEBUG_AutomaticRoadFollower : MonoBehaviour {
             {
                 RoadNode nextNode = road.nodes[index+1];
                 float dist = (nextNode.position - node.position).magnitude;
-                nodePos += subLerp/dist * node.direction;
+                nodePos += subLerp * dist * node.direction;
             }
 
             Transform camera = RRCameraManager.CurrentCamera.transform;
