@@ -84,7 +84,7 @@ public class DEBUG_ProfilingHelper : MonoBehaviour
             int index = 0;
             toggleGroups = new ToggledGroup[validGroups];
             activeGroup = Mathf.Clamp(defaultGroup, 0, toggleGroups.Length - 1);
-            for (int i = 0; i < toggleGroups.Length; i++)
+            for (int i = 0; i < toggleParents.Length; i++)
             {
                 if (toggleParents[i] != null && toggleParents[i].childCount != 0)
                 {
@@ -279,11 +279,13 @@ public class DEBUG_ProfilingHelper : MonoBehaviour
                 if (Event.current.keyCode == KeyCode.Return)
                 {
                     BeginSample();
+                    GUILayout.EndVertical();
                     return;
                 }
                 else if (Event.current.keyCode == KeyCode.Backslash)
                 {
                     StartCoroutine(ScalingTestCoroutine());
+                    GUILayout.EndVertical();
                     return;
                 }
             }
