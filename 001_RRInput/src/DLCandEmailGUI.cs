@@ -377,8 +377,7 @@ public class DLCandEmailGUI : MonoBehaviour
 			return;
 		}
 
-		if (capturedDLCCharacterName == string.Empty || capturedDLCCharacterName == " " || capturedDLCCharacterName == "  " || 
-			capturedDLCCharacterName == "   " || capturedDLCCharacterName == "    ")
+		if (capturedDLCCharacterName.Trim() == string.Empty)
 		{
 			Debug.Log("Name field is empty!!!");
 			return;
