@@ -70,9 +70,12 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 		{
 			return;
 		}
-		for (int i = 0; i < activeDestroyedMeshes.Count; i++)
+		for (int i = activeDestroyedMeshes.Count - 1; i >= 0; i--)
 		{
-			ReturnDestroyedMeshToPool(activeDestroyedMeshes[i]);
+			if (activeDestroyedMeshes[i].destroyMeshOnImpactScript == this)
+			{
+				ReturnDestroyedMeshToPool(activeDestroyedMeshes[i]);
+			}
 		}
 	}
 
@@ -214,7 +217,7 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 				}
 				if (oldestDestroyedMesh.destroyMeshOnImpactScript != null)
 				{
-					oldestDestroyedMesh.destroyMeshOnImpactScript.StopAllCoroutines();
+					oldestDestroyedMesh.timer = 0f;
 				}
 				ReturnDestroyedMeshToPool(oldestDestroyedMesh);
 				activeDestroyedMeshes.Remove(oldestDestroyedMesh);
@@ -292,7 +295,10 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 			yield return null;
 			thisDestroyedMesh.timer -= Time.deltaTime;
 		}
-		ReturnDestroyedMeshToPool(thisDestroyedMesh);
+		if (activeDestroyedMeshes.Contains(thisDestroyedMesh))
+		{
+			ReturnDestroyedMeshToPool(thisDestroyedMesh);
+		}
 	}
 
 	private void ReturnDestroyedMeshToPool(ActiveDestroyedMesh activeDestroyedMesh)
