@@ -406,6 +406,8 @@ public partial class DestroyedMeshCreator : MonoBehaviour
 					meshToRemove.Add(item);
 
 					if (count + newFragments.Count - meshToRemove.Count >= 3) {
+						meshSet.ExceptWith(meshToRemove);
+						meshSet.UnionWith(newFragments);
 						cuttingTime = watch.ElapsedMilliseconds;
 
 						return true;
