@@ -67,7 +67,7 @@ public partial class DestroyedMeshPiece : MonoBehaviour {
             meshCollider = gameObject.AddComponent<MeshCollider>();
             meshCollider.sharedMesh = mesh;
             meshCollider.convex = true;
-            gameObject.SetActive(true);
+            gameObject.SetActive(isActivated);
 
             if(physicsMaterial != null) {
                 meshCollider.sharedMaterial = physicsMaterial;
@@ -132,6 +132,7 @@ public partial class DestroyedMeshPiece : MonoBehaviour {
         }
 
         isActivated = false;
+        StopAllCoroutines();
         _rigidbody.isKinematic = true;
 
         if(boxCollider != null) boxCollider.enabled = true;
@@ -196,7 +197,7 @@ public partial class DestroyedMeshPiece : MonoBehaviour {
 
     Quaternion GetRandomInsideCone(float conicAngle) {
         var innerRotation = Quaternion.AngleAxis(Random.Range(0f, conicAngle), Vector3.up);
-        var outerRotation = Quaternion.AngleAxis(0f, Vector3.forward);
+        var outerRotation = Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.forward);
 
         var rotation = outerRotation * innerRotation;
         return rotation;
