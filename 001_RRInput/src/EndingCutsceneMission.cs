@@ -37,7 +37,9 @@ public class EndingCutsceneMission : SurvivalMission_escapeWithAssassin {
     }
 
     protected override bool AttemptRRActuateMission() {
-        base.AttemptRRActuateMission();
+        if ( !base.AttemptRRActuateMission() ) {
+            return false;
+        }
         for ( int i = 0; i < RRGameMode.Current.Players.Count; i++ ) {
             RRGameMode.Current.Players[i].rrHUD.FadeInOrOutMainCanvasGroup( false, .3f );
         }
