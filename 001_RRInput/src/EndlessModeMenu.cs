@@ -113,7 +113,10 @@ public class EndlessModeMenu : GUIMenu
         }
 
         RRGameMode_QuickRace gameMode = RRGameMode.Current as RRGameMode_QuickRace;
-        gameMode.SetMissionSequence(new MissionReference[] { missionReference });
+        if (gameMode != null)
+        {
+            gameMode.SetMissionSequence(new MissionReference[] { missionReference });
+        }
 
 		HideGUIPopup(false);
     }
