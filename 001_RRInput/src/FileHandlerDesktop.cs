@@ -277,6 +277,7 @@ public class FileHandlerDesktop : FileHandler
 			 || exType == typeof(IOException)
 			 || exType == typeof(DirectoryNotFoundException)
 			 || exType == typeof(PathTooLongException)
+			 || exType == typeof(UnauthorizedAccessException)
 			 || exType == typeof(ArgumentOutOfRangeException))
 			{
 				PDLogger.LogError($"Failed to create FileStream at path: {path}\n\n{ex}");
