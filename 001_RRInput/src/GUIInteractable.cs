@@ -297,6 +297,12 @@ public class GUIInteractable : MonoBehaviour
 
     private void UpdateInteractiveState()
     {
+        // Initialize applies the current state once it has run.
+        if (!IsInitialized)
+        {
+            return;
+        }
+
         if (OnlineMultiplayerController.onlineModeOn && OnlineMultiplayerController.Instance.thisComputerIsServer && !OnlineMultiplayerController.Instance.serverComputerIsHost)
         {
             return;
