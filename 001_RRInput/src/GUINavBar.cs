@@ -323,6 +323,7 @@ public class GUINavBar : MonoBehaviour
         }
 
         RepositionButtons();
+        DisplayUtility.DisplayConfigurationChanged -= RepositionButtons;
         DisplayUtility.DisplayConfigurationChanged += RepositionButtons;
     }
 
