@@ -50,6 +50,7 @@ public class GUINavButton : GUIInteractable, IResetable
         onClick = btnData.onClick;
         btnData.interactable = this;
 
+        SavedDataManager.PlayerSettings.GUIKeybindings_KeyboardChanged -= KeybindingsChangedHandler;
         SavedDataManager.PlayerSettings.GUIKeybindings_KeyboardChanged += KeybindingsChangedHandler;
         KeybindingsChangedHandler( null );
 
