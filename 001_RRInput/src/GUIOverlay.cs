@@ -40,6 +40,7 @@ public class GUIOverlay : MonoBehaviour
     public virtual void Show()
     {
         DisplayConfigurationChangedHandler();
+        DisplayUtility.DisplayConfigurationChanged -= DisplayConfigurationChangedHandler;
         DisplayUtility.DisplayConfigurationChanged += DisplayConfigurationChangedHandler;
         TweenAlpha.onFinished.Clear();
         gameObject.SetActive(true);
