@@ -115,6 +115,11 @@ public class GUIReadonlyBindingDisplay : MonoBehaviour
         RefreshDisplay( SavedDataManager.CurrentProfileSettings.GameplayKeybindings_Keyboard );
     }
 
+    private void OnDestroy()
+    {
+        SavedDataManager.PlayerSettings.GameplayKeybindings_KeyboardChanged -= RefreshDisplay;
+    }
+
     private void RefreshDisplay( InputBinding[] bindings )
     {
         InputProvider provider = GUIInputManager.KeyboardInput.provider;
