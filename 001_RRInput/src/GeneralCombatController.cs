@@ -73,6 +73,12 @@ public class GeneralCombatController : MonoBehaviour {
 
         StopAllCoroutines();
 
+        if (currentlyFreezing)
+        {
+            Time.timeScale = 1f;
+            currentlyFreezing = false;
+        }
+
         enabled = false;
         IsGenCombatControllerRRActuated = false;
     }
@@ -614,7 +620,7 @@ public class GeneralCombatController : MonoBehaviour {
             float damageMulDmgResist = currentWeapon.GetComponent<DroppableExplosiveWeapon>().MaxExplosionBaseDamagePts * damageMultiplier * resistMultiplier;
 
             if (OnlineMultiplayerController.onlineModeOn && associatedActor.myMultiplayerActorControllerScript.isLocalPlayer && !associatedActor.myMultiplayerActorControllerScript.syncFinishedRace && OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.DURING_RACE)
-                associatedActor.myMultiplayerActorControllerScript.localPlayerOnlineStats.CallCmdUpdateDamageDone((int)targetHealth.CurrentHealth);
+                associatedActor.myMultiplayerActorControllerScript.localPlayerOnlineStats.CallCmdUpdateDamageDone((int)damageMulDmgResist);
             
             return damageMulDmgResist;
         }
@@ -651,7 +657,7 @@ public class GeneralCombatController : MonoBehaviour {
             float damageMulDmgResist = currentWeapon.GetComponent<PhysicalProjectileWeapon>().MaxExplosionBaseDamagePts * damageMultiplier * resistMultiplier;
 
             if (OnlineMultiplayerController.onlineModeOn && associatedActor.myMultiplayerActorControllerScript.isLocalPlayer && !associatedActor.myMultiplayerActorControllerScript.syncFinishedRace && OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.DURING_RACE)
-                associatedActor.myMultiplayerActorControllerScript.localPlayerOnlineStats.CallCmdUpdateDamageDone((int)targetHealth.CurrentHealth);
+                associatedActor.myMultiplayerActorControllerScript.localPlayerOnlineStats.CallCmdUpdateDamageDone((int)damageMulDmgResist);
 
             return damageMulDmgResist;
         }
