@@ -87,6 +87,7 @@ public class HealthTracker : MonoBehaviour
 		}
 
 		StopAllCoroutines();
+		_howManyKillClaimsAreOut = 0;
 
 		this.enabled = false;
 
