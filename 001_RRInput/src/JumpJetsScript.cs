@@ -334,7 +334,7 @@ public class JumpJetsScript : MonoBehaviour
                 FuelPercentageRemaining -= FuelPercentageLossPerSecond * Time.fixedDeltaTime;
             }
             if (FuelPercentageRemaining <= 0 && !OnlineMultiplayerController.onlineModeOn) 
-            { DetachJumpJets();}
+            { jumpJetsOn = false; DisableAIJumpJets(); DetachJumpJets();}
 
             associatedActor.AssociatedPlayer.rrHUD.UpdateJumpJetFuelDisplay(FuelPercentageRemaining);
         }
