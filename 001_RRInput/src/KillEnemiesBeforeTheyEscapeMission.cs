@@ -116,7 +116,7 @@ public class KillEnemiesBeforeTheyEscapeMission : RRMission
 			{
 				escapesToFail = Mathf.CeilToInt( escapesToFail * 0.7f );
 			}
-			if ( ( RRGameMode.Current as RRGameMode_Endless ).numberOfLevelsReachedInCurrentEndlessModePlaythrough > 10 )
+			else if ( ( RRGameMode.Current as RRGameMode_Endless ).numberOfLevelsReachedInCurrentEndlessModePlaythrough > 10 )
 			{
 				escapesToFail = Mathf.CeilToInt( escapesToFail * 0.725f );
 			}
@@ -201,7 +201,7 @@ public class KillEnemiesBeforeTheyEscapeMission : RRMission
 		}
 		for ( int i = 0; i < RRParticipantsToKill.Count; i++ )
 		{
-			if ( RRParticipantsToKill[i].gameObject != null )
+			if ( RRParticipantsToKill[i] != null )
 			{
 				RRParticipantsToKill[i].AttemptToSetOverheadIndicatorTexture( target3dIndicatorTexture, MultiIndicator.TexturePriority.MISSION_BASED, true, false );
 			}
