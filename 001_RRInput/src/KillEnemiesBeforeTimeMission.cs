@@ -120,7 +120,7 @@ public class KillEnemiesBeforeTimeMission : TimedMission
 
 	protected override bool AttemptRRActuateMission()
 	{
-		base.AttemptRRActuateMission();
+		if ( !base.AttemptRRActuateMission() ) { return false; }
 
 		StartCoroutine( CheckForEnemyDeaths() );
 

@@ -41,7 +41,7 @@ public class KillEnemiesBeforeTimeWithFriendliesMission : KillEnemiesBeforeTimeM
     {
         // The base actuation runs first, so the timer and the kill targets are set up before the
         // friendly checks start.
-        base.AttemptRRActuateMission();
+        if (!base.AttemptRRActuateMission()) { return false; }
         friendliesInMission = new List<RRActor>();
         FriendliesKilledByPlayer = new List<RRActor>();
         FillListOfFriendliesInMission();
