@@ -73,7 +73,7 @@ public struct LocalizedString : IEquatable<LocalizedString>
 
     public override int GetHashCode()
     {
-        return value.GetHashCode() + isUnlocalized.GetHashCode();
+        return (value == null ? 0 : value.GetHashCode()) + isUnlocalized.GetHashCode();
     }
 
     /// <summary>
