@@ -69,10 +69,8 @@ public class MainMenuFindServerPopup : GUIPopup
   private void UpdateEventMessage()
   {
     this.onlineServerEventCalculator.DetermineLocalTimeWhenServersWillBeFull();
-    if (this.onlineServerEventCalculator.timeUntilServersWillBeFull > new TimeSpan(0, OnlineServerFullTimesMessage.HoursBetweenServerFullTimes * 60 - this.timeToWaitBetweenShowingEventMessage, 0))
-      this.showEventMessage = false;
-    this.showEventMessage = true;
-    if (this.showEventMessage)
+    bool serversFarFromFull = this.onlineServerEventCalculator.timeUntilServersWillBeFull > new TimeSpan(0, OnlineServerFullTimesMessage.HoursBetweenServerFullTimes * 60 - this.timeToWaitBetweenShowingEventMessage, 0);
+    if (this.showEventMessage && !serversFarFromFull)
     {
       this.multiplayerEventMessageObject.SetActive(true);
       string str = this.multiplayerEventScheduledMessage.Value;
@@ -182,9 +180,8 @@ public class MainMenuFindServerPopup : GUIPopup
     Manager<RROverseer>.Instance.SwitchFromGUIModeToGameplayMode();
     if (!MainMenuFindServerPopup.recievedSteamInvite)
       GUIManager.MainMenu.HideGUIPopup(true);
-    if (!((UnityEngine.Object) this.networkManager == (UnityEngine.Object) null))
-      return;
-    this.networkManager = Resources.FindObjectsOfTypeAll<NetworkManager_Custom>()[0];
+    if ((UnityEngine.Object) this.networkManager == (UnityEngine.Object) null)
+      this.networkManager = Resources.FindObjectsOfTypeAll<NetworkManager_Custom>()[0];
     if (!RROverseer.IsGUIModeActive)
       Manager<RROverseer>.Instance.SwitchFromGameplayModeToGuiMode();
     GUIManager.FadeOut(0.4f, (Action) (() => Manager<RROverseer>.Instance.PrepareForOnlineSceneChange((Action) (() =>
@@ -232,6 +229,7 @@ public class MainMenuFindServerPopup : GUIPopup
       Debug.LogError((object) ("Website connection error: " + www.error + "       for " + entryPointUrl));
     else
       Debug.LogWarning((object) ("Response from logging connection to database attempt: " + www.text));
+    www.Dispose();
     yield return (object) null;
   }
 }

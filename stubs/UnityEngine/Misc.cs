@@ -56,7 +56,7 @@ namespace UnityEngine
 	/// http://127.0.0.1:5080) the request (GET, or POST with its form) goes to the same path and query on the host it
 	/// names, in the background, and the coroutine waits for the reply; without it the request ends at once with an error.
 	/// </summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		public const string ServerSetting = "STUDIO_WEB_SERVER";
 		static readonly HttpClient client = new HttpClient();
@@ -93,6 +93,7 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !isDone; } }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
+		public void Dispose() { }
 	}
 
 	public class Terrain : Behaviour
