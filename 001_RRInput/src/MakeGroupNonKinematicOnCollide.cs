@@ -113,9 +113,15 @@ public class MakeGroupNonKinematicOnCollide : MonoBehaviour
 
                         rigidbodiesToEnable[i].isKinematic = true;
                     }
+                    else
+                    {
+                        nonStationaryRigidbodyFound = true;
+                    }
                 }
             }
         }
         while (nonStationaryRigidbodyFound);
+
+        GetComponent<Collider>().enabled = true;
     }
 }
