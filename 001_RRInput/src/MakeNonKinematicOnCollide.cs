@@ -134,6 +134,11 @@ public class MakeNonKinematicOnCollide : MonoBehaviour
 		numEnabledProps--;
 	}
 
+	private void OnDestroy()
+	{
+		triggers.Remove(this);
+	}
+
 	[ContextMenu("Toggle")]
 	private void Toggle()
 	{
