@@ -119,7 +119,7 @@ public partial class MarioShellWeapon : MonoBehaviour
 			transform.localPosition = newPositionOnHead;
 			previousLocalPosition = newPositionOnHead;
 			actorToHeatSeakTo.HealthTracker.SetCurrentHealth(0f);
-			StartCoroutine(actorToHeatSeakTo.Bike.FallOffBikeFromBeatDown());
+			actorToHeatSeakTo.Bike.StartCoroutine(actorToHeatSeakTo.Bike.FallOffBikeFromBeatDown());
 			Destroy(gameObject);
 		}
 	}
@@ -165,12 +165,13 @@ public partial class MarioShellWeapon : MonoBehaviour
 						hitCollider.HealthTracker.GetComponent<ActorHealthTracker>();
 					if (hitActorHealthTracker != null)
 					{
-						StartCoroutine(hitActorHealthTracker.AssociatedActor.Bike
+						hitActorHealthTracker.AssociatedActor.Bike.StartCoroutine(hitActorHealthTracker.AssociatedActor.Bike
 							.FallOffBikeFromExplosion(transform.position));
 					}
 
 					ApplyExplosionDamage(otherCollider);
 					Destroy(gameObject);
+					return;
 				}
 
 				//Check to see if you hit a car
@@ -224,7 +225,7 @@ public partial class MarioShellWeapon : MonoBehaviour
 					hitCollider.HealthTracker.GetComponent<ActorHealthTracker>();
 				if (hitActorHealthTracker != null)
 				{
-					StartCoroutine(hitActorHealthTracker.AssociatedActor.Bike
+					hitActorHealthTracker.AssociatedActor.Bike.StartCoroutine(hitActorHealthTracker.AssociatedActor.Bike
 						.FallOffBikeFromExplosion(transform.position));
 				}
 
