@@ -378,7 +378,7 @@ public class MeleeCombatScript : MonoBehaviour
         {
             if (currentSwingableMeleeWeapon != null)
             {
-                if (currentSwingableMeleeWeapon.CritAttackParticleEffect.isPlaying)
+                if (currentSwingableMeleeWeapon.CritAttackParticleEffect == null || currentSwingableMeleeWeapon.CritAttackParticleEffect.isPlaying)
                     return;
 
                 WeaponTrailController wt = currentMeleeWeapon.GetComponent<WeaponTrailController>();
@@ -623,7 +623,7 @@ public class MeleeCombatScript : MonoBehaviour
         if (potentialMeleeTargets.Count < 2)
             return false;
         else if (ToOurRight(potentialMeleeTargets[0]) != ToOurRight(potentialMeleeTargets[1]))
-            return Vector3.Distance(potentialMeleeTargets[0].position, potentialMeleeTargets[1].position) <= TargetsDistanceDifference;
+            return Mathf.Abs(Vector3.Distance(potentialMeleeTargets[0].position, transform.position) - Vector3.Distance(potentialMeleeTargets[1].position, transform.position)) <= TargetsDistanceDifference;
         return false;
     }
 
@@ -749,6 +749,7 @@ public class MeleeCombatScript : MonoBehaviour
         else
         {
             yield return null;
+            CurrentlyDeflecting = false;
             PDLogger.LogWarningFormat(this, "Deflect collider not found on weapon '{0}'. You might want to check to make sure the colliders are properly setup on this actor's current weapon.", currentMeleeWeapon.name);
         }
     }
@@ -762,7 +763,10 @@ public class MeleeCombatScript : MonoBehaviour
         lastAttackSide = newAttackSide;
 
         if (currentMeleeWeapon == null)
+        {
+            CurrentlyDeflecting = false;
             yield break;
+        }
 
         if (currentAttackSide == AttackSide.RIGHT)
             currentDeflectCollider = currentMeleeWeapon.rightSideDeflectCollider;
@@ -791,6 +795,7 @@ public class MeleeCombatScript : MonoBehaviour
         else
         {
             yield return null;
+            CurrentlyDeflecting = false;
             PDLogger.LogWarningFormat(this, "Deflect collider not found on weapon '{0}'. You might want to check to make sure the colliders are properly setup on this actor's current weapon.", currentMeleeWeapon.name);
         }
     }
@@ -1124,6 +1129,7 @@ public class MeleeCombatScript : MonoBehaviour
         if (Time.time > momentOfMostRecentRiderGrabSuccess + timeUntilGrabbedRiderBreaksFree)
         {
             CurrentGrabMoveState = GrabMoveState.NONE;
+            momentOfMostRecentGrabAttempt = Time.time;
 
             AssociatedActor.RiderAnim.GrabBroken();
             RiderWeAreGrabbingShouldDoBreakGrabAnimation(actorWeAreGrabbing);
@@ -1206,8 +1212,6 @@ public class MeleeCombatScript : MonoBehaviour
                        else AssociatedActor.ActorController.SetRumble(StunTimeOnDeflectedIfPlayer, .5f);
 
                         GeneralCombatController.AddToCriticalAttackPoints(CritAttackPointsEarnedForWeaponAttack);
-                        if (OutgoingAttackLanded_Event != null)
-                            OutgoingAttackLanded_Event(AssociatedActor);
                     }
                 }
             }
