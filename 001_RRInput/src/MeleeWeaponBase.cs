@@ -138,6 +138,7 @@ public abstract class MeleeWeaponBase : WeaponBase
 			base.OnDrawGizmos();
 
 			//Weapon attack mesh drawing.
+			SetupReferencesForMeleeAttackCollidersGizmoDraw();
 			DrawEnabledMeleeWeaponAttackColliders();
 		}
 	}
