@@ -44,6 +44,9 @@ public partial class MultiIndicator : MonoBehaviour
     // Indicator renderer on each of our indicators
     private Renderer[] indicatorRenderers;
 
+    // Local scale before the initial scale multiplier was applied
+    private Vector3 unscaledLocalScale;
+
     private const float MinDistanceFromCameraToScale = 30f;
     private const float IndicatorScaleMultiplier = 0.03f;
     private bool scaleWithDistanceFromCam;
@@ -125,6 +128,7 @@ public partial class MultiIndicator : MonoBehaviour
         }
 
         // Resize the indicator to the scale multiplier
+        unscaledLocalScale = transform.localScale;
         transform.localScale *= initialScaleMultiplier;
 
         // Assign the player firstly, and if they have a visible HUD for playerIndex, enable renderer
@@ -132,7 +136,7 @@ public partial class MultiIndicator : MonoBehaviour
 
         if (RRDebug.DisableHUDElements)
         {
-            for (var i = 0; i < players.Count; i++)
+            for (var i = 0; i < Mathf.Min(players.Count, indicatorRenderers.Length); i++)
             {
                 indicatorRenderers[i].gameObject.SetActive(false);
             }
@@ -178,6 +182,10 @@ public partial class MultiIndicator : MonoBehaviour
         SetTransformToFollow(null,0f);
 
         SetIndicatorTexture(null, TexturePriority.NONE, false, false);
+
+        SetVisible(false);
+
+        transform.localScale = unscaledLocalScale;
         
         UpdatePositionAndScale();
     }
@@ -285,7 +293,7 @@ public partial class MultiIndicator : MonoBehaviour
 
         var controllingPlayers = RRGameMode.Current.Players;
 
-        for (var i = 0; i < ((ICollection<RRPlayer>)controllingPlayers).Count; i++)
+        for (var i = 0; i < Mathf.Min(((ICollection<RRPlayer>)controllingPlayers).Count, indicatorRenderers.Length); i++)
         {
             //  If we are here, something is wrong, but to clarify to artists, we wrote the bool anyways.
 
