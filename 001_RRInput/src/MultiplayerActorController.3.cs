@@ -401,8 +401,9 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
         {
             PlayerHealthTracker localPlayersHealthTracker = (PlayerHealthTracker)associatedActor.HealthTracker;
             GameObject playerWhoHitObject = ClientScene.FindLocalObject(netIDOfPlayerWhoHit);
-            RRActor playerWhoHitActor = playerWhoHitObject.GetComponent<RRActor>();
-            localPlayersHealthTracker.ClaimCreditForKill(playerWhoHitActor, onlineRubberBandingAccelerationDecreaseAmount, MeleeCombatScript.KillType.OnlineGun);
+            RRActor playerWhoHitActor = playerWhoHitObject != null ? playerWhoHitObject.GetComponent<RRActor>() : null;
+            if (playerWhoHitActor != null)
+                localPlayersHealthTracker.ClaimCreditForKill(playerWhoHitActor, onlineRubberBandingAccelerationDecreaseAmount, MeleeCombatScript.KillType.OnlineGun);
             localPlayersHealthTracker.MultiplayerSubtractHP(hpToSubtract);
 
             OnlineMultiplayerController.Instance.onlineSoundEffectsAudioSource.clip = OnlineMultiplayerController.Instance.hitByBullet;
@@ -639,6 +640,11 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
     [Command]
     public void CmdTellServerIHitAPlayer(NetworkInstanceId networkIDOfPlayerWhoHit, NetworkInstanceId networkIDOfPlayerWhoWasHit, NetworkInstanceId networkIDOfPlayerWhosComputerThisHappenedOn, string weaponName)
     {
+        if (!OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey(networkIDOfPlayerWhoWasHit))
+        {
+            return;
+        }
+
         MultiplayerActorController playerWhoWasHit = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[networkIDOfPlayerWhoWasHit].myMultiplayerActorControllerScript;
         OnlineMultiplayerController.Instance.EnsurePlayerIsCloseEnoughToHitTheOtherPlayerAndIsNotCheating(this, playerWhoWasHit);
 
