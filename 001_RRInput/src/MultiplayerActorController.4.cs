@@ -778,6 +778,6 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 		GetComponent<Player_SyncPosition>().myRigidbody.velocity = new Vector3(0, 0, 0);
 		myTransform.rotation = Quaternion.Euler(0, 0, 0);
 
-		associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar, (OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1));
+		associatedActor.RoadPosition.SetNodes((OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1), OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar);
 	}
 }

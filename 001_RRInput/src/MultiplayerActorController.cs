@@ -326,7 +326,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
         {
             myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.position = position;
             myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.velocity = new Vector3(0, 0, 0);
-            associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1);
+            associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar);
         }
         actorHasBeenSetup = true;
         OnlineMultiplayerController.Instance.listOfPlayersWhoHaveNotEnteredRaceYet.Remove(this);
@@ -406,7 +406,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
                 }
             }
         }
-        associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1);
+        associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar);
 
     }
 
