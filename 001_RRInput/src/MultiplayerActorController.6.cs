@@ -53,7 +53,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
                     myTransform.forward = new Vector3(startingRotation.x, myTransform.forward.y, startingRotation.z);
             }
             
-            if (associatedActor.ActorController.AllowInput == true)
+            if (associatedActor == null || associatedActor.ActorController == null || associatedActor.ActorController.AllowInput == true)
             {
                 stopBikeCoroutineIsRunning = false;
                 break;
