@@ -312,7 +312,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
                     && OnlineMultiplayerController.Instance.myMultiplayerNetworkFunctionsScript.syncServerTimer != 0)
                 {
                     string messageToPass = string.Format(ScriptLocalization.Online.RaceStartingMessage, 0);
-                    OnlineMultiplayerController.Instance.waitingForRaceStartMessageCanvas = Online_PopupMessageCanvas.CreateNewPopup(Vector3.up, null, ScriptLocalization.Online.RaceStartingMessage,
+                    OnlineMultiplayerController.Instance.waitingForRaceStartMessageCanvas = Online_PopupMessageCanvas.CreateNewPopup(Vector3.up, null, messageToPass,
                                                                                             Color.white, 9999f, false, false, false);
                 }
                 else if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.START_OF_RACE) //freeze player
