@@ -35,6 +35,7 @@ public class MultiplayerCarSync : MonoBehaviour
     /// gives 3 extra speed for one second.
     /// </summary>
     float howLongToMoveAtDifferentVelocityToCatchUpToServerCar = 1f;
+    Coroutine resetVelocityCoroutine;
 
     void Start()
     {
@@ -217,7 +218,7 @@ public class MultiplayerCarSync : MonoBehaviour
             newMarkerPosition += -directionOfLaneTravel * carAIScript.laneDistanceFromRoadCenter;
 
             {
-                Vector3 currentDirection = nodes[newNode].position - nodes[newNode - 1].position;
+                Vector3 currentDirection = nodes[newNode - 1].position - nodes[newNode].position;
                 // currentDirection is not normalized, so the lead grows with segment length: 10
                 // units × speed 2 × latency 0.1 puts the target 2 units ahead.
                 Vector3 newFuturePosition = newMarkerPosition + (currentDirection * carAIScript.speedOfMultiplayerCar * averageClientLatency);
@@ -238,7 +239,9 @@ public class MultiplayerCarSync : MonoBehaviour
                         // second.
                         float additionalDistanceNeededToCatchupToServerCar = magnitude / howLongToMoveAtDifferentVelocityToCatchUpToServerCar;
                         carAIScript.carSpeedAdditionToSyncPosition = additionalDistanceNeededToCatchupToServerCar;
-                        StartCoroutine(SetVelocityBackToNormalCarVelocity());
+                        if (resetVelocityCoroutine != null)
+                            StopCoroutine(resetVelocityCoroutine);
+                        resetVelocityCoroutine = StartCoroutine(SetVelocityBackToNormalCarVelocity());
                 }
             }
         }
@@ -266,7 +269,9 @@ public class MultiplayerCarSync : MonoBehaviour
                     float additionalDistanceNeededToCatchupToServerCar = magnitude / howLongToMoveAtDifferentVelocityToCatchUpToServerCar;
                     // No angle check here, so the forward case only ever speeds the car up.
                     carAIScript.carSpeedAdditionToSyncPosition = additionalDistanceNeededToCatchupToServerCar;
-                    StartCoroutine(SetVelocityBackToNormalCarVelocity());
+                    if (resetVelocityCoroutine != null)
+                        StopCoroutine(resetVelocityCoroutine);
+                    resetVelocityCoroutine = StartCoroutine(SetVelocityBackToNormalCarVelocity());
                 }
             }
         }
