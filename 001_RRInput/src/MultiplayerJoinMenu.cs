@@ -218,6 +218,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		this.playerExperienceProgressBar.value = (float)num2 / (float)num;
 		this.playerLevelLabel.text = SavedDataManager.CurrentProfileSettings.onlinePlayerLevel.ToString();
 		List<WeaponBase> chosenWeapons = Manager<RROverseer>.Instance.persistentOnlineData.chosenWeapons;
+		this.bikeSelectionSlider.onValueChange -= this.BikeSelectionChanged;
 		this.bikeSelectionSlider.onValueChange += this.BikeSelectionChanged;
 		this.bikeSelectionSlider.numberOfSteps = Manager<RROverseer>.Instance.GarageData.MultiplayerBikes.Count;
 		if (Manager<RROverseer>.Instance.persistentOnlineData.chosenBikeIndex != -1)
@@ -228,6 +229,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.bikeSelectionSlider.Value = 0;
 		}
+		this.riderSelectionSlider.onValueChange -= this.RiderSelectionChanged;
 		this.riderSelectionSlider.onValueChange += this.RiderSelectionChanged;
 		this.riderSelectionSlider.numberOfSteps = Manager<RROverseer>.Instance.GarageData.MultiplayerRiders.Count;
 		if (Manager<RROverseer>.Instance.persistentOnlineData.chosenRiderIndex != -1)
@@ -238,6 +240,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.riderSelectionSlider.Value = 0;
 		}
+		this.teamSelectionSlider.onValueChange -= this.TeamSelectionChanged;
 		this.teamSelectionSlider.onValueChange += this.TeamSelectionChanged;
 		this.teamSelectionSlider.numberOfSteps = 2;
 		if (Manager<RROverseer>.Instance.persistentOnlineData.isBlueTeam)
