@@ -487,6 +487,15 @@ public class MultiplayerMatchResultsMenu : GUIMenu
 				damageDoneLabel.rank += 1;
 			}
 		}
+
+		if (localPlayerOnlineStats.averageRacePosition == 99)
+		{
+			avgPositionLabel.rank = 4;
+		}
+		if (localPlayerOnlineStats.syncBestRaceTime == 0)
+		{
+			raceTimeLabel.rank = 4;
+		}
 	}
 
 	void FillInStats()
