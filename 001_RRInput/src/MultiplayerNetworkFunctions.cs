@@ -359,6 +359,10 @@ public partial class MultiplayerNetworkFunctions : NetworkBehaviour {
     [ClientRpc]
     public void RpcTellClientsAboutNewVote (NetworkInstanceId playerToKickNetId, NetworkInstanceId playerCallingForKickNetID) {
 
+        if (!OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey (playerToKickNetId) || !OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey (playerCallingForKickNetID)) {
+            return;
+        }
+
         MultiplayerActorController playerToKickMultiplayerActorController = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs [playerToKickNetId].myMultiplayerActorControllerScript;
         MultiplayerActorController playerCallingForKickMultiplayerActorController = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs [playerCallingForKickNetID].myMultiplayerActorControllerScript;
 
