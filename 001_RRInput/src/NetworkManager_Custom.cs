@@ -153,6 +153,7 @@ public class NetworkManager_Custom : NetworkManager {
 
 			if (comingFromInvite|| MainMenuFindServerPopup.recievedSteamInvite) {
 				MainMenuFindServerPopup.recievedSteamInvite = false;
+				if (comingFromInvite) {
 				Debug.Log ("Steam Invite accepted from outside game " + arguments [2]);
 				Debug.Log ("In a lobby");
 
@@ -167,6 +168,7 @@ public class NetworkManager_Custom : NetworkManager {
 				OnLobbyEnterCallResult.Set(joinLobbyCall);
 
 				Debug.Log ("Testing Lobby Data Retrieval3 ipAddress: " + SteamMatchmaking.GetLobbyData (lobbyFromCmd, "ipAddress"));
+				}
 			}
 
 			else if(OnlineMultiplayerController.onlineModeOn){
@@ -497,6 +499,11 @@ public class NetworkManager_Custom : NetworkManager {
 				RRActor playerActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs [netId];
 
 				if (playerActor == null) {
+					OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.Remove (netId);
+					if (GetCurrentNumberOfPlayers () == 0) {
+						OnlineMultiplayerController.Instance.ResetRoundBecauseEveryoneLeft ();
+					}
+					base.OnServerDisconnect(conn);
 					return;
 				}
 
