@@ -31,10 +31,10 @@ public class OpeningCutscene : GUIMenu {
 	float overlayFadeOutTime = 1.0f;
 
 	void PlayOpeningCutscene () {
-		if (audioSource != null) {
+		if (audioSource == null) {
 			audioSource = this.GetComponent<AudioSource>();
-			audioSource.Play();
 		}
+		audioSource.Play();
 
 		fadingOut = false;
 
