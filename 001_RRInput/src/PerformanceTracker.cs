@@ -40,7 +40,7 @@ public class PerformanceTracker : Manager<PerformanceTracker>
 	private void Update()
 	{		
 		frameTimeCircleBuffer[frameIndex] = Time.realtimeSinceStartup;
-		int oldestFrameIndex = (frameIndex + 1) % NumAveragedFrames;
+		int oldestFrameIndex = (frameIndex + 1) % frameTimeCircleBuffer.Length;
 		AverageFramerate = NumAveragedFrames / (frameTimeCircleBuffer[frameIndex] - frameTimeCircleBuffer[oldestFrameIndex]);
 		frameIndex = oldestFrameIndex;
 
