@@ -308,7 +308,7 @@ public partial class PlayerCameraPivot : MonoBehaviour {
 			float closestGrabbableSurface = PixelDistanceOfClosestGunTargetFromCrossHair();
 			Axis2D inputAim = player.actor.ActorController.Camera;
 
-			float aimAssistModifier = 1f - AimSensititivtyAdjustMultiplier * Mathf.Clamp01(closestGrabbableSurface / maxAimSensitivityAdjustCrossHairDist);
+			float aimAssistModifier = Mathf.Clamp01(1f - AimSensititivtyAdjustMultiplier * Mathf.Clamp01(closestGrabbableSurface / maxAimSensitivityAdjustCrossHairDist));
 			float currentAimAssistHorizAmt = aimAssistModifier * (1 - Mathf.Abs(inputAim.Horizontal.Value));
 			float currentAimAssistVerticalAmt = aimAssistModifier * (1 - Mathf.Abs(inputAim.Vertical.Value));
 
@@ -730,7 +730,7 @@ public partial class PlayerCameraPivot : MonoBehaviour {
 
 			// Apply camera 
 			aimingYaw = Mathf.LerpAngle(lookbackStartAngle.x, lookbackTargetAngle.x + lookbackStretch.x, lerp);
-			aimingPitch = Mathf.LerpAngle(lookbackStartAngle.y, lookbackTargetAngle.y + lookbackStretch.y, lerp);
+			aimingPitch = Mathf.LerpAngle(lookbackStartAngle.y, lookbackTargetAngle.y - lookbackStretch.y, lerp);
 		}
 	}
 
