@@ -225,6 +225,7 @@ public class PlayerGrapplingHookCombatController : PlayerRayTraceProjectileWeapo
             associatedPlayer.actor.Bike.IsKnockedOffBike == false && RemainingRounds > 0)
         {
             momentOfLastShotAttempt = Time.time;
+            currentGrapplingHookState = GrapplingHookState.RELOADING;
 
             projectileWeapon.MuzzleFlashPrefab.Play();
             riderAnimScript.GunRecoil(projectileWeapon.RecoilAnimationPercent);
@@ -693,7 +694,7 @@ public class PlayerGrapplingHookCombatController : PlayerRayTraceProjectileWeapo
     private void ApplyTetheredForce()
     {
         var directionOfTetherWithStart = associatedPlayer.actor.VehicleTransform.position +
-                                         tetherStartPointOffsetFromBikeCenter -
+                                         associatedPlayer.actor.VehicleTransform.TransformDirection(tetherStartPointOffsetFromBikeCenter) -
                                          thingCurrentlyTetheredTo.TransformPoint(tetheredPointLocalPosition);
 
         var lengthOfTetherCable = directionOfTetherWithStart.magnitude;
@@ -755,6 +756,7 @@ public class PlayerGrapplingHookCombatController : PlayerRayTraceProjectileWeapo
         if (OnlineMultiplayerController.onlineModeOn)
         {
             multiplayerGrappleToNonRider = false;
+            bikeCurrentlyTetheredTo = null;
             rigidbodyOfThingCurrentlyTetheredTo = null;
             thingCurrentlyTetheredTo = null;
         }
