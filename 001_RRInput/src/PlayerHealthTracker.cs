@@ -33,6 +33,8 @@ public class PlayerHealthTracker : ActorHealthTracker
     private float timeOfLastPCMasterRaceHPDeduction;
     private float timeBetweenPCMasterRaceHPChecks = 0.1f;
     private float timeBetweenPCMasterRaceHPDeductions = 1f;
+    private Coroutine reviveOnlineCoroutine;
+    private Coroutine reviveClientFakeDeathCoroutine;
     private RRPlayer Player => AssociatedActor.AssociatedPlayer;
 
     protected override bool AttemptRRInitializeHealthTracker(RRParticipant participant)
@@ -650,7 +652,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
             if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.DURING_RACE || OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.PRE_RACE)
             {
-                StartCoroutine(ReviveOnlineMultiplayerPlayerAfterEnoughTime());
+                reviveOnlineCoroutine = StartCoroutine(ReviveOnlineMultiplayerPlayerAfterEnoughTime());
             }
 
             if (!AssociatedActor.myMultiplayerActorControllerScript.syncFinishedRace)
@@ -670,7 +672,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
         CheckForDeath();
         StartCoroutine(AssociatedActor.Bike.FallOffBikeFromBeatDown());
-        StartCoroutine(ReviveClientAfterFakeOnlineDeathAfterEnoughTime());
+        reviveClientFakeDeathCoroutine = StartCoroutine(ReviveClientAfterFakeOnlineDeathAfterEnoughTime());
     }
 
     private IEnumerator ReviveOnlineMultiplayerPlayerAfterEnoughTime()
@@ -750,8 +752,8 @@ public class PlayerHealthTracker : ActorHealthTracker
     {
         isAlive = true;
         CurrentHealth = 0f;
-        StopCoroutine(ReviveOnlineMultiplayerPlayerAfterEnoughTime());
-        StopCoroutine(ReviveClientAfterFakeOnlineDeathAfterEnoughTime());
+        if (reviveOnlineCoroutine != null) { StopCoroutine(reviveOnlineCoroutine); reviveOnlineCoroutine = null; }
+        if (reviveClientFakeDeathCoroutine != null) { StopCoroutine(reviveClientFakeDeathCoroutine); reviveClientFakeDeathCoroutine = null; }
         ObscuredFloat onlineStartingHealth = Player.stats.onlineStartingHealth * AssociatedActor.RiderAttributes.onlineClassBonuses.health;
         AddToCurrentHealth(onlineStartingHealth);
         if (AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
