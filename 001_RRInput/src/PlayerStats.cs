@@ -132,7 +132,7 @@ public class PlayerStats : ActorStats {
 		alliesHaveIncreasedHealth = startOfRunAlliesHaveIncreasedHealth;
 		MrMoneyGainMultiplier = StartOfRunMrMoneyGainMultiplier;
 		MrNitroGainMultiplier = StartOfRunMrNitroGainMultiplier;
-		MrHealthGainMultiplier = StartOfRunMrMoneyGainMultiplier;
+		MrHealthGainMultiplier = StartOfRunMrHealthGainMultiplier;
 		StoreHealthMultiplier = StartOfRunStoreHealthMultiplier;
 		// Base losses always come from motorcycle variant 0, so the actor needs at least one
 		// variant prefab.
