@@ -27,7 +27,6 @@ public class PopupNumber : MonoBehaviour
     {
         if (this.gameObject != null)
         {
-            momentFadeOutStarted -= Time.fixedDeltaTime;
             if (Time.time > momentFadeOutStarted + FadeOutDuration)
             {
                 GameObject.Destroy(this.gameObject);
