@@ -15,6 +15,7 @@ public class PopupNumberCanvas : MonoBehaviour, IResetable
     /// The speed that the icon will slowly float up toward the sky.
     /// </summary>
     [SerializeField, Tooltip("The speed that the icon will slowly float up toward the sky.")] private float FloatUpwardSpeed = 0.1f;
+    private float defaultFloatUpwardSpeed;
     private const float DefaultPopupLocalScale = 3.33f;
     private const float FadeOutDuration = 2f;
     private float momentFadeOutStarted = 0;
@@ -22,6 +23,7 @@ public class PopupNumberCanvas : MonoBehaviour, IResetable
 
     void Awake()
     {
+        defaultFloatUpwardSpeed = FloatUpwardSpeed;
         RROverseer.TearingDownScene += SceneTeardownHandler;
     }
 
@@ -90,6 +92,10 @@ public class PopupNumberCanvas : MonoBehaviour, IResetable
         if (letTextMeshPersistLonger)
         {
             instance.FloatUpwardSpeed = 0.05f;
+        }
+        else
+        {
+            instance.FloatUpwardSpeed = instance.defaultFloatUpwardSpeed;
         }
     }
 
