@@ -330,7 +330,7 @@ public class QualitySettingsManager : RRSessionManagerBase<QualitySettingsManage
             }
 
             profile.depthOfField.enabled = CurrentQualityLevel.depthOfField;
-            if (!OnlineMultiplayerController.onlineModeOn && RRGameMode.Current.Players.Count > 1)
+            if (!OnlineMultiplayerController.onlineModeOn && RRGameMode.Current != null && RRGameMode.Current.Players.Count > 1)
             {
                 profile.depthOfField.enabled = false;
             }
