@@ -150,7 +150,9 @@ public class RRAchievement {
         }
         PDLogger.Log (statToWatch);
 
-        Manager<RRStats>.Instance.UnregisterCallback(statToWatch, StatToWatchChanged);
+        if (Manager<RRStats>.Instance != null) {
+            Manager<RRStats>.Instance.UnregisterCallback(statToWatch, StatToWatchChanged);
+        }
     }
 
     void StatToWatchChanged(int currentValue) {
