@@ -112,7 +112,7 @@ public class RRAdvancedCarAIController : RRCarAIController
             int maxRange;
             int minRange;
             if (this.roadData.trafficLaneRangeOverride.max > 0) { maxRange = roadData.trafficLaneRangeOverride.max; }
-            else { maxRange = roadData.NumberOfLanes; }
+            else { maxRange = roadData.NumberOfLanes + 1; }
             if (this.roadData.trafficLaneRangeOverride.min > 0) { minRange = roadData.trafficLaneRangeOverride.min; }
             else { minRange = 1; }
             targetLaneIndex = UnityEngine.Random.Range(minRange, maxRange);
@@ -210,7 +210,7 @@ public class RRAdvancedCarAIController : RRCarAIController
         {
             if (maxSpeed > 0f)
             {
-                maxSpeed = SpeedReductionAmount;
+                maxSpeed = maxSpeed - SpeedReductionAmount;
             }
             else
             {
@@ -568,7 +568,7 @@ public class RRAdvancedCarAIController : RRCarAIController
 
         if (nodes.Length > lookAheadIndex)
         {
-            targetPosition = mainRoadData.GetWorldPosition(currentLookAheadIndex, targetLaneIndex);
+            targetPosition = mainRoadData.GetWorldPosition(lookAheadIndex, targetLaneIndex);
         }
         else
         {
@@ -634,9 +634,9 @@ public class RRAdvancedCarAIController : RRCarAIController
             for (int i = 0; i < attempts && takenLaneIndexes.Contains(targetLaneIndex); i++)
             {
                 targetLaneIndex++;
-                if (targetLaneIndex > maxRange)
+                if (targetLaneIndex >= maxRange)
                 {
-                    targetLaneIndex = 0;
+                    targetLaneIndex = minRange;
                 }
             }
         }
