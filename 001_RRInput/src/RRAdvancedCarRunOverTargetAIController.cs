@@ -123,9 +123,9 @@ public class RRAdvancedCarRunOverTargetAIController : RRCarAIController
 		// if player is to the side, don't go crazy crazy
 		if (relativePositionOfYourself.z < 1)
 		{
-			// When the target is level with or behind the car (z below 1), the steer is a constant
-			// 0.65 whichever side the target is on.
-			AssociatedCar.steer = SteeringAbilityMultiplier;
+			// When the target is level with or behind the car (z below 1), the steer is 0.65
+			// toward the side the target is on.
+			AssociatedCar.steer = Mathf.Sign(relativePositionOfYourself.x) * SteeringAbilityMultiplier;
 		}
 		// if player is further ahead, focus on steering
 		else
