@@ -670,7 +670,7 @@ public partial class RRBike : MonoBehaviour
             return;
         }
 
-        StopCoroutine(WaitAndAttemptRespawn());
+        StopAllCoroutines();
 
         if (!OnlineMultiplayerController.onlineModeOn && AssociatedActor.IsPlayer)
         {
