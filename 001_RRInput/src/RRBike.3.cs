@@ -439,7 +439,7 @@ public partial class RRBike : MonoBehaviour
             }
         }
 
-        if (AIBikeController.AIbikesMagnetingMe.Count >= 1)
+        if (localOnlineAIMachine.AIbikesMagnetingMe.Count >= 1)
         {
             return;
         }
