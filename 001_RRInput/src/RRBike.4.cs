@@ -455,12 +455,12 @@ public partial class RRBike : MonoBehaviour
             
         float epsilonForRaycastLogic = MinCrashInFrontRaytraceDistance; //minimum reach of the lateral raycast
 
-        //moving to the left - use a small negative minimum instead
+        //moving to the left - use a small minimum for the leftward cast instead
         if(lateralSpeed < 0)
         {
-            epsilonForRaycastLogic = -0.8f;
+            epsilonForRaycastLogic = 0.8f;
         }
-        float lateralDirectionRaytraceMagnitude = Mathf.Max(epsilonForRaycastLogic, (lateralSpeed * Time.fixedDeltaTime)); //we take either this minimum epsilon or a calculation based off of our lateral speed, whichever is larger
+        float lateralDirectionRaytraceMagnitude = Mathf.Max(epsilonForRaycastLogic, Mathf.Abs(lateralSpeed * Time.fixedDeltaTime)); //we take either this minimum epsilon or a calculation based off of our lateral speed, whichever is larger
 
         Vector3[] raytraceOrigins = new Vector3[3];
         raytraceOrigins[0] = Rigidbody.position + bikeTransformForward * distanceFromCenterToForwardPointOnBike; //raytrace 1 - forward of the bike
@@ -474,7 +474,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-            if (Physics.Raycast(currentSource, bikeTransformRight, out crashRayCastHitData, lateralDirectionRaytraceMagnitude, crashInFrontRayTraceMask))
+            if (Physics.Raycast(currentSource, bikeTransformRight * Mathf.Sign(lateralSpeed), out crashRayCastHitData, lateralDirectionRaytraceMagnitude, crashInFrontRayTraceMask))
             { //we're hitting something - is it close enough relative to our velocity so that we should crash
                 Vector3 collisionObjectDirection = new Vector3(crashRayCastHitData.normal.x, 0, crashRayCastHitData.normal.z).normalized; //flattened normal of the thing we are crashing into
                 Vector3 velocityInFlatVector = Rigidbody.velocity;
@@ -873,7 +873,7 @@ public partial class RRBike : MonoBehaviour
         CrashFlashPopup.SetActive(true);
 
 
-        crashedBikePhysicsModel.AddForceAtPosition(-bikeTransform.up * 1.2f, shotOffBikeForceApplyPoint.position, ForceMode.Acceleration); //shove the body in the opposite direction (backwards) of travel
+        crashedBikePhysicsModel.AddForceAtPosition(-bikeTransform.up * 1.2f, shotOffBikeForceApplyPoint.position, ForceMode.VelocityChange); //shove the body in the opposite direction (backwards) of travel
         yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup); //wait some more seconds, lying on the floor
 
         locationWhenKnockedOffBike = bikeTransform.position;
@@ -918,7 +918,7 @@ public partial class RRBike : MonoBehaviour
         {
             UnifiedCrashMethod(false);
             crashedBikePhysicsModel.AddForce(Vector3.up * 24f, ForceMode.VelocityChange);
-            Vector3 directionFromExplosionCenter = (explosionCenterPoint - crashedBikePhysicsModel.position).normalized;
+            Vector3 directionFromExplosionCenter = (crashedBikePhysicsModel.position - explosionCenterPoint).normalized;
             crashedBikePhysicsModel.AddForce(directionFromExplosionCenter * 24f * 0.5f, ForceMode.VelocityChange);
             crashedBikePhysicsModel.AddTorque(bikeTransformRight * UnityEngine.Random.Range(2f, HitByExplosionSpinTorque), ForceMode.VelocityChange);
 
