@@ -1169,7 +1169,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			howManyWheelsOnGroundMultiplierForForceApplication += 0.5f;
 		}
-		if (rearWheelState != WheelStates.IN_AIR)
+		if (frontWheelState != WheelStates.IN_AIR)
 		{
 			howManyWheelsOnGroundMultiplierForForceApplication += 0.5f;
 		}
