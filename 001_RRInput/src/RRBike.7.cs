@@ -533,10 +533,13 @@ public partial class RRBike : MonoBehaviour
 
 	private void RemoveVelocityThatOpposesDirectionKicked()
 	{
-		// Projection onto a line ignores its sign, so this removes the whole velocity component
-		// along the kick axis. Example: velocity (5, 0, 10) and kick direction (1, 0, 0) leave (0,
-		// 0, 10), and (-5, 0, 10) gives the same result.
-		this.Rigidbody.velocity -= Vector3.Project(this.Rigidbody.velocity, -this.kickedDirectionForNextFixedUpdate);
+		// Only a velocity component pointing against the kick direction is removed. Example:
+		// velocity (-5, 0, 10) and kick direction (1, 0, 0) leave (0, 0, 10), while (5, 0, 10) is
+		// kept as it is.
+		if (Vector3.Dot(this.Rigidbody.velocity, this.kickedDirectionForNextFixedUpdate) < 0f)
+		{
+			this.Rigidbody.velocity -= Vector3.Project(this.Rigidbody.velocity, -this.kickedDirectionForNextFixedUpdate);
+		}
 	}
 
 	/// <summary>
