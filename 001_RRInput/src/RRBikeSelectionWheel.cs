@@ -39,6 +39,7 @@ public partial class RRBikeSelectionWheel : MonoBehaviour
 	float bikeWheelRotationGoal;
 	float riderWheelRotationGoal;
 	RenderTexture renderTexture;
+	Vector3 localPositionBeforeActuation;
 
 	const float BikeTireSpinSpeed = 100f;
 	static readonly Vector3 RiderAndBikeSpinSpeedPerSecond = new Vector3 (0, -10f, 0);
@@ -121,6 +122,7 @@ public partial class RRBikeSelectionWheel : MonoBehaviour
 		int bikeLayer = Manager<RROverseer>.Instance.GarageData.BikeLayer;
 		int riderLayer = Manager<RROverseer>.Instance.GarageData.RiderLayer;
 		// Give each player their own offset to avoid drawing to the same wheel
+		localPositionBeforeActuation = transform.localPosition;
 		transform.localPosition += playerIndex * 10000 * Vector3.down;
 
 		wheelParent = gameObject.AddNewChild ("Bike Selection Wheel", null, null, null).transform;
@@ -232,6 +234,7 @@ public partial class RRBikeSelectionWheel : MonoBehaviour
 		displayTexture.mainTexture = null;
 		enabled = false;
 
+		transform.localPosition = localPositionBeforeActuation;
 		IsRRActuated = false;
 		return true;
 	}
