@@ -1337,7 +1337,7 @@ public partial class RRCamera : MonoBehaviour
             int nameComparison = camera.name.CompareTo(other.camera.name);
             if (nameComparison != 0) return nameComparison;
 
-            return Comparer<object>.Default.Compare(this, other);
+            return camera.GetInstanceID().CompareTo(other.camera.GetInstanceID());
         }
 
         /// <summary>
