@@ -171,7 +171,8 @@ public class RRDynamicSummoner : RRSummonerBase
             }
             else
             {
-                spawnRotation = Quaternion.LookRotation(roadNodes[proposedSpawnNodeIndex].direction, roadNodes[proposedSpawnNodeIndex].normal);
+                IList<RoadNode> rotationNodes = rrActorDrivingOnMainRoadWithAltPaths ? (IList<RoadNode>)rrActor.AIBikeController.roadData.nodes : (IList<RoadNode>)roadNodes;
+                spawnRotation = Quaternion.LookRotation(rotationNodes[proposedSpawnNodeIndex].direction, rotationNodes[proposedSpawnNodeIndex].normal);
             }
 
             Transform rrActorTransform;
