@@ -417,6 +417,8 @@ public abstract class RRGameMode_CampaignLevels : RRGameMode_CampaignCommon
 
     public override void PlayerQuit()
     {
+        if (playerDeathCoroutine != null)
+            MonoBehaviourProxy.HaltCoroutine(playerDeathCoroutine);
         playthroughEndCondition = PlaythroughEndCondition.Quit;
 
         if (currentFlowPosition == GameFlow.BikeSelect || currentFlowPosition == GameFlow.None)

@@ -530,6 +530,12 @@ public class RRGameMode_CampaignPlusPlus : RRGameMode_CampaignCommon
 
     public override void PlayerQuit()
     {
+        if (playerDeathCoroutine != null)
+        {
+            MonoBehaviourProxy.HaltCoroutine(playerDeathCoroutine);
+            playerDeathCoroutine = null;
+        }
+
         playthroughEndCondition = PlaythroughEndCondition.Quit;
 
         if (currentFlowPosition == GameFlow.BikeSelect || currentFlowPosition == GameFlow.None)

@@ -510,6 +510,8 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
 
     public override void PlayerQuit()
     {
+        if(playerDeathCoroutine != null)
+            MonoBehaviourProxy.HaltCoroutine(playerDeathCoroutine);
         playthroughEndCondition = PlaythroughEndCondition.Quit;
         if(currentFlowPosition == GameFlow.BikeSelect || currentFlowPosition == 0)
         {
