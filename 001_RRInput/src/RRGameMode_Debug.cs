@@ -119,7 +119,8 @@ public class RRGameMode_Debug : RRGameMode
 
     protected override bool AttemptRRInitializeForScene_GameMode()
     {
-        base.AttemptRRInitializeForScene_GameMode();
+        if (!base.AttemptRRInitializeForScene_GameMode())
+            return false;
 
         if (Manager<RRSceneManager>.Instance.DEBUG_forcedMission != null)
         {
