@@ -585,6 +585,14 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
     {
         IsRestartedMission = false;
 
+        if(!missionWon)
+        {
+            playthroughEndCondition = PlaythroughEndCondition.MissionFailed;
+            GameModeFailed();
+            GameModeEnding();
+            return GameFlow.UnlockReport;
+        }
+
         GameFlow nextFlowEntry = GameFlow.Store;
         bool atLastLevel = CurrentLevelIndex == levelSequence.Count - 1;
 
