@@ -294,7 +294,7 @@ public partial class RRMission : MonoBehaviour
 	public virtual RRParticipant FindParticipantInRear(RRParticipant participant)
 	{
 		int idx = FindParticipantPosition(participant);
-		if (idx == NumParticipants - 1)
+		if (idx < 0 || idx == NumParticipants - 1)
 			return null;
 
 		return participantsSortedByStartingPosition[idx + 1];
@@ -1567,7 +1567,10 @@ public partial class RRMission : MonoBehaviour
 
 		endZoneMultiIndicator = (Instantiate(endZoneIndicatorPrefab));
 		endZoneMultiIndicator.RRInitialize(null);
-		endZoneMultiIndicator.SetTransformToFollow(finishLine.endZone.transform, 4);
+		if (finishLine != null)
+		{
+			endZoneMultiIndicator.SetTransformToFollow(finishLine.endZone.transform, 4);
+		}
 
 		endZoneMultiIndicator.SetIndicatorTexture(endZoneIndicatorTexture, MultiIndicator.TexturePriority.MISSION_BASED, scaleWithCamDistance: true);
 		endZoneMultiIndicator.transform.SetParent(Manager<RRSceneManager>.Instance.DynamicObjectContainer.transform);
@@ -1579,6 +1582,11 @@ public partial class RRMission : MonoBehaviour
 	{
 		RoadNode[] nodes;
 		float endNodeDistance = endPoint.targetRoad.nodes[endPoint.nodeIndex].distanceFromStart;
+
+		if (endZoneMultiIndicator == null)
+		{
+			yield break;
+		}
 
 		while (true)
 		{
