@@ -160,6 +160,8 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         Debug.LogWarning("ABORTING PLAYTHROUGH!");
 
         StopAllCoroutines();
+        loadingQueue.Clear();
+        numSceneLoadCoroutines = 0;
 
         RRDeactuateForGameplay();
         RRTeardownForGameplay();
@@ -399,6 +401,17 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         }
     }
 
+    private void EndFailedTransition(TransitionInfo current)
+    {
+        if (loadingQueue.Count > 0 && loadingQueue.Peek() == current)
+        {
+            numSceneLoadCoroutines--;
+            loadingQueue.Dequeue();
+            if (loadingQueue.Count >= 1)
+                LoadNextTransition();
+        }
+    }
+
     public void GoToSceneSync(RRScene scene, LoadingScreen.HintType hintType = LoadingScreen.HintType.Random, bool doGameplayInit = false, Action onSceneLoaded = null)
     {
         string sceneName = scene.GetName();
@@ -450,6 +463,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
     private IEnumerator TransitionToSceneSyncCoroutine(string sceneName, LoadingScreen.HintType hintType, bool doGameplayInit, Action onSceneLoaded = null)
     {
         PDLogger.LogAlways("Preparing sync load for scene: " + sceneName);
+        TransitionInfo current = loadingQueue.Peek();
 
         numSceneLoadCoroutines++;
 
@@ -487,13 +501,13 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
         isLoadingScene = true;
         SceneManager.LoadScene(sceneName);
-        isLoadingScene = false;
 
         yield return null;
+        isLoadingScene = false;
 
         if (!RRInitializeForScene())
         {
-            numSceneLoadCoroutines--;
+            EndFailedTransition(current);
             yield break;
         }
 
@@ -507,7 +521,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         {
             if (!RRInitializeForGameplay())
             {
-                numSceneLoadCoroutines--;
+                EndFailedTransition(current);
                 yield break;
             }
         }
@@ -593,7 +607,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
             yield return null;
         }
 
-        if (numSceneLoadCoroutines == 1)
+        if (numSceneLoadCoroutines == 0)
         {
             GUIManager.LoadingScreen.Hide(1, null);
         }
@@ -617,6 +631,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
     private IEnumerator TransitionToSceneAsyncCoroutine(string sceneName, LoadingScreen.HintType hintType, bool doGameplayInit, Action onSceneLoaded = null)
     {
+        TransitionInfo current = loadingQueue.Peek();
         AsyncOperation asyncOp = null;
         if (hintType != LoadingScreen.HintType.MissionStats)
         {
@@ -659,6 +674,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
                 if (loadingQueue.Count >= 1)
                     LoadNextTransition();
 
+                numSceneLoadCoroutines--;
                 GUIManager.LoadingScreen.Hide(0f);
                 yield break;
             }
@@ -683,7 +699,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
         if (!RRInitializeForScene())
         {
-            numSceneLoadCoroutines--;
+            EndFailedTransition(current);
             yield break;
         }
 
@@ -697,7 +713,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
         {
             if (!RRInitializeForGameplay())
             {
-                numSceneLoadCoroutines--;
+                EndFailedTransition(current);
                 yield break;
             }
         }
@@ -1184,7 +1200,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 
         private void ValidateObjectReferences()
         {
-            if(gameModeData.CampaignNormalData.levelSequence.Length == 0)
+            if(gameModeData != null && gameModeData.CampaignNormalData.levelSequence.Length == 0)
             {
                 throw new ActivationException("RROverseer - The level sequence empty");
             }
@@ -1222,7 +1238,7 @@ public class RROverseer : RRSessionManagerBase<RROverseer>
 				if(existingGui != null)
                 {
                     Debug.Log("Found an existing GUI object. This will be used instead of the one prefabbed under the RROverseer", existingGui);
-                    existingGui.transform.SetParent(guiRoot.transform.parent);
+                    existingGui.transform.SetParent(guiRoot != null ? guiRoot.transform.parent : transform);
                     Destroy(guiRoot);
                     guiRoot = existingGui;
                     guiRoot.tag = "Untagged";
