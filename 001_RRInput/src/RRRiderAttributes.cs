@@ -385,8 +385,9 @@ public partial class RRRiderAttributes : MonoBehaviour
 			substance = this.AssociatedActor.helmet.GetComponent<TAGSubstance>();
 			// The helmet's type is saved only when a helmet is worn; otherwise the field keeps its
 			// previous value.
-			originalHelmetSubstanceType = substance.GetType();
-			GameObject.Destroy(substance);
+			originalHelmetSubstanceType = substance != null ? substance.GetType() : null;
+			if (substance != null)
+				GameObject.Destroy(substance);
 			this.AssociatedActor.helmet.gameObject.AddComponent<TAGSubstancePowershield>();
 		}
 	}
@@ -405,7 +406,8 @@ public partial class RRRiderAttributes : MonoBehaviour
 		if (AssociatedActor.helmet != null)
 		{
 			GameObject.Destroy(this.AssociatedActor.helmet.GetComponent<TAGSubstance>());
-			this.AssociatedActor.helmet.gameObject.AddComponent(originalHelmetSubstanceType);
+			if (originalHelmetSubstanceType != null)
+				this.AssociatedActor.helmet.gameObject.AddComponent(originalHelmetSubstanceType);
 		}
 	}
 
