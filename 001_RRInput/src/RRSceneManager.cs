@@ -275,7 +275,7 @@ public class RRSceneManager : RRSceneManagerBase<RRSceneManager>
             for (int j = usableAlternatePaths.Count - 1; j > i; j--)
             {
                 // If they overlap:
-                if (usableAlternatePaths[j].startPoint.nodeIndex < usableAlternatePaths[i].endPoint.nodeIndex)
+                if (usableAlternatePaths[j].startPoint.nodeIndex <= usableAlternatePaths[i].endPoint.nodeIndex)
                 {
                     PDLogger.LogErrorFormat(this, 
                         "Alternate paths may not overlap along the main road. Path will be ignored.\nPath: '{0}'",
