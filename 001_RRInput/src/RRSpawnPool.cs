@@ -162,7 +162,7 @@ public class RRSpawnPool : RRPlaythroughManagerBase<RRSpawnPool> {
                     }
                 } else {
                     PDLogger.LogWarning(this, "null value in our spawn pool list of type " + prefab.name + ". Something in our spawn pool is being destroyed that shouldn't be!");
-                    return Spawn(prefab, position, rotation, activate: true);
+                    return Spawn(prefab, position, rotation, activate);
                 }
             }
 
