@@ -271,6 +271,10 @@ public class RRSummonerMaster : MonoBehaviour {
         }
       }
     }
+
+    staticParticipants.Clear();
+    containersForSummonedObjectGroups.Clear();
+    currentTotalLivingSummonables = 0;
   }
 
   #endregion RRTeardow
