@@ -156,7 +156,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		{
 			GameObject vehicle = vehiclesPool[k];
 			if (vehicle == null) continue;
-			for (int i = 0; i < vehiclesPoolCount[car]; i++)
+			for (int i = 0; i < vehiclesPoolCount[k]; i++)
 			{
 				Vector3 depositVector = new Vector3((car + 2) * UnityEngine.Random.Range(100, 600), -8000, (car + 2) * UnityEngine.Random.Range(100, 600));
 
@@ -311,7 +311,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		}
 		else if (rightLanesTrafficDirection == TrafficDirection.None)
 		{
-			laneMax = roadData.leftLaneOffsets.Length; 
+			laneMax = roadData.leftLaneOffsets.Length + 1; 
 		}
 
 		laneIndex = UnityEngine.Random.Range(laneMin, laneMax); 
@@ -624,7 +624,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		if (isTrafficCrazy && UnityEngine.Random.value < 0.25f)
 		{
 			cRigid.AddRelativeTorque(UnityEngine.Random.onUnitSphere, ForceMode.VelocityChange);
-			RoadNode clearNode = roadData.nodes[spawnInFrontNodeIndex - 58];
+			RoadNode clearNode = roadData.nodes[Mathf.Clamp(spawnInFrontNodeIndex - 58, 0, roadData.nodes.Length - 1)];
 			Vector3 directionToLane = clearNode.position - spawnPlacement.worldPlacement.position;
 			directionToLane.y = 0;
 			directionToLane = directionToLane.normalized;
