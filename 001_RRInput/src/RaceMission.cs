@@ -558,6 +558,7 @@ public class RaceMission : RRMission {
                 {
                     PDLogger.LogWarningFormat(roStaticPlayers[i].actor, "Player got too close to end of track! Automatically ending the race!\nPlayer {0}: '{1}'", i, roStaticPlayers[i].actor.name);
                     EndRace();
+                    break;
                 }
             }
 
@@ -606,6 +607,8 @@ public class RaceMission : RRMission {
                 if(participantStates[i].participant.HealthTracker.isAlive)
                 {
                     EndZoneReached(participantStates[i].participant);
+                    if (HasMissionBeenCompleted)
+                        return;
                     break;
                 }
             }
