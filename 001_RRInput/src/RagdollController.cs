@@ -76,14 +76,14 @@ public partial class RagdollController : MonoBehaviour
     public bool RRInitialize() {
         if (IsRRInitialized) { return true; }
         DEBUG_DoOptimizeAnimGoals();
-        if (DEBUG_IsOptimized) {
+        if (DEBUG_IsOptimized && initialTransforms.Count == 0) {
             Transform[] t = GetComponentsInChildren<Transform>(true);
             for (int i = 0; i < t.Length; i++) {
                 if (t[i] != null) {
                     initialTransforms.Add(new TransformCache(t[i], true));
                 }
             }
-        } else {
+        } else if (!DEBUG_IsOptimized) {
             Debug.LogWarning("RAGDOLL ISN'T OPTIMIZED FOR SOME REASON! Object: " + gameObject.name, gameObject);
         }
         ToggleKinematic(true);
