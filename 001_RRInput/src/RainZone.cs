@@ -60,7 +60,10 @@ public class RainZone : MonoBehaviour
 			RRCamera rrcamera = associatedPlayer.rrCamera;
 			if (rrcamera.Settings.usingRain)
 			{
-				RainZone.zoneCount[associatedPlayer.playerIndex]--;
+				if (RainZone.zoneCount[associatedPlayer.playerIndex] > 0)
+				{
+					RainZone.zoneCount[associatedPlayer.playerIndex]--;
+				}
 				if (RainZone.zoneCount[associatedPlayer.playerIndex] == 0)
 				{
 					if (rrcamera.RainParticleSys != null)
