@@ -23,9 +23,9 @@ public class RandomizeParts : MonoBehaviour {
 			
 		if (gameObjectRandomizer != null) {
 			foreach (ListWrapper whichList in gameObjectRandomizer) {
-				if (whichList.possibleParts != null) {
+				if (whichList.possibleParts != null && whichList.possibleParts.Count > 0) {
 					foreach (GameObject eachObject in whichList.possibleParts) {
-						eachObject.SetActive (false);
+						if (eachObject != null) eachObject.SetActive (false);
 					}
 
 					int chosenOne = Random.Range (0, whichList.possibleParts.Count);
@@ -35,7 +35,7 @@ public class RandomizeParts : MonoBehaviour {
 						BradaNo.Tools.PDLogger.LogWarningFormat ("Prefab of object {0} has a non-zero size for the list of randomized parts, but the selected index for the part leads to a null object.  Please fix this!", gameObject.name);
 					}
 
-					if (chosenMaterial >= 0) {
+					if (chosenMaterial >= 0 && whichList.possibleParts [chosenOne] != null) {
 						Material[] materials = whichList.possibleParts [chosenOne].GetComponent<Renderer> ().sharedMaterials;
 						for (int i = 0; i < materials.Length; i++) {
 							if (materials [i] == materialToReplace) {
