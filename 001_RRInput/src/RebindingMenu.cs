@@ -85,7 +85,10 @@ public class RebindingMenu : GUIMenu
 		if (displayedBindingSet == null)
 			GameplayTabClicked(defaultPlayerIndex);
 		else
+		{
 			ShowBindingList(displayedBindingSet);
+			UpdateDisplay();
+		}
 
 		bool[] playerInputs = new bool[5];
 		playerInputs[4] = true;
@@ -255,7 +258,7 @@ public class RebindingMenu : GUIMenu
 					data.negativeBinding = new InputBinding();
 
 				//Remove from Base
-				if (action != modifiedAction && data.binding.IsSameInput(newBinding))
+				if ((action != modifiedAction || isNegative) && data.binding.IsSameInput(newBinding))
 					data.binding = new InputBinding();
 			}
 		}
