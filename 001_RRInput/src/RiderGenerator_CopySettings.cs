@@ -85,7 +85,7 @@ public class RiderGenerator_CopySettings : MonoBehaviour
 		fixedJoint2.breakForce = fixedJoint1.breakForce;
 
 		//Copy over joint node attributes
-		fixedJoint2.breakForce = fixedJoint1.breakForce;
+		fixedJoint2.breakTorque = fixedJoint1.breakTorque;
 		fixedJoint2.enableCollision = fixedJoint1.enableCollision;
 		fixedJoint2.enablePreprocessing = fixedJoint1.enablePreprocessing;
 	}
@@ -117,7 +117,7 @@ public class RiderGenerator_CopySettings : MonoBehaviour
 
 		//Copy over joint node attributes
 		joint2.breakForce = joint1.breakForce;
-		joint2.breakForce = joint1.breakForce;
+		joint2.breakTorque = joint1.breakTorque;
 		joint2.enableCollision = joint1.enableCollision;
 		joint2.enablePreprocessing = joint1.enablePreprocessing;
 	}

@@ -467,6 +467,7 @@ namespace UnityEngine
 		public Vector3 connectedAnchor { get; set; }
 		public bool autoConfigureConnectedAnchor { get; set; } = true;
 		public float breakForce { get; set; } = float.PositiveInfinity;
+		public float breakTorque { get; set; } = float.PositiveInfinity;
 		public bool enableCollision { get; set; }
 		public bool enablePreprocessing { get; set; } = true;
 	}
