@@ -367,9 +367,9 @@ public class RiderGenerator_Create : MonoBehaviour
 								property.SetValue( thisComponent, transforms[transformIndex].GetComponent( propertyType ), null );
 							}
 						}
-						else if( propertyName == name )
+						else if( propertyName == name && property.GetSetMethod() != null )
 						{
-							property.SetValue( thisComponent, gameObject.GetComponent( propertyType ), null );
+							property.SetValue( thisComponent, fbxToTurnIntoRider.GetComponent( propertyType ), null );
 						}
 					}
 				}
@@ -458,9 +458,9 @@ public class RiderGenerator_Create : MonoBehaviour
 									property.SetValue( thisComponent, transforms[transformIndex].gameObject, null );
 								}
 							}
-							else if( propertyName == name )
+							else if( propertyName == name && property.GetSetMethod() != null )
 							{
-								property.SetValue( thisComponent, gameObject, null );
+								property.SetValue( thisComponent, fbxToTurnIntoRider, null );
 							}
 						}
 					}
