@@ -137,6 +137,7 @@ public class RiderLookAtScript : MonoBehaviour
 		myTransform = null;
 		AggroTrigger.EnemyActorNearby_Event -= AggroTriggered;
 		lookTarget = null;
+		currentState = States.Inactive;
 	}
 
 	// Drives the look-at IK towards the current target.
