@@ -135,6 +135,7 @@ public class RiderNames : MonoBehaviour
             }
 
         }
+        returnObj.Dispose();
         yield break;
     }
 
