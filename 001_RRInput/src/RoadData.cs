@@ -196,6 +196,11 @@ public partial class RoadData
         var node = nodes[nodeIndex];
 
 
+        	if (!toRightOfRoad)
+        	{
+        		return node.position - RoadCenterOffset * directionToRoadCenter;
+        	}
+
         	return node.position +  (25-RightOfRoadOffset) * directionToRightOfRoad;
     }
 
