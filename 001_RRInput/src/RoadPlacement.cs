@@ -71,7 +71,7 @@ public partial class RoadPlacement
 
 		if (targetRoad == null)
 		{
-			targetRoad = Manager<RRSceneManager>.Instance.GetRoad(roadGUID);
+			targetRoad = Manager<RRSceneManager>.Instance != null ? Manager<RRSceneManager>.Instance.GetRoad(roadGUID) : null;
 			if (targetRoad == null)
 			{
 				Debug.LogErrorFormat(context, "RoadPlacement could not find targetRoad.\nRoad GUID: '{0}', Object: '{1}'.  Disable 'useRoadPlacement' on this object to make this error go away.", roadGUID, context.NullSafeName());
