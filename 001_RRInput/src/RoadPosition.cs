@@ -81,7 +81,7 @@ public partial class RoadPosition : IComparable<RoadPosition>
 		int nextNodeIndex = closestNodeIndex + 1;
 		int prevNodeIndex = closestNodeIndex;
 		RoadNode prev = roadNodes[prevNodeIndex];
-		RoadNode next = roadNodes[NextNodeIndex];
+		RoadNode next = roadNodes[nextNodeIndex];
 
 		SetNodes(nextNodeIndex, prevNodeIndex);
 
@@ -112,6 +112,8 @@ public partial class RoadPosition : IComparable<RoadPosition>
 				// This is a hack, since we assume that we haven't passed more than one node.
 				nextNodeIndex--;
 				prevNodeIndex--;
+				prev = roadNodes[prevNodeIndex];
+				next = roadNodes[nextNodeIndex];
 
 				RoadDirection = next.position - prev.position;
 			}
@@ -124,6 +126,8 @@ public partial class RoadPosition : IComparable<RoadPosition>
 				nextNodeIndex = prevNodeIndex;
 				prevNodeIndex = tmp;
 			}
+
+			SetNodes(nextNodeIndex, prevNodeIndex);
 		}
 
 
