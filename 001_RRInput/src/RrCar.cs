@@ -424,17 +424,18 @@ public partial class RRCar : MonoBehaviour
         {
 			iteratorThresholdForCarFlippedCheck = 0;
 			WheelHit hit;
+			bool allWheelsGrounded = true;
 			for (int i = 0; i < allWheelColliders.Length; i++)
 			{
 				WheelCollider wheel = allWheelColliders[i];
 				if (!wheel.GetGroundHit(out hit))
 				{
-					amITouchingTheGround = false;
-					return;
+					allWheelsGrounded = false;
+					break;
 				}
 			}
 
-			amITouchingTheGround = true;
+			amITouchingTheGround = allWheelsGrounded;
 			float angle = transform.localEulerAngles.z;	
 			
 			if(angle > 90 && angle < 270)
@@ -1192,9 +1193,9 @@ public partial class RRCar : MonoBehaviour
 			if(motorTorqueTurnedOffOnDeadCar == false)
 			{
 				motorTorqueTurnedOffOnDeadCar = true;
-				for (int i=0; i< frontWheelColliders.Length; i++)
+				for (int i=0; i< allWheelColliders.Length; i++)
 				{
-					var dickWheel = frontWheelColliders[i];
+					var dickWheel = allWheelColliders[i];
 					dickWheel.motorTorque = 0;
 				}
 			}
