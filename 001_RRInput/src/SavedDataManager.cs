@@ -167,9 +167,9 @@ public static partial class SavedDataManager
 
         guiKeybindings_Keyboard = SanitizeBindings(value);
 
-        for (int i = 0; i < value.Length; i++)
+        for (int i = 0; i < guiKeybindings_Keyboard.Length; i++)
         {
-          value[i].doubleTap = false;
+          guiKeybindings_Keyboard[i].doubleTap = false;
         }
 
         if (GUIKeybindings_KeyboardChanged != null)
@@ -1006,6 +1006,7 @@ public static partial class SavedDataManager
       if (PlayerProfiles.Count == 0)
       {
         PlayerData playerData = new PlayerData();
+        playerData.settings.profileIndex = 0;
         playerData.settings.InitializeBindings();
         playerData.saves.Add(new PlayerSave(0, 0));
 
@@ -1058,6 +1059,9 @@ public static partial class SavedDataManager
     }
 
     yield return MonoBehaviourProxy.Execute(DeleteProfileSaves(profileIndex));
+
+    if (PlayerProfiles != null && PlayerProfiles.ContainsKey(profileIndex) && PlayerProfiles[profileIndex].saves.Count == 0)
+      PlayerProfiles[profileIndex].saves.Add(new PlayerSave(profileIndex, 0));
   }
 
   public static void DeleteProfileAsync(int profileIndex)
