@@ -97,7 +97,7 @@ public class SoundOptionsMenu : GUIMenu
 		}
 		set
 		{
-			musicVolumeSlider.Value = (int)(value * maxVolume);
+			musicVolumeSlider.Value = Mathf.RoundToInt(value * maxVolume);
 		}
 	}
 
@@ -128,7 +128,7 @@ public class SoundOptionsMenu : GUIMenu
 		}
 		set
 		{
-			sfxVolumeSlider.Value = (int)(value * maxVolume);
+			sfxVolumeSlider.Value = Mathf.RoundToInt(value * maxVolume);
 		}
 	}
 
@@ -159,7 +159,7 @@ public class SoundOptionsMenu : GUIMenu
 		}
 		set
 		{
-			voiceOverVolumeSlider.Value = (int)(value * maxVolume);
+			voiceOverVolumeSlider.Value = Mathf.RoundToInt(value * maxVolume);
 		}
 	}
 
