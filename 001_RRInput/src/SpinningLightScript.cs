@@ -56,6 +56,11 @@ public class SpinningLightScript : MonoBehaviour
     /// </summary>
     private bool isFlareOn = false;
 
+    /// <summary>
+    /// Whether or not the light flare was turned off for the whole level in Start.
+    /// </summary>
+    private bool isFlareDisabled = false;
+
     #endregion
 
     #region --Unity Callbacks--
@@ -70,6 +75,7 @@ public class SpinningLightScript : MonoBehaviour
                 allLights[lightIndex].enabled = false;
             }
             lightFlare.enabled = false;
+            isFlareDisabled = true;
         }
         redLights.SetActive(false);
     }
@@ -150,7 +156,7 @@ public class SpinningLightScript : MonoBehaviour
             if (!isFlareOn)
             {
                 isFlareOn = true;
-                lightFlare.enabled = true;
+                lightFlare.enabled = !isFlareDisabled;
                 redLights.SetActive(false);
                 blueLights.SetActive(true);
             }
