@@ -57,7 +57,7 @@ public class SplashScreenControl : MonoBehaviour
 	{
 		if (timer != -1f)
 		{
-			timer += Time.fixedDeltaTime;
+			timer += Time.unscaledDeltaTime;
 		}
 
 		if (timer > ScreenDisplayDuration)
