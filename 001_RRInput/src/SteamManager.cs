@@ -34,6 +34,9 @@ public class SteamManager : Manager<SteamManager>, IAchievementUXHandler
     public static float timer;
 
     SteamAPIWarningMessageHook_t steamAPIWarningMessageHook;
+    Callback<UserStatsReceived_t> m_UserStatsReceived;
+    Callback<UserStatsStored_t> m_UserStatsStored;
+    Callback<UserAchievementStored_t> m_UserAchievementStored;
     //---------------------------------------------------------------------------------------------------------------------------------------------------------------
 
     private void OnUserStatsReceived(UserStatsReceived_t pCallback)
@@ -230,9 +233,9 @@ public class SteamManager : Manager<SteamManager>, IAchievementUXHandler
         PDLogger.Log("GAME ID" +gameID);
         #region steam callbacks
         //steam callbacks
-        Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
-        Callback<UserStatsStored_t>.Create(OnUserStatsStored);
-        Callback<UserAchievementStored_t>.Create(OnAchievementStored);
+        m_UserStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
+        m_UserStatsStored = Callback<UserStatsStored_t>.Create(OnUserStatsStored);
+        m_UserAchievementStored = Callback<UserAchievementStored_t>.Create(OnAchievementStored);
         #endregion
 
 
@@ -329,10 +332,6 @@ public class SteamManager : Manager<SteamManager>, IAchievementUXHandler
         {
             bool requestSuccess = SteamUserStats.RequestCurrentStats();
             areStatsRequested = requestSuccess;
-            UserStatsReceived_t pCallback = new UserStatsReceived_t();
-            pCallback.m_eResult = EResult.k_EResultOK;
-            pCallback.m_nGameID = (ulong)gameID;
-            OnUserStatsReceived(pCallback);
         }
         if (areStatsValid)
         {
@@ -472,6 +471,7 @@ public class SteamManager : Manager<SteamManager>, IAchievementUXHandler
         GetStatFromSteam(RRStats.Stats.DesertAllianceQuickRaceGold, "NumDesertAllianceQuickRace");
 
         GetStatFromSteam (RRStats.Stats.TotalCampaignPlusNumWins, "NumCampaignPlusWins");
+        GetStatFromSteam (RRStats.Stats.TotalCampaignPlusPlusNumWins, "NumCampaignPlusPlusWins");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithVanilla0, "NumBeatCampaignVanilla0");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithVanilla1, "NumBeatCampaignVanilla1");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithVanilla2, "NumBeatCampaignVanilla2");
@@ -482,6 +482,8 @@ public class SteamManager : Manager<SteamManager>, IAchievementUXHandler
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithNoSkillTree, "NumBeatCampaignNoSkillTree");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithStunMan, "NumBeatCampaignStunMan");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithNoHealthGain, "NumBeatCampaignNoHealthGain");
+        GetStatFromSteam (RRStats.Stats.BeatCampaignWithZombie, "NumBeatCampaignZed");
+        GetStatFromSteam (RRStats.Stats.BeatCampaignWithHANS, "NumBeatCampaignHANS");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithNoHealth, "NumBeatCampaignNoHealth");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithShovelKnight, "NumBeatCampaignShovelKnight");
         GetStatFromSteam (RRStats.Stats.BeatCampaignWithHalloween, "NumBeatCampaignHalloween");

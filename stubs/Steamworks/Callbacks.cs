@@ -1,6 +1,6 @@
 // Stand-in for Steamworks.NET's callback plumbing (namespace Steamworks): Callback<T>, CallResult<T> and the server
 // list response. No Steam client runs here, so Steam sends no callbacks; what the stand-in itself answers
-// (an empty server list) comes through SteamAPI.RunCallbacks, as Steam's answers would.
+// (an empty server list; signed in, in tests, the user's stats) comes through SteamAPI.RunCallbacks, as Steam's answers would.
 using System;
 using System.Collections.Generic;
 
@@ -10,11 +10,25 @@ namespace Steamworks
 	{
 		public delegate void DispatchDelegate(T param);
 
+		/// <summary>The callbacks created: Steam's answers of type T go to each on SteamAPI.RunCallbacks.</summary>
+		static readonly List<Callback<T>> created = new List<Callback<T>>();
+
 		readonly DispatchDelegate func;
 
 		Callback(DispatchDelegate func) { this.func = func; }
 
-		public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(func); }
+		public static Callback<T> Create(DispatchDelegate func)
+		{
+			var callback = new Callback<T>(func);
+			created.Add(callback);
+			return callback;
+		}
+
+		/// <summary>Queues an answer of Steam for the next SteamAPI.RunCallbacks.</summary>
+		internal static void Post(T param)
+		{
+			PendingCallbacks.queue.Add(() => { foreach (Callback<T> callback in created.ToArray()) callback.func(param); });
+		}
 	}
 
 	public sealed class CallResult<T>

@@ -83,7 +83,13 @@ namespace Steamworks
 		internal static readonly Dictionary<string, int> statsStored = new Dictionary<string, int>();
 		internal static readonly HashSet<string> achievementsSet = new HashSet<string>();
 
-		public static bool RequestCurrentStats() { return SteamAPI.signedInInTests; }
+		/// <summary>Signed in (in tests), the stats come with a UserStatsReceived_t on the next SteamAPI.RunCallbacks, as Steam answers.</summary>
+		public static bool RequestCurrentStats()
+		{
+			if (SteamAPI.signedInInTests)
+				Callback<UserStatsReceived_t>.Post(new UserStatsReceived_t { m_nGameID = (ulong)new CGameID(SteamUtils.GetAppID()), m_eResult = EResult.k_EResultOK });
+			return SteamAPI.signedInInTests;
+		}
 		public static bool GetStat(string pchName, out int pData)
 		{
 			if (!statsSet.TryGetValue(pchName, out pData)) statsStored.TryGetValue(pchName, out pData);
