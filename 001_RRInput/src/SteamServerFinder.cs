@@ -54,7 +54,12 @@ public class SteamServerFinder : ServerFinder
 		PDLogger.LogAlways ("server name: " + server.GetServerName () + " server steamID: " + serverSteamID + " server ping: " + server.m_nPing + " server ip: " + RRUtility.LongToIP (server.m_NetAdr.GetIP ()));
 
 		SteamServerInfo serverInfo = new SteamServerInfo ();
-		serverInfo.serverPlayerCount = int.Parse (server.GetGameDescription ());
+		int parsedPlayerCount;
+		if (!int.TryParse (server.GetGameDescription (), out parsedPlayerCount)) {
+			PDLogger.LogAlways ("Server game description is not a player count");
+			return;
+		}
+		serverInfo.serverPlayerCount = parsedPlayerCount;
 		if (serverInfo.serverPlayerCount == -1) {
 			PDLogger.LogAlways ("Server is still loading up");
 			return;
@@ -93,7 +98,7 @@ public class SteamServerFinder : ServerFinder
 		}
 		SteamServerInfo bestServer = FindBestServer ();
 		if (string.IsNullOrEmpty (bestServer.errorMessage)) {
-			string additionalInfo = GetUserDataURLAppendForLogEntry () + "&serverName=" + bestServer.serverName + "&steamServerID=" + bestServer.serverSteamID.ToString () +
+			string additionalInfo = GetUserDataURLAppendForLogEntry () + "&serverName=" + Uri.EscapeDataString ((bestServer.serverName ?? string.Empty).Replace (" ", "_")) + "&steamServerID=" + bestServer.serverSteamID.ToString () +
 										 "&serverPlayerCount=" + bestServer.serverPlayerCount.ToString () + "&serverPing=" + bestServer.serverPing.ToString ();
 
 			mainMenuFindServerPopup.StartLogServerJoinAttemptToDatabaseCoroutine (additionalInfo);
@@ -161,6 +166,12 @@ public class SteamServerFinder : ServerFinder
 		var matchingVersionServerList = listOfServers.Where (s => s.serverVersion == OnlineMultiplayerController.currentVersionNumber).ToList ();
 		var notFullServerList = matchingVersionServerList.Where (s => s.serverMaxPlayerCount - s.serverPlayerCount >= numberOfEmptySteatsNeeded).ToList ();
 		var notEmptyServerList = notFullServerList.Where (s => s.serverPlayerCount < s.serverMaxPlayerCount).ToList ();
+		if (notEmptyServerList.Count == 0) {
+			PDLogger.LogAlways ("No server of the current version has enough empty seats in FindBestServer()");
+			return new SteamServerInfo {
+				errorMessage = ScriptLocalization.GUI_Online.NoEmptySeatsError
+			};
+		}
 
 		var serversWithPingBelowThreshold = notEmptyServerList.Where (s => s.serverPing < idealPingThreshold)
 			.ToList ();
@@ -195,6 +206,6 @@ public class SteamServerFinder : ServerFinder
 		string userSteamID = SteamUser.GetSteamID ().ToString ();
 		string userPersonaName = SteamFriends.GetPersonaName ();
 		string userCountry = SteamUtils.GetIPCountry ();
-		return "steamUserID=" + userSteamID + "&steamPersonaName=" + userPersonaName + "&steamUserCountry=" + userCountry;
+		return "steamUserID=" + userSteamID + "&steamPersonaName=" + Uri.EscapeDataString ((userPersonaName ?? string.Empty).Replace (" ", "_")) + "&steamUserCountry=" + userCountry;
 	}
 }
