@@ -135,7 +135,7 @@ public class StoryMissionHelper : MonoBehaviour
                         break;
                     }
                 }
-                if (activeSubtitleIndex != currentSubtitleIndex || !activeSubtitleIndex.HasValue)
+                if (currentSubtitleIndex >= 0 && (activeSubtitleIndex != currentSubtitleIndex || !activeSubtitleIndex.HasValue))
                 {
                     if (time < subtitles[currentSubtitleIndex].EndTime || subtitles[currentSubtitleIndex].EndTime == 0)
                     {
