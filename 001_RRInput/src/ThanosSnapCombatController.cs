@@ -49,9 +49,10 @@ public class ThanosSnapCombatController : PlayerCombatController{
                 }
                 break;
             case GauntletState.RAISED:
-                if (attackPressedThisFrame == true)
+                if (attackPressedThisFrame == true && currentlySnappingGauntlets.Count == 0)
                 {
                     //Player has pressed snap button
+                    currentlySnappingGauntlets.Add(this);
                     StartCoroutine(BeginSnap(true));
                 }
                 if (Time.time - timePlayerRaisedGauntlet > howLongToKeepGauntletRaised)
@@ -251,8 +252,8 @@ public class ThanosSnapCombatController : PlayerCombatController{
         for (int k = 0; k < listOfBikeControllersToSnap.Count; k++)
         {
             AIBikeController bikeController = listOfBikeControllersToSnap[k];
-            if(bikeController.Actor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.THANOS ||
-                    bikeController.Actor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.PC_MASTER_RACE)
+            if(bikeController.Actor.helmet != null && (bikeController.Actor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.THANOS ||
+                    bikeController.Actor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.PC_MASTER_RACE))
             {
                 SkinnedMeshRenderer hairMeshRenderer = bikeController.Actor.helmet.gameObject.GetComponent<HairAnimatorReference>().hairMeshRenderer;
                 hairMeshRenderer.enabled = false;    
