@@ -659,14 +659,12 @@ public partial class ThrowableMeleeWeapon : SwingableMeleeWeapon
 
         hitEnemySoundEffect.Play();
 
-        if (colliderShieldHit.GetComponent<TAGSubstance>() == null)
+        if (colliderShieldHit.GetComponent<TAGSubstance>() != null)
         {
-            return;
+            Manager<ImpactEffectsManager>.Instance.CreateImpactEffect(GetComponent<TAGSubstance>(),
+                colliderShieldHit.GetComponent<TAGSubstance>(), colliderShieldHit.transform, positionOfImpact,
+                Quaternion.LookRotation(-currentShieldMovementDirection));
         }
-
-        Manager<ImpactEffectsManager>.Instance.CreateImpactEffect(GetComponent<TAGSubstance>(),
-            colliderShieldHit.GetComponent<TAGSubstance>(), colliderShieldHit.transform, positionOfImpact,
-            Quaternion.LookRotation(-currentShieldMovementDirection));
 
         SummonBackThrowableWeapon();
     }
