@@ -37,6 +37,7 @@ public class TransitionIntoView : MonoBehaviour
     public Vector3 objectToCameraInitialRotationOffset = new Vector3(20f, 80f, 0);
 
     private static Coroutine activeTransition = null;
+    private static TransitionIntoView activeTransitionOwner = null; // Instance that runs the active transition
     private static List<Action> onComplete = new List<Action>();  // OnComplete callbacks
 
     /// <summary>
@@ -44,7 +45,8 @@ public class TransitionIntoView : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        CancelCurrentTransition();
+        if (activeTransitionOwner == this)
+            CancelCurrentTransition();
     }
 
     /// <summary>
@@ -59,7 +61,10 @@ public class TransitionIntoView : MonoBehaviour
     {
         if (activeTransition != null)
         {
-            StopCoroutine(activeTransition);
+            if (activeTransitionOwner != null)
+            {
+                activeTransitionOwner.StopCoroutine(activeTransition);
+            }
             activeTransition = null;
             ExecuteOnCompleteCallbacks();
         }
@@ -105,6 +110,7 @@ public class TransitionIntoView : MonoBehaviour
 
         if (gameObject.activeInHierarchy)
         {
+            activeTransitionOwner = this;
             activeTransition = StartCoroutine(TransitionCoroutine(duration, forceCameraMove));
         }
     }
