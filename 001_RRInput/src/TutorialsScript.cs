@@ -291,6 +291,7 @@ public class TutorialsScript : Manager<TutorialsScript>
 	void MissionEndingHandler(bool didWin)
 	{
 		StopAllCoroutines();
+		aTutorialIsCurrentlyShowing = false;
 	}
 
 	void GameModeEndingHandler()
@@ -992,6 +993,8 @@ public class TutorialsScript : Manager<TutorialsScript>
 		{
 			PDLogger.LogWarning(this, "A tutorial gui element is missing from our tutorials script on the overseer");
 		}
+
+		StartCoroutine(TutorialIsShowingCountdown());
 	}
 
 	IEnumerator TutorialIsShowingCountdown()
