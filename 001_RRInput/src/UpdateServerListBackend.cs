@@ -48,5 +48,7 @@ public class UpdateServerListBackend : MonoBehaviour
         {
             PDLogger.LogFormat("Server updater-Error during upload.\nError: '{0}'\nText: '{1}'", upload.error, upload.text);
         }
+
+        upload.Dispose();
     }
 }
