@@ -250,7 +250,7 @@ public class VideoOptionsMenu : GUIMenu
             ResetResolutionStringsList();
             if (resolutionStrings.Count > 0 && resolutionsList.Count > 0)
             {
-                resolutionSlider.Value = resolutionStrings.IndexOf(resolutionsList.Last().ToString());
+                resolutionSlider.Value = resolutionStrings.IndexOf(resolutionsList.Last().ToStringDescription());
                 return resolutionsList.Last();
             }
 
