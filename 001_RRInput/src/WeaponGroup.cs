@@ -14,9 +14,10 @@ public class WeaponGroup : MonoBehaviour
 
 	private void OnValidate()
 	{
+		if (weaponsInGroup == null) return;
 		for (int i = 0; i < weaponsInGroup.Length; i++)
 		{
-			weaponsInGroup[i].weaponLevelInGroup = i;
+			if (weaponsInGroup[i] != null) weaponsInGroup[i].weaponLevelInGroup = i;
 		}
 	}
 
