@@ -46,7 +46,7 @@ public class WeaponGroupUpEnhancement : EnhancementBase
 	{
 		RRPlayer player = RRGameMode.Current.Players[0];
 		int levelValueForWeaponGroup = player.stats.GetLevelValueForWeaponGroup(this.weaponGroupToEnhance);
-		return (this.MinimumAllowedLevelForStore.Length <= levelValueForWeaponGroup || (this.MinimumAllowedLevelForStore[levelValueForWeaponGroup] <= RRGameMode.Current.CurrentLevelIndex && player.HasAcquiredWeaponInGroup(this.weaponGroupToEnhance)));
+		return (this.MinimumAllowedLevelForStore.Length <= levelValueForWeaponGroup || (levelValueForWeaponGroup >= 0 && this.MinimumAllowedLevelForStore[levelValueForWeaponGroup] <= RRGameMode.Current.CurrentLevelIndex && player.HasAcquiredWeaponInGroup(this.weaponGroupToEnhance)));
 	}
 
 	protected override void ApplyEnhancementToPlayer(RRPlayer player)
