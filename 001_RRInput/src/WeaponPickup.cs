@@ -31,11 +31,11 @@ public class WeaponPickup : PickupBase {
 
     public bool IsRRInitialized { get; private set; }
     public bool RRInitialize() {
-        if (RRGameMode.Current != null && RRGameMode.Current.Players.Count == 1)
+        if (weaponGroup != null && RRGameMode.Current != null && RRGameMode.Current.Players.Count == 1)
         {
             foreach (RRPlayer player in RRGameMode.Current.Players)
             {
-                if (player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.NO_GUNS || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SHOVEL_KNIGHT || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ZOMBIE || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.CAPTAIN_AMERICA || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
+                if (player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.NO_GUNS || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SHOVEL_KNIGHT || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ZOMBIE || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.CAPTAIN_AMERICA)
                 {
                     WeaponBase weapon = weaponGroup.GetWeaponPrefabBasedOnPlayerLevel(player);
                     if (weapon.weaponDamageType == WeaponBase.WeaponDamageType.Bullets)
@@ -72,7 +72,7 @@ public class WeaponPickup : PickupBase {
             }
            
             if (weapon == Manager<RROverseer>.Instance.SkillTreeData.StartingWeaponPrefabs.GrenadeLauncher) { return false; }
-        } else if (player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ONLY_GUNS || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ONLY_GUNS)
+        } else if (player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ONLY_GUNS || player.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
         {
             WeaponBase weapon = weaponGroup.GetWeaponPrefabBasedOnPlayerLevel(player);
             if (weapon.weaponDamageType != WeaponBase.WeaponDamageType.Bullets && weapon.weaponDamageType != WeaponBase.WeaponDamageType.Explosive
@@ -111,6 +111,7 @@ public class WeaponPickup : PickupBase {
 
             }
             PlayerCombatController weaponToGiveToPlayerCombat = weaponToGiveToPlayer.GetComponent<PlayerCombatController>();
+            int originalStartingRounds = -1;
             if (OnlineMultiplayerController.onlineModeOn)
             {
 
@@ -123,6 +124,7 @@ public class WeaponPickup : PickupBase {
             {
                 if (rounds > 0 && weaponToGiveToPlayerCombat.StartingRounds < rounds)
                 {
+                    originalStartingRounds = weaponToGiveToPlayerCombat.StartingRounds;
                     weaponToGiveToPlayerCombat.StartingRounds = rounds;
                 }
             }
@@ -130,6 +132,10 @@ public class WeaponPickup : PickupBase {
 
             WeaponSelector weaponSelector = player.actor.UnchangingElements.myWeaponSelectScript;
             weaponSelector.AttemptToAcquireNewWeapon(weaponToGiveToPlayer);
+            if (originalStartingRounds >= 0)
+            {
+                weaponToGiveToPlayerCombat.StartingRounds = originalStartingRounds;
+            }
             
         }
         base.GiveResourceToPlayer(player);
