@@ -439,7 +439,7 @@ public class WeaponSelector : MonoBehaviour {
 
     private void GetSelectWeaponInGroupChangeInputs() {
         if(associatedActor.ActorController.SelectWeaponInGroup != null) {
-            if(associatedActor.ActorController.SelectWeaponInGroup.Pressed) {
+            if(associatedActor.ActorController.SelectWeaponInGroup.Pressed && currentWeaponSelected != null) {
                 AttemptWeaponSelectionChange((int)currentWeaponSelected.hudInventoryLocation);
             }
         }
@@ -579,7 +579,7 @@ public class WeaponSelector : MonoBehaviour {
                     weaponListSelected = slotZeroWeaponsList;
                     break;
             }
-            if(IDofWeaponListCurrentlySelected == weaponListButtonPressed) { //We're not switching between categories of weapons, just cycling through a group's weapons
+            if(IDofWeaponListCurrentlySelected == weaponListButtonPressed && weaponListSelected.Count > 0) { //We're not switching between categories of weapons, just cycling through a group's weapons
                 WeaponBase savedWeapon = weaponListSelected[0];
                 for(int i = 0; i < weaponListSelected.Count; i++) {
                     if(weaponListSelected.Count > i + 1) { //Make sure we don't hit an index out of bounds exception by doing this
