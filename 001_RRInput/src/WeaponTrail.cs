@@ -74,6 +74,14 @@ public class WeaponTrail : MonoBehaviour
         
         mesh = GetComponent<MeshFilter>().mesh;
     }
+
+    void OnDestroy()
+    {
+        if (coloredMaterial != null)
+        {
+            Destroy(coloredMaterial);
+        }
+    }
     #endregion
     #region PublicMethods
 
