@@ -51,6 +51,7 @@ public class WeaponTrailController : MonoBehaviour
                 Debug.LogWarning("No weapon trail object is referenced by weapon " + this.gameObject.name + ".Destroying weapon trail controller");
                 RRUtility.ErrorPause();
                 Destroy(this);
+                return;
             }
             //self-destruct if our crit weapontrail object doesn't exist
             if (this.critAttackWeaponTrail == null)
