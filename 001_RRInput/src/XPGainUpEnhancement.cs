@@ -10,6 +10,6 @@ public class XPGainUpEnhancement : EnhancementBase
 
 	protected override void ApplyEnhancementToPlayer(RRPlayer player)
 	{
-		RRGameMode.Current.Players[0].stats.ExperienceMultiplier += this.AmountToAddToStat;
+		player.stats.ExperienceMultiplier += this.AmountToAddToStat;
 	}
 }
