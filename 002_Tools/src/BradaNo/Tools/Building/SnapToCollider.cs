@@ -2,6 +2,6 @@ using UnityEngine;
 
 namespace BradaNo.Tools.Building {
     public class SnapToCollider : SnapObject {
-        public LayerMask layerMask = LayerMask.GetMask("Everything");
+        public LayerMask layerMask = ~0;
     }
 }
