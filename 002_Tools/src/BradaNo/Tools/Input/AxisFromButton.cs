@@ -88,7 +88,7 @@ namespace BradaNo.Tools.Input {
 				float deltaTime = (now - lastSmoothingUpdateMoment);
 				lastSmoothingUpdateMoment = now;
 
-				if (!noSmoothingOnRelease || rawValue >= 1f) {
+				if (!noSmoothingOnRelease || Mathf.Abs(rawValue) >= 1f) {
 					/* If player changes direction, start ramping the force over again */
 					if ((buttonPositive.Pressed && (Value == 0f || (snap && Value < 0f))) ||
 							(buttonNegative.Pressed && (Value == 0f || (snap && Value > 0f)))) {
