@@ -29,13 +29,15 @@ namespace BradaNo.Tools.Input {
 
 		#region Public methods
 		public bool UpdateButton() {
-			/* Make sure Release is still fired on the first frame after having been pressed */
-			Released = Pressed || queuedState.released;
+			/* Make sure Release is still fired on the first frame after a PressAndRelease */
+			Released = (Pressed && !IsDown) || queuedState.released;
 
 			Pressed = queuedState.pressed;
 			IsDown = queuedState.isDown;
 
+			bool isDown = queuedState.isDown;
 			queuedState.Reset();
+			queuedState.isDown = isDown;
 			return Pressed;
 		}
 
