@@ -187,6 +187,7 @@ namespace BradaNo.Tools.Input
                     }
 
                     Axis2D axis2D = new Axis2D(positiveAxis, negativeAxis);
+                    axes2D.Remove((Axis2D)description.Get(InputActions));
                     description.Set(InputActions, axis2D);
                     axes2D.Add(axis2D);
                 }
