@@ -177,7 +177,7 @@ namespace BradaNo.Tools.Input
         {
             get
             {
-               if (UnityEngine.Time.frameCount > lastJoystickNameUpdate)
+               if (connectedJoystickNames == null || UnityEngine.Time.frameCount > lastJoystickNameUpdate)
                {
                    lastJoystickNameUpdate = UnityEngine.Time.frameCount;
                    connectedJoystickNames = Array.AsReadOnly(UnityEngine.Input.GetJoystickNames());
