@@ -29,6 +29,7 @@ namespace BradaNo.Tools.Input.OSX
 			}
 			useDeadZone = deadZone.HasValue && deadZone > 0f;
 			this.deadZone = deadZone.Value;
+			DeadZone = deadZone.Value;
 		}
 
 		//Fields
@@ -70,6 +71,10 @@ namespace BradaNo.Tools.Input.OSX
 			if (useDeadZone)
 			{
 				ApplyDeadZone();
+			}
+			else
+			{
+				RawValue = 0.5f * (RawValue + 1.0f);
 			}
 			Value = Sensitivity * RawValue;
 			return Value != 0f;
