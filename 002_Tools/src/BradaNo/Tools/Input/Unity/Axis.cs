@@ -28,7 +28,7 @@ namespace BradaNo.Tools.Input.Unity
 				}
 				deadZone = new float?(0f);
 			}
-			DeadZone = ((deadZone != null) ? deadZone.Value : 0.25f);
+			DeadZone = ((deadZone != null) ? ((deadZone > 0f && deadZone < 1f) ? deadZone.Value : 0f) : 0.25f);
 			useDeadZone = (DeadZone != 0f);
 		}
 
