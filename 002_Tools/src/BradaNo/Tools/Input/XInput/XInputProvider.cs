@@ -166,9 +166,10 @@ namespace BradaNo.Tools.Input.XInput {
                 return new XInputAxis(axisType, (int)playerIndex, deadZone, invert: binding.invert);
             }
 
-            // Input that isn't an axis type becomes the positive button, paired with a button
+            // Input that names a button type becomes the positive button, paired with a button
             // built from negativeInput to form a two-way axis.
-            IButton positiveButton = CreateButtonWithBinding(binding, description);
+            XInputButton.Type buttonType = XInputButton.Type.A;
+            IButton positiveButton = EnumParseUtils<Enum>.TryParse(binding.input, ref buttonType) ? CreateButtonWithBinding(binding, description) : null;
             if (positiveButton != null) {
                 IButton negativeButton = CreateButtonWithBinding(new InputBinding(binding.action, binding.negativeInput, null), description);
 
