@@ -47,6 +47,9 @@ namespace BradaNo.Tools
         #region Basic
         static MBLogger()
         {
+#if UNITY_EDITOR
+            UnityEditor.EditorApplication.update += OnEditorUpdate;
+#endif
             LogEvent(null, "Static Constructor");
         }
 
@@ -164,9 +167,6 @@ namespace BradaNo.Tools
         /// </summary>
         static void LogEvent(MBLogger instance, string eventName)
         {
-            if (object.Equals(instance, null))
-                return;
-
             string instanceId = !object.Equals(instance, null) ? instance.GetInstanceID().ToString() : "Static";
             int threadId = Thread.CurrentThread.ManagedThreadId;
 
@@ -183,11 +183,13 @@ namespace BradaNo.Tools
         #endregion
 
         #region Attribute Methods
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         static void RuntimeInitializeOnLoad_BeforeSceneLoad()
         {
             LogEvent(null, "RuntimeInitializeOnLoadMethod BeforeSceneLoad");
         }
 
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
         static void RuntimeInitializeOnLoad_AfterSceneLoad()
         {
             LogEvent(null, "RuntimeInitializeOnLoadMethod AfterSceneLoad");
