@@ -95,6 +95,7 @@ public static class PDAssert {
 	[DebuggerStepThrough]
 	private static void MakeSomeNoise(string message, Object context)
 	{
+		UnityEngine.Debug.LogError( message, context );
 		UnityEngine.Debug.LogError( "PAUSING GAME BECAUSE AN ASSERTION FAILED" );
 		UnityEngine.Debug.Break();
 	}
