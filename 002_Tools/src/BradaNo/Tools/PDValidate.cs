@@ -23,7 +23,7 @@ public static class PDValidate {
 	[DebuggerStepThrough]
 	public static bool IsFalse(bool condition, string message, Object context)
 	{
-		return !IsTrue( condition, message, context );
+		return IsTrue( !condition, message, context );
 	}
 
 	[DebuggerStepThrough]
