@@ -16,6 +16,9 @@ namespace BradaNo.Tools
 		/// </summary>
 		public static string MakeDisplayFriendly(this string @string)
 		{
+			if (@string.Length == 0)
+				return string.Empty;
+
 			strBuilder.Length = 0;
 			strBuilder.Append(char.ToUpper(@string[0]));
 
