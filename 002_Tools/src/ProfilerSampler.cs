@@ -58,6 +58,8 @@ public static class ProfilerSampler {
 		Profiler.enabled = true;
 		firstSample = Time.frameCount;
 		IsSampling = true;
+		Application.onBeforeRender -= UpdateSample;
+		Application.onBeforeRender += UpdateSample;
 	}
 
 	private static void UpdateSample()
@@ -76,6 +78,7 @@ public static class ProfilerSampler {
 	private static void EndSample()
 	{
 		IsSampling = false;
+		Application.onBeforeRender -= UpdateSample;
 		Profiler.enabled = false;
 		Profiler.logFile = null;
 		Profiler.enableBinaryLog = false;

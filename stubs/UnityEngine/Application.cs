@@ -1,5 +1,5 @@
 // Stand-in for the engine's Application (UnityEngine): a desktop player on the platform this runs on, a per-user
-// data folder, Quit (ends the player loop) and the log event.
+// data folder, Quit (ends the player loop), the log event and the before-render event.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -17,6 +17,10 @@ namespace UnityEngine
 			LogCallback handler = logMessageReceived;
 			if (handler != null) handler(condition, stackTrace, type);
 		}
+
+		/// <summary>Raised each frame after LateUpdate, where the engine would render.</summary>
+		public static event Action onBeforeRender;
+		internal static void RaiseBeforeRender() { if (onBeforeRender != null) onBeforeRender(); }
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }

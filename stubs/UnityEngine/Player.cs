@@ -65,6 +65,7 @@ namespace UnityEngine
 			ForEachCoroutine(Coroutine.Wait.NextFrame);
 			foreach (Animator animator in Object.FindObjectsOfType<Animator>()) animator.Update(Time.deltaTime);
 			ForEachBehaviour("LateUpdate");
+			Application.RaiseBeforeRender();
 			ForEachCoroutine(Coroutine.Wait.EndOfFrame);
 			foreach (Action a in endOfFrame.ToArray()) { endOfFrame.Remove(a); Call(a, null); }
 			FlushDestroyQueue();
