@@ -114,4 +114,22 @@ public class LevelTests
 			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
 		});
 	}
+
+	[Fact]
+	public void AfterTheRiderDiesAndThePlayerQuitsFromThePauseMenuTheReportsGoOnToTheMainMenu()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission();
+			MissionTests.Hurt(MissionTests.ThePlayer, 1000f); // the rider dies: the game is over
+
+			// Quit is the pause menu's fifth button, Up selects Yes; Space passes the unlock report to the results.
+			Fresh.Type("Escape", "wait 60", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "wait 30", "UpArrow", "Space", "wait 60", "Space", "wait 60");
+			Assert.Same(GUIManager.PlaythroughResultsMenu, GUIMenu.CurrentMenu);
+			Fresh.Type("wait 600"); // ten seconds reading them: they stay
+			Assert.Same(GUIManager.PlaythroughResultsMenu, GUIMenu.CurrentMenu);
+			for (int i = 0; i < 5 && GUIMenu.CurrentMenu != GUIManager.MainMenu; i++) Fresh.Type("Space", "Return", "wait 60");
+			Assert.Same(GUIManager.MainMenu, GUIMenu.CurrentMenu);
+		});
+	}
 }
