@@ -174,6 +174,26 @@ public class GameModeTests
 	}
 
 	[Fact]
+	public void AnEndlessRunEndsAtTheUnlockReportWhenAMissionIsFailed()
+	{
+		Fresh.Run(() =>
+		{
+			SteamAPI.signedInInTests = true;
+			SteamApps.ownedInTests.Add(1180010); // the expansion DLC
+			Player.IsDevelopmentBuild = true;
+			Fresh.BootToMainMenu();
+			Fresh.Type("DownArrow", "DownArrow", "DownArrow", "Space", "wait 60");
+			StartSelectedMode();
+
+			Fresh.Type("wait 30", "Comma"); // the debug key: the first mission failed
+			Assert.True(Fresh.RunFramesUntil(() => GUIMenu.CurrentMenu == GUIManager.UnlockReportMenu || GUIMenu.CurrentMenu == GUIManager.StoreMenu, 1200));
+			Assert.Same(GUIManager.UnlockReportMenu, GUIMenu.CurrentMenu);
+			Assert.Equal(0, RRGameMode.Current.CurrentLevelIndex);
+			Assert.Empty(SavedDataManager.CurrentProfileSave.riderHighscoreInEndlessMode); // no level passed: no score saved
+		});
+	}
+
+	[Fact]
 	public void AQuickRaceWonSavesItsResultShowsItsTrophyAndGoesBackToTheMenuUnpaused()
 	{
 		string home = Fresh.NewHome();

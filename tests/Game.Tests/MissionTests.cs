@@ -115,6 +115,23 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ARaceThePlayerLeadsPastTheEndZoneEndsNearTheEndOfTheRoadWithEachRacerPlacedOnce()
+	{
+		Fresh.Run(() =>
+		{
+			Fresh.PlayFirstCampaignMission(typeof(RaceMission));
+			var race = (RaceMission)RRGameMode.Current.CurrentMission;
+
+			ThePlayer.Bike.transform.position = EndZone(race).transform.position + new Vector3(10f, 0f, 300f); // the bike rides on beside the end zone, near the end of the road
+
+			Assert.Equal(RRMission.Status.Won, Outcome(race));
+			Assert.Equal(Riders(race, RRParticipant.Allegiance.EnemyTeam).Length + 1, race.Results.Count); // the player and each rival, once
+			Assert.Equal(race.Results.Count, race.Results.Select(r => r.participant).Distinct().Count());
+			Assert.Equal(0, race.Results.Single(r => r.participant.IsPlayer).finishPosition);
+		});
+	}
+
+	[Fact]
 	public void ATimeTrialFailsWhenItsTimeRunsOutAndIsWonByReachingTheEndZoneInTime()
 	{
 		Fresh.Run(() =>
@@ -166,6 +183,24 @@ public class MissionTests
 			escort = Next(escort);
 			Enter(EndZone(escort), Riders(escort, RRParticipant.Allegiance.Ally).Single());
 			Assert.Equal(RRMission.Status.Won, escort.CurrentMissionStatus);
+		});
+	}
+
+	[Fact]
+	public void TheFriendlyOfAnEscortStartsWithTheHealthThePlayersAlliesHealthSkillAdds()
+	{
+		Fresh.Run(() =>
+		{
+			// The player bought a rank of the allies' health skill in the skill tree.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (RRScene.Garage.IsCurrent()) SavedDataManager.CurrentProfileSave.alliesHaveIncreasedHealth = 1; };
+			Fresh.PlayFirstCampaignMission(typeof(EscortToEscapeZoneMission));
+			var friendly = (RRActor)Riders(RRGameMode.Current.CurrentMission, RRParticipant.Allegiance.Ally).Single();
+			float bonus = ThePlayer.actorStats.alliesHaveIncreasedHealth;
+			Assert.True(bonus > 0f);
+
+			float health = friendly.actorStats.startOfRunMaxHealth * (1f + bonus);
+			Assert.Equal(health, friendly.actorStats.currentMaxHealth, 3);
+			Assert.Equal(health, friendly.HealthTracker.CurrentHealth, 3);
 		});
 	}
 
