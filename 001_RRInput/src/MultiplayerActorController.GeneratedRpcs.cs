@@ -1,4 +1,4 @@
-// The members UNET's weaver generates for MultiplayerActorController that MultiplayerActorController.5.cs lacks and
+// The members UNET's weaver generates for MultiplayerActorController that MultiplayerActorController.GeneratedCommands.cs lacks and
 // the game calls: the command and RPC ids and their registration, the CallCmd/CallRpc senders, the RPC handlers and
 // the remaining Networksync setters (dirty bit = the SyncVar's place in MultiplayerActorController.cs). Also the
 // fields the pieces use but none declares.
