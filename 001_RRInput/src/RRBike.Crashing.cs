@@ -210,7 +210,7 @@ public partial class RRBike : MonoBehaviour
             }
 
             //LEAN WINDUP (kick window)
-            if(OnlineMultiplayerController.onlineModeOn) //Use this exclusively for online, see issue#956
+            if(OnlineMultiplayerController.onlineModeOn) //Use this exclusively for online
                 return Mathf.Lerp(currentLeanValueFromExecutingKick, kickWindupLeanDistance, Time.deltaTime * online_kickWindupLeanLerp); //windup to extend leg - lean bike to set-up kick
             else
                 return Mathf.Lerp(currentLeanValueFromExecutingKick, kickWindupLeanDistance, Time.deltaTime * kickWindupLeanLerp); //windup to extend leg - lean bike to set-up kick
@@ -604,9 +604,9 @@ public partial class RRBike : MonoBehaviour
 
         if (!IsKnockedOffBike && !IsPlayerControlledActorAndMissionOver())
         {
-            //special case - if this is off-screen and crashed by the player (look at #841), wait a bit before playing the crash audio
+            //special case - if this is off-screen and crashed by the player, wait a bit before playing the crash audio
             if(OffScreenAndCrashedByPlayer())
-            { //the player caused the off screen crash - play the crash sound after the object is gone a bit (#841)
+            { //the player caused the off screen crash - play the crash sound after the object is gone a bit
                 yield return new WaitForSeconds(TimeToWaitBeforePlayingCrashAudio);
 
                 RRUtility.ChooseRandomAudioSource(audioCrashed).RRPlay(true); //play one of our possible crash sounds
@@ -620,7 +620,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-        //STEP 1: Sync Up Rigidbody before we do any physics related logic where we use our velocity for things (reload problems #728)
+        //STEP 1: Sync Up Rigidbody before we do any physics related logic where we use our velocity for things (reload problems)
         if (!OnlineMultiplayerController.onlineModeOn)
         {
             //sync rigidbody fully, then lock the X rot component to 0
