@@ -28,16 +28,16 @@ public partial class RRBike : MonoBehaviour
 			return false;
 		}
 
-		float num = 0f;
+		float reverseForce = 0f;
 		// The force stops once the rear wheel spins beyond -8000 rpm or the bike already reverses
 		// faster than half of playerMaxSpeed; with playerMaxSpeed 40 that limit is -20.
 		if (this.wheelColliderRear.rpm > -8000f && this.ForwardSpeed > -0.5f * this.playerMaxSpeed)
 		{
-			num = -(this.PlayerAccelerationBoostOfCurrentBike + BasePlayerMotorForce) * this.ActorController.Reverse.Value * SteeringMultiplierWhenInTheAir;
+			reverseForce = -(this.PlayerAccelerationBoostOfCurrentBike + BasePlayerMotorForce) * this.ActorController.Reverse.Value * SteeringMultiplierWhenInTheAir;
 		}
-		// AddForce runs even when num is zero, which adds nothing.
-		this.Rigidbody.AddForce(this.bikeTransformForward * 1.5f * num);
-		return num != 0f;
+		// AddForce runs even when reverseForce is zero, which adds nothing.
+		this.Rigidbody.AddForce(this.bikeTransformForward * 1.5f * reverseForce);
+		return reverseForce != 0f;
 	}
 
 	/// <summary>
@@ -46,20 +46,20 @@ public partial class RRBike : MonoBehaviour
 	/// </summary>
 	private bool ApplyReverseGearManualSlowDownForce_playerOnly()
 	{
-		float num = 0f;
+		float slowDownForce = 0f;
 		if (this.ForwardSpeed <= 0f)
 		{
-			float num2 = Mathf.Max(this.ActorController.Brake.Value, this.ActorController.Gas.Value);
-			if (num2 > 0f)
+			float pedalInput = Mathf.Max(this.ActorController.Brake.Value, this.ActorController.Gas.Value);
+			if (pedalInput > 0f)
 			{
 				// Unity's Mathf.Sign returns 1 for zero, so at standstill the force pushes
 				// backwards. When already rolling backwards the sign is -1 and the force pushes
 				// forwards, slowing the reverse motion.
-				num = -Mathf.Sign(this.ForwardSpeed) * num2 * MaximumManualReverseForce;
+				slowDownForce = -Mathf.Sign(this.ForwardSpeed) * pedalInput * MaximumManualReverseForce;
 			}
-			this.Rigidbody.AddForce(this.bikeTransformForward * 3f * num);
+			this.Rigidbody.AddForce(this.bikeTransformForward * 3f * slowDownForce);
 		}
-		return num != 0f;
+		return slowDownForce != 0f;
 	}
 
 	/// <summary>
@@ -69,44 +69,44 @@ public partial class RRBike : MonoBehaviour
 	/// </summary>
 	private float CalculateRubberbanding_online(bool isNitroing)
 	{
-		float num;
+		float allowedTopSpeed;
 		if (isNitroing)
 		{
-			num = this.playerMaxSpeed + this.playerMaxSpeedNitroSupplementForCurrentBike;
+			allowedTopSpeed = this.playerMaxSpeed + this.playerMaxSpeedNitroSupplementForCurrentBike;
 		}
 		else
 		{
-			num = this.playerMaxSpeed;
+			allowedTopSpeed = this.playerMaxSpeed;
 		}
 		float result = 1f;
 		// Higher syncCurrentNode values are treated as further ahead in the race.
 		int syncCurrentNode = this.AssociatedActor.myMultiplayerActorControllerScript.syncCurrentNode;
-		int num2 = 0;
-		int num3 = 99999;
+		int leadingNode = 0;
+		int trailingNode = 99999;
 		// Scans every registered online player, skipping destroyed actors, to find the leading
-		// node (num2) and the trailing node (num3).
+		// node (leadingNode) and the trailing node (trailingNode).
 		for (int i = 0; i < OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.Count; i++)
 		{
-			KeyValuePair<NetworkInstanceId, RRActor> keyValuePair = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ElementAt(i);
-			if (!(keyValuePair.Value == null))
+			KeyValuePair<NetworkInstanceId, RRActor> playerEntry = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ElementAt(i);
+			if (!(playerEntry.Value == null))
 			{
-				MultiplayerActorController myMultiplayerActorControllerScript = keyValuePair.Value.myMultiplayerActorControllerScript;
-				if (myMultiplayerActorControllerScript.syncCurrentNode > num2)
+				MultiplayerActorController myMultiplayerActorControllerScript = playerEntry.Value.myMultiplayerActorControllerScript;
+				if (myMultiplayerActorControllerScript.syncCurrentNode > leadingNode)
 				{
-					num2 = myMultiplayerActorControllerScript.syncCurrentNode;
+					leadingNode = myMultiplayerActorControllerScript.syncCurrentNode;
 				}
-				if (myMultiplayerActorControllerScript.syncCurrentNode < num3)
+				if (myMultiplayerActorControllerScript.syncCurrentNode < trailingNode)
 				{
-					num3 = myMultiplayerActorControllerScript.syncCurrentNode;
+					trailingNode = myMultiplayerActorControllerScript.syncCurrentNode;
 				}
 			}
 		}
 		// A rider at the leading node, ties included, is capped 10 below top speed and gets 0.9
 		// below that cap.
-		if (syncCurrentNode == num2)
+		if (syncCurrentNode == leadingNode)
 		{
-			int num4 = (int)(num - 10f);
-			if (this.ForwardSpeed > (float)num4)
+			int leaderSpeedCap = (int)(allowedTopSpeed - 10f);
+			if (this.ForwardSpeed > (float)leaderSpeedCap)
 			{
 				result = 0f;
 			}
@@ -116,20 +116,20 @@ public partial class RRBike : MonoBehaviour
 			}
 			return result;
 		}
-		// num7 is 0 at the leader's node and 1 at the last rider's. Example: top speed 100, leader
-		// node 50, last node 10, ours 30 gives num7 = 20/40 = 0.5 and cap (int)(100 - 5) = 95, and
+		// fractionBehindLeader is 0 at the leader's node and 1 at the last rider's. Example: top speed 100, leader
+		// node 50, last node 10, ours 30 gives fractionBehindLeader = 20/40 = 0.5 and cap (int)(100 - 5) = 95, and
 		// below the cap the result is 1 - 0.05 = 0.95. The last rider gets cap 100 and result 1.
-		int num5 = Mathf.Abs(num2 - num3);
-		int num6 = Mathf.Abs(num2 - syncCurrentNode);
-		float num7 = (float)num6 / (float)num5;
-		int num8 = (int)(num - 10f * (1f - num7));
-		if (this.ForwardSpeed > (float)num8)
+		int nodeSpread = Mathf.Abs(leadingNode - trailingNode);
+		int nodesBehindLeader = Mathf.Abs(leadingNode - syncCurrentNode);
+		float fractionBehindLeader = (float)nodesBehindLeader / (float)nodeSpread;
+		int speedCap = (int)(allowedTopSpeed - 10f * (1f - fractionBehindLeader));
+		if (this.ForwardSpeed > (float)speedCap)
 		{
 			result = 0f;
 		}
 		else
 		{
-			result = 1f - 0.1f * (1f - num7);
+			result = 1f - 0.1f * (1f - fractionBehindLeader);
 		}
 		return result;
 	}
@@ -144,19 +144,19 @@ public partial class RRBike : MonoBehaviour
 		{
 			return;
 		}
-		float num = this.AssociatedActor.AssociatedPlayer.stats.CurrentNitro;
+		float currentNitro = this.AssociatedActor.AssociatedPlayer.stats.CurrentNitro;
 		// Nitro starts only on the press, when it is not already on and the actor is NORMAL or
 		// STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT. With no nitro left and no infinite flag it
 		// plays the out-of-nitro sound instead.
 		if (this.ActorController.Nitro != null && this.ActorController.Nitro.Pressed && !this.IsNitroOn && (this.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.NORMAL || this.AssociatedActor.currentCapabilityState == RRActor.CapabilityState.STUNNED_CANT_ATTACK_AND_AI_CANT_DEFLECT))
 		{
-			if (num > 0f || RRDebug.InfiniteNitro || this.bikeHasInfiniteNitro)
+			if (currentNitro > 0f || RRDebug.InfiniteNitro || this.bikeHasInfiniteNitro)
 			{
 				this.SetNitro(true);
 				if (OnlineMultiplayerController.onlineModeOn)
 				{
 					// The server is sent the nitro amount read at the moment of switching.
-					this.AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerITurnedOnNitro(num);
+					this.AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerITurnedOnNitro(currentNitro);
 				}
 			}
 			else
@@ -166,12 +166,12 @@ public partial class RRBike : MonoBehaviour
 		}
 		// Turns nitro off when the button is let go, or when the tank is empty and neither
 		// infinite flag is set.
-		if (this.IsNitroOn && (!this.ActorController.Nitro.IsDown || (num <= 0f && !RRDebug.InfiniteNitro && !this.bikeHasInfiniteNitro)))
+		if (this.IsNitroOn && (!this.ActorController.Nitro.IsDown || (currentNitro <= 0f && !RRDebug.InfiniteNitro && !this.bikeHasInfiniteNitro)))
 		{
 			this.SetNitro(false);
 			if (OnlineMultiplayerController.onlineModeOn)
 			{
-				this.AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerITurnedOffNitro(num);
+				this.AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerITurnedOffNitro(currentNitro);
 			}
 		}
 	}
@@ -187,8 +187,8 @@ public partial class RRBike : MonoBehaviour
 		{
 			WheelFrictionCurve sidewaysFriction = this.playerInitRearWheelSidewaysFriction;
 			// The Max with zero keeps a minimum above the initial stiffness from raising grip.
-			float num = Mathf.Max(0f, this.playerInitRearWheelSidewaysFriction.stiffness - this.playerMinHandBrakeWheelSideFrictForCurrentBike);
-			sidewaysFriction.stiffness = this.playerInitRearWheelSidewaysFriction.stiffness - num * this.ActorController.Brake.Value;
+			float stiffnessReduction = Mathf.Max(0f, this.playerInitRearWheelSidewaysFriction.stiffness - this.playerMinHandBrakeWheelSideFrictForCurrentBike);
+			sidewaysFriction.stiffness = this.playerInitRearWheelSidewaysFriction.stiffness - stiffnessReduction * this.ActorController.Brake.Value;
 			// Stiffness is only ever lowered here, so easing off the brake without releasing it
 			// does not restore grip; recovery happens in the else branch.
 			if (sidewaysFriction.stiffness < this.wheelColliderRear.sidewaysFriction.stiffness)
@@ -196,8 +196,8 @@ public partial class RRBike : MonoBehaviour
 				this.wheelColliderRear.sidewaysFriction = sidewaysFriction;
 			}
 			sidewaysFriction = this.playerInitFrontWheelSidewaysFriction;
-			num = Mathf.Max(0f, this.playerInitFrontWheelSidewaysFriction.stiffness - this.playerMinHandBrakeWheelSideFrictForCurrentBike);
-			sidewaysFriction.stiffness = this.playerInitFrontWheelSidewaysFriction.stiffness - num * this.ActorController.Brake.Value;
+			stiffnessReduction = Mathf.Max(0f, this.playerInitFrontWheelSidewaysFriction.stiffness - this.playerMinHandBrakeWheelSideFrictForCurrentBike);
+			sidewaysFriction.stiffness = this.playerInitFrontWheelSidewaysFriction.stiffness - stiffnessReduction * this.ActorController.Brake.Value;
 			if (sidewaysFriction.stiffness < this.wheelColliderFront.sidewaysFriction.stiffness)
 			{
 				this.wheelColliderFront.sidewaysFriction = sidewaysFriction;
@@ -210,18 +210,18 @@ public partial class RRBike : MonoBehaviour
 			// at the initial value, so grip returns over several calls.
 			if (this.wheelColliderRear.sidewaysFriction.stiffness < this.playerInitRearWheelSidewaysFriction.stiffness)
 			{
-				float num2 = this.wheelColliderRear.sidewaysFriction.stiffness + BounceForceMultiplier;
-				num2 = Mathf.Min(num2, this.playerInitRearWheelSidewaysFriction.stiffness);
+				float restoredStiffness = this.wheelColliderRear.sidewaysFriction.stiffness + BounceForceMultiplier;
+				restoredStiffness = Mathf.Min(restoredStiffness, this.playerInitRearWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitRearWheelSidewaysFriction;
-				sidewaysFriction.stiffness = num2;
+				sidewaysFriction.stiffness = restoredStiffness;
 				this.wheelColliderRear.sidewaysFriction = sidewaysFriction;
 			}
 			if (this.wheelColliderFront.sidewaysFriction.stiffness < this.playerInitFrontWheelSidewaysFriction.stiffness)
 			{
-				float num3 = this.wheelColliderFront.sidewaysFriction.stiffness + BounceForceMultiplier;
-				num3 = Mathf.Min(num3, this.playerInitFrontWheelSidewaysFriction.stiffness);
+				float restoredStiffness = this.wheelColliderFront.sidewaysFriction.stiffness + BounceForceMultiplier;
+				restoredStiffness = Mathf.Min(restoredStiffness, this.playerInitFrontWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitFrontWheelSidewaysFriction;
-				sidewaysFriction.stiffness = num3;
+				sidewaysFriction.stiffness = restoredStiffness;
 				this.wheelColliderFront.sidewaysFriction = sidewaysFriction;
 			}
 		}
@@ -274,32 +274,32 @@ public partial class RRBike : MonoBehaviour
 		if (nitroToggleState && !this.IsNitroOn && this.nitroFlameSysLeft != null)
 		{
 			this.nitroFlameSysLeft.Play();
-			NitroFlameScript component = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
-			if (component != null)
+			NitroFlameScript leftFlame = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
+			if (leftFlame != null)
 			{
-				component.SetLightEnabled(true);
+				leftFlame.SetLightEnabled(true);
 			}
 			this.nitroFlameSysRight.Play();
-			NitroFlameScript component2 = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
-			if (component2 != null)
+			NitroFlameScript rightFlame = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
+			if (rightFlame != null)
 			{
-				component2.SetLightEnabled(true);
+				rightFlame.SetLightEnabled(true);
 				return;
 			}
 		}
 		else if (!nitroToggleState && this.IsNitroOn && this.nitroFlameSysLeft != null)
 		{
 			this.nitroFlameSysLeft.Stop();
-			NitroFlameScript component3 = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
-			if (component3 != null)
+			NitroFlameScript leftFlame = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
+			if (leftFlame != null)
 			{
-				component3.SetLightEnabled(false);
+				leftFlame.SetLightEnabled(false);
 			}
 			this.nitroFlameSysRight.Stop();
-			NitroFlameScript component4 = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
-			if (component4 != null)
+			NitroFlameScript rightFlame = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
+			if (rightFlame != null)
 			{
-				component4.SetLightEnabled(false);
+				rightFlame.SetLightEnabled(false);
 			}
 		}
 	}
@@ -331,14 +331,14 @@ public partial class RRBike : MonoBehaviour
 		// The ray starts SteeringMultiplierWhenInTheAir above the rigidbody position and points
 		// along the travel direction, not the bike's facing.
 		Vector3 origin = this.cachedRigidbody.position + new Vector3(0f, SteeringMultiplierWhenInTheAir, 0f);
-		Vector3 normalized = this.cachedRigidbody.velocity.normalized;
+		Vector3 travelDirection = this.cachedRigidbody.velocity.normalized;
 		RaycastHit raycastHit;
-		bool flag = false;
+		bool hitDraftableVehicle = false;
 		// A hit counts only on a rigidbody whose forward is within 25 degrees of ours, so crossing
 		// or oncoming vehicles are ignored.
-		if (Physics.Raycast(origin, normalized, out raycastHit, DraftRayTraceDistance, (int)this.draftingRayTraceLayers) && raycastHit.rigidbody != null && Vector3.Angle(raycastHit.rigidbody.transform.forward, this.bikeTransformForward) < 25f)
+		if (Physics.Raycast(origin, travelDirection, out raycastHit, DraftRayTraceDistance, (int)this.draftingRayTraceLayers) && raycastHit.rigidbody != null && Vector3.Angle(raycastHit.rigidbody.transform.forward, this.bikeTransformForward) < 25f)
 		{
-			flag = true;
+			hitDraftableVehicle = true;
 			// The timer starts only on the first hit of a run; later hits keep the start time.
 			if (!this.draftableCarInFrontofUs)
 			{
@@ -349,7 +349,7 @@ public partial class RRBike : MonoBehaviour
 			this.momentOfMostRecentRayTraceIntoDraftingCar = Time.time;
 		}
 		// Drafting survives up to 0.3 s without a hit, so brief ray misses do not reset the timer.
-		if (!flag && Time.time > this.momentOfMostRecentRayTraceIntoDraftingCar + 0.3)
+		if (!hitDraftableVehicle && Time.time > this.momentOfMostRecentRayTraceIntoDraftingCar + 0.3)
 		{
 			this.draftableCarInFrontofUs = false;
 		}
@@ -386,10 +386,10 @@ public partial class RRBike : MonoBehaviour
 			// Rubberbanding is set off on every step, so anything that re-enables it mid-boost is
 			// overridden.
 			this.AIBikeController.applyRubberbanding = false;
-			Vector3 a = this.bikeTransformForward * 100f;
+			Vector3 boostForce = this.bikeTransformForward * 100f;
 			// Acceleration mode ignores mass, so every bike gets the same push of 100 along its
 			// forward axis.
-			this.Rigidbody.AddForce(a, ForceMode.Acceleration);
+			this.Rigidbody.AddForce(boostForce, ForceMode.Acceleration);
 			yield return new WaitForFixedUpdate();
 		}
 		// Rubberbanding is switched back on only if this instance ID is in neither trigger zone's
@@ -428,16 +428,16 @@ public partial class RRBike : MonoBehaviour
 	public void MultiplayerTurnOnNitroOnClientComputers()
 	{
 		this.nitroFlameSysLeft.Play();
-		NitroFlameScript component = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
-		if (component != null)
+		NitroFlameScript leftFlame = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
+		if (leftFlame != null)
 		{
-			component.SetLightEnabled(true);
+			leftFlame.SetLightEnabled(true);
 		}
 		this.nitroFlameSysRight.Play();
-		NitroFlameScript component2 = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
-		if (component2 != null)
+		NitroFlameScript rightFlame = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
+		if (rightFlame != null)
 		{
-			component2.SetLightEnabled(true);
+			rightFlame.SetLightEnabled(true);
 		}
 		this.audioNitroStart.RRPlay(true);
 		this.audioNitro.Play();
@@ -446,16 +446,16 @@ public partial class RRBike : MonoBehaviour
 	public void MultiplayerTurnOffNitroOnClientComputers()
 	{
 		this.nitroFlameSysLeft.Stop();
-		NitroFlameScript component = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
-		if (component != null)
+		NitroFlameScript leftFlame = this.nitroFlameSysLeft.GetComponent<NitroFlameScript>();
+		if (leftFlame != null)
 		{
-			component.SetLightEnabled(false);
+			leftFlame.SetLightEnabled(false);
 		}
 		this.nitroFlameSysRight.Stop();
-		NitroFlameScript component2 = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
-		if (component2 != null)
+		NitroFlameScript rightFlame = this.nitroFlameSysRight.GetComponent<NitroFlameScript>();
+		if (rightFlame != null)
 		{
-			component2.SetLightEnabled(false);
+			rightFlame.SetLightEnabled(false);
 		}
 		this.audioNitro.Stop();
 	}
@@ -605,8 +605,8 @@ public partial class RRBike : MonoBehaviour
 		// The upward velocity change grows with crash speed but is capped at 24; a product of 30
 		// is cut to 24.
 		float amountToGoBack = Mathf.Min(crashSpeed * RRBike.TimeAfterShotToKnockBikeBackwards, 24f);
-		Vector3 b = this.bikeTransformUp * amountToGoBack;
-		this.crashedBikePhysicsModel.AddForce(b, ForceMode.VelocityChange);
+		Vector3 upwardVelocityChange = this.bikeTransformUp * amountToGoBack;
+		this.crashedBikePhysicsModel.AddForce(upwardVelocityChange, ForceMode.VelocityChange);
 		// Random spin of 5 to 9 about the bike's right axis and -4 to 4 about its forward axis, so
 		// each crash tumbles differently.
 		float amount = UnityEngine.Random.Range(5f, 9f);
