@@ -23,28 +23,28 @@ public class AINitroTriggerZone : TriggerZone
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			AINitroTriggerZone.whoIsInThisZone.Remove(component.GetInstanceID());
-			if (!AINitroTriggerZone.whoIsInThisZone.Contains(component.GetInstanceID()))
+			AINitroTriggerZone.whoIsInThisZone.Remove(bike.GetInstanceID());
+			if (!AINitroTriggerZone.whoIsInThisZone.Contains(bike.GetInstanceID()))
 			{
-				component.AIBikeController.inNitroZone = false;
-				component.AIBikeController.applyRubberbanding = true;
+				bike.AIBikeController.inNitroZone = false;
+				bike.AIBikeController.applyRubberbanding = true;
 			}
 		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			AINitroTriggerZone.whoIsInThisZone.Add(component.GetInstanceID());
-			if (component.ForwardSpeed < this.TriggerNitroWhenForwardSpeedIsBelowThisAmount)
+			AINitroTriggerZone.whoIsInThisZone.Add(bike.GetInstanceID());
+			if (bike.ForwardSpeed < this.TriggerNitroWhenForwardSpeedIsBelowThisAmount)
 			{
-				component.AIBikeController.inNitroZone = true;
-				component.AIBikeController.applyRubberbanding = false;
+				bike.AIBikeController.inNitroZone = true;
+				bike.AIBikeController.applyRubberbanding = false;
 			}
 		}
 	}

@@ -6,24 +6,24 @@ public class AIProjectileTargetFinderZone : TriggerZone
 {
 	private void OnTriggerEnter(Collider colliderThatEnteredTrigger)
 	{
-		RRBike component = colliderThatEnteredTrigger.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = colliderThatEnteredTrigger.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			if (component.AssociatedActor.allegiance != this.allegiance)
+			if (bike.AssociatedActor.allegiance != this.allegiance)
 			{
-				this.potentialTargets.Add(component.AssociatedActor);
+				this.potentialTargets.Add(bike.AssociatedActor);
 				this.currentAIProjectileWeaponController.CheckForTargets();
 			}
 		}
 		else
 		{
-			RRCarReferences component2 = colliderThatEnteredTrigger.GetComponent<RRCarReferences>();
-			if (component2 != null)
+			RRCarReferences carReferences = colliderThatEnteredTrigger.GetComponent<RRCarReferences>();
+			if (carReferences != null)
 			{
-				RRAdvancedCar component3 = component2.RRCar.GetComponent<RRAdvancedCar>();
-				if (component3 != null && component3.allegiance != this.allegiance)
+				RRAdvancedCar advancedCar = carReferences.RRCar.GetComponent<RRAdvancedCar>();
+				if (advancedCar != null && advancedCar.allegiance != this.allegiance)
 				{
-					this.potentialTargets.Add(component3);
+					this.potentialTargets.Add(advancedCar);
 					this.currentAIProjectileWeaponController.CheckForTargets();
 				}
 			}
@@ -32,20 +32,20 @@ public class AIProjectileTargetFinderZone : TriggerZone
 
 	private void OnTriggerExit(Collider colliderThatExitedTrigger)
 	{
-		RRBike component = colliderThatExitedTrigger.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = colliderThatExitedTrigger.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			this.potentialTargets.Remove(component.AssociatedActor);
+			this.potentialTargets.Remove(bike.AssociatedActor);
 		}
 		else
 		{
-			RRCarReferences component2 = colliderThatExitedTrigger.GetComponent<RRCarReferences>();
-			if (component2 != null)
+			RRCarReferences carReferences = colliderThatExitedTrigger.GetComponent<RRCarReferences>();
+			if (carReferences != null)
 			{
-				RRAdvancedCar component3 = component2.RRCar.GetComponent<RRAdvancedCar>();
-				if (component3 != null)
+				RRAdvancedCar advancedCar = carReferences.RRCar.GetComponent<RRAdvancedCar>();
+				if (advancedCar != null)
 				{
-					this.potentialTargets.Remove(component3);
+					this.potentialTargets.Remove(advancedCar);
 				}
 			}
 		}
@@ -82,13 +82,13 @@ public class AIProjectileTargetFinderZone : TriggerZone
 	public Transform GetClosestTargetToPosition(Vector3 positionToCheck)
 	{
 		Transform result = null;
-		float num = 1E+12f;
+		float closestSqrDistance = 1E+12f;
 		for (int i = 0; i < this.potentialTargets.Count; i++)
 		{
 			float sqrMagnitude = (this.potentialTargets[i].VehicleTransform.position - positionToCheck).sqrMagnitude;
-			if (sqrMagnitude < num)
+			if (sqrMagnitude < closestSqrDistance)
 			{
-				num = sqrMagnitude;
+				closestSqrDistance = sqrMagnitude;
 				result = this.potentialTargets[i].VehicleTransform;
 			}
 		}
@@ -98,15 +98,15 @@ public class AIProjectileTargetFinderZone : TriggerZone
 	public RRParticipant GetClosestRRParticipantToPosition(Vector3 positionToCheck)
 	{
 		Transform closestTargetToPosition = this.GetClosestTargetToPosition(positionToCheck);
-		RRActorUnchangingElements component = closestTargetToPosition.GetComponent<RRActorUnchangingElements>();
-		if (component != null)
+		RRActorUnchangingElements unchangingElements = closestTargetToPosition.GetComponent<RRActorUnchangingElements>();
+		if (unchangingElements != null)
 		{
-			return component.actor;
+			return unchangingElements.actor;
 		}
-		RRAdvancedCar component2 = closestTargetToPosition.GetComponent<RRAdvancedCar>();
-		if (component2 != null)
+		RRAdvancedCar advancedCar = closestTargetToPosition.GetComponent<RRAdvancedCar>();
+		if (advancedCar != null)
 		{
-			return component2;
+			return advancedCar;
 		}
 		return null;
 	}

@@ -76,21 +76,21 @@ public class AIStunBatonCombatController : AICombatControllerBase
 
 	protected void ShiftPhysicalWeaponToAppropriateHand(MeleeCombatScript.AttackSide newAttackSide)
 	{
-		Transform transform = this.WeaponSelector.currentWeaponSelected.PhysicalWeapon.transform;
+		Transform weaponTransform = this.WeaponSelector.currentWeaponSelected.PhysicalWeapon.transform;
 		if (this.associatedActor.RiderAttributes.DEBUG_IsOptimized)
 		{
 			RRRiderAttributes.Location location = (newAttackSide != MeleeCombatScript.AttackSide.LEFT) ? this.WeaponSelector.riderAttributes.WeaponAttachR : this.WeaponSelector.riderAttributes.WeaponAttachL;
 
-			transform.parent = location.locationParent;
-			transform.localPosition = location.position;
-			transform.localRotation = location.rotation;
+			weaponTransform.parent = location.locationParent;
+			weaponTransform.localPosition = location.position;
+			weaponTransform.localRotation = location.rotation;
 		}
 		else
 		{
-			Transform transform2 = (newAttackSide != MeleeCombatScript.AttackSide.LEFT) ? this.WeaponSelector.rightHandWeaponTransform : this.WeaponSelector.leftHandWeaponTransform;
-			transform.parent = transform2.parent;
-			transform.rotation = transform2.rotation;
-			transform.position = transform2.position;
+			Transform handWeaponTransform = (newAttackSide != MeleeCombatScript.AttackSide.LEFT) ? this.WeaponSelector.rightHandWeaponTransform : this.WeaponSelector.leftHandWeaponTransform;
+			weaponTransform.parent = handWeaponTransform.parent;
+			weaponTransform.rotation = handWeaponTransform.rotation;
+			weaponTransform.position = handWeaponTransform.position;
 		}
 	}
 
@@ -141,8 +141,8 @@ public class AIStunBatonCombatController : AICombatControllerBase
 		{
 			return;
 		}
-		TAGRiderPart component = thingWeHit.GetComponent<TAGRiderPart>();
-		if (component != null)
+		TAGRiderPart riderPart = thingWeHit.GetComponent<TAGRiderPart>();
+		if (riderPart != null)
 		{
 			HPColliderScript hpcolliderScript = thingWeHit.gameObject.GetComponent<HPColliderScript>();
 			if (this.generalCombatController.MeleeCollisionOnBodyPartOfDeflectingOpponent(thingWeHit, hpcolliderScript))
@@ -174,11 +174,11 @@ public class AIStunBatonCombatController : AICombatControllerBase
 			}
 		}
 		Vector3 position = this.myStunningMeleeWeapon.PhysicalWeapon.transform.position;
-		Quaternion quaternion = Quaternion.identity;
-		CosmeticOnlyColliderScript component2 = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
-		if (component2 != null)
+		Quaternion effectRotation = Quaternion.identity;
+		CosmeticOnlyColliderScript cosmeticCollider = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
+		if (cosmeticCollider != null)
 		{
-			component2.DetermineDefaultEffectLocationAndRotation(ref position, ref quaternion);
+			cosmeticCollider.DetermineDefaultEffectLocationAndRotation(ref position, ref effectRotation);
 		}
 	}
 

@@ -12,27 +12,27 @@ public class AIVerticalBoost : TriggerZone
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			component.AIBikeController.IsAIInFloatingZone = false;
-			if (!component.AssociatedActor.IsPlayer && component.AssociatedActor.jumpJets != null)
+			bike.AIBikeController.IsAIInFloatingZone = false;
+			if (!bike.AssociatedActor.IsPlayer && bike.AssociatedActor.jumpJets != null)
 			{
-				component.AssociatedActor.jumpJets.DisableAIJumpJets();
+				bike.AssociatedActor.jumpJets.DisableAIJumpJets();
 			}
 		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null && component.IsRRBikeRRActuated && component.ForwardSpeed < this.TriggerFloatWhenForwardSpeedIsBelowThisAmount && (component.momentWhenKickedLast == 0f || Time.time > component.momentWhenKickedLast + 3.5f))
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null && bike.IsRRBikeRRActuated && bike.ForwardSpeed < this.TriggerFloatWhenForwardSpeedIsBelowThisAmount && (bike.momentWhenKickedLast == 0f || Time.time > bike.momentWhenKickedLast + 3.5f))
 		{
-			component.AIBikeController.IsAIInFloatingZone = true;
-			component.AIBikeController.AIFloatZoneMaxFallSpeed = this.MaxFallSpeedInFloatZone;
-			if (!component.AssociatedActor.IsPlayer && component.AssociatedActor.jumpJets != null)
+			bike.AIBikeController.IsAIInFloatingZone = true;
+			bike.AIBikeController.AIFloatZoneMaxFallSpeed = this.MaxFallSpeedInFloatZone;
+			if (!bike.AssociatedActor.IsPlayer && bike.AssociatedActor.jumpJets != null)
 			{
-				component.AssociatedActor.jumpJets.PlayAIJumpJets();
+				bike.AssociatedActor.jumpJets.PlayAIJumpJets();
 			}
 		}
 	}

@@ -37,8 +37,8 @@ public class AddHonkAudioSourceAsChild : MonoBehaviour
             return;
         }
 
-        GameObject obj = Instantiate(horn);
-        gameObject.AddChild(obj, true);
-        car.carHornAudioSource = obj.GetOrAddComponent<AudioSource>();
+        GameObject hornObject = Instantiate(horn);
+        gameObject.AddChild(hornObject, true);
+        car.carHornAudioSource = hornObject.GetOrAddComponent<AudioSource>();
     }
 }

@@ -23,9 +23,9 @@ public class BikeCollidersDrawer : MonoBehaviour {
 		{
 			Gizmos.color = Color.yellow;
 			Gizmos.DrawSphere(frontWheelSphereCollider.transform.position, frontWheelSphereCollider.radius);
-			frontWheelCollider.GetWorldPose(out var pos, out var pos2);
+			frontWheelCollider.GetWorldPose(out var frontWheelPosition, out var frontWheelRotation);
 			Gizmos.color = Color.magenta;
-			Gizmos.DrawWireSphere(pos, frontWheelCollider.radius);
+			Gizmos.DrawWireSphere(frontWheelPosition, frontWheelCollider.radius);
 		}
 		if ((bool)rearWheelSphereCollider)
 		{
@@ -39,9 +39,9 @@ public class BikeCollidersDrawer : MonoBehaviour {
 				Gizmos.color = Color.white;
 				Gizmos.DrawWireSphere(rearWheelSphereCollider.transform.position, rearWheelSphereCollider.radius);
 			}
-			rearWheelCollider.GetWorldPose(out var pos3, out var pos4);
+			rearWheelCollider.GetWorldPose(out var rearWheelPosition, out var rearWheelRotation);
 			Gizmos.color = Color.magenta;
-			Gizmos.DrawWireSphere(pos3, rearWheelCollider.radius);
+			Gizmos.DrawWireSphere(rearWheelPosition, rearWheelCollider.radius);
 		}
 		if ((bool)mainBikeCollider)
 		{

@@ -12,10 +12,10 @@ public class BoostZone : TriggerZone
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			base.StartCoroutine(component.BoostZonePush(0.3f));
+			base.StartCoroutine(bike.BoostZonePush(0.3f));
 		}
 	}
 }

@@ -9,12 +9,12 @@ public class ClosePassCarBoostZone : MonoBehaviour
 		{
 			if (OnlineMultiplayerController.onlineModeOn)
 			{
-				float num = Mathf.Floor((float)Manager<RROverseer>.Instance.GeneralData.OnlineNitroAwardForClosePassZone * (float)OnlineMultiplayerController.Instance.localActorOnThisComputer.RiderAttributes.onlineClassBonuses.nitroGain);
+				float baseNitroAward = Mathf.Floor((float)Manager<RROverseer>.Instance.GeneralData.OnlineNitroAwardForClosePassZone * (float)OnlineMultiplayerController.Instance.localActorOnThisComputer.RiderAttributes.onlineClassBonuses.nitroGain);
 				float syncRacePosition = (float)OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.syncRacePosition;
-				float num2 = 1f + syncRacePosition / 9f;
-				float num3 = num * num2;
-				num3 = (float)Mathf.FloorToInt(num3);
-				return num3;
+				float racePositionMultiplier = 1f + syncRacePosition / 9f;
+				float nitroAward = baseNitroAward * racePositionMultiplier;
+				nitroAward = (float)Mathf.FloorToInt(nitroAward);
+				return nitroAward;
 			}
 			return (float)Manager<RROverseer>.Instance.GeneralData.NitroAwardForClosePassZone;
 		}
@@ -24,30 +24,30 @@ public class ClosePassCarBoostZone : MonoBehaviour
 	{
 		if (other.attachedRigidbody != null)
 		{
-			RRBike component = other.attachedRigidbody.GetComponent<RRBike>();
-			if (component != null && component.AssociatedActor.IsPlayer && !component.IsKnockedOffBike)
+			RRBike bike = other.attachedRigidbody.GetComponent<RRBike>();
+			if (bike != null && bike.AssociatedActor.IsPlayer && !bike.IsKnockedOffBike)
 			{
 				if (OnlineMultiplayerController.onlineModeOn)
 				{
-					if (component.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_OVER_NETWORK)
+					if (bike.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_OVER_NETWORK)
 					{
 						return;
 					}
-					if (component.AssociatedActor.myMultiplayerActorControllerScript.syncFinishedRace)
+					if (bike.AssociatedActor.myMultiplayerActorControllerScript.syncFinishedRace)
 					{
 						return;
 					}
 					OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.localPlayerOnlineStats.CallCmdAddCloseCarPass();
 				}
-				if (component.AssociatedActor.IsPlayer && component.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.HANS)
+				if (bike.AssociatedActor.IsPlayer && bike.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.HANS)
 				{
-					((PlayerStats)component.AssociatedActor.actorStats).AddToNitro(2f);
-					PopupNumberCanvas.CreateNewPopup(component.AssociatedActor.VehicleTransform.TransformPoint(new Vector3(0.2f, 1.125f, 0f)), component.AssociatedActor, "Close call! +2", PopupNumberCanvas.nitroPopupColor, false, 0f);
+					((PlayerStats)bike.AssociatedActor.actorStats).AddToNitro(2f);
+					PopupNumberCanvas.CreateNewPopup(bike.AssociatedActor.VehicleTransform.TransformPoint(new Vector3(0.2f, 1.125f, 0f)), bike.AssociatedActor, "Close call! +2", PopupNumberCanvas.nitroPopupColor, false, 0f);
 				}
 				else
 				{
-					((PlayerStats)component.AssociatedActor.actorStats).AddToNitro(this.NitroToAward);
-					PopupNumberCanvas.CreateNewPopup(component.AssociatedActor.VehicleTransform.TransformPoint(new Vector3(0.2f, 1.125f, 0f)), component.AssociatedActor, "Close call! +" + this.NitroToAward, PopupNumberCanvas.nitroPopupColor, false, 0f);
+					((PlayerStats)bike.AssociatedActor.actorStats).AddToNitro(this.NitroToAward);
+					PopupNumberCanvas.CreateNewPopup(bike.AssociatedActor.VehicleTransform.TransformPoint(new Vector3(0.2f, 1.125f, 0f)), bike.AssociatedActor, "Close call! +" + this.NitroToAward, PopupNumberCanvas.nitroPopupColor, false, 0f);
 				}
 				Manager<RROverseer>.Instance.nitroPickupAudio.Play();
 			}

@@ -141,8 +141,8 @@ public class DEBUG_ProfilingHelper : MonoBehaviour
         group.parentGameObject.SetActive(active);
         for (int i = 0; i < group.gameObjects.Length; i++)
         {
-            GameObject gameObject = group.gameObjects[i];
-            RRParticipant participant = gameObject.GetComponent<RRParticipant>();
+            GameObject member = group.gameObjects[i];
+            RRParticipant participant = member.GetComponent<RRParticipant>();
             if (participant != null && participant.IsParticipantRRInitialized)
             {
                 if (i < group.activeCount)
@@ -160,7 +160,7 @@ public class DEBUG_ProfilingHelper : MonoBehaviour
             }
             else
             {
-                RRCar car = gameObject.GetComponent<RRCar>();
+                RRCar car = member.GetComponent<RRCar>();
                 if (car != null)
                 {
                     if (!car.IsCarRRInitialized)

@@ -25,10 +25,10 @@ public class DeathZone : TriggerZone
 		}
 		else
 		{
-			RRBike component = other.GetComponent<RRBike>();
-			if (component != null)
+			RRBike bike = other.GetComponent<RRBike>();
+			if (bike != null)
 			{
-				this.bikesInZone.Add(component);
+				this.bikesInZone.Add(bike);
 			}
 			base.StartCoroutine(this.CheckForHighVelocityFall());
 		}
@@ -40,10 +40,10 @@ public class DeathZone : TriggerZone
 		{
 			return;
 		}
-		RRBike component = other.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			this.bikesInZone.Remove(component);
+			this.bikesInZone.Remove(bike);
 		}
 	}
 
@@ -102,66 +102,66 @@ public class DeathZone : TriggerZone
 		{
 			return;
 		}
-		GameObject gameObject = other.gameObject;
-		RRActorUnchangingElements component = gameObject.GetComponent<RRActorUnchangingElements>();
-		if (component != null)
+		GameObject otherObject = other.gameObject;
+		RRActorUnchangingElements unchangingElements = otherObject.GetComponent<RRActorUnchangingElements>();
+		if (unchangingElements != null)
 		{
-			RRActor actor = component.actor;
-			RRBike component2 = gameObject.GetComponent<RRBike>();
+			RRActor actor = unchangingElements.actor;
+			RRBike bike = otherObject.GetComponent<RRBike>();
 			if ((actor.IsPlayer && this.onlyDamageAI) || (OnlineMultiplayerController.onlineModeOn && !actor.IsOnlineAI && actor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_OVER_NETWORK))
 			{
 				return;
 			}
-			if (this.ignoreSpeedRunner2 && actor.IsPlayer && component2.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
+			if (this.ignoreSpeedRunner2 && actor.IsPlayer && bike.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
 			{
 				return;
 			}
-			if (OnlineMultiplayerController.onlineModeOn && actor.IsOnlineAI && !component2.IsKnockedOffBike)
+			if (OnlineMultiplayerController.onlineModeOn && actor.IsOnlineAI && !bike.IsKnockedOffBike)
 			{
 				ActorHealthTracker actorHealthTracker = actor.HealthTracker as ActorHealthTracker;
-				base.StartCoroutine(component2.FallOffBikeFromDeathZone());
+				base.StartCoroutine(bike.FallOffBikeFromDeathZone());
 				actorHealthTracker.howWasIKilled = MeleeCombatScript.KillType.OnlineDeathZone;
 				actorHealthTracker.DamageDealtAttempt(9999f, base.gameObject, other, null, false, false);
 			}
-			if (!component2.IsKnockedOffBike)
+			if (!bike.IsKnockedOffBike)
 			{
-				base.StartCoroutine(component2.FallOffBikeFromDeathZone());
+				base.StartCoroutine(bike.FallOffBikeFromDeathZone());
 				if (!this.IsActorExemptFromDamage(actor))
 				{
-					ActorHealthTracker actorHealthTracker2 = actor.HealthTracker as ActorHealthTracker;
+					ActorHealthTracker actorHealthTracker = actor.HealthTracker as ActorHealthTracker;
 					if (OnlineMultiplayerController.onlineModeOn)
 					{
-						actorHealthTracker2.howWasIKilled = MeleeCombatScript.KillType.OnlineDeathZone;
+						actorHealthTracker.howWasIKilled = MeleeCombatScript.KillType.OnlineDeathZone;
 					}
-					if (component2.AssociatedActor.IsPlayer && component2.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.INFINITE_NITRO_AND_JUMP)
+					if (bike.AssociatedActor.IsPlayer && bike.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.INFINITE_NITRO_AND_JUMP)
 					{
-						actorHealthTracker2.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone * 2.5f, base.gameObject, other, null, false, false);
+						actorHealthTracker.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone * 2.5f, base.gameObject, other, null, false, false);
 					}
-					else if (component2.AssociatedActor.IsPlayer && component2.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SHOVEL_KNIGHT)
+					else if (bike.AssociatedActor.IsPlayer && bike.AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SHOVEL_KNIGHT)
 					{
-						actorHealthTracker2.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone * 2f, base.gameObject, other, null, false, false);
+						actorHealthTracker.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone * 2f, base.gameObject, other, null, false, false);
 					}
 					else
 					{
-						actorHealthTracker2.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone, base.gameObject, other, null, false, false);
+						actorHealthTracker.DamageDealtAttempt(actor.actorStats.actualHPLossOnDeathZone, base.gameObject, other, null, false, false);
 					}
 				}
 				return;
 			}
 		}
-		RRCarReferences component3 = gameObject.GetComponent<RRCarReferences>();
-		if (component3 != null)
+		RRCarReferences carReferences = otherObject.GetComponent<RRCarReferences>();
+		if (carReferences != null)
 		{
-			AdvancedCarHealthTracker component4 = component3.Rigidbody.GetComponent<AdvancedCarHealthTracker>();
-			if (component4 != null)
+			AdvancedCarHealthTracker advancedCarHealthTracker = carReferences.Rigidbody.GetComponent<AdvancedCarHealthTracker>();
+			if (advancedCarHealthTracker != null)
 			{
-				component4.DamageDealtAttempt(99999f, base.gameObject, other, null, false, false);
+				advancedCarHealthTracker.DamageDealtAttempt(99999f, base.gameObject, other, null, false, false);
 				return;
 			}
-			CarHealthTracker component5 = component3.Rigidbody.GetComponent<CarHealthTracker>();
-			if (component5 != null)
+			CarHealthTracker carHealthTracker = carReferences.Rigidbody.GetComponent<CarHealthTracker>();
+			if (carHealthTracker != null)
 			{
-				component5.DamageDealtAttempt(99999f, base.gameObject, other, null, false, false);
+				carHealthTracker.DamageDealtAttempt(99999f, base.gameObject, other, null, false, false);
 			}
 		}
 	}

@@ -84,10 +84,10 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 		Rigidbody rigidbody = null;
 		if ((bool)other.GetComponent<TAGVehicle>())
 		{
-			RRCarReferences component = other.GetComponent<RRCarReferences>();
-			if ((bool)component)
+			RRCarReferences carReferences = other.GetComponent<RRCarReferences>();
+			if ((bool)carReferences)
 			{
-				rigidbody = component.Rigidbody;
+				rigidbody = carReferences.Rigidbody;
 			}
 		}
 		else
@@ -108,15 +108,15 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 		{
 			PDLogger.LogWarning(this, "This object has exploded before. It shouldn't be possible to re-trigger it.");
 		}
-		TAGSubstance component2 = GetComponent<TAGSubstance>();
-		if (component2 == null)
+		TAGSubstance ourSubstance = GetComponent<TAGSubstance>();
+		if (ourSubstance == null)
 		{
 			return;
 		}
-		TAGSubstance component3 = other.GetComponent<TAGSubstance>();
-		if (component3 != null)
+		TAGSubstance otherSubstance = other.GetComponent<TAGSubstance>();
+		if (otherSubstance != null)
 		{
-			Manager<ImpactEffectsManager>.Instance.CreateImpactEffect(component3, component2, base.transform, base.transform.position, base.transform.rotation);
+			Manager<ImpactEffectsManager>.Instance.CreateImpactEffect(otherSubstance, ourSubstance, base.transform, base.transform.position, base.transform.rotation);
 		}
 	}
 
@@ -125,43 +125,43 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 	/// </summary>
 	public void BuildMeshArray()
 	{
-		MeshFilter[] componentsInChildren = gameObjectToDetonate.GetComponentsInChildren<MeshFilter>();
-		List<DestroyableMeshData> list = new List<DestroyableMeshData>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		MeshFilter[] meshFilters = gameObjectToDetonate.GetComponentsInChildren<MeshFilter>();
+		List<DestroyableMeshData> destroyableMeshes = new List<DestroyableMeshData>();
+		for (int i = 0; i < meshFilters.Length; i++)
 		{
-			MeshRenderer meshRenderer = componentsInChildren[i].GetComponent<MeshRenderer>();
+			MeshRenderer meshRenderer = meshFilters[i].GetComponent<MeshRenderer>();
 			if (meshRenderer != null)
 			{
-				bool flag = false;
-				LODGroup componentInParent = meshRenderer.GetComponentInParent<LODGroup>();
-				if (componentInParent != null)
+				bool isLowerLodRenderer = false;
+				LODGroup lodGroup = meshRenderer.GetComponentInParent<LODGroup>();
+				if (lodGroup != null)
 				{
-					LOD[] lODs = componentInParent.GetLODs();
-					for (int j = 1; j < lODs.Length && !flag; j++)
+					LOD[] lods = lodGroup.GetLODs();
+					for (int j = 1; j < lods.Length && !isLowerLodRenderer; j++)
 					{
-						flag = lODs[j].renderers.Contains(meshRenderer);
+						isLowerLodRenderer = lods[j].renderers.Contains(meshRenderer);
 					}
 				}
-				if (flag)
+				if (isLowerLodRenderer)
 				{
 					continue;
 				}
 				if (meshRenderer.isPartOfStaticBatch)
 				{
-					PDLogger.LogError(componentsInChildren[i], "Asset-" + $"{typeof(DestroyMeshOnImpact)} does not work with objects marked for static batching: {componentsInChildren[i].name}");
+					PDLogger.LogError(meshFilters[i], "Asset-" + $"{typeof(DestroyMeshOnImpact)} does not work with objects marked for static batching: {meshFilters[i].name}");
 					continue;
 				}
 			}
-			Mesh sharedMesh = componentsInChildren[i].sharedMesh;
-			if (!(sharedMesh != null) || list.Any((DestroyableMeshData md) => md.mesh == sharedMesh))
+			Mesh sharedMesh = meshFilters[i].sharedMesh;
+			if (!(sharedMesh != null) || destroyableMeshes.Any((DestroyableMeshData md) => md.mesh == sharedMesh))
 			{
 				continue;
 			}
-			Renderer renderer = componentsInChildren[i].GetComponent<Renderer>();
-			GameObject gameObject = componentsInChildren[i].gameObject;
-			list.Add(new DestroyableMeshData(sharedMesh, renderer, gameObject, maxObjectPoolSize, startingObjectPoolSize));
+			Renderer renderer = meshFilters[i].GetComponent<Renderer>();
+			GameObject meshObject = meshFilters[i].gameObject;
+			destroyableMeshes.Add(new DestroyableMeshData(sharedMesh, renderer, meshObject, maxObjectPoolSize, startingObjectPoolSize));
 		}
-		DestroyableMeshes = list.AsReadOnly();
+		DestroyableMeshes = destroyableMeshes.AsReadOnly();
 		if (DestroyableMeshes.Count == 0)
 		{
 			PDLogger.LogWarning(this, "Asset-There are no destroyable meshes on target object: " + gameObjectToDetonate.name);
@@ -186,14 +186,14 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 			MakePlayerCameraShake(other, impactVelocity);
 		}
 		GetComponent<Collider>().enabled = false;
-		LODGroup component = GetComponent<LODGroup>();
-		if ((bool)component)
+		LODGroup lodGroup = GetComponent<LODGroup>();
+		if ((bool)lodGroup)
 		{
-			component.enabled = false;
-			Renderer[] componentsInChildren = GetComponentsInChildren<Renderer>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			lodGroup.enabled = false;
+			Renderer[] renderers = GetComponentsInChildren<Renderer>();
+			for (int i = 0; i < renderers.Length; i++)
 			{
-				componentsInChildren[i].enabled = false;
+				renderers[i].enabled = false;
 			}
 		}
 		if (DestroyableMeshes == null)
@@ -229,10 +229,10 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 			}
 			destroyedMesh.transform.position = base.transform.position;
 			destroyedMesh.transform.rotation = base.transform.rotation;
-			Vector3 localScale = destroyedMesh.transform.localScale;
-			Vector3 localScale2 = base.transform.localScale;
-			float num = 0.1f;
-			if (Mathf.Abs(1f - localScale.x / localScale2.x) > num || Mathf.Abs(1f - localScale.y / localScale2.y) > num || Mathf.Abs(1f - localScale.z / localScale2.z) > num)
+			Vector3 destroyedMeshScale = destroyedMesh.transform.localScale;
+			Vector3 ourScale = base.transform.localScale;
+			float scaleTolerance = 0.1f;
+			if (Mathf.Abs(1f - destroyedMeshScale.x / ourScale.x) > scaleTolerance || Mathf.Abs(1f - destroyedMeshScale.y / ourScale.y) > scaleTolerance || Mathf.Abs(1f - destroyedMeshScale.z / ourScale.z) > scaleTolerance)
 			{
 				destroyedMesh.transform.localScale = base.transform.localScale;
 			}
@@ -245,33 +245,33 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 
 	private ActiveDestroyedMesh GetOldestDestroyedMesh(Mesh originalMesh)
 	{
-		ActiveDestroyedMesh activeDestroyedMesh = null;
+		ActiveDestroyedMesh oldest = null;
 		for (int i = 0; i < activeDestroyedMeshes.Count; i++)
 		{
-			ActiveDestroyedMesh activeDestroyedMesh2 = activeDestroyedMeshes[i];
-			if (activeDestroyedMesh2.originalMesh == originalMesh)
+			ActiveDestroyedMesh candidate = activeDestroyedMeshes[i];
+			if (candidate.originalMesh == originalMesh)
 			{
-				if (activeDestroyedMesh == null)
+				if (oldest == null)
 				{
-					activeDestroyedMesh = activeDestroyedMesh2;
+					oldest = candidate;
 				}
-				else if (activeDestroyedMesh.timer > activeDestroyedMesh2.timer)
+				else if (oldest.timer > candidate.timer)
 				{
-					activeDestroyedMesh = activeDestroyedMesh2;
+					oldest = candidate;
 				}
 			}
 		}
-		return activeDestroyedMesh;
+		return oldest;
 	}
 
 	private void MakePlayerCameraShake(Collider impactingCollider, Vector3 impactVelocity)
 	{
-		RRActorUnchangingElements component = impactingCollider.GetComponent<RRActorUnchangingElements>();
-		if (!(component != null))
+		RRActorUnchangingElements unchangingElements = impactingCollider.GetComponent<RRActorUnchangingElements>();
+		if (!(unchangingElements != null))
 		{
 			return;
 		}
-		RRActor actor = component.actor;
+		RRActor actor = unchangingElements.actor;
 		if (!actor.IsPlayer)
 		{
 			return;

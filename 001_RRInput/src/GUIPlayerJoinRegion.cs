@@ -892,42 +892,42 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 		this.monitorLabel.gameObject.SetActive(true);
 		this.monitorLabel.enabled = true;
 
-		string text = string.Empty;
+		string monitorText = string.Empty;
 		if ((!isEditor && Display.displays.Length == 2) || (isEditor && RROverseer.DEBUG_editor_MonitorsToSimulate == 2))
 		{
 			switch (playerCount)
 			{
 				case 1:
-					text = "Monitor 1";
+					monitorText = "Monitor 1";
 					break;
 				case 2:
 					if (playerIndex == 0)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else if (playerIndex == 1)
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					break;
 				case 3:
 					if (playerIndex == 0)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					break;
 				case 4:
 					if (playerIndex == 0 || playerIndex == 1)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					break;
 			}
@@ -937,48 +937,48 @@ public class GUIPlayerJoinRegion : MonoBehaviour
 			switch (playerCount)
 			{
 				case 1:
-					text = "Monitor 1";
+					monitorText = "Monitor 1";
 					break;
 				case 2:
 					if (playerIndex == 0)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else if (playerIndex == 1)
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					break;
 				case 3:
 					if (playerIndex == 0)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else if (playerIndex == 1)
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					else if (playerIndex == 2)
 					{
-						text = "Monitor 3";
+						monitorText = "Monitor 3";
 					}
 					break;
 				case 4:
 					if (playerIndex == 0)
 					{
-						text = "Monitor 1";
+						monitorText = "Monitor 1";
 					}
 					else if (playerIndex == 1)
 					{
-						text = "Monitor 2";
+						monitorText = "Monitor 2";
 					}
 					else if (playerIndex == 2 || playerIndex == 3)
 					{
-						text = "Monitor 3";
+						monitorText = "Monitor 3";
 					}
 					break;
 			}
 		}
-		this.monitorLabel.text = text;
+		this.monitorLabel.text = monitorText;
 	}
 }

@@ -106,12 +106,12 @@ public class GUISlider : GUIInteractable
         rightArrowButton.IsInteractive = isInteractive;
     }
 
-    private void LeftArrowClick(int obj)
+    private void LeftArrowClick(int playerIndex)
     {
         Value--;
     }
 
-    private void RightArrowClick(int obj)
+    private void RightArrowClick(int playerIndex)
     {
         Value++;
     }

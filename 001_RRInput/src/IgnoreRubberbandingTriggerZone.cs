@@ -23,27 +23,27 @@ public class IgnoreRubberbandingTriggerZone : TriggerZone
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			if (IgnoreRubberbandingTriggerZone.whoIsInThisZone.Contains(component.GetInstanceID()))
+			if (IgnoreRubberbandingTriggerZone.whoIsInThisZone.Contains(bike.GetInstanceID()))
 			{
-				IgnoreRubberbandingTriggerZone.whoIsInThisZone.Remove(component.GetInstanceID());
+				IgnoreRubberbandingTriggerZone.whoIsInThisZone.Remove(bike.GetInstanceID());
 			}
-			if (!IgnoreRubberbandingTriggerZone.whoIsInThisZone.Contains(component.GetInstanceID()))
+			if (!IgnoreRubberbandingTriggerZone.whoIsInThisZone.Contains(bike.GetInstanceID()))
 			{
-				component.AIBikeController.applyRubberbanding = true;
+				bike.AIBikeController.applyRubberbanding = true;
 			}
 		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null && component.ForwardSpeed < this.TriggerIgnoreRubberbandingWhenForwardSpeedIsBelowThisAmount)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null && bike.ForwardSpeed < this.TriggerIgnoreRubberbandingWhenForwardSpeedIsBelowThisAmount)
 		{
-			IgnoreRubberbandingTriggerZone.whoIsInThisZone.Add(component.GetInstanceID());
-			component.AIBikeController.applyRubberbanding = false;
+			IgnoreRubberbandingTriggerZone.whoIsInThisZone.Add(bike.GetInstanceID());
+			bike.AIBikeController.applyRubberbanding = false;
 		}
 	}
 

@@ -12,19 +12,19 @@ public class KickZone : TriggerZone
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			component.AIBikeController.IsAIInKickingZone = false;
+			bike.AIBikeController.IsAIInKickingZone = false;
 		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			component.AIBikeController.IsAIInKickingZone = true;
+			bike.AIBikeController.IsAIInKickingZone = true;
 		}
 	}
 }

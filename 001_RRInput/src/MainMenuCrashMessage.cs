@@ -40,9 +40,9 @@ public class MainMenuCrashMessage : MonoBehaviour
 
   private string SpacesInserted(string nospaces)
   {
-    string str = nospaces;
+    string spacedText = nospaces;
     if (this.usingChineseFont)
-      str = nospaces.Aggregate<char, string>(string.Empty, (Func<string, char, string>) ((c, i) => c + (object) i + (object) ' '));
-    return str;
+      spacedText = nospaces.Aggregate<char, string>(string.Empty, (Func<string, char, string>) ((spaced, character) => spaced + (object) character + (object) ' '));
+    return spacedText;
   }
 }

@@ -95,12 +95,12 @@ public class MainMenuFindServerPopup : GUIPopup
     }
     else
     {
-      int num = int.Parse(this.inputFieldNumberOfSeats.value);
-      if (num > 1)
+      int numberOfSeats = int.Parse(this.inputFieldNumberOfSeats.value);
+      if (numberOfSeats > 1)
         this.decrementButton.gameObject.SetActive(true);
       else
         this.decrementButton.gameObject.SetActive(false);
-      if (num < this.maxNumberOfSeats)
+      if (numberOfSeats < this.maxNumberOfSeats)
         this.incrementButton.gameObject.SetActive(true);
       else
         this.incrementButton.gameObject.SetActive(false);
@@ -194,22 +194,22 @@ public class MainMenuFindServerPopup : GUIPopup
 
   private void IncrementButtonClick(int playerIndex)
   {
-    int num = int.Parse(this.inputFieldNumberOfSeats.value) + 1;
-    this.inputFieldNumberOfSeats.value = num.ToString();
-    if (num > 1)
+    int numberOfSeats = int.Parse(this.inputFieldNumberOfSeats.value) + 1;
+    this.inputFieldNumberOfSeats.value = numberOfSeats.ToString();
+    if (numberOfSeats > 1)
       this.decrementButton.gameObject.SetActive(true);
-    if (num < this.maxNumberOfSeats)
+    if (numberOfSeats < this.maxNumberOfSeats)
       return;
     this.incrementButton.gameObject.SetActive(false);
   }
 
   private void DecrementButtonClick(int playerIndex)
   {
-    int num = int.Parse(this.inputFieldNumberOfSeats.value) - 1;
-    this.inputFieldNumberOfSeats.value = num.ToString();
-    if (num <= 1)
+    int numberOfSeats = int.Parse(this.inputFieldNumberOfSeats.value) - 1;
+    this.inputFieldNumberOfSeats.value = numberOfSeats.ToString();
+    if (numberOfSeats <= 1)
       this.decrementButton.gameObject.SetActive(false);
-    if (num >= this.maxNumberOfSeats)
+    if (numberOfSeats >= this.maxNumberOfSeats)
       return;
     this.incrementButton.gameObject.SetActive(true);
   }

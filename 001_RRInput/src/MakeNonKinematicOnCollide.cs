@@ -57,33 +57,33 @@ public class MakeNonKinematicOnCollide : MonoBehaviour
 		{
 			return;
 		}
-		RRActor component = other.GetComponentInParent<RRActor>();
+		RRActor actor = other.GetComponentInParent<RRActor>();
 
 		if (triggerOnPlayerActorsOnly)
 		{
-			if (component == null || !component.IsPlayer)
+			if (actor == null || !actor.IsPlayer)
 			{
 				return;
 			}
 		}
-		Rigidbody component2 = other.GetComponent<Rigidbody>();
-		if (component2 == null && other.transform.parent != null)
+		Rigidbody otherRigidbody = other.GetComponent<Rigidbody>();
+		if (otherRigidbody == null && other.transform.parent != null)
 		{
-			component2 = other.transform.parent.GetComponent<Rigidbody>();
+			otherRigidbody = other.transform.parent.GetComponent<Rigidbody>();
 		}
 
 		bool isCar = false;
 		if ((bool)other.GetComponent<TAGVehicle>())
 		{
-			RRCarReferences component3 = other.GetComponent<RRCarReferences>();
-			if ((bool)component3)
+			RRCarReferences carReferences = other.GetComponent<RRCarReferences>();
+			if ((bool)carReferences)
 			{
-				component2 = component3.Rigidbody;
+				otherRigidbody = carReferences.Rigidbody;
 				isCar = true;
 			}
 		}
 		
-		if (component2 != null && (isCar || (bool)component2.GetComponent<RRBike>()) && targetRigidbody.isKinematic)
+		if (otherRigidbody != null && (isCar || (bool)otherRigidbody.GetComponent<RRBike>()) && targetRigidbody.isKinematic)
 		{
 			GetComponent<Collider>().enabled = false;
 			for (int i = 0; i < nonTriggerColliders.Length; i++)
@@ -142,13 +142,13 @@ public class MakeNonKinematicOnCollide : MonoBehaviour
 	[ContextMenu("Toggle")]
 	private void Toggle()
 	{
-		bool bl = (!triggers[0].transform.parent.gameObject.activeSelf);
-		List<MakeNonKinematicOnCollide> list = triggers.ToList();
-		for (int i = 0; i < list.Count; i++)
+		bool activate = (!triggers[0].transform.parent.gameObject.activeSelf);
+		List<MakeNonKinematicOnCollide> triggersCopy = triggers.ToList();
+		for (int i = 0; i < triggersCopy.Count; i++)
 		{
-			if (list[i].GetComponent<Rigidbody>() == null)
+			if (triggersCopy[i].GetComponent<Rigidbody>() == null)
 			{
-				list[i].transform.parent.gameObject.SetActive(bl);
+				triggersCopy[i].transform.parent.gameObject.SetActive(activate);
 			}
 		}
 	}

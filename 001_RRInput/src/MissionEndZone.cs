@@ -18,20 +18,20 @@ public class MissionEndZone : TriggerZone
 		{
 			return;
 		}
-		RRActorUnchangingElements component = other.transform.GetComponent<RRActorUnchangingElements>();
-		if (component != null)
+		RRActorUnchangingElements unchangingElements = other.transform.GetComponent<RRActorUnchangingElements>();
+		if (unchangingElements != null)
 		{
-			this.CorrespondingMission.EndZoneReached(component.actor);
+			this.CorrespondingMission.EndZoneReached(unchangingElements.actor);
 		}
 		else
 		{
-			RRCarReferences component2 = other.GetComponent<RRCarReferences>();
-			if (component2)
+			RRCarReferences carReferences = other.GetComponent<RRCarReferences>();
+			if (carReferences)
 			{
-				RRAdvancedCar component3 = component2.myCarObject.GetComponent<RRAdvancedCar>();
-				if (component3)
+				RRAdvancedCar advancedCar = carReferences.myCarObject.GetComponent<RRAdvancedCar>();
+				if (advancedCar)
 				{
-					this.CorrespondingMission.EndZoneReached(component3);
+					this.CorrespondingMission.EndZoneReached(advancedCar);
 				}
 			}
 		}

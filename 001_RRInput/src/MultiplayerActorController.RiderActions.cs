@@ -308,22 +308,22 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 				return;
 			}
 			savedAttackSideForKick = newAttackSide;
-			float num = 0f;
+			float kickDelay = 0f;
 			if (OnlineMultiplayerController.Instance.localPlayerHasBeenSetUp)
 			{
-				num = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+				kickDelay = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
 			}
 			else
 			{
-				num = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+				kickDelay = howMuchLongerKicksTake - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
 			}
-			if (num < 0.001f)
+			if (kickDelay < 0.001f)
 			{
 				KickAfterTimeHasPassed_client();
 			}
 			else
 			{
-				SmartInvoke((Action)KickAfterTimeHasPassed_client, num);
+				SmartInvoke((Action)KickAfterTimeHasPassed_client, kickDelay);
 			}
 		}
 	}
@@ -400,23 +400,23 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 			else
 			{
 				savedAttackSides.Add(newAttackSide);
-				float num = 0f;
-				float num2 = 0.5f;
+				float attackDelay = 0f;
+				float attackLeadTime = 0.5f;
 				if (OnlineMultiplayerController.Instance.localPlayerHasBeenSetUp)
 				{
-					num = num2 - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+					attackDelay = attackLeadTime - myPlayer_SyncPositionScript.syncLatencyOnThisComputer - OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript.myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
 				}
 				else
 				{
-					num = num2 - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
+					attackDelay = attackLeadTime - myPlayer_SyncPositionScript.syncLatencyOnThisComputer;
 				}
-				if (num < 0.001f)
+				if (attackDelay < 0.001f)
 				{
 					AttackAfterTimeHasPassed_client();
 				}
 				else
 				{
-					SmartInvoke((Action)AttackAfterTimeHasPassed_client, num);
+					SmartInvoke((Action)AttackAfterTimeHasPassed_client, attackDelay);
 				}
 			}
 		}
@@ -621,8 +621,8 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 			}
 			else
 			{
-				PlayerGrenadeLauncherCombatController component = associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrenadeLauncherCombatController>();
-				component.Online_MultiplayerFireGrenade(position, velocity, myPlayer_SyncPositionScript.syncLatencyOnThisComputer);
+				PlayerGrenadeLauncherCombatController grenadeLauncher = associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrenadeLauncherCombatController>();
+				grenadeLauncher.Online_MultiplayerFireGrenade(position, velocity, myPlayer_SyncPositionScript.syncLatencyOnThisComputer);
 			}
 		}
 	}
@@ -632,39 +632,39 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 	{
 		if (OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey(netIDOfPlayerWhoWasHitByExplosion))
 		{
-			RRActor rRActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoWasHitByExplosion];
-			rRActor.myMultiplayerActorControllerScript.CallRpcTellPlayerHeWasHitWithGrenade(netIDOfPlayerWhoDroppedBomb, netIDOfPlayerWhoWasHitByExplosion, positionOfExplosionRelativeToHitPlayer);
+			RRActor hitActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoWasHitByExplosion];
+			hitActor.myMultiplayerActorControllerScript.CallRpcTellPlayerHeWasHitWithGrenade(netIDOfPlayerWhoDroppedBomb, netIDOfPlayerWhoWasHitByExplosion, positionOfExplosionRelativeToHitPlayer);
 		}
 	}
 
 	[ClientRpc]
 	public void RpcTellPlayerHeWasHitWithGrenade(NetworkInstanceId netIDOfPlayerWhoShotGrenade, NetworkInstanceId netIDOfPlayerWhoWasHitByExplosion, Vector3 positionOfExplosionRelativeToHitPlayer)
 	{
-		Vector3 vector = (positionOfGrenadeExplosionIWasJustHitBy = associatedActor.Bike.bikeTransform.position - positionOfExplosionRelativeToHitPlayer);
+		Vector3 explosionPosition = (positionOfGrenadeExplosionIWasJustHitBy = associatedActor.Bike.bikeTransform.position - positionOfExplosionRelativeToHitPlayer);
 		if (!base.isLocalPlayer || !OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs.ContainsKey(netIDOfPlayerWhoShotGrenade))
 		{
 			return;
 		}
-		RRActor rRActor = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoShotGrenade];
-		if (!(rRActor == null))
+		RRActor shooter = OnlineMultiplayerController.Instance.dictionaryOfPlayersAndTheirNetworkInstanceIDs[netIDOfPlayerWhoShotGrenade];
+		if (!(shooter == null))
 		{
 			PlayerGrenadeLauncherCombatController playerGrenadeLauncherCombatController = null;
-			WeaponBase[] allWeaponsInInventory = rRActor.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory;
+			WeaponBase[] allWeaponsInInventory = shooter.UnchangingElements.myWeaponSelectScript.allWeaponsInInventory;
 			foreach (WeaponBase weaponBase in allWeaponsInInventory)
 			{
 				if (!(weaponBase == null))
 				{
-					PlayerGrenadeLauncherCombatController component = weaponBase.GetComponent<PlayerGrenadeLauncherCombatController>();
-					if (component != null)
+					PlayerGrenadeLauncherCombatController launcher = weaponBase.GetComponent<PlayerGrenadeLauncherCombatController>();
+					if (launcher != null)
 					{
-						playerGrenadeLauncherCombatController = component;
+						playerGrenadeLauncherCombatController = launcher;
 						break;
 					}
 				}
 			}
 			if (!(playerGrenadeLauncherCombatController == null))
 			{
-				playerGrenadeLauncherCombatController.OnlineMakeExplosion(vector);
+				playerGrenadeLauncherCombatController.OnlineMakeExplosion(explosionPosition);
 			}
 		}
 	}
@@ -727,11 +727,11 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 		}
 		else
 		{
-			GameObject gameObject = ClientScene.FindLocalObject(playerHitNedID);
-			if (!(gameObject == null))
+			GameObject hitPlayerObject = ClientScene.FindLocalObject(playerHitNedID);
+			if (!(hitPlayerObject == null))
 			{
-				RRActor component = gameObject.GetComponent<RRActor>();
-				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>().MakeOnlineShotHappenOnOtherClients(component.Bike.Rigidbody.transform, component.Bike);
+				RRActor hitActor = hitPlayerObject.GetComponent<RRActor>();
+				associatedActor.UnchangingElements.myWeaponSelectScript.currentWeaponSelected.GetComponent<PlayerGrapplingHookCombatController>().MakeOnlineShotHappenOnOtherClients(hitActor.Bike.Rigidbody.transform, hitActor.Bike);
 			}
 		}
 	}

@@ -173,8 +173,8 @@ public class MultiplayerJoinMenu : GUIMenu
 			{
 				if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.GET_READY)
 				{
-					string text = string.Format(ScriptLocalization.Online.RaceStartingMessage, OnlineMultiplayerController.Instance.myMultiplayerNetworkFunctionsScript.syncServerTimer.ToString());
-					this.timerText.text = text;
+					string raceStartingMessage = string.Format(ScriptLocalization.Online.RaceStartingMessage, OnlineMultiplayerController.Instance.myMultiplayerNetworkFunctionsScript.syncServerTimer.ToString());
+					this.timerText.text = raceStartingMessage;
 				}
 				else if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.DURING_RACE)
 				{
@@ -212,10 +212,10 @@ public class MultiplayerJoinMenu : GUIMenu
 		}
 		this.teamList.StartRefreshing();
 		GUIInputManager.PushSelectionLayer(this, GUIPopup.SystemInputOnly);
-		int num = OnlineMultiplayerController.Instance.myOnlineExperienceGainScript.ExperienceToGainPerLevel(SavedDataManager.CurrentProfileSettings.onlinePlayerLevel);
-		int num2 = SavedDataManager.CurrentProfileSettings.onlinePlayerExperience;
-		this.playerExperienceLabel.text = num2.ToString() + "/" + num.ToString();
-		this.playerExperienceProgressBar.value = (float)num2 / (float)num;
+		int experienceForNextLevel = OnlineMultiplayerController.Instance.myOnlineExperienceGainScript.ExperienceToGainPerLevel(SavedDataManager.CurrentProfileSettings.onlinePlayerLevel);
+		int currentExperience = SavedDataManager.CurrentProfileSettings.onlinePlayerExperience;
+		this.playerExperienceLabel.text = currentExperience.ToString() + "/" + experienceForNextLevel.ToString();
+		this.playerExperienceProgressBar.value = (float)currentExperience / (float)experienceForNextLevel;
 		this.playerLevelLabel.text = SavedDataManager.CurrentProfileSettings.onlinePlayerLevel.ToString();
 		List<WeaponBase> chosenWeapons = Manager<RROverseer>.Instance.persistentOnlineData.chosenWeapons;
 		this.bikeSelectionSlider.onValueChange -= this.BikeSelectionChanged;
@@ -298,7 +298,7 @@ public class MultiplayerJoinMenu : GUIMenu
 		base.HideGUIPopup(false);
 	}
 
-	private void PlayButtonClicked(int obj)
+	private void PlayButtonClicked(int playerIndex)
 	{
 		if (OnlineMultiplayerController.Instance.localActorOnThisComputerMultiplayerActorControllerScript == null)
 		{
@@ -324,12 +324,12 @@ public class MultiplayerJoinMenu : GUIMenu
 		Manager<RROverseer>.Instance.SwitchFromGUIModeToGameplayMode();
 	}
 
-	private void InviteFriendsButtonClicked(int obj)
+	private void InviteFriendsButtonClicked(int playerIndex)
 	{
 		MultiplayerInviteManager.ShowInviteMenu();
 	}
 
-	private void ChooseWeaponsButtonClicked(int obj)
+	private void ChooseWeaponsButtonClicked(int playerIndex)
 	{
 		OnlineRider currentRider = Manager<RROverseer>.Instance.GarageData.MultiplayerRiders[this.riderSelectionSlider.Value].RedRider;
 		if (this.IsBlueTeam)
@@ -367,62 +367,62 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.riderLock.gameObject.SetActive(false);
 		}
-		int num = this.startingWeapons.Length;
+		int weaponSlotCount = this.startingWeapons.Length;
 		for (int i = 0; i < this.startingWeapons.Length; i++)
 		{
 			this.startingWeapons[i].gameObject.SetActive(false);
 		}
-		int num2 = 0;
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.axe && num2 < num)
+		int shownWeaponCount = 0;
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.axe && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_TacticalAxe_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_TacticalAxe_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.longAxe && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.longAxe && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_BattleAxe_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_BattleAxe_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.blunt && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.blunt && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_Pipe_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_Pipe_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.longBlunt && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.longBlunt && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_Stick_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_Stick_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.sharp && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.sharp && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_Machette_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_Machette_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.longSharp && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.longSharp && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_Polearm_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_Polearm_Selected";
+			shownWeaponCount++;
 		}
-		if (onlineRider.RiderPrefab.onlineStartingWeapons.pistol && num2 < num)
+		if (onlineRider.RiderPrefab.onlineStartingWeapons.pistol && shownWeaponCount < weaponSlotCount)
 		{
-			this.startingWeapons[num2].gameObject.SetActive(true);
-			this.startingWeapons[num2].spriteName = "HUD_WeaponInventory_Icon_9mm_Selected";
-			num2++;
+			this.startingWeapons[shownWeaponCount].gameObject.SetActive(true);
+			this.startingWeapons[shownWeaponCount].spriteName = "HUD_WeaponInventory_Icon_9mm_Selected";
+			shownWeaponCount++;
 		}
-		float num3 = 1f;
-		num3 = onlineRider.RiderPrefab.onlineClassBonuses.health;
-		this.healthBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		float classBonus = 1f;
+		classBonus = onlineRider.RiderPrefab.onlineClassBonuses.health;
+		this.healthBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.healthBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.healthBonus.color = this.badBonus;
 		}
@@ -430,13 +430,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.healthBonus.color = this.neutralBonus;
 		}
-		num3 = onlineRider.RiderPrefab.onlineClassBonuses.healthGain;
-		this.healthGainBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = onlineRider.RiderPrefab.onlineClassBonuses.healthGain;
+		this.healthGainBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.healthGainBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.healthGainBonus.color = this.badBonus;
 		}
@@ -444,13 +444,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.healthGainBonus.color = this.neutralBonus;
 		}
-		num3 = (float)onlineRider.RiderPrefab.onlineClassBonuses.maxNitro;
-		this.nitroBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = (float)onlineRider.RiderPrefab.onlineClassBonuses.maxNitro;
+		this.nitroBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.nitroBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.nitroBonus.color = this.badBonus;
 		}
@@ -458,13 +458,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.nitroBonus.color = this.neutralBonus;
 		}
-		num3 = (float)onlineRider.RiderPrefab.onlineClassBonuses.nitroGain;
-		this.nitroGainBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = (float)onlineRider.RiderPrefab.onlineClassBonuses.nitroGain;
+		this.nitroGainBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.nitroGainBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.nitroGainBonus.color = this.badBonus;
 		}
@@ -472,13 +472,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.nitroGainBonus.color = this.neutralBonus;
 		}
-		num3 = onlineRider.RiderPrefab.onlineClassBonuses.meleeDamage;
-		this.meleeBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = onlineRider.RiderPrefab.onlineClassBonuses.meleeDamage;
+		this.meleeBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.meleeBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.meleeBonus.color = this.badBonus;
 		}
@@ -486,13 +486,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.meleeBonus.color = this.neutralBonus;
 		}
-		num3 = onlineRider.RiderPrefab.onlineClassBonuses.gunDamage;
-		this.gunBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = onlineRider.RiderPrefab.onlineClassBonuses.gunDamage;
+		this.gunBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.gunBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.gunBonus.color = this.badBonus;
 		}
@@ -500,13 +500,13 @@ public class MultiplayerJoinMenu : GUIMenu
 		{
 			this.gunBonus.color = this.neutralBonus;
 		}
-		num3 = onlineRider.RiderPrefab.onlineClassBonuses.ammo;
-		this.ammoBonus.text = num3.ToString("P0");
-		if (num3 > 1f)
+		classBonus = onlineRider.RiderPrefab.onlineClassBonuses.ammo;
+		this.ammoBonus.text = classBonus.ToString("P0");
+		if (classBonus > 1f)
 		{
 			this.ammoBonus.color = this.goodBonus;
 		}
-		else if (num3 < 1f)
+		else if (classBonus < 1f)
 		{
 			this.ammoBonus.color = this.badBonus;
 		}

@@ -365,14 +365,14 @@ public class NetworkManager_Custom : NetworkManager {
 		NetworkReader reader = netMsg.reader;
 
 		byte[] bytes = reader.ReadBytes (2);
-		short messageTypeHbhb = (short) ((bytes [1] << 8) + bytes [0]);
+		short firstMessageType = (short) ((bytes [1] << 8) + bytes [0]);
 
-		Debug.Log (messageTypeHbhb);
+		Debug.Log (firstMessageType);
 
 		byte[] bytes2 = reader.ReadBytes (2);
-		short messageTypeHbhb2 = (short) ((bytes2 [1] << 8) + bytes2 [0]);
+		short secondMessageType = (short) ((bytes2 [1] << 8) + bytes2 [0]);
 
-		Debug.Log (messageTypeHbhb2);
+		Debug.Log (secondMessageType);
 
 		while (reader.Position < reader.Length) {
 			Debug.Log (reader.ReadString ());
@@ -785,7 +785,7 @@ public class NetworkManager_Custom : NetworkManager {
 		public CSteamID m_lobbyMemberInfo;
 	}
 
-	void OnInputText(string obj)
+	void OnInputText(string inputText)
 	{
 		string[] availableCommandsToPrint = {
 			"turn on friendly fire",
@@ -805,7 +805,7 @@ public class NetworkManager_Custom : NetworkManager {
 			"toggle kick for cheating"
 		};
 
-		Debug.Log ("Executing " + obj);
+		Debug.Log ("Executing " + inputText);
 
 		Debug.Log ("Done");
 		Debug.Log ("--------------------------");
@@ -817,7 +817,7 @@ public class NetworkManager_Custom : NetworkManager {
 
 		Debug.Log ("--------------------------");
 
-		string localInput = obj;
+		string localInput = inputText;
 
 		if (localInput.Contains ("turn on friendly fire")) {
 			Debug.Log ("turning on friendly fire");

@@ -406,15 +406,15 @@ public class OnlineMultiplayerController : MonoBehaviour
 
     List<MultiplayerActorController> PlayerControllers()
     {
-        var list = new List<MultiplayerActorController>();
+        var controllers = new List<MultiplayerActorController>();
         foreach (RRActor actor in dictionaryOfPlayersAndTheirNetworkInstanceIDs.Values)
         {
             if (actor != null && !actor.IsOnlineAI && actor.myMultiplayerActorControllerScript != null)
             {
-                list.Add(actor.myMultiplayerActorControllerScript);
+                controllers.Add(actor.myMultiplayerActorControllerScript);
             }
         }
-        return list;
+        return controllers;
     }
 
     public int GetRandomCamera()

@@ -548,7 +548,7 @@ public class PauseMenu : GUIMenu {
 			});
 	}
 
-	private void InviteFriendsButtonClicked(int obj)
+	private void InviteFriendsButtonClicked(int playerIndex)
 	{
 		if (Application.isEditor) 
 		{

@@ -113,23 +113,23 @@ public class PlayerStunBatonCombatController : PlayerCombatController
 		{
 			return;
 		}
-		TAGRiderPart component = thingWeHit.GetComponent<TAGRiderPart>();
+		TAGRiderPart riderPart = thingWeHit.GetComponent<TAGRiderPart>();
 		MeleeCombatScript.AttackSide attackSide = this.currentAttackSide;
-		if (component != null)
+		if (riderPart != null)
 		{
-			HPColliderScript component2 = thingWeHit.gameObject.GetComponent<HPColliderScript>();
-			if (this.meleeCombatScript.CurrentMeleeWeaponCritAttackState != MeleeCombatScript.CriticalAttackState.CRIT_ATTACK_ACTIVE && this.generalCombatController.MeleeCollisionOnBodyPartOfDeflectingOpponent(thingWeHit, component2))
+			HPColliderScript hpCollider = thingWeHit.gameObject.GetComponent<HPColliderScript>();
+			if (this.meleeCombatScript.CurrentMeleeWeaponCritAttackState != MeleeCombatScript.CriticalAttackState.CRIT_ATTACK_ACTIVE && this.generalCombatController.MeleeCollisionOnBodyPartOfDeflectingOpponent(thingWeHit, hpCollider))
 			{
 				BradaNo.Tools.PDLogger.Log(thingWeHit, "Collision with opponent bodypart ignored because he's deflect!");
 				return;
 			}
-			if (this.generalCombatController.DidWeHitACrouchingOpponent(thingWeHit, component2))
+			if (this.generalCombatController.DidWeHitACrouchingOpponent(thingWeHit, hpCollider))
 			{
 				this.generalCombatController.CancelCurrentCombatAction();
 				return;
 			}
 			this.generalCombatController.AddToCriticalAttackPoints(PlayerStunBatonCombatController.CritAttackPointsEarnedForStun);
-			ActorHealthTracker actorHealthTracker = component2.HealthTracker as ActorHealthTracker;
+			ActorHealthTracker actorHealthTracker = hpCollider.HealthTracker as ActorHealthTracker;
 			if (actorHealthTracker != null)
 			{
 				if (actorHealthTracker.CurrentPowershieldHP > 0f)
@@ -147,19 +147,19 @@ public class PlayerStunBatonCombatController : PlayerCombatController
 		}
 		else if (thingWeHit.GetComponent<DeflectCollider>() != null)
 		{
-			DeflectCollider component3 = thingWeHit.GetComponent<DeflectCollider>();
-			bool attackWasDeflected = this.generalCombatController.CheckIfOurAttackHitAValidDeflectCollider(component3, null);
+			DeflectCollider deflectCollider = thingWeHit.GetComponent<DeflectCollider>();
+			bool attackWasDeflected = this.generalCombatController.CheckIfOurAttackHitAValidDeflectCollider(deflectCollider, null);
 			if (attackWasDeflected)
 			{
 				this.meleeCombatScript.ReactToOurMeleeAttackDeflected(attackSide);
 			}
 		}
 		Vector3 position = this.myStunningMeleeWeapon.PhysicalWeapon.transform.position;
-		Quaternion quaternion = Quaternion.identity;
-		CosmeticOnlyColliderScript component4 = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
-		if (component4 != null)
+		Quaternion effectRotation = Quaternion.identity;
+		CosmeticOnlyColliderScript cosmeticCollider = thingWeHit.GetComponent<CosmeticOnlyColliderScript>();
+		if (cosmeticCollider != null)
 		{
-			component4.DetermineDefaultEffectLocationAndRotation(ref position, ref quaternion);
+			cosmeticCollider.DetermineDefaultEffectLocationAndRotation(ref position, ref effectRotation);
 		}
 	}
 

@@ -20,12 +20,12 @@ public class PlayerThrowableMeleeWeaponCombatController : PlayerCombatController
 	public Transform AttemptToHitAutoAimTargetWithShield()
 	{
 		Camera camera = this.associatedPlayer.rrCamera.Camera;
-		float num = 30f * (float)camera.pixelWidth / 1280f;
+		float autoAimPixelRadius = 30f * (float)camera.pixelWidth / 1280f;
 
 		camera.ResetWorldToCameraMatrix();
 
 
-		Transform bestEligibleAutoAimTarget = this.associatedPlayer.cameraPivot.GetBestEligibleAutoAimTarget(RayTraceProjectileWeapon.AutoAimMode.LONG_RANGE, num, PlayerCameraPivot.AutoAimTargetType.GUN_TARGET);
+		Transform bestEligibleAutoAimTarget = this.associatedPlayer.cameraPivot.GetBestEligibleAutoAimTarget(RayTraceProjectileWeapon.AutoAimMode.LONG_RANGE, autoAimPixelRadius, PlayerCameraPivot.AutoAimTargetType.GUN_TARGET);
 		if (bestEligibleAutoAimTarget)
 		{
 			Vector3 rayTraceDirection = (bestEligibleAutoAimTarget.position - camera.transform.position).normalized;
@@ -33,10 +33,10 @@ public class PlayerThrowableMeleeWeaponCombatController : PlayerCombatController
 			{
 				return null;
 			}
-			AutoAimHelperScript component = bestEligibleAutoAimTarget.GetComponent<AutoAimHelperScript>();
-			if (component != null)
+			AutoAimHelperScript autoAimHelper = bestEligibleAutoAimTarget.GetComponent<AutoAimHelperScript>();
+			if (autoAimHelper != null)
 			{
-				bestEligibleAutoAimTarget = component.AssociatedCollider.transform;
+				bestEligibleAutoAimTarget = autoAimHelper.AssociatedCollider.transform;
 			}
 
 			UnityEngine.Debug.LogError("Shield autoaim target found!:" + bestEligibleAutoAimTarget, bestEligibleAutoAimTarget.gameObject);
@@ -47,13 +47,13 @@ public class PlayerThrowableMeleeWeaponCombatController : PlayerCombatController
 
 	protected bool RayTrace_AnythingBlockingPathToAutoAimTarget(Vector3 rayTraceDirection, Transform potentialAutoAimTarget)
 	{
-		Transform transform = this.associatedPlayer.rrCamera.transform;
-		float num = Vector3.Distance(this.associatedPlayer.rrCamera.transform.position, this.myThrowableMeleeWeapon.PhysicalWeapon.transform.position);
-		Vector3 vector = transform.position + transform.forward * num;
+		Transform cameraTransform = this.associatedPlayer.rrCamera.transform;
+		float distanceToWeapon = Vector3.Distance(this.associatedPlayer.rrCamera.transform.position, this.myThrowableMeleeWeapon.PhysicalWeapon.transform.position);
+		Vector3 rayOrigin = cameraTransform.position + cameraTransform.forward * distanceToWeapon;
 
-		float maxDistance = Vector3.Distance(vector, potentialAutoAimTarget.position);
+		float maxDistance = Vector3.Distance(rayOrigin, potentialAutoAimTarget.position);
 		RaycastHit raycastHit;
-		bool result = Physics.Raycast(vector, rayTraceDirection, out raycastHit, maxDistance, this.ShieldAutoAimBlockingLayers) && !BradaNo.Tools.ArrayExtensions.Contains(this.dontHurtSelfScript.selfColliders, raycastHit.collider);
+		bool result = Physics.Raycast(rayOrigin, rayTraceDirection, out raycastHit, maxDistance, this.ShieldAutoAimBlockingLayers) && !BradaNo.Tools.ArrayExtensions.Contains(this.dontHurtSelfScript.selfColliders, raycastHit.collider);
 		if (raycastHit.collider != null)
 		{
 			Debug.Log("Self collider hit: " + raycastHit.collider.name);

@@ -305,11 +305,11 @@ public class RRActor : RRParticipant {
             AssociatedPlayer.stats.currentPCMasterRaceNitroMultiplier = 0;
         }
 
-        const int woke = 3;
-        if( newQuality > woke ) {
+        const int baseQualityLevel = 3;
+        if( newQuality > baseQualityLevel ) {
             AssociatedPlayer.rrHUD.pcMasterRace_quality.color = Color.green;
             AssociatedPlayer.rrHUD.pcMasterRace_quality_title.color = Color.green;
-            AssociatedPlayer.stats.currentPCMasterRaceDamageMultiplier = 0.1f * (newQuality - woke);
+            AssociatedPlayer.stats.currentPCMasterRaceDamageMultiplier = 0.1f * (newQuality - baseQualityLevel);
         }
         else {
             AssociatedPlayer.rrHUD.pcMasterRace_quality.color = Color.red;

@@ -180,9 +180,9 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 
 	protected override bool AttemptRRTeardownForGameplay()
 	{
-		for (var i_1 = 0; i_1 < pooledCars.Count; i_1++)
+		for (var i = 0; i < pooledCars.Count; i++)
 		{
-			pooledCars[i_1].RRDeactuateCar();
+			pooledCars[i].RRDeactuateCar();
 		}
 		RRTrafficManager.Debug.Log("successfully Tore Down traffic manager for gameplay.");
 		return true;
@@ -454,11 +454,11 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 				timeOfNextDespawn = Time.time + secondsBetweenSpawns;
 
 				CalculateRoadNodesToSpawnVehicleInFrontAndBehindPlayer();
-				for (var i_2 = 0; i_2 < pooledCars.Count; i_2++)
+				for (var i = 0; i < pooledCars.Count; i++)
 				{
-					if (pooledCars[i_2].IsCarRRActuated)
+					if (pooledCars[i].IsCarRRActuated)
 					{
-						CheckIfVehicleNeedsToBeRemoved(pooledCars[i_2]);
+						CheckIfVehicleNeedsToBeRemoved(pooledCars[i]);
 					}
 				}
 			}

@@ -20,24 +20,24 @@ public class RadiusChangeTriggerZone : TriggerZone
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			RadiusChangeTriggerZone.whoIsInThisZone.Remove(component.GetInstanceID());
-			if (!RadiusChangeTriggerZone.whoIsInThisZone.Contains(component.GetInstanceID()))
+			RadiusChangeTriggerZone.whoIsInThisZone.Remove(bike.GetInstanceID());
+			if (!RadiusChangeTriggerZone.whoIsInThisZone.Contains(bike.GetInstanceID()))
 			{
-				component.AIBikeController.RecalculateRoadRadius(this.roadRadius, this.forceRadiusChangeOnAllPaths);
+				bike.AIBikeController.RecalculateRoadRadius(this.roadRadius, this.forceRadiusChangeOnAllPaths);
 			}
 		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRBike component = other.transform.GetComponent<RRBike>();
-		if (component != null)
+		RRBike bike = other.transform.GetComponent<RRBike>();
+		if (bike != null)
 		{
-			RadiusChangeTriggerZone.whoIsInThisZone.Add(component.GetInstanceID());
-			component.AIBikeController.RecalculateRoadRadius(this.Radius, this.forceRadiusChangeOnAllPaths);
+			RadiusChangeTriggerZone.whoIsInThisZone.Add(bike.GetInstanceID());
+			bike.AIBikeController.RecalculateRoadRadius(this.Radius, this.forceRadiusChangeOnAllPaths);
 		}
 	}
 

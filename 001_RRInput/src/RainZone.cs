@@ -9,14 +9,14 @@ public class RainZone : MonoBehaviour
 		{
 			return;
 		}
-		RRBike component = collider.GetComponent<RRBike>();
-		if (component != null && component.IsRRBikeRRActuated && component.AssociatedActor.IsPlayer)
+		RRBike bike = collider.GetComponent<RRBike>();
+		if (bike != null && bike.IsRRBikeRRActuated && bike.AssociatedActor.IsPlayer)
 		{
-			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRPlayer associatedPlayer = bike.AssociatedActor.AssociatedPlayer;
 			RRCamera rrcamera = associatedPlayer.rrCamera;
 			if (rrcamera.Settings.usingRain)
 			{
-				if (component.AssociatedActor.CurrentForwardSpeed > 0f)
+				if (bike.AssociatedActor.CurrentForwardSpeed > 0f)
 				{
 					RainZone.zoneCount[associatedPlayer.playerIndex]++;
 				}
@@ -35,10 +35,10 @@ public class RainZone : MonoBehaviour
 		{
 			return;
 		}
-		RRBike component = collider.GetComponent<RRBike>();
-		if (component != null && component.IsRRBikeRRActuated && component.AssociatedActor.IsPlayer)
+		RRBike bike = collider.GetComponent<RRBike>();
+		if (bike != null && bike.IsRRBikeRRActuated && bike.AssociatedActor.IsPlayer)
 		{
-			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRPlayer associatedPlayer = bike.AssociatedActor.AssociatedPlayer;
 			RRCamera rrcamera = associatedPlayer.rrCamera;
 			if (!rrcamera.Settings.usingRain)
 			{
@@ -53,10 +53,10 @@ public class RainZone : MonoBehaviour
 		{
 			return;
 		}
-		RRBike component = collider.GetComponent<RRBike>();
-		if (component != null && component.AssociatedActor.IsPlayer && component.IsRRBikeRRActuated)
+		RRBike bike = collider.GetComponent<RRBike>();
+		if (bike != null && bike.AssociatedActor.IsPlayer && bike.IsRRBikeRRActuated)
 		{
-			RRPlayer associatedPlayer = component.AssociatedActor.AssociatedPlayer;
+			RRPlayer associatedPlayer = bike.AssociatedActor.AssociatedPlayer;
 			RRCamera rrcamera = associatedPlayer.rrCamera;
 			if (rrcamera.Settings.usingRain)
 			{

@@ -18,7 +18,7 @@ public class RiderGenerator_CopySettings : MonoBehaviour
 
 		int numberOfSuccessfulUpdates = 0;
 
-		GameObject[] gameObjectList1 = BuildListOfGameObjectsOfRider(riderWeAreUsingAsHolder);
+		GameObject[] sourceObjects = BuildListOfGameObjectsOfRider(riderWeAreUsingAsHolder);
 
 		for (int riderWeAreCopyingToIndex = 0; riderWeAreCopyingToIndex < ridersWeAreCopyingTo.Length; riderWeAreCopyingToIndex++)
 		{
@@ -31,27 +31,27 @@ public class RiderGenerator_CopySettings : MonoBehaviour
 
 			numberOfSuccessfulUpdates++;
 
-			GameObject[] gameObjectList2 = BuildListOfGameObjectsOfRider(ridersWeAreCopyingTo[riderWeAreCopyingToIndex]);
+			GameObject[] targetObjects = BuildListOfGameObjectsOfRider(ridersWeAreCopyingTo[riderWeAreCopyingToIndex]);
 
-			foreach (GameObject gameObject2 in gameObjectList2)
+			foreach (GameObject targetObject in targetObjects)
 			{
-				for (int index1 = 0; index1 < gameObjectList1.Length; index1++)
+				for (int sourceIndex = 0; sourceIndex < sourceObjects.Length; sourceIndex++)
 				{
-					GameObject gameObject1 = gameObjectList1[index1];
+					GameObject sourceObject = sourceObjects[sourceIndex];
 
-					if (gameObject1.name != gameObject2.name)
+					if (sourceObject.name != targetObject.name)
 					{
 						continue;
 					}
 
-					CopyCharacterJointAttributes(gameObject1, gameObject2);
-					CopyFixedJointAttributes(gameObject1, gameObject2);
-					CopyLocalPosition(gameObject1, gameObject2);
-					CopyRigidbodyAttributes(gameObject1, gameObject2);
-					MakeSureCollidersAreSameType(gameObject1, gameObject2);
-					CopySphereColliderAttributes(gameObject1, gameObject2);
-					CopyCapsuleColliderAttributes(gameObject1, gameObject2);
-					CopyBoxColliderAttributes(gameObject1, gameObject2);
+					CopyCharacterJointAttributes(sourceObject, targetObject);
+					CopyFixedJointAttributes(sourceObject, targetObject);
+					CopyLocalPosition(sourceObject, targetObject);
+					CopyRigidbodyAttributes(sourceObject, targetObject);
+					MakeSureCollidersAreSameType(sourceObject, targetObject);
+					CopySphereColliderAttributes(sourceObject, targetObject);
+					CopyCapsuleColliderAttributes(sourceObject, targetObject);
+					CopyBoxColliderAttributes(sourceObject, targetObject);
 				}
 			}
 		}

@@ -419,12 +419,12 @@ public partial class RoadData
 
 				Ray ray = new Ray(roadNode.position + 10f * Vector3.up, Vector3.down);
 				var raycastHitsCount = Physics.RaycastNonAlloc(ray, raycastHits, 20f, 1 << roadLayerMask);
-				bool flag = true;
+				bool missedGround = true;
 				roadNode.normal = Vector3.up;
 
 				if (raycastHitsCount > 0)
 				{
-					flag = false;
+					missedGround = false;
 					int closestIndex = 0;
 					float closestDistance = float.MaxValue;
 					for (int l = 0; l < raycastHitsCount; l++)
@@ -441,17 +441,17 @@ public partial class RoadData
 					roadNode.position = raycastHits[closestIndex].point;
 				}
 
-				var roadNode2 = new Vector2(roadNode.position.x, roadNode.position.z);
-				var num5 = (lastNodePos - roadNode2).magnitude;
+				var flatNodePosition = new Vector2(roadNode.position.x, roadNode.position.z);
+				var distanceFromLastNode = (lastNodePos - flatNodePosition).magnitude;
 
-				if (num5 < 5f)
+				if (distanceFromLastNode < 5f)
 				{
 					continue;
 				}
 
-				lastNodePos = roadNode2;
+				lastNodePos = flatNodePosition;
 
-				if (flag)
+				if (missedGround)
 				{
 					missedRaycasts++;
 				}

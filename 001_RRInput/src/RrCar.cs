@@ -401,12 +401,12 @@ public partial class RRCar : MonoBehaviour
 
 		for (int i = 0; i < allWheelColliders.Length; i++)
 		{
-			var dickWheel = allWheelColliders[i];
+			var wheelCollider = allWheelColliders[i];
 			WheelHit hit;
-			dickWheel.GetGroundHit(out hit);
+			wheelCollider.GetGroundHit(out hit);
 
 			wheelSlip[i] = hit.forwardSlip;
-			wheelRPM[i] = dickWheel.rpm;
+			wheelRPM[i] = wheelCollider.rpm;
 		}
 
 
@@ -872,8 +872,8 @@ public partial class RRCar : MonoBehaviour
 	{
 		for (int i = 0; i < allWheelColliders.Length; i++)
 		{
-			WheelCollider dickWheel = allWheelColliders[i];
-			dickWheel.motorTorque = 0;
+			WheelCollider wheelCollider = allWheelColliders[i];
+			wheelCollider.motorTorque = 0;
 		}
 
 
@@ -916,7 +916,7 @@ public partial class RRCar : MonoBehaviour
 			var vehicleMesh = allVehicleMeshes[i];
 			if (vehicleMesh != null)
 			{
-				bool flag = false;
+				bool replacedColorMaterial = false;
 				var sharedMaterials = vehicleMesh.sharedMaterials;
 				if (sharedMaterials == null)
 				{
@@ -937,7 +937,7 @@ public partial class RRCar : MonoBehaviour
 					//If this material was assigned the CarMain material in the car definition, we need to convert it to an color changing material
 					if (sharedMaterials[j].name == ColorChangingMaterial.name)
 					{
-						flag = true;
+						replacedColorMaterial = true;
 
 						//Set the car's material to a copy of the same face-designation material, but with the car's main color
 						var sourceMaterial = sharedMaterials[j];
@@ -965,7 +965,7 @@ public partial class RRCar : MonoBehaviour
 					}
 				}
 
-				if (flag)
+				if (replacedColorMaterial)
 				{
 					vehicleMesh.materials = sharedMaterials;
 				}
@@ -1145,8 +1145,8 @@ public partial class RRCar : MonoBehaviour
 		{
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1156,8 +1156,8 @@ public partial class RRCar : MonoBehaviour
 			handbrake = false;
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1168,8 +1168,8 @@ public partial class RRCar : MonoBehaviour
 		{
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1178,8 +1178,8 @@ public partial class RRCar : MonoBehaviour
         {
             for (int i = 0; i < allWheelColliders.Length; i++)
             {
-                var dickWheel = allWheelColliders[i];
-                dickWheel.motorTorque = 0;
+                var wheelCollider = allWheelColliders[i];
+                wheelCollider.motorTorque = 0;
             }
             return;
         }
@@ -1195,8 +1195,8 @@ public partial class RRCar : MonoBehaviour
 				motorTorqueTurnedOffOnDeadCar = true;
 				for (int i=0; i< allWheelColliders.Length; i++)
 				{
-					var dickWheel = allWheelColliders[i];
-					dickWheel.motorTorque = 0;
+					var wheelCollider = allWheelColliders[i];
+					wheelCollider.motorTorque = 0;
 				}
 			}
 			return;
@@ -1209,12 +1209,12 @@ public partial class RRCar : MonoBehaviour
 
         for (int i=0; i< allWheelColliders.Length; i++)
         {
-            var dickWheel12 = allWheelColliders[i];
-			dickWheel12.motorTorque = currentMotorTorque;
+            var wheelCollider = allWheelColliders[i];
+			wheelCollider.motorTorque = currentMotorTorque;
 
 			if(OnlineMultiplayerController.onlineModeOn)
 			{
-				dickWheel12.motorTorque = 0;
+				wheelCollider.motorTorque = 0;
 			}
         }
     }
@@ -1233,8 +1233,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for( int i=0; i<allWheelColliders.Length; i++)
 					{
-						WheelCollider dickWheel2 = allWheelColliders[i];
-						dickWheel2.brakeTorque = .3f; //Whoa, BRAKE TIME, OUR FORCE (for the brake) is .3, that sure is heavy.
+						WheelCollider wheelCollider = allWheelColliders[i];
+						wheelCollider.brakeTorque = .3f; //Whoa, BRAKE TIME, OUR FORCE (for the brake) is .3, that sure is heavy.
 					}
 				}
 			}
@@ -1244,8 +1244,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for (int b = 0; b < allWheelColliders.Length; b++)
 					{
-						WheelCollider wheel1 = allWheelColliders[b];
-						wheel1.brakeTorque = 0;//0 is our brake's init stage.
+						WheelCollider wheelCollider = allWheelColliders[b];
+						wheelCollider.brakeTorque = 0;//0 is our brake's init stage.
 					}
 
 					float force = (Rigidbody.mass / brakeForceDivisor);
@@ -1257,8 +1257,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for (int b = 0; b < allWheelColliders.Length; b++)
 					{
-						WheelCollider wheel1 = allWheelColliders[b];
-						wheel1.brakeTorque = brakeForceForAdvCars;
+						WheelCollider wheelCollider = allWheelColliders[b];
+						wheelCollider.brakeTorque = brakeForceForAdvCars;
 					}
 				}
 			}
@@ -1266,8 +1266,8 @@ public partial class RRCar : MonoBehaviour
 			{
 				for (int i = 0; i < allWheelColliders.Length; i++)
 				{
-					WheelCollider dickWheel1 = allWheelColliders[i];
-					dickWheel1.brakeTorque = 0;
+					WheelCollider wheelCollider = allWheelColliders[i];
+					wheelCollider.brakeTorque = 0;
 				}
 			}
 		}
@@ -1728,8 +1728,8 @@ public partial class RRCar : MonoBehaviour
 			throttle = 0;
             for (int i = 0; i < allWheelColliders.Length; i++)
             {
-                var dickWheel = allWheelColliders[i];
-                dickWheel.motorTorque = 0;
+                var wheelCollider = allWheelColliders[i];
+                wheelCollider.motorTorque = 0;
             }
 		}
 	}

@@ -12,19 +12,19 @@ public class ShortcutZone : TriggerZone
 
 	private void OnTriggerEnter(Collider other)
 	{
-		RRActorUnchangingElements component = other.transform.GetComponent<RRActorUnchangingElements>();
-		if (component != null)
+		RRActorUnchangingElements unchangingElements = other.transform.GetComponent<RRActorUnchangingElements>();
+		if (unchangingElements != null)
 		{
-			component.myBikeScript.inShortcutTriggerBoxCount++;
+			unchangingElements.myBikeScript.inShortcutTriggerBoxCount++;
 		}
 	}
 
 	private void OnTriggerExit(Collider other)
 	{
-		RRActorUnchangingElements component = other.transform.GetComponent<RRActorUnchangingElements>();
-		if (component != null)
+		RRActorUnchangingElements unchangingElements = other.transform.GetComponent<RRActorUnchangingElements>();
+		if (unchangingElements != null)
 		{
-			component.myBikeScript.inShortcutTriggerBoxCount--;
+			unchangingElements.myBikeScript.inShortcutTriggerBoxCount--;
 		}
 	}
 }

@@ -89,10 +89,10 @@ public class SwingableMeleeWeapon : MeleeWeaponBase
 				if (critAttackPartEffectPrefab != null)
 				{
 					critAttackParticleEffect = UnityEngine.Object.Instantiate(critAttackPartEffectPrefab);
-					Transform transform = critAttackParticleEffect.transform;
-					transform.position = critAttackEffectPlacement.position;
-					transform.rotation = critAttackEffectPlacement.rotation;
-					transform.SetParent(critAttackEffectPlacement.parent);
+					Transform effectTransform = critAttackParticleEffect.transform;
+					effectTransform.position = critAttackEffectPlacement.position;
+					effectTransform.rotation = critAttackEffectPlacement.rotation;
+					effectTransform.SetParent(critAttackEffectPlacement.parent);
 				}
 				else
 				{

@@ -19,12 +19,12 @@ public class UnlockReportMenu : GUIMenu
     public void Show(Action onHide, bool closePreviousMenu)
     {
         ReadOnlyCollection<IUnlockable> unlocked = Manager<RROverseer>.Instance.UnlockablesTracker.RecentlyUnlocked;
-        StringBuilder text = new StringBuilder();
+        StringBuilder unlockedNames = new StringBuilder();
         for (int i = 0; i < unlocked.Count; i++)
         {
-            text.AppendLine(unlocked[i].ItemName);
+            unlockedNames.AppendLine(unlocked[i].ItemName);
         }
-        unlockedItemsLabel.text = unlocked.Count > 0 ? text.ToString().TrimEnd() : nothingUnlockedText.Value;
+        unlockedItemsLabel.text = unlocked.Count > 0 ? unlockedNames.ToString().TrimEnd() : nothingUnlockedText.Value;
         ShowInternalWithOption(onHide, SystemInputOnly, false, closePreviousMenu);
     }
 

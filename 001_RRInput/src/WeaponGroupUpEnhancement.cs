@@ -63,27 +63,27 @@ public class WeaponGroupUpEnhancement : EnhancementBase
 			if (this.weaponGroupToEnhance.IsWeaponInThisGroup(allWeaponsInInventory[i]) && allWeaponsInInventory[i].weaponLevelInGroup < newWeaponLevel)
 			{
 				WeaponBase currentWeapon = allWeaponsInInventory[i];
-				List<WeaponBase> list;
+				List<WeaponBase> slotWeapons;
 				switch (currentWeapon.hudInventoryLocation)
 				{
 				case WeaponBase.WeaponHUDInventoryLocation.SLOT_ZERO:
-					list = weaponSelectScript.slotZeroWeaponsList;
+					slotWeapons = weaponSelectScript.slotZeroWeaponsList;
 					break;
 				case WeaponBase.WeaponHUDInventoryLocation.SLOT_ONE:
-					list = weaponSelectScript.slotOneWeaponsList;
+					slotWeapons = weaponSelectScript.slotOneWeaponsList;
 					break;
 				case WeaponBase.WeaponHUDInventoryLocation.SLOT_TWO:
-					list = weaponSelectScript.slotTwoWeaponsList;
+					slotWeapons = weaponSelectScript.slotTwoWeaponsList;
 					break;
 				case WeaponBase.WeaponHUDInventoryLocation.SLOT_THREE:
-					list = weaponSelectScript.slotThreeWeaponsList;
+					slotWeapons = weaponSelectScript.slotThreeWeaponsList;
 					break;
 				default:
-					list = null;
+					slotWeapons = null;
 					break;
 				}
 				bool isWeaponOnTop = false;
-				if (list[0] == currentWeapon)
+				if (slotWeapons[0] == currentWeapon)
 				{
 					isWeaponOnTop = true;
 				}
@@ -94,9 +94,9 @@ public class WeaponGroupUpEnhancement : EnhancementBase
 					return;
 				}
 				int numberOfWeapons = 0;
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < slotWeapons.Count; j++)
 				{
-					if (list[j] != null)
+					if (slotWeapons[j] != null)
 					{
 						numberOfWeapons++;
 					}

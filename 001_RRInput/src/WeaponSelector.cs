@@ -472,41 +472,41 @@ public class WeaponSelector : MonoBehaviour {
             }
         }
         if(scrollNext) {
-            int num = (int)currentWeaponSelected.hudInventoryLocation;
-            num++;
-            if(num == MaxWeaponsInAnyOneHUDPosition){
-                num = 0;
+            int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
+            hudSlot++;
+            if(hudSlot == MaxWeaponsInAnyOneHUDPosition){
+                hudSlot = 0;
             }
             int count = 0;
-            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)num).Count == 0){
+            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
-                num++;
-                if(num == MaxWeaponsInAnyOneHUDPosition) {
-                    num = 0;
+                hudSlot++;
+                if(hudSlot == MaxWeaponsInAnyOneHUDPosition) {
+                    hudSlot = 0;
                 }
                 if(count == 10) {
                     break;
                 }
             }
-            AttemptWeaponSelectionChange(num);
+            AttemptWeaponSelectionChange(hudSlot);
         } else if(scrollPrev) {
-            int num = (int)currentWeaponSelected.hudInventoryLocation;
-            num--;
-            if(num == -1) {
-                num = MaxWeaponsInAnyOneHUDPosition -1;
+            int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
+            hudSlot--;
+            if(hudSlot == -1) {
+                hudSlot = MaxWeaponsInAnyOneHUDPosition -1;
             }
             int count = 0;
-            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)num).Count == 0){
+            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
-                num--;
-                if(num == -1) {
-                    num = MaxWeaponsInAnyOneHUDPosition - 1;
+                hudSlot--;
+                if(hudSlot == -1) {
+                    hudSlot = MaxWeaponsInAnyOneHUDPosition - 1;
                 }
                 if(count == 10) {
                     break;
                 }
             }
-            AttemptWeaponSelectionChange(num);
+            AttemptWeaponSelectionChange(hudSlot);
         }
     }
 

@@ -23,11 +23,11 @@ namespace BradaNo.Tools.Input
 				throw new MissingMemberException(string.Format("{0} does not contain a property {1}", declaringType, saveKey));
 			}
 			inputType = propertyInfo.PropertyType;
-			bool flag = inputType == typeof(IButton);
-			if (!flag)
+			bool isButtonOrAxis = inputType == typeof(IButton);
+			if (!isButtonOrAxis)
 			{
-				flag = inputType == typeof(IAxis);
-				if (!flag)
+				isButtonOrAxis = inputType == typeof(IAxis);
+				if (!isButtonOrAxis)
 				{
 					if (!(inputType == typeof(Axis2D)))
 					{
@@ -73,16 +73,16 @@ namespace BradaNo.Tools.Input
 		protected static ReadOnlyCollection<InputActionDescription> GetDescriptions<T>()
 		{
 			FieldInfo[] fields = typeof(T).GetFields(BindingFlags.Static | BindingFlags.Public);
-			List<InputActionDescription> list = new List<InputActionDescription>(fields.Length);
+			List<InputActionDescription> descriptions = new List<InputActionDescription>(fields.Length);
 			for (int i = 0; i < fields.Length; i++)
 			{
-				bool flag = fields[i].FieldType == typeof(InputActionDescription);
-				if (flag)
+				bool isDescriptionField = fields[i].FieldType == typeof(InputActionDescription);
+				if (isDescriptionField)
 				{
-					list.Add((InputActionDescription)fields[i].GetValue(null));
+					descriptions.Add((InputActionDescription)fields[i].GetValue(null));
 				}
 			}
-			return list.AsReadOnly();
+			return descriptions.AsReadOnly();
 		}
 	}
 }

@@ -10,17 +10,17 @@ namespace BradaNo.Tools.Input.Unity
 			: this(deadZone, sensitivity, invert, isPositiveOnly)
 		{
 			inputAxisName = InputUtility.GetAxisName(input, joystickNumber);
-			bool flag = input == Axis.Type.MouseHorizontal || input == Axis.Type.MouseVertical;
-			bool flag2 = input == Axis.Type.MouseScrollwheel;
-			if (sensitivity == null && flag)
+			bool isMouseAxis = input == Axis.Type.MouseHorizontal || input == Axis.Type.MouseVertical;
+			bool isScrollwheel = input == Axis.Type.MouseScrollwheel;
+			if (sensitivity == null && isMouseAxis)
 			{
 				Sensitivity = 0.02f;
 			}
-			if (flag2)
+			if (isScrollwheel)
 			{
 				PDLogger.LogWarning("Creating axis with Scrollwheel. This is probably a bug.");
 			}
-			if (flag || flag2)
+			if (isMouseAxis || isScrollwheel)
 			{
 				if (deadZone != null && (deadZone != 0f || deadZone == null))
 				{
