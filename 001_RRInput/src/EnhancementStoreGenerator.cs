@@ -79,7 +79,7 @@ public class EnhancementStoreGenerator : MonoBehaviour
 
 	public bool IsSameEnhancement(EnhancementBase item1, EnhancementBase item2)
 	{
-        if (((object)item1).GetType() == ((object)item2).GetType())
+        if (item1.GetType() == item2.GetType())
 		{
 			WeaponGroupUpEnhancement item1IsAWeaponGroupUp = item1 as WeaponGroupUpEnhancement;
 			WeaponGroupUpEnhancement item2IsAWeaponGroupUp = item2 as WeaponGroupUpEnhancement;

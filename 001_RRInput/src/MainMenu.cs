@@ -114,7 +114,7 @@ public class MainMenu : GUIMenu
       this.campaignPlusPlusButton.onClick = null;
     }
     this.ShowInternal(null, GUIPopup.SystemInputOnly, fast);
-    if (!(bool) (UnityEngine.Object) this.tooltip)
+    if (!this.tooltip)
       this.tooltip = GUIManager.TooltipPool.GetFree();
     if (SavedDataManager.CurrentProfileSave.crashRestoreState != null)
       this.campaignButtonLabel.text = this.campaignContinueButtonLabelText.Value;
@@ -153,7 +153,7 @@ public class MainMenu : GUIMenu
   {
     string entryPointUrl = "http://203.0.113.10/roadRedemption/multiplayer.php";
     WWW www = new WWW(entryPointUrl);
-    yield return (object) www;
+    yield return www;
     if (www.error != null)
     {
       Debug.LogWarning("Website connection error: " + www.error + "       for " + entryPointUrl);
@@ -211,33 +211,33 @@ public class MainMenu : GUIMenu
         message = "You were kicked from the game for cheating.";
       else
         message = "You were kicked from the game.";
-      GUIManager.ConfirmationDialog.Show(4, message, null, null, (Action) (() =>
+      GUIManager.ConfirmationDialog.Show(4, message, null, null, () =>
       {
-        Debug.Log("This player was kicked for " + (object) OnlineMultiplayerController.reasonForLastKickFromServer + "and the player was successfully returned to the Main Menu.");
-      }));
+        Debug.Log("This player was kicked for " + OnlineMultiplayerController.reasonForLastKickFromServer + "and the player was successfully returned to the Main Menu.");
+      });
     }
     else if (OnlineMultiplayerController.justIdledOutOfOnlineGame)
     {
       OnlineMultiplayerController.justIdledOutOfOnlineGame = false;
-      GUIManager.ConfirmationDialog.Show(4, "You idled out of the game.", null, null, (Action) (() =>
+      GUIManager.ConfirmationDialog.Show(4, "You idled out of the game.", null, null, () =>
       {
         Debug.Log("This guy idled out out of the game.");
-      }));
+      });
     }
     else if (OnlineMultiplayerController.justPingedOutOfOnlineGame)
     {
       OnlineMultiplayerController.justPingedOutOfOnlineGame = false;
-      GUIManager.ConfirmationDialog.Show(4, "You were kicked from the game for having too high a ping.", null, null, (Action) (() =>
+      GUIManager.ConfirmationDialog.Show(4, "You were kicked from the game for having too high a ping.", null, null, () =>
       {
         Debug.Log("This guy idled out out of the game.");
-      }));
+      });
     }
     else if (!OnlineMultiplayerController.playerWasDisconnectedIntentionally)
     {
-      GUIManager.ConfirmationDialog.Show(4, "Server connection failed.", null, null, (Action) (() =>
+      GUIManager.ConfirmationDialog.Show(4, "Server connection failed.", null, null, () =>
       {
         Debug.Log("This player was disconnected from the server/the server was turned off. ");
-      }));
+      });
     }
     OnlineMultiplayerController.playerWasDisconnectedIntentionally = false;
     OnlineMultiplayerController.comingFromOnlineGame = false;
@@ -245,7 +245,7 @@ public class MainMenu : GUIMenu
 
   public void ResetToCurrentMenu()
   {
-    GUIMenu.CurrentMenu = (GUIMenu) this;
+    GUIMenu.CurrentMenu = this;
   }
 
   public IEnumerator FadeOutDLCMenu()
@@ -257,12 +257,12 @@ public class MainMenu : GUIMenu
   {
     if (!RRGameMode.SetCurrentGameMode(RRGameMode.Type.Campaign_Halloween))
       return;
-    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, (Action) (() => Manager<RROverseer>.Instance.RRInitializeForPlaythrough()));
+    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, () => Manager<RROverseer>.Instance.RRInitializeForPlaythrough());
   }
 
   private void CampaignButtonClicked(int playerIndex)
   {
-    GUIMenu.CurrentMenu = (GUIMenu) null;
+    GUIMenu.CurrentMenu = null;
     this.levelSelectMenu.Show();
   }
 
@@ -281,17 +281,17 @@ public class MainMenu : GUIMenu
   {
     GUIManager.leaderboardsPanel.Hide(0.5f);
     while (GUIManager.leaderboardsPanel.isShowing)
-      yield return (object) new WaitForEndOfFrame();
+      yield return new WaitForEndOfFrame();
     if (RRGameMode.SetCurrentGameMode(RRGameMode.Type.Endless))
     {
       this.StartCoroutine(this.FadeOutDLCMenu());
-      GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, (Action) (() => Manager<RROverseer>.Instance.RRInitializeForPlaythrough()));
+      GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, () => Manager<RROverseer>.Instance.RRInitializeForPlaythrough());
     }
   }
 
   private void OnlineButtonClicked(int playerIndex)
   {
-    GUIMenu.CurrentMenu = (GUIMenu) null;
+    GUIMenu.CurrentMenu = null;
     this.findServerPopup.Show();
   }
 
@@ -316,7 +316,7 @@ public class MainMenu : GUIMenu
     if (!RRGameMode.SetCurrentGameMode(RRGameMode.Type.Campaign_Plus))
       return;
     this.StartCoroutine(this.FadeOutDLCMenu());
-    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, (Action) (() => Manager<RROverseer>.Instance.RRInitializeForPlaythrough()));
+    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, () => Manager<RROverseer>.Instance.RRInitializeForPlaythrough());
   }
 
   private void CampaignPlusPlusButtonClicked(int playerIndex)
@@ -324,7 +324,7 @@ public class MainMenu : GUIMenu
     if (!RRGameMode.SetCurrentGameMode(RRGameMode.Type.Campaign_PlusPlus))
       return;
     this.StartCoroutine(this.FadeOutDLCMenu());
-    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, (Action) (() => Manager<RROverseer>.Instance.RRInitializeForPlaythrough()));
+    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, () => Manager<RROverseer>.Instance.RRInitializeForPlaythrough());
   }
 
   private void ClassicModeButtonClicked(int playerIndex)
@@ -332,7 +332,7 @@ public class MainMenu : GUIMenu
     if (!RRGameMode.SetCurrentGameMode(RRGameMode.Type.QuickRace))
       return;
     this.StartCoroutine(this.FadeOutDLCMenu());
-    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, (Action) (() => Manager<RROverseer>.Instance.RRInitializeForPlaythrough()));
+    GUIManager.LoadingScreen.Show(LoadingScreen.HintType.Random, 1f, () => Manager<RROverseer>.Instance.RRInitializeForPlaythrough());
   }
 
   private void ClassicModeButtonSelected(bool isSelected, int playerIndex)

@@ -24,7 +24,7 @@ public class MainMenuCrashMessage : MonoBehaviour
   private IEnumerator Initialize()
   {
     while (!Manager<RROverseer>.Instance.IsRRInitializedForApplication)
-      yield return (object) null;
+      yield return null;
     if (LocalizationManager.CurrentLanguageCode.Contains("ru") || LocalizationManager.CurrentLanguageCode.Contains("zh"))
       this.usingChineseFont = true;
     RuntimePlatform platform = Application.platform;
@@ -32,17 +32,17 @@ public class MainMenuCrashMessage : MonoBehaviour
     if (platform.IsOSX())
       path = "~/Library/Logs/Unity/Player.log";
     else if (platform.IsLinux())
-      path = string.Format("~/.config/unity3d/{0}/{1}/Player.log", (object) Application.companyName, (object) Application.productName);
+      path = string.Format("~/.config/unity3d/{0}/{1}/Player.log", Application.companyName, Application.productName);
     else
       path = "output_log.txt";
-    this.label.text = string.Format(this.sendCrashReportText.Value, (object) path, (object) "crashreports@studio.example");
+    this.label.text = string.Format(this.sendCrashReportText.Value, path, "crashreports@studio.example");
   }
 
   private string SpacesInserted(string nospaces)
   {
     string spacedText = nospaces;
     if (this.usingChineseFont)
-      spacedText = nospaces.Aggregate<char, string>(string.Empty, (Func<string, char, string>) ((spaced, character) => spaced + (object) character + (object) ' '));
+      spacedText = nospaces.Aggregate<char, string>(string.Empty, (spaced, character) => spaced + character + ' ');
     return spacedText;
   }
 }

@@ -105,16 +105,16 @@ public class MainMenuFindServerPopup : GUIPopup
       else
         this.incrementButton.gameObject.SetActive(false);
     }
-    this.ShowInternal((Action) (() => {}), GUIPopup.SystemInputOnly);
+    this.ShowInternal(() => {}, GUIPopup.SystemInputOnly);
     this.onlineServerEventCalculator = new OnlineServerFullTimesMessage();
     this.onlineServerEventCalculator.GenerateServerFullTimesInUTCArray();
-    this.serverFinder.FindServer(1, (Action<FindServerResult>) (serverResult =>
+    this.serverFinder.FindServer(1, serverResult =>
     {
       if (!string.IsNullOrEmpty(serverResult.Error) || serverResult == null || (serverResult.ConnectionInfo == null || serverResult.ConnectionInfo.NumberOfPlayers < this.numberOfPlayersNeededInServerToHideEventMessage))
         this.showEventMessage = true;
       else
         this.showEventMessage = false;
-    }));
+    });
   }
 
   protected override void GUIPopupShowCompleted()
@@ -146,31 +146,31 @@ public class MainMenuFindServerPopup : GUIPopup
     this.errorLabel.gameObject.SetActive(false);
     this.findingServersLabel.gameObject.SetActive(true);
     int numberOfPlayersRequested = int.Parse(this.inputFieldNumberOfSeats.value);
-    this.serverFinder.FindServer(numberOfPlayersRequested, (Action<FindServerResult>) (serverResult =>
+    this.serverFinder.FindServer(numberOfPlayersRequested, serverResult =>
     {
       if (serverResult.ConnectionInfo == null)
       {
         this.errorLabel.gameObject.SetActive(true);
         this.errorLabel.text = serverResult.Error;
-        Debug.Log((object) serverResult.Error);
+        Debug.Log(serverResult.Error);
       }
       else
       {
         this.HideMenu();
-        Debug.Log((object) ("FOUND A SERVER! " + serverResult.ConnectionInfo.IpAddress));
-        Debug.Log((object) ("Server's ports " + (object) serverResult.ConnectionInfo.PortNumber));
+        Debug.Log("FOUND A SERVER! " + serverResult.ConnectionInfo.IpAddress);
+        Debug.Log("Server's ports " + serverResult.ConnectionInfo.PortNumber);
         Manager<RROverseer>.Instance.SwitchFromGUIModeToGameplayMode();
         GUIManager.MainMenu.HideGUIPopup(true);
-        GUIManager.FadeOut(0.4f, (Action) (() => Manager<RROverseer>.Instance.PrepareForOnlineSceneChange((Action) (() =>
+        GUIManager.FadeOut(0.4f, () => Manager<RROverseer>.Instance.PrepareForOnlineSceneChange(() =>
         {
           Manager<RROverseer>.Instance.AttemptRRTeardownForSceneMultiplayer();
           this.networkManager.gameObject.SetActive(true);
           this.networkManager.ConnectToServerFromMainMenu(serverResult.ConnectionInfo.IpAddress, serverResult.ConnectionInfo.PortNumber);
-        }))));
+        }));
       }
       this.findServerButton.IsInteractive = true;
       this.findingServersLabel.gameObject.SetActive(false);
-    }));
+    });
   }
 
   public void JoinSteamInviteFromMainMenu()
@@ -180,16 +180,16 @@ public class MainMenuFindServerPopup : GUIPopup
     Manager<RROverseer>.Instance.SwitchFromGUIModeToGameplayMode();
     if (!MainMenuFindServerPopup.recievedSteamInvite)
       GUIManager.MainMenu.HideGUIPopup(true);
-    if ((UnityEngine.Object) this.networkManager == (UnityEngine.Object) null)
+    if (this.networkManager == null)
       this.networkManager = Resources.FindObjectsOfTypeAll<NetworkManager_Custom>()[0];
     if (!RROverseer.IsGUIModeActive)
       Manager<RROverseer>.Instance.SwitchFromGameplayModeToGuiMode();
-    GUIManager.FadeOut(0.4f, (Action) (() => Manager<RROverseer>.Instance.PrepareForOnlineSceneChange((Action) (() =>
+    GUIManager.FadeOut(0.4f, () => Manager<RROverseer>.Instance.PrepareForOnlineSceneChange(() =>
     {
       Manager<RROverseer>.Instance.AttemptRRTeardownForSceneMultiplayer();
       this.networkManager.gameObject.SetActive(true);
       this.networkManager.ConnectToServerFromMainMenu(Manager<SteamManager>.Instance.ipToUse, Manager<SteamManager>.Instance.portToUse);
-    }))));
+    }));
   }
 
   private void IncrementButtonClick(int playerIndex)
@@ -221,15 +221,15 @@ public class MainMenuFindServerPopup : GUIPopup
 
   private IEnumerator LogServerJoinAttemptToDatabaseCoroutine(string dataToAppendToEntryPointURL)
   {
-    Debug.LogWarning((object) ("Will log server join attempt!  Data to append to entry point = " + dataToAppendToEntryPointURL));
+    Debug.LogWarning("Will log server join attempt!  Data to append to entry point = " + dataToAppendToEntryPointURL);
     string entryPointUrl = "http://203.0.113.10/roadRedemption/ServerJoinLog.php?" + dataToAppendToEntryPointURL.Replace(" ", "_");
     WWW www = new WWW(entryPointUrl);
-    yield return (object) www;
+    yield return www;
     if (www.error != null)
-      Debug.LogError((object) ("Website connection error: " + www.error + "       for " + entryPointUrl));
+      Debug.LogError("Website connection error: " + www.error + "       for " + entryPointUrl);
     else
-      Debug.LogWarning((object) ("Response from logging connection to database attempt: " + www.text));
+      Debug.LogWarning("Response from logging connection to database attempt: " + www.text);
     www.Dispose();
-    yield return (object) null;
+    yield return null;
   }
 }

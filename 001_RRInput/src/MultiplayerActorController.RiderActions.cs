@@ -323,7 +323,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 			}
 			else
 			{
-				SmartInvoke((Action)KickAfterTimeHasPassed_client, kickDelay);
+				SmartInvoke(KickAfterTimeHasPassed_client, kickDelay);
 			}
 		}
 	}
@@ -416,7 +416,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 				}
 				else
 				{
-					SmartInvoke((Action)AttackAfterTimeHasPassed_client, attackDelay);
+					SmartInvoke(AttackAfterTimeHasPassed_client, attackDelay);
 				}
 			}
 		}

@@ -293,7 +293,7 @@ public class PlayerGrapplingHookCombatController : PlayerRayTraceProjectileWeapo
         else
         {
             var trueCameraDirection = rrCamera.transform.forward;
-            if (RayTraceFromPlayerApproxPosition(trueCameraDirection, (Transform) null))
+            if (RayTraceFromPlayerApproxPosition(trueCameraDirection, null))
             {
                 if (AttachTetherViaRayCast(trueCameraDirection))
                 {

@@ -28,7 +28,7 @@ public class WeaponGroup : MonoBehaviour
 		{
 			return weaponsInGroup[weaponLevel];
 		}
-		BradaNo.Tools.PDLogger.LogWarningFormat((UnityEngine.Object)player.actor, "Actor '{0}' is being assigned weapon group {1} that he does not have an assigned level for.", new object[] { ((UnityEngine.Object)player.actor).name, (object)this });
+		BradaNo.Tools.PDLogger.LogWarningFormat(player.actor, "Actor '{0}' is being assigned weapon group {1} that he does not have an assigned level for.", new object[] { player.actor.name, this });
 		RRUtility.ErrorPause();
 		return null;
 	}
