@@ -170,7 +170,7 @@ public partial class RRBike : MonoBehaviour
         UnifiedCrashMethod();
 
 
-        crashedBikePhysicsModel.AddForce(Vector3.up * 24f, ForceMode.VelocityChange);
+        crashedBikePhysicsModel.AddForce(Vector3.up * HitByExplosionUpwardForce, ForceMode.VelocityChange);
 
         Vector3 normal = (explosionCenterPoint - crashedBikePhysicsModel.position).normalized;
 

@@ -237,7 +237,7 @@ public partial class RRBike : MonoBehaviour
     {
 		if(isStoryPlaying)
         {
-			contextBasedMotorVolumeMultiplier = 0.2f;
+			contextBasedMotorVolumeMultiplier = StorySequenceMotorVolumeMultiplier;
         }
 		else
         {
@@ -364,8 +364,8 @@ public partial class RRBike : MonoBehaviour
 
                     colliderWeCrashedInto.associatedRigidbody.AddForce(Vector3.up * BikePowershieldForce * 0.33f, ForceMode.VelocityChange); //flip the car
                     colliderWeCrashedInto.associatedRigidbody.AddForce(bikeTransform.forward * BikePowershieldForce * 1.5f, ForceMode.VelocityChange); //recoil the car
-                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.right * 6f, ForceMode.VelocityChange); //add a little bit of a twist torque
-                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.forward * 6 * UnityEngine.Random.Range(-1.5f, 1.5f), ForceMode.VelocityChange); //and a bit of a roll torque
+                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.right * BikePowershieldTorque, ForceMode.VelocityChange); //add a little bit of a twist torque
+                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.forward * BikePowershieldTorque * UnityEngine.Random.Range(-1.5f, 1.5f), ForceMode.VelocityChange); //and a bit of a roll torque
                 }
             }
             else
@@ -402,8 +402,8 @@ public partial class RRBike : MonoBehaviour
 
                         if (AssociatedActor.IsOnlineAI)
                         {
-                            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > 10f || //being grabbed and underwent a sizeable crash
-                               (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > 40f) || //another player will get credit for the kill - try and crash
+                            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > MinRelativeVelocityForGrabbedAICrash || //being grabbed and underwent a sizeable crash
+                               (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > MinRelativeVelocityForKillClaimedAICrash) || //another player will get credit for the kill - try and crash
                                (currentRelativeVelocity > MinRelativeVelocityForNonKillClaimedCrash)) //regular crash attempt
                             {
                                 RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
@@ -413,8 +413,8 @@ public partial class RRBike : MonoBehaviour
 
                         else if (!AssociatedActor.IsPlayer)
                         { //single player AI
-                            if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > 10f) || //we're being grabbed, it's a sizeable crash
-                                (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > 40f)) //someone will get credit for the kill and we have some momentum
+                            if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > MinRelativeVelocityForGrabbedAICrash) || //we're being grabbed, it's a sizeable crash
+                                (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > MinRelativeVelocityForKillClaimedAICrash)) //someone will get credit for the kill and we have some momentum
                              { //don't let the AI crash unless one of the above special conditions is met
                                 RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
                             }
@@ -917,7 +917,7 @@ public partial class RRBike : MonoBehaviour
         if (!IsKnockedOffBike && !IsPlayerControlledActorAndMissionOver())
         {
             UnifiedCrashMethod(false);
-            crashedBikePhysicsModel.AddForce(Vector3.up * 24f, ForceMode.VelocityChange);
+            crashedBikePhysicsModel.AddForce(Vector3.up * HitByExplosionUpwardForce, ForceMode.VelocityChange);
             Vector3 directionFromExplosionCenter = (crashedBikePhysicsModel.position - explosionCenterPoint).normalized;
             crashedBikePhysicsModel.AddForce(directionFromExplosionCenter * 24f * 0.5f, ForceMode.VelocityChange);
             crashedBikePhysicsModel.AddTorque(bikeTransformRight * UnityEngine.Random.Range(2f, HitByExplosionSpinTorque), ForceMode.VelocityChange);

@@ -752,14 +752,14 @@ public partial class RRBike : MonoBehaviour
 			}
 
 			// Adjust for off road driving. The faster you go, the more off-road effects are adjusted
-			float offRoadEffectIntensityPercentage = Mathf.Min(Mathf.Abs(ForwardSpeed) / 40f, 1f);
+			float offRoadEffectIntensityPercentage = Mathf.Min(Mathf.Abs(ForwardSpeed) / SpeedForMaxDrivingOnTerrainEffects, 1f);
 
             // Intensity is speed over 40, clamped to 1. At 20 it is 0.5, giving a second rumble
             // argument of 0.05 and half of initDrivingOffRoadVolume; at 60 it is 1. Rumble applies
             // only to player-controlled actors while the mission is actuated.
             if(AssociatedActor.IsPlayerControlled && RRMission.IsMissionActuated)
             {
-                ActorController.SetRumble(0.2f, 0.1f * offRoadEffectIntensityPercentage);
+                ActorController.SetRumble(0.2f, OffRoadRumbleStrength * offRoadEffectIntensityPercentage);
             }
 
 			if(isDrivingOnTerrainParticleSystemPlaying)

@@ -65,7 +65,7 @@ public partial class RRBike : MonoBehaviour
             }
             else
             {
-                return 10f;
+                return nitroToUsePerSec;
             }
 
         }

@@ -604,7 +604,7 @@ public partial class RRBike : MonoBehaviour
 		this.wheelColliderFront.motorTorque = 0f;
 		// The upward velocity change grows with crash speed but is capped at 24; a product of 30
 		// is cut to 24.
-		float amountToGoBack = Mathf.Min(crashSpeed * RRBike.TimeAfterShotToKnockBikeBackwards, 24f);
+		float amountToGoBack = Mathf.Min(crashSpeed * RRBike.TimeAfterShotToKnockBikeBackwards, RRBike.MaxCrashedUpwardForce);
 		Vector3 upwardVelocityChange = this.bikeTransformUp * amountToGoBack;
 		this.crashedBikePhysicsModel.AddForce(upwardVelocityChange, ForceMode.VelocityChange);
 		// Random spin of 5 to 9 about the bike's right axis and -4 to 4 about its forward axis, so

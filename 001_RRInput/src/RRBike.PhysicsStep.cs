@@ -163,7 +163,7 @@ public partial class RRBike : MonoBehaviour
 					// reducer. For example, BARELY_PUSHED with a crit kick gives 0.075 − 0.05 =
 					// 0.025, so about 0.075 s of VelocityChange pushes, each adding the full kick
 					// velocity.
-					if (Time.time < momentWhenKickedLast + 0.1f - howLongApplyKickForceReducer)
+					if (Time.time < momentWhenKickedLast + KickedForceApplyDuration - howLongApplyKickForceReducer)
 					{
 						Vector3 forceWhoWillBeKickedForNextFixedUpdate = kickedDirectionForNextFixedUpdate * ForceWhenKicked_AI;
 
@@ -193,7 +193,7 @@ public partial class RRBike : MonoBehaviour
 						howLongKickForceRemainsForEver -= 0.5f;
 					}
 
-					if (Time.time > momentWhenKickedLast + 1f - howLongKickForceRemainsForEver)
+					if (Time.time > momentWhenKickedLast + KickedEffectsDuration_AI - howLongKickForceRemainsForEver)
 					{
 						ToggleKickedPhysicsEffects(false);
 					}
@@ -223,14 +223,14 @@ public partial class RRBike : MonoBehaviour
 				{
 					// Players get a fixed 0.1 s impulse window and 0.5 s of knockback, whatever
 					// their kick vulnerability.
-					if (Time.time < momentWhenKickedLast + 0.1f)
+					if (Time.time < momentWhenKickedLast + KickedForceApplyDuration)
 					{
 						Vector3 forceWhoWillBeKickedForNextFixedUpdate = kickedDirectionForNextFixedUpdate * ForceWhenKicked_Player;
 
 						Rigidbody.AddForce(forceWhoWillBeKickedForNextFixedUpdate, ForceMode.VelocityChange);
 					}
 
-					if (Time.time > momentWhenKickedLast + 0.5f)
+					if (Time.time > momentWhenKickedLast + KickedEffectsDuration_Player)
 					{
 						ToggleKickedPhysicsEffects(false);
 					}
@@ -249,7 +249,7 @@ public partial class RRBike : MonoBehaviour
 					// requested again while it is already shown.
 					if (!AssociatedActor.AssociatedPlayer.rrHUD.UI_tooFarFromTrack.enabled)
 					{
-						if (Time.time > momentWhenPlayerFirstWentOffroad_playerOnly + 7f)
+						if (Time.time > momentWhenPlayerFirstWentOffroad_playerOnly + TimeBeforeDisplayGetBackOnRoadPrompt_playerOnly)
 						{
 							AssociatedActor.AssociatedPlayer.rrHUD.DisplayPressButtonToGetBackOnTrackMesssage();
 						}
@@ -511,7 +511,7 @@ public partial class RRBike : MonoBehaviour
 					BikeInAirTimerTicking = true;
 				}
 
-				if (Time.time > momentWhenBikeLastLeftGround + 0.2f)
+				if (Time.time > momentWhenBikeLastLeftGround + TimeOffGroundUntilSaidToBeInAirAwhile)
 				{
 					InAirForAwhile = true;
 				}
@@ -574,7 +574,7 @@ public partial class RRBike : MonoBehaviour
 
 			PlaySuspensionAudioSource(RRUtility.ChooseRandomAudioSource(audiosSuspensionBounce), fallingTime);
 
-			if (fallingTime > 0.2f)
+			if (fallingTime > MinTimeFallingForCameraShake)
 			{
 				// Shake applies only to a local human rider: an offline player, or online a
 				// locally controlled actor that is not an online AI.
@@ -585,7 +585,7 @@ public partial class RRBike : MonoBehaviour
 					if (camerasCameraShake != null)
 					{
 						// Shake grows linearly with fall time and is capped at 2 s of falling.
-						float shakeAmount = Mathf.Clamp01(fallingTime / 2f) * MaxCameraShakeOnLanding;
+						float shakeAmount = Mathf.Clamp01(fallingTime / FallingTimeForMaxCameraShake) * MaxCameraShakeOnLanding;
 
 						camerasCameraShake.DoShakeSimple(3, new Vector3(0.3f, 1f, 1f), shakeAmount, 67.3f, TimeOffGroundUntilRiderStandup);
 					}
@@ -828,11 +828,11 @@ public partial class RRBike : MonoBehaviour
 			{
 				offRoadPhysicsOn_playerOnly = true;
 				momentWhenPlayerFirstWentOffroad_playerOnly = Time.time;
-				playerMaxSpeed = playerMaxSpeed * 0.7f;
+				playerMaxSpeed = playerMaxSpeed * OffRoadMaxSpeedMultiplier_playerOnly;
 
 				if (DEBUG_OffRoadDrag)
 				{
-					Rigidbody.drag = initialDrag * 7f;
+					Rigidbody.drag = initialDrag * OffRoadLinearDragMultiplier_playerOnly;
 				}
 			}
 		}
@@ -844,7 +844,7 @@ public partial class RRBike : MonoBehaviour
 
 				Rigidbody.drag = initialDrag;
 
-				playerMaxSpeed = playerMaxSpeed / 0.7f;
+				playerMaxSpeed = playerMaxSpeed / OffRoadMaxSpeedMultiplier_playerOnly;
 			}
 		}
 	}
