@@ -26,7 +26,7 @@ public class BulletHoleFadeAwayScript : MonoBehaviour
 		{
 			originalBulletHoleMeshColor = bulletHoleMesh.material.color;
 			currentAlphaLevel = originalBulletHoleMeshColor.a;
-			fadeOutPercentPerSecond = currentAlphaLevel / 3f;
+			fadeOutPercentPerSecond = currentAlphaLevel / fadeOutTime;
 		}
 	}
 

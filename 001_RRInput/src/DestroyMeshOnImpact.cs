@@ -237,7 +237,7 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 				destroyedMesh.transform.localScale = base.transform.localScale;
 			}
 			destroyedMesh.Activate(impactVelocity, other.transform.position);
-			ActiveDestroyedMesh item = new ActiveDestroyedMesh(mesh, destroyedMesh, 3f, this);
+			ActiveDestroyedMesh item = new ActiveDestroyedMesh(mesh, destroyedMesh, DelayBeforeDisablingPieces, this);
 			activeDestroyedMeshes.Add(item);
 			StartCoroutine(ReturnDestroyedMeshToPoolCoroutine(item));
 		}
@@ -284,7 +284,7 @@ public partial class DestroyMeshOnImpact : MonoBehaviour
 		CameraShakeScriptNoCoroutines cameraShake = rrCamera.CameraShake;
 		if (cameraShake != null)
 		{
-			cameraShake.DoShakeSimple(5, Vector3.one, 0.07f, 67.3f, 0.4f);
+			cameraShake.DoShakeSimple(5, Vector3.one, CameraShakeAmount, 67.3f, 0.4f);
 		}
 	}
 

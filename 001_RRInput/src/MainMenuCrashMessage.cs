@@ -30,11 +30,11 @@ public class MainMenuCrashMessage : MonoBehaviour
     RuntimePlatform platform = Application.platform;
     string path;
     if (platform.IsOSX())
-      path = "~/Library/Logs/Unity/Player.log";
+      path = osxLogPath;
     else if (platform.IsLinux())
-      path = string.Format("~/.config/unity3d/{0}/{1}/Player.log", Application.companyName, Application.productName);
+      path = string.Format(linuxLogPathFormat, Application.companyName, Application.productName);
     else
-      path = "output_log.txt";
+      path = windowsLogPath;
     this.label.text = string.Format(this.sendCrashReportText.Value, path, "crashreports@studio.example");
   }
 

@@ -100,7 +100,7 @@ public class MakeNonKinematicOnCollide : MonoBehaviour
 		numActiveProps++;
 		while (true)
 		{
-			yield return new WaitForSeconds(5f);
+			yield return new WaitForSeconds(TimeAfterCollisionToWaitUntilMakeKinematicAgain);
 			if (targetRigidbody.velocity.sqrMagnitude <= 1f)
 			{
 				//No shootin things outta view!

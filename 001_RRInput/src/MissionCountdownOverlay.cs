@@ -26,17 +26,17 @@ public class MissionCountdownOverlay : GUIOverlay
 
 	private bool isActive;
 
-	private float getReadyDuration = 2f;
+	private float getReadyDuration = defaultGetReadyDuration;
 
-	private int countdownDuration = 3;
+	private int countdownDuration = defaultCountdownDuration;
 
-	private float goDuration = 3f;
+	private float goDuration = defaultGoDuration;
 
 	private System.Action onCountdownComplete;
 
 	private void Update()
 	{
-		this.timeRemaining -= Time.deltaTime * 1f;
+		this.timeRemaining -= Time.deltaTime * durationMultiplier;
 		if (this.timeRemaining <= (float)(this.currentTimeStep - 1))
 		{
 			this.currentTimeStep--;
@@ -50,8 +50,8 @@ public class MissionCountdownOverlay : GUIOverlay
 			else if (this.currentTimeStep == 0)
 			{
 				this.countdownAnimator.SetText(this.goText.Value, true);
-				this.getReadyDuration = 2f;
-				this.countdownDuration = 3;
+				this.getReadyDuration = defaultGetReadyDuration;
+				this.countdownDuration = defaultCountdownDuration;
 				if (this.onCountdownComplete != null)
 				{
 					this.onCountdownComplete();
@@ -91,9 +91,9 @@ public class MissionCountdownOverlay : GUIOverlay
 	protected override void Hide()
 	{
 		base.Hide();
-		this.getReadyDuration = 2f;
-		this.countdownDuration = 3;
-		this.goDuration = 3f;
+		this.getReadyDuration = defaultGetReadyDuration;
+		this.countdownDuration = defaultCountdownDuration;
+		this.goDuration = defaultGoDuration;
 		base.enabled = false;
 		this.onCountdownComplete = null;
 		this.isActive = false;

@@ -370,7 +370,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
 	/// </summary>
 	IEnumerator TurnOffInvincibilityAfterEnoughTimeHasPassed()
 	{
-		yield return new WaitForSeconds(2);
+		yield return new WaitForSeconds(howLongToRemainInvicibleAfterRespawn);
 
 		if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.START_OF_RACE)
 		{

@@ -20,7 +20,7 @@ public class PlayerThrowableMeleeWeaponCombatController : PlayerCombatController
 	public Transform AttemptToHitAutoAimTargetWithShield()
 	{
 		Camera camera = this.associatedPlayer.rrCamera.Camera;
-		float autoAimPixelRadius = 30f * (float)camera.pixelWidth / 1280f;
+		float autoAimPixelRadius = AutoAimPixelRadius * (float)camera.pixelWidth / 1280f;
 
 		camera.ResetWorldToCameraMatrix();
 

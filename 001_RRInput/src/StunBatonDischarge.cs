@@ -36,7 +36,7 @@ public class StunBatonDischarge : MonoBehaviour
 
 	private void DecreaseLightIntensity()
 	{
-		this.dischargeLight.intensity = this.dischargeLight.intensity - 18f * Time.deltaTime;
+		this.dischargeLight.intensity = this.dischargeLight.intensity - IntensityDecreasePerSec * Time.deltaTime;
 		if (this.dischargeLight.intensity <= 0f)
 		{
 			this.dischargeLight.enabled = false;

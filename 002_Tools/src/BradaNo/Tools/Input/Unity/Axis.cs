@@ -14,7 +14,7 @@ namespace BradaNo.Tools.Input.Unity
 			bool isScrollwheel = input == Axis.Type.MouseScrollwheel;
 			if (sensitivity == null && isMouseAxis)
 			{
-				Sensitivity = 0.02f;
+				Sensitivity = DefaultMouseSensitivity;
 			}
 			if (isScrollwheel)
 			{
@@ -28,7 +28,7 @@ namespace BradaNo.Tools.Input.Unity
 				}
 				deadZone = new float?(0f);
 			}
-			DeadZone = ((deadZone != null) ? ((deadZone > 0f && deadZone < 1f) ? deadZone.Value : 0f) : 0.25f);
+			DeadZone = ((deadZone != null) ? ((deadZone > 0f && deadZone < 1f) ? deadZone.Value : 0f) : DefaultStickDeadZone);
 			useDeadZone = (DeadZone != 0f);
 		}
 
