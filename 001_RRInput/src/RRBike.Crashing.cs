@@ -70,7 +70,7 @@ public partial class RRBike : MonoBehaviour
     private void OnlineMultiplayerClientCosmeticLean()
     {
         float currentClientLeanAmountForward = AssociatedActor.myMultiplayerActorControllerScript.myPlayer_SyncRotationScript.syncPlayerRotationZ;
-        float leanLerpAmount = Time.deltaTime + (Mathf.Abs(currentClientLeanAmountForward - online_currentClientLeanAmount) / BasePlayerMotorForce);
+        float leanLerpAmount = Time.deltaTime + (Mathf.Abs(currentClientLeanAmountForward - online_currentClientLeanAmount) / 1000f);
         online_currentClientLeanAmount = Mathf.Lerp(online_currentClientLeanAmount, currentClientLeanAmountForward, leanLerpAmount);
 
         motorcycleMeshTransform.localRotation = Quaternion.Euler(0, 0, online_currentClientLeanAmount);
@@ -353,7 +353,7 @@ public partial class RRBike : MonoBehaviour
                         CameraShakeScriptNoCoroutines cameraShakeToUse = AssociatedActor.AssociatedPlayer.rrCamera.CameraShake;
                         if(cameraShakeToUse != null)
                         {
-                            cameraShakeToUse.DoShakeSimple(4, Vector3.one, 0.2f, 67.3f, TimeOffGroundUntilRiderStandup);
+                            cameraShakeToUse.DoShakeSimple(4, Vector3.one, 0.2f, 67.3f, 0.4f);
                         }
                         AssociatedActor.ActorController.SetRumble(0.3f, 1f);
                     }
@@ -423,7 +423,7 @@ public partial class RRBike : MonoBehaviour
                         {
                             if (AssociatedActor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
                             { //this check is only if the player is playing as Speed Racer
-                                if (currentRelativeVelocity > DraftRayTraceDistance)
+                                if (currentRelativeVelocity > 120f)
                                 {
                                     RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
                                 }
@@ -563,7 +563,7 @@ public partial class RRBike : MonoBehaviour
                     AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerICrashed(crashSpeed);
 
                 if (AssociatedActor.AssociatedPlayer.rrCamera.CameraShake != null)
-                    AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, TimeOffGroundUntilRiderStandup); //subtle screenshake
+                    AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, 0.4f); //subtle screenshake
             }
         }
     }
@@ -584,7 +584,7 @@ public partial class RRBike : MonoBehaviour
             { //we are being grabbed by a player - add screenshake for the player grabbing us as we're about to go down
                 CameraShakeScriptNoCoroutines cameraShakeInstanceToApplyTo = actorWhoWeAreGrabbedBy.AssociatedPlayer.rrCamera.CameraShake;
                 if (cameraShakeInstanceToApplyTo != null)
-                    cameraShakeInstanceToApplyTo.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, TimeOffGroundUntilRiderStandup); //small screen shake for the player that is grabbing us
+                    cameraShakeInstanceToApplyTo.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, 0.4f); //small screen shake for the player that is grabbing us
 
             }
         }
@@ -663,7 +663,7 @@ public partial class RRBike : MonoBehaviour
             rayCastFront.enabled = false; //and disable the raycasts, we will be in the air for a while, so no point in bothering with it
             wheelColliderRear.enabled = false; //disable wheel collider so we are not fighting the wheel collider motor against each other
             rayCastRear.enabled = false; //and disable the raycasts, we will be in the air for a while, so no point in bothering with it
-            yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup);
+            yield return new WaitForSeconds(0.4f);
 
             CrashFlashPopup.SetActive(true);
 
@@ -744,7 +744,7 @@ public partial class RRBike : MonoBehaviour
         CrashFlashPopup.SetActive(true);
 
 
-        yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup); //wait some more seconds, lying on the floor
+        yield return new WaitForSeconds(0.4f); //wait some more seconds, lying on the floor
 
         KnockedOffBikeBecauseCrashed = true;
         MomentWhenKnockedOffBike = Time.time;
@@ -874,7 +874,7 @@ public partial class RRBike : MonoBehaviour
 
 
         crashedBikePhysicsModel.AddForceAtPosition(-bikeTransform.up * 1.2f, shotOffBikeForceApplyPoint.position, ForceMode.VelocityChange); //shove the body in the opposite direction (backwards) of travel
-        yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup); //wait some more seconds, lying on the floor
+        yield return new WaitForSeconds(0.4f); //wait some more seconds, lying on the floor
 
         locationWhenKnockedOffBike = bikeTransform.position;
         KnockedOffBikeBecauseCrashed = true;

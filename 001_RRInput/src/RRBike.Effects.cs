@@ -685,11 +685,11 @@ public partial class RRBike : MonoBehaviour
 
             // Higher sideways force = more smoke
 
-            SkiddingWheelSmoke_front.startSize = wheelSkidSmokeMaxParticleStartSize_front * Mathf.Min(1, Mathf.Abs(frontWheelHitCollisionData.sidewaysSlip) / MinCrashInFrontRaytraceDistance);
+            SkiddingWheelSmoke_front.startSize = wheelSkidSmokeMaxParticleStartSize_front * Mathf.Min(1, Mathf.Abs(frontWheelHitCollisionData.sidewaysSlip) / 0.8f);
             // Smoke size grows linearly with each wheel's sideways slip and stops at the
-            // configured maximum. Example: slip equal to half of MinCrashInFrontRaytraceDistance
+            // configured maximum. Example: a slip of 0.4, half of 0.8,
             // gives half the maximum start size; slip at or above that value gives the full size.
-            SkiddingWheelSmoke_rear.startSize = wheelSkidSmokeMaxParticleStartSize_rear * Mathf.Min(1, Mathf.Abs(rearWheelHitCollisionData.sidewaysSlip) / MinCrashInFrontRaytraceDistance);
+            SkiddingWheelSmoke_rear.startSize = wheelSkidSmokeMaxParticleStartSize_rear * Mathf.Min(1, Mathf.Abs(rearWheelHitCollisionData.sidewaysSlip) / 0.8f);
         }
 		else
 		{
@@ -919,7 +919,7 @@ public partial class RRBike : MonoBehaviour
             wheelMesh_rear.position = wheelRInitPosMarkerOnBike.position - (motorcycleMeshTransform.up * currentWheelRearDistanceFromCenterPos);
 
             // 4) Spin it
-            if (wheelColliderRear.rpm < MaxLeanInputPerFrame_TrailerBuild && wheelColliderRear.rpm > -.5f)
+            if (wheelColliderRear.rpm < 60f && wheelColliderRear.rpm > -.5f)
             {
                 // When collider rpm sits in a narrow band around zero, spin comes from input
                 // instead: gas minus reverse, times MaxVisualMeshRotationSpeed. Full gas gives the

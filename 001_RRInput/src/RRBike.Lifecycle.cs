@@ -172,9 +172,9 @@ public partial class RRBike : MonoBehaviour
     public float LeanIncreaseFromHandbrakeMultiplier = 1f;
 
     public float MaxInputCosmeticLeanIfStopped = 0.2f;
-    public float MaxInputCosmeticLeanIfSwingingMelee = SteeringMultiplierWhenInTheAir;
+    public float MaxInputCosmeticLeanIfSwingingMelee = 0.6f;
     public float MaxFrontwheelCosmeticPivotAngle = 27f;
-    public float FrontwheelCosmeticPivotLerp = BounceForceMultiplier;
+    public float FrontwheelCosmeticPivotLerp = 0.03f;
 
     [Header("Wheel physics variables")]
     [Tooltip("This is the X dimension of the friction curve (No units. Applied to the sideways friction value), indexed by the value of the normalized forward slip.")]
@@ -193,7 +193,7 @@ public partial class RRBike : MonoBehaviour
     public float playerHandBrakeSteeringSupplementOfCurrentBike = 35f;
 
     public float playerMinHandBrakeWheelSideFrictForCurrentBike = 1f;
-    public float playerMaxSpeedNitroSupplementForCurrentBike = HitByExplosionSpinTorque;
+    public float playerMaxSpeedNitroSupplementForCurrentBike = 20f;
 
     // Network nitro fields (see validation in OnlineMultiplayerController with AddToNitro method)
     public ObscuredFloat nitroToUsePerSec_online = 10f;
@@ -302,7 +302,7 @@ public partial class RRBike : MonoBehaviour
             }
             Rigidbody.drag = 0.085f;
             playerInitFrontWheelSidewaysFriction.stiffness = 0.3f;
-            playerInitRearWheelSidewaysFriction.stiffness = SteeringMultiplierWhenInTheAir;
+            playerInitRearWheelSidewaysFriction.stiffness = 0.6f;
             wheelColliderFront.sidewaysFriction = playerInitRearWheelSidewaysFriction; 
             wheelColliderRear.sidewaysFriction = playerInitRearWheelSidewaysFriction;
             wheelColliderFront.forwardFriction = playerInitFrontWheelSidewaysFriction;
@@ -376,7 +376,7 @@ public partial class RRBike : MonoBehaviour
         }
 
         if (AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ONLY_GUNS &&
-            brakeNotInUseTimer > MinCrashInFrontRaytraceDistance)
+            brakeNotInUseTimer > 0.8f)
         {
             if (gasNotInUseTimer == 0)
             {
@@ -398,7 +398,7 @@ public partial class RRBike : MonoBehaviour
         }
 
         if (AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.ONLY_GUNS &&
-            gasNotInUseTimer > CostmeticLeaningLerp_aiOnly)
+            gasNotInUseTimer > 1.25f)
         {
             ((PlayerHealthTracker)AssociatedActor.HealthTracker).NonInterruptingDamageAttempt(0.5f);
             gasNotInUseTimer = 0;
@@ -417,7 +417,7 @@ public partial class RRBike : MonoBehaviour
         }
 
         if (AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.INFINITE_NITRO_AND_JUMP
-            && nitroNotInUseTimer > CostmeticLeaningLerp_aiOnly)
+            && nitroNotInUseTimer > 1.25f)
         {
             ((PlayerHealthTracker)AssociatedActor.HealthTracker).NonInterruptingDamageAttempt(1.0f);
             nitroNotInUseTimer = 0;
@@ -516,7 +516,7 @@ public partial class RRBike : MonoBehaviour
                     {
                         // Use super booster off of health
                         if(AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.HALLOWEEN)
-                            ((PlayerHealthTracker)AssociatedActor.HealthTracker).NonInterruptingDamageAttempt(NitroUsePerSec * Time.deltaTime * FallingTimeThresholdForNormalLandingAnimation);
+                            ((PlayerHealthTracker)AssociatedActor.HealthTracker).NonInterruptingDamageAttempt(NitroUsePerSec * Time.deltaTime * 0.25f);
 
                         AssociatedActor.AssociatedPlayer.stats.AddToNitro(-NitroUsePerSec * Time.deltaTime);
                     }
@@ -906,7 +906,7 @@ public partial class RRBike : MonoBehaviour
         }
 
         crashedBikePhysicsModel.interpolation = RigidbodyInterpolation.None;
-        crashedBikePhysicsModel.maxAngularVelocity = BikePowershieldForce;
+        crashedBikePhysicsModel.maxAngularVelocity = 11f;
         crashedBikePhysicsModel.isKinematic = true;
     }
 

@@ -33,7 +33,7 @@ public partial class RRBike : MonoBehaviour
 		// faster than half of playerMaxSpeed; with playerMaxSpeed 40 that limit is -20.
 		if (this.wheelColliderRear.rpm > -8000f && this.ForwardSpeed > -0.5f * this.playerMaxSpeed)
 		{
-			reverseForce = -(this.PlayerAccelerationBoostOfCurrentBike + BasePlayerMotorForce) * this.ActorController.Reverse.Value * SteeringMultiplierWhenInTheAir;
+			reverseForce = -(this.PlayerAccelerationBoostOfCurrentBike + BasePlayerMotorForce) * this.ActorController.Reverse.Value * 0.6f;
 		}
 		// AddForce runs even when reverseForce is zero, which adds nothing.
 		this.Rigidbody.AddForce(this.bikeTransformForward * 1.5f * reverseForce);
@@ -206,11 +206,11 @@ public partial class RRBike : MonoBehaviour
 		}
 		else
 		{
-			// With the brake released, each call raises stiffness by BounceForceMultiplier, capped
+			// With the brake released, each call raises stiffness by 0.03, capped
 			// at the initial value, so grip returns over several calls.
 			if (this.wheelColliderRear.sidewaysFriction.stiffness < this.playerInitRearWheelSidewaysFriction.stiffness)
 			{
-				float restoredStiffness = this.wheelColliderRear.sidewaysFriction.stiffness + BounceForceMultiplier;
+				float restoredStiffness = this.wheelColliderRear.sidewaysFriction.stiffness + 0.03f;
 				restoredStiffness = Mathf.Min(restoredStiffness, this.playerInitRearWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitRearWheelSidewaysFriction;
 				sidewaysFriction.stiffness = restoredStiffness;
@@ -218,7 +218,7 @@ public partial class RRBike : MonoBehaviour
 			}
 			if (this.wheelColliderFront.sidewaysFriction.stiffness < this.playerInitFrontWheelSidewaysFriction.stiffness)
 			{
-				float restoredStiffness = this.wheelColliderFront.sidewaysFriction.stiffness + BounceForceMultiplier;
+				float restoredStiffness = this.wheelColliderFront.sidewaysFriction.stiffness + 0.03f;
 				restoredStiffness = Mathf.Min(restoredStiffness, this.playerInitFrontWheelSidewaysFriction.stiffness);
 				WheelFrictionCurve sidewaysFriction = this.playerInitFrontWheelSidewaysFriction;
 				sidewaysFriction.stiffness = restoredStiffness;
@@ -328,9 +328,9 @@ public partial class RRBike : MonoBehaviour
 		{
 			this.draftingBoostOn = false;
 		}
-		// The ray starts SteeringMultiplierWhenInTheAir above the rigidbody position and points
+		// The ray starts 0.6 above the rigidbody position and points
 		// along the travel direction, not the bike's facing.
-		Vector3 origin = this.cachedRigidbody.position + new Vector3(0f, SteeringMultiplierWhenInTheAir, 0f);
+		Vector3 origin = this.cachedRigidbody.position + new Vector3(0f, 0.6f, 0f);
 		Vector3 travelDirection = this.cachedRigidbody.velocity.normalized;
 		RaycastHit raycastHit;
 		bool hitDraftableVehicle = false;
@@ -482,7 +482,7 @@ public partial class RRBike : MonoBehaviour
 			// shake nor the stun given to AI.
 			if (this.AssociatedActor.multiplayerActorControl == RRActor.MultiplayerActorControl.CONTROLLED_BY_THIS_COMPUTER)
 			{
-				this.AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(5, 1.5f * Vector3.one, 0.1f, 76.3f, TimeOffGroundUntilRiderStandup);
+				this.AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(5, 1.5f * Vector3.one, 0.1f, 76.3f, 0.4f);
 				return;
 			}
 		}
@@ -604,7 +604,7 @@ public partial class RRBike : MonoBehaviour
 		this.wheelColliderFront.motorTorque = 0f;
 		// The upward velocity change grows with crash speed but is capped at 24; a product of 30
 		// is cut to 24.
-		float amountToGoBack = Mathf.Min(crashSpeed * RRBike.TimeAfterShotToKnockBikeBackwards, RRBike.MaxCrashedUpwardForce);
+		float amountToGoBack = Mathf.Min(crashSpeed * 0.15f, RRBike.MaxCrashedUpwardForce);
 		Vector3 upwardVelocityChange = this.bikeTransformUp * amountToGoBack;
 		this.crashedBikePhysicsModel.AddForce(upwardVelocityChange, ForceMode.VelocityChange);
 		// Random spin of 5 to 9 about the bike's right axis and -4 to 4 about its forward axis, so
@@ -648,20 +648,20 @@ public partial class RRBike : MonoBehaviour
 			ragdoll.ToggleRagdoll(true, Time.fixedDeltaTime);
 			yield return new WaitForFixedUpdate();
 			// After one fixed step with the ragdoll on, the root bone gets an upward velocity
-			// change of RRBike.HorizontalSpeedForGamepadRumble.
-			ragdoll.ragdollRootBone.AddForce(Vector3.up * RRBike.HorizontalSpeedForGamepadRumble, ForceMode.VelocityChange);
+			// change of 4.5.
+			ragdoll.ragdollRootBone.AddForce(Vector3.up * 4.5f, ForceMode.VelocityChange);
 			ragdoll.AnimateRagdollUntilSettled(RagdollController.SpinDirection.Backward);
 			this.crashedBikePhysicsModel.AddForceAtPosition(base.transform.up * 2.45f, this.beatDownForceApplyPoint.position, ForceMode.VelocityChange);
 			float amount = 0f;
 			// Integer Random.Range excludes its maximum, so this is a coin flip between a roll of
-			// -2.5 to -1.5 and one from 1.5 to FallingTimeForMaxSuspensionVolume.
+			// -2.5 to -1.5 and one from 1.5 to 2.5.
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
 				amount = UnityEngine.Random.Range(-2.5f, -1.5f);
 			}
 			else
 			{
-				amount = UnityEngine.Random.Range(1.5f, RRBike.FallingTimeForMaxSuspensionVolume);
+				amount = UnityEngine.Random.Range(1.5f, 2.5f);
 			}
 			this.crashedBikePhysicsModel.AddTorque(this.bikeTransformForward * amount, ForceMode.VelocityChange);
 			this.locationWhenKnockedOffBike = this.bikeTransform.position;

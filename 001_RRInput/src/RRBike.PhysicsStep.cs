@@ -17,8 +17,8 @@ public partial class RRBike : MonoBehaviour
 {
 	/// <summary>
 	/// Pulls this bike along or against the nearest player's (or ally's) facing so it stays close.
-	/// It returns without adding force on nitro, brake or reverse input, beyond 60 m, below the
-	/// MaxLeanInputPerFrame_TrailerBuild speed, online against a teammate, or when the other bike
+	/// It returns without adding force on nitro, brake or reverse input, beyond 60 m, below a
+	/// forward speed of 60, online against a teammate, or when the other bike
 	/// is on nitro.
 	/// </summary>
 	void MagnetingPlayerAttraction()
@@ -35,9 +35,9 @@ public partial class RRBike : MonoBehaviour
 			return;
 		}
 
-		// The same MaxLeanInputPerFrame_TrailerBuild value serves here as a minimum forward speed,
+		// A value of 60 serves here as a minimum forward speed,
 		// and below as both a speed threshold and the strength of the speed-matching term.
-		if (ForwardSpeed < MaxLeanInputPerFrame_TrailerBuild)
+		if (ForwardSpeed < 60f)
 		{
 			return;
 		}
@@ -78,9 +78,9 @@ public partial class RRBike : MonoBehaviour
 				// Within 25 m, if this bike is already more than 5% faster than the player, a term
 				// along our own forward is subtracted. For example, with the player at 20 and this
 				// bike above 21, the bike is held back instead of overshooting.
-				if (playerBikeForwardSpeed > MaxLeanInputPerFrame_TrailerBuild && ForwardSpeed > (playerBikeForwardSpeed * 1.05f) && nearestPlayerOrAllySqrDistance < 25f * 25f)
+				if (playerBikeForwardSpeed > 60f && ForwardSpeed > (playerBikeForwardSpeed * 1.05f) && nearestPlayerOrAllySqrDistance < 25f * 25f)
 				{
-					directionOfMagneticPull -= bikeTransformForward * MaxLeanInputPerFrame_TrailerBuild;
+					directionOfMagneticPull -= bikeTransformForward * 60f;
 				}
 			}
 			else
@@ -89,9 +89,9 @@ public partial class RRBike : MonoBehaviour
 
 				// Mirror case: in front but more than 5% slower (player at 20, this bike under 19)
 				// adds push along our own forward so the gap holds.
-				if (playerBikeForwardSpeed > MaxLeanInputPerFrame_TrailerBuild && ForwardSpeed < (playerBikeForwardSpeed * 0.95f) && nearestPlayerOrAllySqrDistance < 25f * 25f)
+				if (playerBikeForwardSpeed > 60f && ForwardSpeed < (playerBikeForwardSpeed * 0.95f) && nearestPlayerOrAllySqrDistance < 25f * 25f)
 				{
-					directionOfMagneticPull += bikeTransformForward * MaxLeanInputPerFrame_TrailerBuild;
+					directionOfMagneticPull += bikeTransformForward * 60f;
 				}
 			}
 
@@ -173,7 +173,7 @@ public partial class RRBike : MonoBehaviour
 					// Knockback lasts 1 s minus this value. For example, NO_REACTION gives 0.1 s;
 					// with a crit kick it becomes 0.9 − 0.5 = 0.4, so 0.6 s. Here NO_REACTION is
 					// checked before being bumped, the reverse of the reducer's order above.
-					float howLongKickForceRemainsForEver = TimeAfterShotToKnockBikeBackwards;
+					float howLongKickForceRemainsForEver = 0.15f;
 
 					if (AssociatedActor.actorStats.kickVulnerability == ActorStats.KickVulnerability.NO_REACTION)
 					{
@@ -587,7 +587,7 @@ public partial class RRBike : MonoBehaviour
 						// Shake grows linearly with fall time and is capped at 2 s of falling.
 						float shakeAmount = Mathf.Clamp01(fallingTime / FallingTimeForMaxCameraShake) * MaxCameraShakeOnLanding;
 
-						camerasCameraShake.DoShakeSimple(3, new Vector3(0.3f, 1f, 1f), shakeAmount, 67.3f, TimeOffGroundUntilRiderStandup);
+						camerasCameraShake.DoShakeSimple(3, new Vector3(0.3f, 1f, 1f), shakeAmount, 67.3f, 0.4f);
 					}
 				}
 			}
@@ -940,7 +940,7 @@ public partial class RRBike : MonoBehaviour
 			// torque.
 			if (ForwardSpeed >= -1f && ForwardSpeed <= 5f && mostRecentColliderInFrontOfRaycast != null && mostRecentColliderInFrontOfRaycast.GetComponent<TAGCrashableObstacle>())
 			{
-				Rigidbody.AddForceAtPosition(bikeTransform.right * input * MaxLeanInputPerFrame_TrailerBuild, TurningForceApplyPoint.position, ForceMode.Acceleration);
+				Rigidbody.AddForceAtPosition(bikeTransform.right * input * 60f, TurningForceApplyPoint.position, ForceMode.Acceleration);
 			}
 			else
 			{
@@ -963,7 +963,7 @@ public partial class RRBike : MonoBehaviour
 
 	/// <summary>
 	/// With no gas, reverse or nitro, and squared speed at or below
-	/// FallingTimeThresholdForNormalLandingAnimation, the wheels are clamped with brake torque. Any
+	/// 0.25, the wheels are clamped with brake torque. Any
 	/// input releases the clamp. At low speed a token ±1 motor torque on the rear wheel follows the
 	/// input; above that, motor torque is zero because forward force comes from AddForce.
 	/// </summary>
@@ -971,7 +971,7 @@ public partial class RRBike : MonoBehaviour
 	{
 		bool hasInput = ActorController.Gas.Value > 0f || ActorController.Reverse.Value > 0f || IsNitroOn;
 		float bikeSpeedSqrMagnitude = Rigidbody.velocity.sqrMagnitude;
-		bool lowSpeed = bikeSpeedSqrMagnitude <= FallingTimeThresholdForNormalLandingAnimation;
+		bool lowSpeed = bikeSpeedSqrMagnitude <= 0.25f;
 
 		if (hasInput)
 		{
@@ -1099,7 +1099,7 @@ public partial class RRBike : MonoBehaviour
 
 				if (AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.HANS)
 				{
-					finalForceAmount = (BasePlayerMotorForce + PlayerAccelerationBoostOfCurrentBike) * NitroMotorMultiplier * rubberBandingFactor * FallingTimeForMaxSuspensionVolume;
+					finalForceAmount = (BasePlayerMotorForce + PlayerAccelerationBoostOfCurrentBike) * NitroMotorMultiplier * rubberBandingFactor * 2.5f;
 				}
 				else
 				{

@@ -246,11 +246,11 @@ public partial class RRBike : MonoBehaviour
 		Transform crashedBikeTransform = crashedBikePhysicsModel.transform;
 		if (fallToTheRight)
 		{
-			crashedBikePhysicsModel.AddForceAtPosition(crashedBikeTransform.right * MinCrashInFrontRaytraceDistance, tipBikeOverForceApplyPoint.position, ForceMode.Impulse);
+			crashedBikePhysicsModel.AddForceAtPosition(crashedBikeTransform.right * 0.8f, tipBikeOverForceApplyPoint.position, ForceMode.Impulse);
 		}
 		else
 		{
-			crashedBikePhysicsModel.AddForceAtPosition(-crashedBikeTransform.right * MinCrashInFrontRaytraceDistance, tipBikeOverForceApplyPoint.position, ForceMode.Impulse);
+			crashedBikePhysicsModel.AddForceAtPosition(-crashedBikeTransform.right * 0.8f, tipBikeOverForceApplyPoint.position, ForceMode.Impulse);
 		}
 		while (Time.time < momentShot + TimeAfterShotToKnockBikeBackwards)
 		{
@@ -476,7 +476,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			// deal damage, but make sure that this damage doesn't kill them
 			float damage = 10;
-			float dontKillActorDamage = HitByExplosionSpinTorque;
+			float dontKillActorDamage = 20f;
 			float healthLeft = AssociatedActor.HealthTracker.CurrentHealth;
 
 			PuttingThisRiderBackOnThePath = true;
@@ -515,7 +515,7 @@ public partial class RRBike : MonoBehaviour
 		{
 			// deal damage, but make sure that this damage doesn't kill them
 			float damage = 10;
-			float dontKillActorDamage = HitByExplosionSpinTorque;
+			float dontKillActorDamage = 20f;
 			float healthLeft = AssociatedActor.HealthTracker.CurrentHealth;
 
 			PuttingThisRiderBackOnThePath = true;
