@@ -157,7 +157,7 @@ public class ActorHealthTracker : HealthTracker
             }
             else if (AssociatedActor.IsPlayer && AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.INFINITE_NITRO_AND_JUMP)
             {
-                SubtractFromCurrentHealth(-AssociatedActor.actorStats.ActualHPLossOnCrash * TimeToWaitAfterDeathToAttemptShutdown);
+                SubtractFromCurrentHealth(-AssociatedActor.actorStats.ActualHPLossOnCrash * 2.5f);
             }
             else if (AssociatedActor.IsPlayer && AssociatedActor.AssociatedPlayer.riderPrefab.playerProfile == RRRiderAttributes.PlayerProfile.SHOVEL_KNIGHT)
             {
@@ -275,7 +275,7 @@ public class ActorHealthTracker : HealthTracker
 
         if (attackingActor != null && attackingActor.IsPlayer && AssociatedActor.IsPlayer && !OnlineMultiplayerController.onlineModeOn)
         {
-            damageWeWantToTakeOff *= StunTimeOnTakeDamage_AIAndNotUsingGun;
+            damageWeWantToTakeOff *= 0.25f;
         }
 
         if (attackingActor != null && AssociatedActor.UnchangingElements.myMeleeCombatScript.meleeRangeDetectionScript != null)

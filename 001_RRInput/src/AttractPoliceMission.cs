@@ -223,8 +223,8 @@ public class AttractPoliceMission : TimedMission{
         }
 
 		// Ensure that the police alert level does not exceed the maximum
-        if ( policeLevelCounter > MayhemPointsEarnedFromPoliceActorKill ) {
-            policeLevelCounter = MayhemPointsEarnedFromPoliceActorKill;
+        if ( policeLevelCounter > 10 ) {
+            policeLevelCounter = 10;
         }
         CurrentPoliceLevel = policeLevelCounter;
         UpdateFilledStarsDisplay();
@@ -237,7 +237,7 @@ public class AttractPoliceMission : TimedMission{
     {
         BradaNo.Tools.PDLogger.Log( this, "Reconfiguring police spawners" );
         // Restart police summoners based on the currentPoliceLevel
-		if ( CurrentPoliceLevel == MayhemPointsEarnedFromPoliceActorKill ) {
+		if ( CurrentPoliceLevel == 10 ) {
 			StartCoroutine( StartupSummoners( policeLvl10Summoners ) );
         } else if ( CurrentPoliceLevel >= 8 ) {
             StartCoroutine( StartupSummoners(policeLvl8Summoners) );

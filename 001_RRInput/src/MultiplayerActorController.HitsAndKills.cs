@@ -403,7 +403,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
             GameObject playerWhoHitObject = ClientScene.FindLocalObject(netIDOfPlayerWhoHit);
             RRActor playerWhoHitActor = playerWhoHitObject != null ? playerWhoHitObject.GetComponent<RRActor>() : null;
             if (playerWhoHitActor != null)
-                localPlayersHealthTracker.ClaimCreditForKill(playerWhoHitActor, onlineRubberBandingAccelerationDecreaseAmount, MeleeCombatScript.KillType.OnlineGun);
+                localPlayersHealthTracker.ClaimCreditForKill(playerWhoHitActor, 0.1f, MeleeCombatScript.KillType.OnlineGun);
             localPlayersHealthTracker.MultiplayerSubtractHP(hpToSubtract);
 
             OnlineMultiplayerController.Instance.onlineSoundEffectsAudioSource.clip = OnlineMultiplayerController.Instance.hitByBullet;

@@ -178,7 +178,7 @@ public class PlayerHealthTracker : ActorHealthTracker
 
                     if (attackingActor != null)
                     {
-                        attackingActor.HealthTracker.DamageDealtAttempt(damageWeWantToTakeOff * StunTimeOnTakeDamage_AIAndNotUsingGun, AssociatedActor.gameObject, AssociatedActor.RiderAttributes.mainHeadCollider, weaponDoingDamage);
+                        attackingActor.HealthTracker.DamageDealtAttempt(damageWeWantToTakeOff * 0.25f, AssociatedActor.gameObject, AssociatedActor.RiderAttributes.mainHeadCollider, weaponDoingDamage);
                     }
                 }
             }

@@ -474,14 +474,14 @@ public class WeaponSelector : MonoBehaviour {
         if(scrollNext) {
             int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
             hudSlot++;
-            if(hudSlot == MaxWeaponsInAnyOneHUDPosition){
+            if(hudSlot == 4){
                 hudSlot = 0;
             }
             int count = 0;
             while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
                 hudSlot++;
-                if(hudSlot == MaxWeaponsInAnyOneHUDPosition) {
+                if(hudSlot == 4) {
                     hudSlot = 0;
                 }
                 if(count == 10) {
@@ -493,14 +493,14 @@ public class WeaponSelector : MonoBehaviour {
             int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
             hudSlot--;
             if(hudSlot == -1) {
-                hudSlot = MaxWeaponsInAnyOneHUDPosition -1;
+                hudSlot = 4 -1;
             }
             int count = 0;
             while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
                 hudSlot--;
                 if(hudSlot == -1) {
-                    hudSlot = MaxWeaponsInAnyOneHUDPosition - 1;
+                    hudSlot = 4 - 1;
                 }
                 if(count == 10) {
                     break;
