@@ -85,6 +85,7 @@ public class AttractPoliceMission : TimedMission{
         CurrentPoliceLevel = initialPoliceLevel; // Determined in the editor
 
         // Compute totalMayhemPoints for each level gained until the initial police alert level
+        totalMayhemPoints = 0;
         for ( int level = 0; level < initialPoliceLevel; level++ )
             totalMayhemPoints += MayhemPointsToRaisePoliceLevelFromZeroToOne + MayhemPointsIncreaseForEachSubsequentPoliceLvl * level;
 
@@ -144,8 +145,8 @@ public class AttractPoliceMission : TimedMission{
 			}
 		}
 		if( initialPoliceLevel >= 8){
-			foreach( RRDynamicSummoner policeLvl8Summoner in policeLvl8Summoners ){
-				policeLvl8Summoner.RRDeactuateSummoner();
+			foreach( RRDynamicSummoner policeLvl6Summoner in policeLvl6Summoners ){
+				policeLvl6Summoner.RRDeactuateSummoner();
 			}
 		}
 
@@ -186,6 +187,7 @@ public class AttractPoliceMission : TimedMission{
                 if (actorThatShotTheParticipant != null && actorThatShotTheParticipant.IsPlayer) {
                     newMayhemPoints += CalculateMayhemEarnedForKill( AllRRParticipantsInPoliceMission[i]);
                     AllRRParticipantsInPoliceMission.RemoveAt( i );
+                    i--;
                 }
             }
         }
@@ -221,8 +223,8 @@ public class AttractPoliceMission : TimedMission{
         }
 
 		// Ensure that the police alert level does not exceed the maximum
-        if ( policeLevelCounter > MayhemPointsEarnedFromPoliceActorKill ) {
-            policeLevelCounter = MayhemPointsEarnedFromPoliceActorKill;
+        if ( policeLevelCounter > 10 ) {
+            policeLevelCounter = 10;
         }
         CurrentPoliceLevel = policeLevelCounter;
         UpdateFilledStarsDisplay();
@@ -235,7 +237,7 @@ public class AttractPoliceMission : TimedMission{
     {
         BradaNo.Tools.PDLogger.Log( this, "Reconfiguring police spawners" );
         // Restart police summoners based on the currentPoliceLevel
-		if ( CurrentPoliceLevel == MayhemPointsEarnedFromPoliceActorKill ) {
+		if ( CurrentPoliceLevel == 10 ) {
 			StartCoroutine( StartupSummoners( policeLvl10Summoners ) );
         } else if ( CurrentPoliceLevel >= 8 ) {
             StartCoroutine( StartupSummoners(policeLvl8Summoners) );

@@ -312,7 +312,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
                     && OnlineMultiplayerController.Instance.myMultiplayerNetworkFunctionsScript.syncServerTimer != 0)
                 {
                     string messageToPass = string.Format(ScriptLocalization.Online.RaceStartingMessage, 0);
-                    OnlineMultiplayerController.Instance.waitingForRaceStartMessageCanvas = Online_PopupMessageCanvas.CreateNewPopup(Vector3.up, null, ScriptLocalization.Online.RaceStartingMessage,
+                    OnlineMultiplayerController.Instance.waitingForRaceStartMessageCanvas = Online_PopupMessageCanvas.CreateNewPopup(Vector3.up, null, messageToPass,
                                                                                             Color.white, 9999f, false, false, false);
                 }
                 else if (OnlineMultiplayerController.Instance.currentMode == OnlineMultiplayerController.CurrentMode.START_OF_RACE) //freeze player
@@ -326,7 +326,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
         {
             myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.position = position;
             myPlayer_SyncPositionScript.enemyBikePositionTriggerBoxRigidbody.velocity = new Vector3(0, 0, 0);
-            associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1);
+            associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar);
         }
         actorHasBeenSetup = true;
         OnlineMultiplayerController.Instance.listOfPlayersWhoHaveNotEnteredRaceYet.Remove(this);
@@ -406,7 +406,7 @@ public partial class MultiplayerActorController : RRNetworkBehaviour
                 }
             }
         }
-        associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1);
+        associatedActor.RoadPosition.SetNodes(OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar + 1, OnlineMultiplayerController.Instance.missionStartRoadNodeIndexForProgressBar);
 
     }
 

@@ -510,6 +510,8 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
 
     public override void PlayerQuit()
     {
+        if(playerDeathCoroutine != null)
+            MonoBehaviourProxy.HaltCoroutine(playerDeathCoroutine);
         playthroughEndCondition = PlaythroughEndCondition.Quit;
         if(currentFlowPosition == GameFlow.BikeSelect || currentFlowPosition == 0)
         {
@@ -582,6 +584,14 @@ public class RRGameMode_Endless : RRGameMode_CampaignCommon
     private GameFlow AdvanceCurrentLevel(bool missionWon)
     {
         IsRestartedMission = false;
+
+        if(!missionWon)
+        {
+            playthroughEndCondition = PlaythroughEndCondition.MissionFailed;
+            GameModeFailed();
+            GameModeEnding();
+            return GameFlow.UnlockReport;
+        }
 
         GameFlow nextFlowEntry = GameFlow.Store;
         bool atLastLevel = CurrentLevelIndex == levelSequence.Count - 1;

@@ -156,7 +156,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		{
 			GameObject vehicle = vehiclesPool[k];
 			if (vehicle == null) continue;
-			for (int i = 0; i < vehiclesPoolCount[car]; i++)
+			for (int i = 0; i < vehiclesPoolCount[k]; i++)
 			{
 				Vector3 depositVector = new Vector3((car + 2) * UnityEngine.Random.Range(100, 600), -8000, (car + 2) * UnityEngine.Random.Range(100, 600));
 
@@ -180,9 +180,9 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 
 	protected override bool AttemptRRTeardownForGameplay()
 	{
-		for (var i_1 = 0; i_1 < pooledCars.Count; i_1++)
+		for (var i = 0; i < pooledCars.Count; i++)
 		{
-			pooledCars[i_1].RRDeactuateCar();
+			pooledCars[i].RRDeactuateCar();
 		}
 		RRTrafficManager.Debug.Log("successfully Tore Down traffic manager for gameplay.");
 		return true;
@@ -311,7 +311,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		}
 		else if (rightLanesTrafficDirection == TrafficDirection.None)
 		{
-			laneMax = roadData.leftLaneOffsets.Length; 
+			laneMax = roadData.leftLaneOffsets.Length + 1; 
 		}
 
 		laneIndex = UnityEngine.Random.Range(laneMin, laneMax); 
@@ -454,11 +454,11 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 				timeOfNextDespawn = Time.time + secondsBetweenSpawns;
 
 				CalculateRoadNodesToSpawnVehicleInFrontAndBehindPlayer();
-				for (var i_2 = 0; i_2 < pooledCars.Count; i_2++)
+				for (var i = 0; i < pooledCars.Count; i++)
 				{
-					if (pooledCars[i_2].IsCarRRActuated)
+					if (pooledCars[i].IsCarRRActuated)
 					{
-						CheckIfVehicleNeedsToBeRemoved(pooledCars[i_2]);
+						CheckIfVehicleNeedsToBeRemoved(pooledCars[i]);
 					}
 				}
 			}
@@ -624,7 +624,7 @@ public class RRTrafficManager : RRSceneManagerBase<RRTrafficManager>
 		if (isTrafficCrazy && UnityEngine.Random.value < 0.25f)
 		{
 			cRigid.AddRelativeTorque(UnityEngine.Random.onUnitSphere, ForceMode.VelocityChange);
-			RoadNode clearNode = roadData.nodes[spawnInFrontNodeIndex - 58];
+			RoadNode clearNode = roadData.nodes[Mathf.Clamp(spawnInFrontNodeIndex - 58, 0, roadData.nodes.Length - 1)];
 			Vector3 directionToLane = clearNode.position - spawnPlacement.worldPlacement.position;
 			directionToLane.y = 0;
 			directionToLane = directionToLane.normalized;

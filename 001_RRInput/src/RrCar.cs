@@ -401,12 +401,12 @@ public partial class RRCar : MonoBehaviour
 
 		for (int i = 0; i < allWheelColliders.Length; i++)
 		{
-			var dickWheel = allWheelColliders[i];
+			var wheelCollider = allWheelColliders[i];
 			WheelHit hit;
-			dickWheel.GetGroundHit(out hit);
+			wheelCollider.GetGroundHit(out hit);
 
 			wheelSlip[i] = hit.forwardSlip;
-			wheelRPM[i] = dickWheel.rpm;
+			wheelRPM[i] = wheelCollider.rpm;
 		}
 
 
@@ -424,17 +424,18 @@ public partial class RRCar : MonoBehaviour
         {
 			iteratorThresholdForCarFlippedCheck = 0;
 			WheelHit hit;
+			bool allWheelsGrounded = true;
 			for (int i = 0; i < allWheelColliders.Length; i++)
 			{
 				WheelCollider wheel = allWheelColliders[i];
 				if (!wheel.GetGroundHit(out hit))
 				{
-					amITouchingTheGround = false;
-					return;
+					allWheelsGrounded = false;
+					break;
 				}
 			}
 
-			amITouchingTheGround = true;
+			amITouchingTheGround = allWheelsGrounded;
 			float angle = transform.localEulerAngles.z;	
 			
 			if(angle > 90 && angle < 270)
@@ -871,8 +872,8 @@ public partial class RRCar : MonoBehaviour
 	{
 		for (int i = 0; i < allWheelColliders.Length; i++)
 		{
-			WheelCollider dickWheel = allWheelColliders[i];
-			dickWheel.motorTorque = 0;
+			WheelCollider wheelCollider = allWheelColliders[i];
+			wheelCollider.motorTorque = 0;
 		}
 
 
@@ -915,7 +916,7 @@ public partial class RRCar : MonoBehaviour
 			var vehicleMesh = allVehicleMeshes[i];
 			if (vehicleMesh != null)
 			{
-				bool flag = false;
+				bool replacedColorMaterial = false;
 				var sharedMaterials = vehicleMesh.sharedMaterials;
 				if (sharedMaterials == null)
 				{
@@ -936,7 +937,7 @@ public partial class RRCar : MonoBehaviour
 					//If this material was assigned the CarMain material in the car definition, we need to convert it to an color changing material
 					if (sharedMaterials[j].name == ColorChangingMaterial.name)
 					{
-						flag = true;
+						replacedColorMaterial = true;
 
 						//Set the car's material to a copy of the same face-designation material, but with the car's main color
 						var sourceMaterial = sharedMaterials[j];
@@ -964,7 +965,7 @@ public partial class RRCar : MonoBehaviour
 					}
 				}
 
-				if (flag)
+				if (replacedColorMaterial)
 				{
 					vehicleMesh.materials = sharedMaterials;
 				}
@@ -1144,8 +1145,8 @@ public partial class RRCar : MonoBehaviour
 		{
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1155,8 +1156,8 @@ public partial class RRCar : MonoBehaviour
 			handbrake = false;
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1167,8 +1168,8 @@ public partial class RRCar : MonoBehaviour
 		{
 			for (int i=0; i< allWheelColliders.Length; i++)
 			{
-				var dickWheel = allWheelColliders[i];
-				dickWheel.motorTorque = 0;
+				var wheelCollider = allWheelColliders[i];
+				wheelCollider.motorTorque = 0;
 			}
 			return;
 		}
@@ -1177,8 +1178,8 @@ public partial class RRCar : MonoBehaviour
         {
             for (int i = 0; i < allWheelColliders.Length; i++)
             {
-                var dickWheel = allWheelColliders[i];
-                dickWheel.motorTorque = 0;
+                var wheelCollider = allWheelColliders[i];
+                wheelCollider.motorTorque = 0;
             }
             return;
         }
@@ -1192,10 +1193,10 @@ public partial class RRCar : MonoBehaviour
 			if(motorTorqueTurnedOffOnDeadCar == false)
 			{
 				motorTorqueTurnedOffOnDeadCar = true;
-				for (int i=0; i< frontWheelColliders.Length; i++)
+				for (int i=0; i< allWheelColliders.Length; i++)
 				{
-					var dickWheel = frontWheelColliders[i];
-					dickWheel.motorTorque = 0;
+					var wheelCollider = allWheelColliders[i];
+					wheelCollider.motorTorque = 0;
 				}
 			}
 			return;
@@ -1208,12 +1209,12 @@ public partial class RRCar : MonoBehaviour
 
         for (int i=0; i< allWheelColliders.Length; i++)
         {
-            var dickWheel12 = allWheelColliders[i];
-			dickWheel12.motorTorque = currentMotorTorque;
+            var wheelCollider = allWheelColliders[i];
+			wheelCollider.motorTorque = currentMotorTorque;
 
 			if(OnlineMultiplayerController.onlineModeOn)
 			{
-				dickWheel12.motorTorque = 0;
+				wheelCollider.motorTorque = 0;
 			}
         }
     }
@@ -1232,8 +1233,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for( int i=0; i<allWheelColliders.Length; i++)
 					{
-						WheelCollider dickWheel2 = allWheelColliders[i];
-						dickWheel2.brakeTorque = .3f; //Whoa, BRAKE TIME, OUR FORCE (for the brake) is .3, that sure is heavy.
+						WheelCollider wheelCollider = allWheelColliders[i];
+						wheelCollider.brakeTorque = .3f; //Whoa, BRAKE TIME, OUR FORCE (for the brake) is .3, that sure is heavy.
 					}
 				}
 			}
@@ -1243,8 +1244,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for (int b = 0; b < allWheelColliders.Length; b++)
 					{
-						WheelCollider wheel1 = allWheelColliders[b];
-						wheel1.brakeTorque = 0;//0 is our brake's init stage.
+						WheelCollider wheelCollider = allWheelColliders[b];
+						wheelCollider.brakeTorque = 0;//0 is our brake's init stage.
 					}
 
 					float force = (Rigidbody.mass / brakeForceDivisor);
@@ -1256,8 +1257,8 @@ public partial class RRCar : MonoBehaviour
 				{
 					for (int b = 0; b < allWheelColliders.Length; b++)
 					{
-						WheelCollider wheel1 = allWheelColliders[b];
-						wheel1.brakeTorque = brakeForceForAdvCars;
+						WheelCollider wheelCollider = allWheelColliders[b];
+						wheelCollider.brakeTorque = brakeForceForAdvCars;
 					}
 				}
 			}
@@ -1265,8 +1266,8 @@ public partial class RRCar : MonoBehaviour
 			{
 				for (int i = 0; i < allWheelColliders.Length; i++)
 				{
-					WheelCollider dickWheel1 = allWheelColliders[i];
-					dickWheel1.brakeTorque = 0;
+					WheelCollider wheelCollider = allWheelColliders[i];
+					wheelCollider.brakeTorque = 0;
 				}
 			}
 		}
@@ -1727,8 +1728,8 @@ public partial class RRCar : MonoBehaviour
 			throttle = 0;
             for (int i = 0; i < allWheelColliders.Length; i++)
             {
-                var dickWheel = allWheelColliders[i];
-                dickWheel.motorTorque = 0;
+                var wheelCollider = allWheelColliders[i];
+                wheelCollider.motorTorque = 0;
             }
 		}
 	}

@@ -439,7 +439,7 @@ public class WeaponSelector : MonoBehaviour {
 
     private void GetSelectWeaponInGroupChangeInputs() {
         if(associatedActor.ActorController.SelectWeaponInGroup != null) {
-            if(associatedActor.ActorController.SelectWeaponInGroup.Pressed) {
+            if(associatedActor.ActorController.SelectWeaponInGroup.Pressed && currentWeaponSelected != null) {
                 AttemptWeaponSelectionChange((int)currentWeaponSelected.hudInventoryLocation);
             }
         }
@@ -472,41 +472,41 @@ public class WeaponSelector : MonoBehaviour {
             }
         }
         if(scrollNext) {
-            int num = (int)currentWeaponSelected.hudInventoryLocation;
-            num++;
-            if(num == MaxWeaponsInAnyOneHUDPosition){
-                num = 0;
+            int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
+            hudSlot++;
+            if(hudSlot == 4){
+                hudSlot = 0;
             }
             int count = 0;
-            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)num).Count == 0){
+            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
-                num++;
-                if(num == MaxWeaponsInAnyOneHUDPosition) {
-                    num = 0;
+                hudSlot++;
+                if(hudSlot == 4) {
+                    hudSlot = 0;
                 }
                 if(count == 10) {
                     break;
                 }
             }
-            AttemptWeaponSelectionChange(num);
+            AttemptWeaponSelectionChange(hudSlot);
         } else if(scrollPrev) {
-            int num = (int)currentWeaponSelected.hudInventoryLocation;
-            num--;
-            if(num == -1) {
-                num = MaxWeaponsInAnyOneHUDPosition -1;
+            int hudSlot = (int)currentWeaponSelected.hudInventoryLocation;
+            hudSlot--;
+            if(hudSlot == -1) {
+                hudSlot = 4 -1;
             }
             int count = 0;
-            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)num).Count == 0){
+            while (getListFromHudNumber((WeaponBase.WeaponHUDInventoryLocation)hudSlot).Count == 0){
                 count++;
-                num--;
-                if(num == -1) {
-                    num = MaxWeaponsInAnyOneHUDPosition - 1;
+                hudSlot--;
+                if(hudSlot == -1) {
+                    hudSlot = 4 - 1;
                 }
                 if(count == 10) {
                     break;
                 }
             }
-            AttemptWeaponSelectionChange(num);
+            AttemptWeaponSelectionChange(hudSlot);
         }
     }
 
@@ -579,7 +579,7 @@ public class WeaponSelector : MonoBehaviour {
                     weaponListSelected = slotZeroWeaponsList;
                     break;
             }
-            if(IDofWeaponListCurrentlySelected == weaponListButtonPressed) { //We're not switching between categories of weapons, just cycling through a group's weapons
+            if(IDofWeaponListCurrentlySelected == weaponListButtonPressed && weaponListSelected.Count > 0) { //We're not switching between categories of weapons, just cycling through a group's weapons
                 WeaponBase savedWeapon = weaponListSelected[0];
                 for(int i = 0; i < weaponListSelected.Count; i++) {
                     if(weaponListSelected.Count > i + 1) { //Make sure we don't hit an index out of bounds exception by doing this

@@ -70,7 +70,7 @@ public partial class RRBike : MonoBehaviour
     private void OnlineMultiplayerClientCosmeticLean()
     {
         float currentClientLeanAmountForward = AssociatedActor.myMultiplayerActorControllerScript.myPlayer_SyncRotationScript.syncPlayerRotationZ;
-        float leanLerpAmount = Time.deltaTime + (Mathf.Abs(currentClientLeanAmountForward - online_currentClientLeanAmount) / BasePlayerMotorForce);
+        float leanLerpAmount = Time.deltaTime + (Mathf.Abs(currentClientLeanAmountForward - online_currentClientLeanAmount) / 1000f);
         online_currentClientLeanAmount = Mathf.Lerp(online_currentClientLeanAmount, currentClientLeanAmountForward, leanLerpAmount);
 
         motorcycleMeshTransform.localRotation = Quaternion.Euler(0, 0, online_currentClientLeanAmount);
@@ -210,7 +210,7 @@ public partial class RRBike : MonoBehaviour
             }
 
             //LEAN WINDUP (kick window)
-            if(OnlineMultiplayerController.onlineModeOn) //Use this exclusively for online, see issue#956
+            if(OnlineMultiplayerController.onlineModeOn) //Use this exclusively for online
                 return Mathf.Lerp(currentLeanValueFromExecutingKick, kickWindupLeanDistance, Time.deltaTime * online_kickWindupLeanLerp); //windup to extend leg - lean bike to set-up kick
             else
                 return Mathf.Lerp(currentLeanValueFromExecutingKick, kickWindupLeanDistance, Time.deltaTime * kickWindupLeanLerp); //windup to extend leg - lean bike to set-up kick
@@ -237,7 +237,7 @@ public partial class RRBike : MonoBehaviour
     {
 		if(isStoryPlaying)
         {
-			contextBasedMotorVolumeMultiplier = 0.2f;
+			contextBasedMotorVolumeMultiplier = StorySequenceMotorVolumeMultiplier;
         }
 		else
         {
@@ -353,7 +353,7 @@ public partial class RRBike : MonoBehaviour
                         CameraShakeScriptNoCoroutines cameraShakeToUse = AssociatedActor.AssociatedPlayer.rrCamera.CameraShake;
                         if(cameraShakeToUse != null)
                         {
-                            cameraShakeToUse.DoShakeSimple(4, Vector3.one, 0.2f, 67.3f, TimeOffGroundUntilRiderStandup);
+                            cameraShakeToUse.DoShakeSimple(4, Vector3.one, 0.2f, 67.3f, 0.4f);
                         }
                         AssociatedActor.ActorController.SetRumble(0.3f, 1f);
                     }
@@ -364,8 +364,8 @@ public partial class RRBike : MonoBehaviour
 
                     colliderWeCrashedInto.associatedRigidbody.AddForce(Vector3.up * BikePowershieldForce * 0.33f, ForceMode.VelocityChange); //flip the car
                     colliderWeCrashedInto.associatedRigidbody.AddForce(bikeTransform.forward * BikePowershieldForce * 1.5f, ForceMode.VelocityChange); //recoil the car
-                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.right * 6f, ForceMode.VelocityChange); //add a little bit of a twist torque
-                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.forward * 6 * UnityEngine.Random.Range(-1.5f, 1.5f), ForceMode.VelocityChange); //and a bit of a roll torque
+                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.right * BikePowershieldTorque, ForceMode.VelocityChange); //add a little bit of a twist torque
+                    colliderWeCrashedInto.associatedRigidbody.AddTorque(bikeTransform.forward * BikePowershieldTorque * UnityEngine.Random.Range(-1.5f, 1.5f), ForceMode.VelocityChange); //and a bit of a roll torque
                 }
             }
             else
@@ -402,8 +402,8 @@ public partial class RRBike : MonoBehaviour
 
                         if (AssociatedActor.IsOnlineAI)
                         {
-                            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > 10f || //being grabbed and underwent a sizeable crash
-                               (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > 40f) || //another player will get credit for the kill - try and crash
+                            if (AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > MinRelativeVelocityForGrabbedAICrash || //being grabbed and underwent a sizeable crash
+                               (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > MinRelativeVelocityForKillClaimedAICrash) || //another player will get credit for the kill - try and crash
                                (currentRelativeVelocity > MinRelativeVelocityForNonKillClaimedCrash)) //regular crash attempt
                             {
                                 RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
@@ -413,8 +413,8 @@ public partial class RRBike : MonoBehaviour
 
                         else if (!AssociatedActor.IsPlayer)
                         { //single player AI
-                            if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > 10f) || //we're being grabbed, it's a sizeable crash
-                                (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > 40f)) //someone will get credit for the kill and we have some momentum
+                            if ((AssociatedActor.currentCapabilityState == RRActor.CapabilityState.GRABBED_BY_OTHER_RIDER && currentRelativeVelocity > MinRelativeVelocityForGrabbedAICrash) || //we're being grabbed, it's a sizeable crash
+                                (AssociatedActor.HealthTracker.playerWhoWillGetCreditForKill != null && currentRelativeVelocity > MinRelativeVelocityForKillClaimedAICrash)) //someone will get credit for the kill and we have some momentum
                              { //don't let the AI crash unless one of the above special conditions is met
                                 RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
                             }
@@ -423,7 +423,7 @@ public partial class RRBike : MonoBehaviour
                         {
                             if (AssociatedActor.RiderAttributes.playerProfile == RRRiderAttributes.PlayerProfile.SPEEDRACER)
                             { //this check is only if the player is playing as Speed Racer
-                                if (currentRelativeVelocity > DraftRayTraceDistance)
+                                if (currentRelativeVelocity > 120f)
                                 {
                                     RayTraceCrashIntoObstacle(currentRelativeVelocity, weCrashedIntoACar);
                                 }
@@ -455,12 +455,12 @@ public partial class RRBike : MonoBehaviour
             
         float epsilonForRaycastLogic = MinCrashInFrontRaytraceDistance; //minimum reach of the lateral raycast
 
-        //moving to the left - use a small negative minimum instead
+        //moving to the left - use a small minimum for the leftward cast instead
         if(lateralSpeed < 0)
         {
-            epsilonForRaycastLogic = -0.8f;
+            epsilonForRaycastLogic = 0.8f;
         }
-        float lateralDirectionRaytraceMagnitude = Mathf.Max(epsilonForRaycastLogic, (lateralSpeed * Time.fixedDeltaTime)); //we take either this minimum epsilon or a calculation based off of our lateral speed, whichever is larger
+        float lateralDirectionRaytraceMagnitude = Mathf.Max(epsilonForRaycastLogic, Mathf.Abs(lateralSpeed * Time.fixedDeltaTime)); //we take either this minimum epsilon or a calculation based off of our lateral speed, whichever is larger
 
         Vector3[] raytraceOrigins = new Vector3[3];
         raytraceOrigins[0] = Rigidbody.position + bikeTransformForward * distanceFromCenterToForwardPointOnBike; //raytrace 1 - forward of the bike
@@ -474,7 +474,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-            if (Physics.Raycast(currentSource, bikeTransformRight, out crashRayCastHitData, lateralDirectionRaytraceMagnitude, crashInFrontRayTraceMask))
+            if (Physics.Raycast(currentSource, bikeTransformRight * Mathf.Sign(lateralSpeed), out crashRayCastHitData, lateralDirectionRaytraceMagnitude, crashInFrontRayTraceMask))
             { //we're hitting something - is it close enough relative to our velocity so that we should crash
                 Vector3 collisionObjectDirection = new Vector3(crashRayCastHitData.normal.x, 0, crashRayCastHitData.normal.z).normalized; //flattened normal of the thing we are crashing into
                 Vector3 velocityInFlatVector = Rigidbody.velocity;
@@ -563,7 +563,7 @@ public partial class RRBike : MonoBehaviour
                     AssociatedActor.myMultiplayerActorControllerScript.CallCmdTellServerICrashed(crashSpeed);
 
                 if (AssociatedActor.AssociatedPlayer.rrCamera.CameraShake != null)
-                    AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, TimeOffGroundUntilRiderStandup); //subtle screenshake
+                    AssociatedActor.AssociatedPlayer.rrCamera.CameraShake.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, 0.4f); //subtle screenshake
             }
         }
     }
@@ -584,7 +584,7 @@ public partial class RRBike : MonoBehaviour
             { //we are being grabbed by a player - add screenshake for the player grabbing us as we're about to go down
                 CameraShakeScriptNoCoroutines cameraShakeInstanceToApplyTo = actorWhoWeAreGrabbedBy.AssociatedPlayer.rrCamera.CameraShake;
                 if (cameraShakeInstanceToApplyTo != null)
-                    cameraShakeInstanceToApplyTo.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, TimeOffGroundUntilRiderStandup); //small screen shake for the player that is grabbing us
+                    cameraShakeInstanceToApplyTo.DoShakeSimple(4, Vector3.one, 0.1f, 67.3f, 0.4f); //small screen shake for the player that is grabbing us
 
             }
         }
@@ -604,9 +604,9 @@ public partial class RRBike : MonoBehaviour
 
         if (!IsKnockedOffBike && !IsPlayerControlledActorAndMissionOver())
         {
-            //special case - if this is off-screen and crashed by the player (look at #841), wait a bit before playing the crash audio
+            //special case - if this is off-screen and crashed by the player, wait a bit before playing the crash audio
             if(OffScreenAndCrashedByPlayer())
-            { //the player caused the off screen crash - play the crash sound after the object is gone a bit (#841)
+            { //the player caused the off screen crash - play the crash sound after the object is gone a bit
                 yield return new WaitForSeconds(TimeToWaitBeforePlayingCrashAudio);
 
                 RRUtility.ChooseRandomAudioSource(audioCrashed).RRPlay(true); //play one of our possible crash sounds
@@ -620,7 +620,7 @@ public partial class RRBike : MonoBehaviour
 
 
 
-        //STEP 1: Sync Up Rigidbody before we do any physics related logic where we use our velocity for things (reload problems #728)
+        //STEP 1: Sync Up Rigidbody before we do any physics related logic where we use our velocity for things (reload problems)
         if (!OnlineMultiplayerController.onlineModeOn)
         {
             //sync rigidbody fully, then lock the X rot component to 0
@@ -663,7 +663,7 @@ public partial class RRBike : MonoBehaviour
             rayCastFront.enabled = false; //and disable the raycasts, we will be in the air for a while, so no point in bothering with it
             wheelColliderRear.enabled = false; //disable wheel collider so we are not fighting the wheel collider motor against each other
             rayCastRear.enabled = false; //and disable the raycasts, we will be in the air for a while, so no point in bothering with it
-            yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup);
+            yield return new WaitForSeconds(0.4f);
 
             CrashFlashPopup.SetActive(true);
 
@@ -744,7 +744,7 @@ public partial class RRBike : MonoBehaviour
         CrashFlashPopup.SetActive(true);
 
 
-        yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup); //wait some more seconds, lying on the floor
+        yield return new WaitForSeconds(0.4f); //wait some more seconds, lying on the floor
 
         KnockedOffBikeBecauseCrashed = true;
         MomentWhenKnockedOffBike = Time.time;
@@ -873,8 +873,8 @@ public partial class RRBike : MonoBehaviour
         CrashFlashPopup.SetActive(true);
 
 
-        crashedBikePhysicsModel.AddForceAtPosition(-bikeTransform.up * 1.2f, shotOffBikeForceApplyPoint.position, ForceMode.Acceleration); //shove the body in the opposite direction (backwards) of travel
-        yield return new WaitForSeconds(TimeOffGroundUntilRiderStandup); //wait some more seconds, lying on the floor
+        crashedBikePhysicsModel.AddForceAtPosition(-bikeTransform.up * 1.2f, shotOffBikeForceApplyPoint.position, ForceMode.VelocityChange); //shove the body in the opposite direction (backwards) of travel
+        yield return new WaitForSeconds(0.4f); //wait some more seconds, lying on the floor
 
         locationWhenKnockedOffBike = bikeTransform.position;
         KnockedOffBikeBecauseCrashed = true;
@@ -917,8 +917,8 @@ public partial class RRBike : MonoBehaviour
         if (!IsKnockedOffBike && !IsPlayerControlledActorAndMissionOver())
         {
             UnifiedCrashMethod(false);
-            crashedBikePhysicsModel.AddForce(Vector3.up * 24f, ForceMode.VelocityChange);
-            Vector3 directionFromExplosionCenter = (explosionCenterPoint - crashedBikePhysicsModel.position).normalized;
+            crashedBikePhysicsModel.AddForce(Vector3.up * HitByExplosionUpwardForce, ForceMode.VelocityChange);
+            Vector3 directionFromExplosionCenter = (crashedBikePhysicsModel.position - explosionCenterPoint).normalized;
             crashedBikePhysicsModel.AddForce(directionFromExplosionCenter * 24f * 0.5f, ForceMode.VelocityChange);
             crashedBikePhysicsModel.AddTorque(bikeTransformRight * UnityEngine.Random.Range(2f, HitByExplosionSpinTorque), ForceMode.VelocityChange);
 
