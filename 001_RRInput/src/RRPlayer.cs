@@ -813,7 +813,10 @@ public class RRPlayer
 
         actor.RRTeardownParticipantForScene();
         cameraPivot.RRDeactuateCamPivot();
-        rrCamera.RRTeardown(); // be certain to remove camera before HUD
+        if (rrCamera != null) // a player driven over the network has no camera
+        {
+            rrCamera.RRTeardown(); // be certain to remove camera before HUD
+        }
         rrHUD.RRTeardownHUDForScene();
 
         IsRRInitializedForScene = false;
@@ -935,7 +938,7 @@ public class RRPlayer
         var players = RRGameMode.Current.Players;
 
         // A for loop through sources from first joystick to last joystick.
-        for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a < c; a++)
+        for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a <= c; a++)
         {
             bool foundMatch = true;
 
@@ -1033,7 +1036,7 @@ public class RRPlayer
                 {
                     var players = RRGameMode.Current.Players;
                     // A for loop through sources from first joystick to last joystick.
-                    for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a < c; a++)
+                    for (int a = (int)InputSource.Joystick1, c = (int)InputSource.Joystick4; a <= c; a++)
                     {
                         bool foundMatch = true;
 
