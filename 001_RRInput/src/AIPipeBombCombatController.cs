@@ -98,7 +98,9 @@ public class AIPipeBombCombatController : AICombatControllerBase
         }
 
         currentCopyOfExpendableObjectInHand = CreateExpendableCopyOfPhysicalWeapon();
-        currentCopyOfExpendableObjectInHand.GetComponent<PipebombAndC4CountDownAndFuse>().StartMyCountdownAndFuse(showDebugTimer: true);
+        PipebombAndC4CountDownAndFuse fuse = currentCopyOfExpendableObjectInHand.GetComponent<PipebombAndC4CountDownAndFuse>();
+        fuse.remainingTimeOnCountdown = fuseLength;
+        fuse.StartMyCountdownAndFuse(showDebugTimer: true);
         pipeInHandReadyToDrop = true;
 
         StartCoroutine(DropPipe());

@@ -17,7 +17,7 @@ public class PipebombAndC4CountDownAndFuse : MonoBehaviour {
     private int lastWholeSecondShown = -1;
 
     /// <summary>
-    /// Lights the fuse: the weapon's fuse time, unless a remaining time was set (a bomb lit on another computer).
+    /// Lights the fuse: the weapon's fuse time, unless a remaining time was set (an AI's fuse timed to its target, or a bomb lit on another computer).
     /// </summary>
     public void StartMyCountdownAndFuse(bool showDebugTimer) {
         this.showDebugTimer = showDebugTimer;
