@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using UnityEngine;
 using BradaNo.Tools.Input.Unity;
 using BradaNo.Tools.Input.XInput;
@@ -219,7 +220,7 @@ namespace BradaNo.Tools.Input
         {
             // Try parse the string as a float
             float f = 0.0f;
-            bool success = float.TryParse(s, out f);
+            bool success = float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
 
             // Return true if it is a float
             if (success)
